@@ -1,0 +1,10 @@
+using System.Collections.Concurrent;
+using System.Threading.Channels;
+
+namespace Valnevia;
+
+internal record Job1(Action action, TaskCompletionSource Tcs);
+/// <summary>
+/// Tcs receives the Task func returns, so callers must await twice.
+/// </summary>
+internal record Job2(Func<Task> func, TaskCompletionSource<Task> Tcs);

@@ -1,0 +1,19 @@
+namespace Valnevia.Swift.RCD.BLE.Model.Bluetooth.Mb03.Mb03.Protocol
+{
+    public static class Frames
+    {
+        /// <summary>
+        /// Fixed frames without payload, built once and shared. SiLabFrame caches its serialized
+        /// bytes, so every send reuses the same array.
+        /// </summary>
+        public static SiLabFrame BleScannerStart { get; } = new(CommandCode.BleScannerStart_0x30, [], WirelessProtocol.BLE);
+        public static SiLabFrame BleScannerStop { get; } = new(CommandCode.BleScannerStop_0x31, [], WirelessProtocol.BLE);
+
+        /// <summary>
+        /// API SDK.
+        /// Возвращает текущую версию сборки firmware.
+        /// </summary>
+        public static SiLabFrame VersionGet { get; } = new(CommandCode.VersionGet_0x03, [], WirelessProtocol.Api);
+        public static SiLabFrame Nop { get; } = new(CommandCode.Nop_0x02, [], WirelessProtocol.Api);
+    }
+}

@@ -1,0 +1,11 @@
+using Valnevia.Swift.RCD.BLE.Model.Bluetooth.Services;
+
+namespace Valnevia.Swift.RCD.BLE.Model.Bluetooth.Mb03.Mb03;
+
+/// <summary>
+/// Identity of a remote host: its address, address type and primary PHY
+/// </summary>
+public record struct RemoteHostIdentity(BleAddress Address, AddressType AddressType, PrimaryPhy Phy)
+{
+
+};

@@ -1,0 +1,15 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Valnevia.Swift.RCD.BLE.View;
+
+public partial class ParameterUInt32View : UserControl
+{
+    /// <summary>
+    /// Code-behind only loads the XAML markup through InitializeComponent.
+    /// </summary>
+    public ParameterUInt32View()
+    {
+        InitializeComponent();
+    }
+}

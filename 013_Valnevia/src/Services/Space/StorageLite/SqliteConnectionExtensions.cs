@@ -1,0 +1,14 @@
+namespace Valnevia.Services.Space.StorageLite
+{
+    using Microsoft.Data.Sqlite;
+
+    public static class SqliteConnectionExtensions
+    {
+        public static void Pragma(this SqliteConnection connection, string pragmaText)
+        {
+            using var tagsChangesCmd = (SqliteCommand)connection.CreateCommand();
+            tagsChangesCmd.CommandText = $"PRAGMA {pragmaText};";
+            tagsChangesCmd.ExecuteNonQuery();
+        }
+    }
+}

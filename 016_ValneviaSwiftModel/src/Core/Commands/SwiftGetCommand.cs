@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using VELRENIA.Model.DLMS;
+using Valnevia.Swift.Model.DLMS;
+using Grid;
+using Grid.Commands;
+using Valnevia.Swift.Model.Objects;
+
+namespace Valnevia.Swift.Model.Core.Commands
+{
+    /// <summary>
+    /// Reads the given parameters and stores the per-parameter results from the get reply.
+    /// </summary>
+    internal class SwiftGetCommand : SwiftGetSetCommandBase
+    {
+        public SwiftGetCommand(IAddressSpace space, ICommandManager manager, Device device, Action<ISwiftCommand> stateHandler, IEnumerable<ParameterAddress> parameters) : base(space, manager, device, stateHandler, VELRENIA.Model.DLMS.CommandSerializer.CommandType.Get)
+        {
+            if (parameters == null)
+            {
+                throw new ArgumentNullException("parameters");
+            }
+            FillCommandData(parameters);
+        }
+
+        protected override CommandResult? ProcessResultData(byte[] resultData, out string errorMsg)
+        {
+            errorMsg = string.Empty;
+            var results = CommandSerializer.ReadGet(resultData);
+            SetResults(results);
+            // Per-parameter failures are returned in Results and do not turn the command into an
+            // Error.
+            return null;
+        }
+
+        private void FillCommandData(IEnumerable<ParameterAddress> parameters)
+        {
+            var commandData = CommandSerializer.Write(Command.Id, Device, parameters, Type, null, null);
+            SetCommandData(commandData);
+        }
+    }
+}

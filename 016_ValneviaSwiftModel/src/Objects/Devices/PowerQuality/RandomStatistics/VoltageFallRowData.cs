@@ -1,0 +1,71 @@
+using System;
+
+namespace Valnevia.Swift.Model.Objects.Devices.PowerQuality.RandomStatistics
+{
+	public class VoltageFallRowData
+	{
+		public const int ColumnsCount = 6;
+		
+		public const int t_0_2_index = 0;
+		public const int t_0_5_index = 1;
+		public const int t_1_index = 2;
+		public const int t_5_index = 3;
+		public const int t_20_index = 4;
+		public const int t_60_index = 5;
+
+		private readonly int[] _data;
+
+		public VoltageFallRowData(int[] data)
+		{
+			if (data == null)
+			{
+				throw new ArgumentNullException("data");
+			}
+
+			if (data.Length != ColumnsCount)
+			{
+				throw new ArgumentOutOfRangeException("data");
+			}
+
+			_data = data;
+		}
+
+		public int t_0_2
+		{
+			get { return _data[t_0_2_index]; }
+		}
+
+		public int t_0_5
+		{
+			get { return _data[t_0_5_index]; }
+		}
+
+		public int t_1
+		{
+			get { return _data[t_1_index]; }
+		}
+
+		public int t_5
+		{
+			get { return _data[t_5_index]; }
+		}
+		
+		public int t_20
+		{
+			get { return _data[t_20_index]; }
+		}
+
+		public int t_60
+		{
+			get { return _data[t_60_index]; }
+		}
+
+		internal void Add(VoltageFallRowData right)
+		{
+			for (int i = 0; i < _data.Length; i++)
+			{
+				_data[i] += right._data[i];
+			}
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace Valnevia.Swift.Model.Objects.Devices.TM
+{
+    public class InputsTS
+    {
+        public InputsTS() { }
+    }
+}

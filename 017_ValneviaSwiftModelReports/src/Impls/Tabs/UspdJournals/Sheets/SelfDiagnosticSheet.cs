@@ -1,0 +1,14 @@
+using Valnevia.Swift.Model.Reports.Impls.Tabs.UspdJournals.Records;
+using Valnevia.Swift.Strings.Properties;
+using System.Collections.Generic;
+
+namespace Valnevia.Swift.Model.Reports.Impls.Tabs.UspdJournals.Sheets
+{
+    /// <summary>
+    /// Self-diagnostic journal, reusing the EventSheet headings.
+    /// </summary>
+    internal class SelfDiagnosticSheet(IReadOnlyList<EventReportRecord> records) : EventSheet(records)
+    {
+        public override string Name => Resources.JournalOfSelfDiagnositc;
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Valnevia.Swift.Wpf.View.Dialogs.Iec;
+
+public partial class CoefsEditorView : UserControl
+{
+    /// <summary>
+    /// Only loads the XAML.
+    /// </summary>
+    public CoefsEditorView()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace Valnevia.Swift.Wpf.View.Work.Configuration.Properties
+{
+    public partial class ChannelBleWinRTPropertiesView : UserControl
+    {
+        /// <summary>
+        /// Only loads the XAML; this channel's properties are bound in markup.
+        /// </summary>
+        public ChannelBleWinRTPropertiesView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Valnevia.Hawk.Connections.Modem.Models;
+
+/// <summary>
+/// Настройки для класса <see cref="ModemClient"/>
+/// </summary>
+public sealed record ModemSettings(string? InitString,
+                                   string? InitString2,
+                                   TimeSpan ConnectTimeout,
+                                   int ConnectTryCount = 2) {
+}

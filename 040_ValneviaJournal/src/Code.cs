@@ -1,0 +1,215 @@
+using System.Runtime.Serialization;
+
+namespace Valnevia.Journal {
+    /// <summary>
+    /// Members without an explicit value number from zero in declaration order (AddObject is 0,
+    /// DeleteObject is 1). Inserting, removing or reordering a member shifts the value of every
+    /// member after it, so anything holding these codes as integers would change meaning. Add new
+    /// codes after ReplaceDevice.
+    /// </summary>
+    [DataContract]
+    public enum Code {
+        /// <summary>
+        /// DataContractSerializer writes these members by name, so renaming one changes the
+        /// serialized form. Each new member needs [EnumMember] as well.
+        /// </summary>
+        [EnumMember]
+        AddObject,
+        [EnumMember]
+        DeleteObject,
+        [EnumMember]
+        AddProperty,
+        [EnumMember]
+        DeleteProperty,
+        [EnumMember]
+        ChangeObject,
+        [EnumMember]
+        ChangeProperty,
+        [EnumMember]
+        Hang,
+        [EnumMember]
+        UserRegistered,
+        [EnumMember]
+        UserUnregistered,
+        [EnumMember]
+        UnexpectedStop,
+        [EnumMember]
+        HardStop,
+        [EnumMember]
+        HardStart,
+        [EnumMember]
+        ImportFromXml,
+        [EnumMember]
+        UnhandledException,
+        [EnumMember]
+        ChangeParameter,
+        [EnumMember]
+        UserRegisterFail,
+        [EnumMember]
+        AddObjectFail,
+        [EnumMember]
+        AddPropertyFail,
+        [EnumMember]
+        ChangeObjectFail,
+        [EnumMember]
+        ChangePropertyFail,
+        [EnumMember]
+        ImportFromXmlFail,
+        [EnumMember]
+        ChangeParameterFail,
+        [EnumMember]
+        LoadSpaceFail,
+        [EnumMember]
+        StartValneviaDrvHostFail,
+        [EnumMember]
+        CopyObject,
+        [EnumMember]
+        CopyObjectFail,
+        [EnumMember]
+        CriticalCallbackQueueSize,
+        [EnumMember]
+        CallbackQueueSizeBackToNormal,
+        [EnumMember]
+        DBConnectFail,
+        [EnumMember]
+        CriticalWriteQueueSize,
+        [EnumMember]
+        WriteQueueSizeBackToNormal,
+        [EnumMember]
+        NotSupportedObjectType,
+        [EnumMember]
+        HardStopRequested,
+        [EnumMember]
+        HardStartRequested,
+        [EnumMember]
+        HardStopFailed,
+        [EnumMember]
+        HardStartFailed,
+        [EnumMember]
+        DifferentFingerprints,
+        [EnumMember]
+        OverLicenseLimits,
+        [EnumMember]
+        LicenseChanged,
+        [EnumMember]
+        Stopping,
+        [EnumMember]
+        Stopped,
+        [EnumMember]
+        Starting,
+        [EnumMember]
+        Started,
+        [EnumMember]
+        MemoryLeak,
+        [EnumMember]
+        SavePropertyValueToDbFail,
+        [EnumMember]
+        SaveMeteringToDbFail,
+        [EnumMember]
+        AgentWithoutDevice,
+        [EnumMember]
+        PropertySyncFail,
+        [EnumMember]
+        SourceItemNotFound,
+        [EnumMember]
+        OutputItemNotFound,
+        [EnumMember]
+        FormulaCompileError,
+        [EnumMember]
+        SourceItemNotAssign,
+        [EnumMember]
+        Reconnect,
+        [EnumMember]
+        AddressSpaceChanged,
+        [EnumMember]
+        ConnectionLost,
+        [EnumMember]
+        Telecontrol,
+        [EnumMember]
+        AddPoster,
+        [EnumMember]
+        RemovePoster,
+        [EnumMember]
+        ManualCollection,
+        [EnumMember]
+        AutomaticCollection,
+        [EnumMember]
+        ValueConversionFailed,
+        [EnumMember]
+        ImportFromXmlStart,
+        [EnumMember]
+        NotConfiguredChannel,
+        [EnumMember]
+        ChannelNotAvailable,
+        [EnumMember]
+        ChannelConfigDefault,
+        [EnumMember]
+        UserNotFound,
+        [EnumMember]
+        UserInfoForChannelNotFound,
+        [EnumMember]
+        UserInfoForChannelIncorrect,
+        [EnumMember]
+        ExceptionOnValidateUserInfoForChannel,
+        [EnumMember]
+        ExceptionOnValidateChannelConfig,
+        [EnumMember]
+        NotificationsSendedToUser,
+        [EnumMember]
+        NotificationsSendingToUserFail,
+        [EnumMember]
+        NotificationsSendingToUserStart,
+        [EnumMember]
+        DeleteLink,
+        [EnumMember]
+        DeactivateLink,
+        [EnumMember]
+        MigrationStarted,
+        [EnumMember]
+        MigrationCompleted,
+        [EnumMember]
+        Loaded,
+        [EnumMember]
+        NetAddressIntersection,
+        [EnumMember]
+        FailOnStart,
+        [EnumMember]
+        Export,
+        [EnumMember]
+        ObjectNotFound,
+        [EnumMember]
+        CircularReference,
+        [EnumMember]
+        ErrorInConfig,
+        /// <summary>
+        /// Connected and Disconnected have no [EnumMember], so they are not part of the data
+        /// contract. DataContractSerializer rejects them when serializing, although their numeric
+        /// values still take part in the ordering.
+        /// </summary>
+        Connected,
+        Disconnected,
+        [EnumMember]
+        MoveObject,
+        [EnumMember]
+        MoveObjectToRecycleBin,
+        [EnumMember]
+        RestoreObjectFromRecycleBin,
+        [EnumMember]
+        SetTime,
+        [EnumMember]
+        ReplaceObject,
+        [EnumMember]
+        SaveOscToDbFail,
+        [EnumMember]
+        SaveOscListToDbFail,
+        [EnumMember]
+        Import,
+        [EnumMember]
+        AddLink,
+        [EnumMember]
+        ChangeLink,
+        [EnumMember]
+        ReplaceDevice,
+
+    }
+}

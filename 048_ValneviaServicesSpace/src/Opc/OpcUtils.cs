@@ -1,0 +1,45 @@
+using System;
+
+namespace Valnevia.Services.Space.Opc
+{
+    public static class OpcUtils
+    {
+        /// <summary>
+        /// Renumbers a name ending in "_&lt;digits&gt;" while keeping its zero padding: "Lamp_007"
+        /// from 7 to 12 gives "Lamp_012".
+        /// </summary>
+        public static string GetNewObjectName(string oldName, int? oldNumber, int newNumber)
+        {
+            if (oldNumber != null && oldNumber.Value == newNumber)
+            {
+                return oldName;
+            }
+            // Names without an underscore, or whose suffix is not an Int16, come back unchanged.
+            int pos = oldName.LastIndexOf('_');
+            if (pos == -1)
+            {
+                return oldName;
+            }
+            string metval = oldName.Substring(pos + 1);
+            int number;
+            try
+            {
+                number = Convert.ToInt16(metval);
+            }
+            catch (Exception)
+            {
+                return oldName;
+            }
+            // When an old number is given, the suffix must equal it, otherwise the name is left
+            // alone.
+            if (oldNumber != null && number != oldNumber)
+            {
+                return oldName;
+            }
+            string format = $"D{metval.Length}";
+            // Replace hits every occurrence of "_<suffix>", not just the last one, so "A_01_01"
+            // changes in both places.
+            return oldName.Replace($"_{metval}", $"_{newNumber.ToString(format)}");
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Valnevia.Space;
+
+public interface ISpaceObjectCanMoveResult
+{
+    string Message { get; }
+    Guid WhatId { get; }
+    bool Result { get; }
+}

@@ -1,0 +1,27 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using Valnevia.Common.Abstractions.Space;
+using Valnevia.Space.Dictionary.Abstractions;
+
+namespace Valnevia.Data.Space;
+
+public interface IReadOnlyObject
+{
+    int Id { get; }
+    Guid GlobalId { get; }
+    string Name { get; }
+    IObjectDefinition? Definition { get; }
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    IReadOnlyList<IReadOnlyLink> AllLinks { get; }
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    IReadOnlyList<IReadOnlyLink> AllIncomingLinks { get; }
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    IReadOnlyList<IReadOnlyProperty> Properties { get; }
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    IReadOnlyProperty? this[PropertyType property] { get; }
+    /// <summary>
+    /// Raised per object; the space also raises its own batched events.
+    /// </summary>
+    event EventHandler<ObjectChangedEventArgs> Changed;
+}

@@ -1,0 +1,53 @@
+namespace Valnevia.Swift.HopeToDevice
+{
+    /// <summary>
+    /// Values are the raw DeviceType codes stored in the device file. Existing values must not be
+    /// renumbered.
+    /// </summary>
+    public enum DeviceType
+    {
+        /// <summary>
+        /// Тип устройства неизвестен.
+        /// </summary>
+        None = 0,
+
+        /// <summary>
+        /// С-03Б
+        /// </summary>
+        C03B = 1040028,
+
+        /// <summary>
+        /// С-04
+        /// </summary>
+        C04 = 1040004,
+
+        /// <summary>
+        /// С-05
+        /// </summary>
+        C05 = 1040005,
+
+        /// <summary>
+        /// С-07
+        /// </summary>
+        C07 = 1040007,
+
+        /// <summary>
+        /// МК-01А.
+        /// </summary>
+        MK01A = 1040001,
+
+        /// <summary>
+        /// МК-01
+        /// </summary>
+        MK01WithoutA = 1040055,
+
+        /// <summary>
+        /// Неизвестное устройство.
+        /// </summary>
+        Unknown = 1040065,
+        /// <summary>
+        /// KPR is not handled by GetShortName or by the name lookups.
+        /// </summary>
+        KPR = 200144
+    }
+}
