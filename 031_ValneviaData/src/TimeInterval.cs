@@ -13,7 +13,7 @@ public readonly struct TimeInterval
         if (from > to)
         {
             throw new ArgumentException(
-                string.Format(Space.Resources.FromTimeGreaterThenTo, from, to),
+                string.Format(Properties.Resources.FromTimeGreaterThenTo, from, to),
                 nameof(from)
             );
         }

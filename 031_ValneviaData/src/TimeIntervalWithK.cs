@@ -20,7 +20,7 @@ public readonly struct TimeIntervalWithK
         if (from > to)
         {
             throw new ArgumentException(
-                string.Format(Space.Resources.FromTimeGreaterThenTo, from, to),
+                string.Format(Properties.Resources.FromTimeGreaterThenTo, from, to),
                 nameof(from)
             );
         }

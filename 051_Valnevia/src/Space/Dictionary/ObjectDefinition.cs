@@ -4,6 +4,7 @@ using System.Linq;
 using Valnevia.Data;
 using Valnevia.Data.Space;
 using Valnevia.Data.Space.Opc;
+using ObjectType = Valnevia.Data.Space.ObjectType;
 using Valnevia.Services.Space;
 
 namespace Valnevia.Space.Dictionary
