@@ -193,9 +193,9 @@ namespace Valnevia.Swift.LogViewer
 
         private void GoToEnd()
         {
-            // Starts at the last byte so reading backward takes the final lines; on an empty file
-            // this passes -1, which SetPosition rejects.
-            _lineReader.SetPosition(_lineReader.GetFileSize() - 1);
+            // Starts at the last byte so reading backward takes the final lines; an empty file
+            // starts at 0.
+            _lineReader.SetPosition(Math.Max(_lineReader.GetFileSize() - 1, 0));
             Lines.Clear();
             var lineCount = _lineReader.FrameHeigth;
             ScrollUpward(lineCount);

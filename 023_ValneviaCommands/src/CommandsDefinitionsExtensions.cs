@@ -26,18 +26,18 @@ namespace Valnevia.Commands
         }
 
         /// <summary>
-        /// Yields commands nested under StandardCommands groups first, then commands linked
+        /// Yields commands nested under command groups (MoreCommands) first, then commands linked
         /// directly; a command reachable both ways is yielded twice.
         /// </summary>
         public static IEnumerable<IObjectDefinition> SupportedCommands(this IObjectDefinition objectDefinition)
         {
             foreach (var commandsDefinition in objectDefinition.Relations
                 .Select(r => r.Object)
-                .Where(o => o.Type == ObjectType.StandardCommands))
+                .Where(o => o.Type == ObjectType.MoreCommands))
             {
                 foreach (var @object in commandsDefinition.Relations
                     .Select(r => r.Object)
-                    .Where(o => o.Type == ObjectType.StandardCommand))
+                    .Where(o => o.Type == ObjectType.Command))
                 {
                     yield return @object;
                 }
@@ -45,7 +45,7 @@ namespace Valnevia.Commands
 
             foreach (var @object in objectDefinition.Relations
                 .Select(r => r.Object)
-                .Where(o => o.Type == ObjectType.StandardCommand))
+                .Where(o => o.Type == ObjectType.Command))
             {
                 yield return @object;
             }

@@ -64,4 +64,17 @@ public enum ActionResultCode : short
     /// Операция была отменена КП
     /// </summary>
     CanceledByDevice = (short)CommonResultCode.CanceledByDevice,
+    Ok = Success,
+    IndicatorNetworkConnectionNotActivated = 20,
+    InternalDeviceError = DeviceFailure,
+    ProtocolObjectNotFoundOnDevice = UnknownByDevice,
+    AccessViolated = AccessDenied,
+    DataExchangeError = 21,
+    ErrorConfidentialDataExchange = 22,
+    UndefinedError = UnknownError,
+    Timeout = 25,
+    Failed = 26,
+    NotExecuted = 27,
+    NotSetBecauseWeekendOrHoliday = 23,
+    NotSetMeterTimeNotCorrectionTime = 24,
 }

@@ -51,4 +51,10 @@ public enum CommunicationResult : byte
     /// Команда не поддерживается
     /// </summary>
     UnsupportedCommand,
+    SessionRequired = 20,
+    Error,
+    Failed,
+    Timeout,
+    Busy,
+    AccessAuthorization,
 }

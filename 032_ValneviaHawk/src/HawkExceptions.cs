@@ -7,7 +7,7 @@ namespace Valnevia.Hawk
     /// </summary>
     public class HawkUnknownParamIdException : HawkException
     {
-        public HawkUnknownParamIdException(ulong paramId) : base(String.Format(Properties.Resources.UnsupportedDeviceType, paramId))
+        public HawkUnknownParamIdException(ulong paramId) : base(String.Format(Properties.Resources.HawkUnknownParamId, paramId))
         {
             ParamId = paramId;
         }

@@ -57,4 +57,8 @@ public enum ImageTransferResultCode : short
     /// В канале порядок ответов нарушен, невозможно сопоставить ответ с командой
     /// </summary>
     AnswerOrderFailed = (short)CommonResultCode.AnswerOrderFailed,
+    Accepted = Success,
+    Timeout = 25,
+    Failed = 26,
+    NotExecuted = 27,
 }

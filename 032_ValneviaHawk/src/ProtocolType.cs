@@ -23,4 +23,5 @@ public enum ProtocolType
     IEC_1107 = 0x4,
 
     IEC_101 = 0x5,
+    Server = 0x6,
 }

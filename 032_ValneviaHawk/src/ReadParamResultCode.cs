@@ -86,4 +86,22 @@ public enum ReadParamResultCode : short
     /// Возвращается драйверами в случае, когда результат запроса не может быть масштабирован из-за неизвестного множителя драйверу.
     /// </summary>
     ScalerNotReaded = HawkConsts.CustomCommandErrorCode,
+    Ok = Success,
+    IndicatorNetworkConnectionNotActivated = 20,
+    InternalDeviceError = DeviceFailure,
+    ProtocolObjectNotFoundOnDevice = UnknownByDevice,
+    AccessViolated = AccessDenied,
+    DataExchangeError = 21,
+    ErrorConfidentialDataExchange = 22,
+    UndefinedError = UnknownError,
+    Timeout = 25,
+    Failed = 26,
+    NotExecuted = 27,
+    IncorrectCid = UnknownByDriver,
+    ScalerUnitIsNotReceived = ScalerNotReaded,
+    IncorrectType = WrongValue,
+    IncompleteAnswer = 28,
+    NotSupported = 29,
+    TemporarilyUnavailable = NoData,
+    DeviceReportingError = CanceledByDevice,
 }

@@ -25,4 +25,16 @@ public enum SetTimeResultCode : short
     AccessDenied = (short)CommonResultCode.AccessDenied,
 
     AnswerOrderFailed = (short)CommonResultCode.AnswerOrderFailed,
+    Ok = Success,
+    IndicatorNetworkConnectionNotActivated = 20,
+    InternalDeviceError = DeviceFailure,
+    ProtocolObjectNotFoundOnDevice = UnknownByDevice,
+    AccessViolated = AccessDenied,
+    DataExchangeError = 21,
+    ErrorConfidentialDataExchange = 22,
+    UndefinedError = UnknownError,
+    Timeout = 25,
+    Failed = 26,
+    NotExecuted = 27,
+    NotSetBecauseWeekendOrHoliday = 23,
 }

@@ -38,4 +38,19 @@ public enum TimeSyncResultCode : short
     /// Слишком маленькое расхождение времени с контроллером
     /// </summary>
     ShiftToSmall = HawkConsts.CustomCommandErrorCode + 1,
+    Ok = Success,
+    IndicatorNetworkConnectionNotActivated = 20,
+    InternalDeviceError = DeviceFailure,
+    ProtocolObjectNotFoundOnDevice = UnknownByDevice,
+    AccessViolated = AccessDenied,
+    DataExchangeError = 21,
+    ErrorConfidentialDataExchange = 22,
+    UndefinedError = UnknownError,
+    Timeout = 25,
+    Failed = 26,
+    NotExecuted = 27,
+    NotSetBecauseWeekendOrHoliday = 23,
+    NotSetMeterTimeNotCorrectionTime = 24,
+    ShiftLimitExceeded = ShiftToBig,
+    ShiftLowLimitExceeded = ShiftToSmall,
 }

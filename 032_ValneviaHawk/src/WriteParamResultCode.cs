@@ -26,5 +26,19 @@ public enum WriteParamResultCode : short
     /// <summary>
     /// Implicitly 101, following ScalerNotReaded.
     /// </summary>
-    UnmatchedType
+    UnmatchedType,
+    Ok = Success,
+    IndicatorNetworkConnectionNotActivated = 20,
+    InternalDeviceError = DeviceFailure,
+    ProtocolObjectNotFoundOnDevice = UnknownByDevice,
+    AccessViolated = AccessDenied,
+    DataExchangeError = 21,
+    ErrorConfidentialDataExchange = 22,
+    UndefinedError = UnknownError,
+    Timeout = 25,
+    Failed = 26,
+    NotExecuted = 27,
+    NotSetBecauseWeekendOrHoliday = 23,
+    CodeByAttribute = 30,
+    InvalidRequest = WrongValue,
 }

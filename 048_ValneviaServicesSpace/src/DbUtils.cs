@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Valnevia.Data.Shared;
 using Valnevia.Space3.Abstractions;
 using Valnevia.Space.Extensions.Shared;
 using Valnevia.Services.Space.Connections;

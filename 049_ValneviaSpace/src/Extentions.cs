@@ -13,9 +13,9 @@ namespace Valnevia.Space
         public static bool Check(this LinksFilter linksFilter, Relation relation,
             DateTimeOffset linkActivationTime, DateTimeOffset linkDeactivationTime)
         {
-            // The relation test runs first. A null or empty Relations array, or Relation.All in
+            // The relation test runs first. A null or empty Relations array, or Relation.Any in
             // the list, lets every relation through to the time test.
-            if (!IsAnyLinkType(linksFilter) && !linksFilter.Relations.Contains(relation) && !linksFilter.Relations.Contains(Relation.All))
+            if (!IsAnyLinkType(linksFilter) && !linksFilter.Relations.Contains(relation) && !linksFilter.Relations.Contains(Relation.Any))
                 return false;
 
             // The link passes if either endpoint of its lifetime falls inside the filter interval,
@@ -94,8 +94,8 @@ namespace Valnevia.Space
             if (link is null)
                 throw new ArgumentNullException(nameof(link));
 
-            // Relation.All given as the argument matches any link relation.
-            return type == Relation.All || link.Relation == type;
+            // Relation.Any given as the argument matches any link relation.
+            return type == Relation.Any || link.Relation == type;
         }
 
         public static IEnumerable<ISpaceObject> Children(this ISpaceObject @object,

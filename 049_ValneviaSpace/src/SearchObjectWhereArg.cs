@@ -6,9 +6,9 @@ namespace Valnevia.Space
     {
         /// <summary>
         /// PropertyType is only meaningful for PropertyValue searches; name searches keep
-        /// PropertyType.Unknown.
+        /// PropertyType.NoProperty.
         /// </summary>
-        public SearchObjectWhereArg(SearchObjectWhereEnum type, PropertyType propertyType = PropertyType.Unknown)
+        public SearchObjectWhereArg(SearchObjectWhereEnum type, PropertyType propertyType = PropertyType.NoProperty)
         {
             Type = type;
             PropertyType = propertyType;

@@ -8,6 +8,7 @@ using System.Text.RegularExpressions;
 using Valnevia.Data;
 using Valnevia.Data.Space;
 using Valnevia.Data.Space.Opc;
+using ObjectType = Valnevia.Data.Space.ObjectType;
 using Valnevia.Services.Space;
 using Valnevia.Space.Dictionary.Opc;
 
@@ -160,7 +161,7 @@ public class SpaceDictionary : ISpaceDictionary
         {
             if (objDef.Type == type)
             {
-                if (subType == ObjectSubtype.Any)
+                if (subType == ObjectSubtype.AnySubtype)
                 {
                     yield return objDef;
                 }
@@ -178,7 +179,7 @@ public class SpaceDictionary : ISpaceDictionary
     public IEnumerable<IObjectDefinition> SupportedSubObjects(IObjectDefinition obj)
     {
         return from r in obj.Relations
-               where r.Type == Relation.Own
+               where r.Type == Relation.Contains
                select r.Object;
     }
 
@@ -197,7 +198,7 @@ public class SpaceDictionary : ISpaceDictionary
     /// Recursion has no visited set, so a cycle of sub-object relations of the chosen type does not
     /// terminate. Duplicate paths add their properties more than once.
     /// </summary>
-    public IEnumerable<IPropertyDefinition> FlatPropertyList(IObjectDefinition obj, ObjectType childrenType = ObjectType.VALNEVIA)
+    public IEnumerable<IPropertyDefinition> FlatPropertyList(IObjectDefinition obj, ObjectType childrenType = ObjectType.Configuration)
     {
         var list = new List<IPropertyDefinition>(obj.Properties);
         var objects = SupportedSubObjects(obj, childrenType);
@@ -541,20 +542,20 @@ public class SpaceDictionary : ISpaceDictionary
     private IEnumerable<IObjectDefinition> SubstitutedObjects(IObjectDefinition substitutionRule)
     {
         //template rule checking
-        if (substitutionRule.CheckTag(TagID.TemplateRule))
+        if (substitutionRule.CheckTag(TagID.SubstitutionRule))
         {
             // The rule's remaining tags define its set. An object qualifies only if it carries all
             // of them, has the same type and a compatible subtype, and is not itself a rule. If
             // the rule has no other tag, ObjectsWithTags throws on First().
-            var templateTags = substitutionRule.Tags.Where(t => t.ID != TagID.TemplateRule).Select(tag => tag.ID).ToList();
+            var templateTags = substitutionRule.Tags.Where(t => t.ID != TagID.SubstitutionRule).Select(tag => tag.ID).ToList();
             var templObjects = this.ObjectsWithTags(templateTags);
             return templObjects.Where(o =>
             {
                 if (substitutionRule.Type == o.Type)
                 {
-                    if (substitutionRule.SubType.ID == ObjectSubtype.Any || substitutionRule.SubType.ID == o.SubType.ID)
+                    if (substitutionRule.SubType.ID == ObjectSubtype.AnySubtype || substitutionRule.SubType.ID == o.SubType.ID)
                     {
-                        return !o.CheckTag(TagID.TemplateRule);
+                        return !o.CheckTag(TagID.SubstitutionRule);
                     }
                 }
                 return false;
@@ -598,7 +599,7 @@ public class SpaceDictionary : ISpaceDictionary
     /// </summary>
     private static void UnfoldObjectRelations(ObjectDefinition o)
     {
-        var extensions = o.OriginalRelations.Where(r => r.Type == Relation.Extension).ToArray();
+        var extensions = o.OriginalRelations.Where(r => r.Type == Relation.Inherite).ToArray();
         if (extensions.Length == 0) return;
 
         // Seeded from OriginalRelations, not Relations. As a result, relations that template
@@ -610,7 +611,7 @@ public class SpaceDictionary : ISpaceDictionary
             var relation = e;
             while (relation != null)
             {
-                foreach (var r in relation.Object.Relations.Where(r => r.Type != Relation.Extension))
+                foreach (var r in relation.Object.Relations.Where(r => r.Type != Relation.Inherite))
                 {
                     if (!extObjId.Contains(r.Object.ID))
                     {
@@ -625,7 +626,7 @@ public class SpaceDictionary : ISpaceDictionary
                 }
                 // Only the first Extension relation of each link is followed further. A cycle of
                 // Extension relations would make this loop endless.
-                relation = relation.Object.Relations.FirstOrDefault(r => r.Type == Relation.Extension);
+                relation = relation.Object.Relations.FirstOrDefault(r => r.Type == Relation.Inherite);
             }
         }
     }
@@ -653,7 +654,7 @@ public class SpaceDictionary : ISpaceDictionary
         // If either end is a template rule, the relation is copied onto every pair of concrete
         // objects the rules stand for. Example: a rule standing for 3 objects paired with a plain
         // object gives 3 relations, each with the same ID.
-        if (firstObj.CheckTag(TagID.TemplateRule) || secondObj.CheckTag(TagID.TemplateRule))
+        if (firstObj.CheckTag(TagID.SubstitutionRule) || secondObj.CheckTag(TagID.SubstitutionRule))
         {
             //Автоподстановка типов объектов
             var autosubstObjFirst = SubstitutedObjects(firstObj);
@@ -697,7 +698,7 @@ public class SpaceDictionary : ISpaceDictionary
         if (objDef.PropertiesLoaded) return;
         // Relations must already be loaded and unfolded. This is why LoadObjectsRelations runs
         // before LoadObjectsProperties.
-        foreach (var rel in objDef.Relations.Where(o => o.Type == Relation.Include || o.Type == Relation.Extension))
+        foreach (var rel in objDef.Relations.Where(o => o.Type == Relation.InheriteProperties || o.Type == Relation.Inherite))
         {
             var relObj = rel.Object as ObjectDefinition;
             LoadObjectProperties(relObj);
@@ -817,7 +818,7 @@ public class SpaceDictionary : ISpaceDictionary
             if (!record.IsDBNull(3))
             {
                 var s = record.SafeGetString(3).Trim();
-                if (baseProperty.ValueType == PropertyValueType.Band)
+                if (baseProperty.ValueType == PropertyValueType.Array)
                 {
                     value = s.DecodeValue(baseProperty.ValueType);
                 }
@@ -830,10 +831,10 @@ public class SpaceDictionary : ISpaceDictionary
             {
                 switch (baseProperty.ValueType)
                 {
-                    case PropertyValueType.Char:
+                    case PropertyValueType.String:
                         value = string.Empty;
                         break;
-                    case PropertyValueType.Band:
+                    case PropertyValueType.Array:
                         value = emptyByteArray;
                         break;
                     default:
@@ -1003,7 +1004,7 @@ public class SpaceDictionary : ISpaceDictionary
     public IEnumerable<IObjectDefinition> Parents(IObjectDefinition Object)
     {
         var incomingRelations = from r in Object.IncomingRelations
-                                where r.Type == Relation.Own || r.Type == Relation.Contain
+                                where r.Type == Relation.Contains
                                 select r;
         foreach (var r in incomingRelations)
         {

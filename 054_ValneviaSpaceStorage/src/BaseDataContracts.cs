@@ -4,8 +4,7 @@ using System.Linq;
 using System.Runtime.Serialization;
 using Valnevia.Data;
 using Valnevia.Data.Space;
-using Valnevia.Data.Shared;
-using Valnevia.Space.Storage.DAL.DbObjects;
+using static Valnevia.Space.Storage.DAL.DbObjects;
 
 namespace Valnevia.Space.Storage
 {

@@ -155,10 +155,10 @@ namespace Valnevia.Swift.LogViewer.LineReader
                 if (_isDisposed)
                     return new LineItem[0];
                 var fileSize = _stream.Length;
-                // The byte just before the first shown line's start; below zero there is nothing
-                // above.
+                // The byte just before the first shown line's start; below zero (or past the end
+                // of an empty file) there is nothing above.
                 var startCoordinate = _frame.GetHeadOfFirstLine() - 1;
-                if (startCoordinate < 0)
+                if (startCoordinate < 0 || startCoordinate >= fileSize)
                 {
                     return new LineItem[0];
                 }

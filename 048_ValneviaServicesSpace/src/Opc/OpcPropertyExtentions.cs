@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using Valnevia.Data.Shared;
 using Valnevia.Data.Space;
 using Valnevia.Data.Space.Opc;
 using Valnevia.Space.Dictionary.Opc;

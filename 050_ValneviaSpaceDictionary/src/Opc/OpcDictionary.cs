@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using Valnevia.Data.Space;
 using Valnevia.Data.Space.Opc;
+using ObjectType = Valnevia.Data.Space.Opc.ObjectType;
 
 namespace Valnevia.Space.Dictionary.Opc
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Valnevia.Data.Space;
 using Valnevia.Data.Space.Opc;
+using ObjectType = Valnevia.Data.Space.Opc.ObjectType;
 
 namespace Valnevia.Space.Dictionary.Opc
 {

@@ -225,4 +225,8 @@ public enum TagID
     ,ExcludeFromAutoAddDevices = 32004 // Не добавлять автоматически, при создании комплектации по шаблону
 	, IgnoreObjectName = 32005//объект не отображается в имени КО в случае пмщиения в группу
 	, HideInCommunicationTree = 1043//отображение объекта в дереве
+    ,OperativeInputDiscretePoint = 1120
+    ,OperativeInputAnalogPoint = 1121
+    ,OperativeOutputDiscretePoint = 1122
+    ,OperativeOutputAnalogPoint = 1123
 }

@@ -1,5 +1,5 @@
 using Dapper;
-using DbObjects;
+using static Valnevia.Space.Storage.DAL.DbObjects;
 using Microsoft.Data.SqlClient;
 using Microsoft.Data.SqlClient.Server;
 using Microsoft.Extensions.Logging;

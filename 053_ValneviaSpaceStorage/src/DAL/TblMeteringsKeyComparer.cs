@@ -1,4 +1,4 @@
-using DbObjects;
+using static Valnevia.Space.Storage.DAL.DbObjects;
 using System.Collections.Generic;
 
 namespace Valnevia.Space.Storage.DAL

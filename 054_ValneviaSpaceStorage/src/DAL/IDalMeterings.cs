@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using DbObjects;
+using static Valnevia.Space.Storage.DAL.DbObjects;
 
 namespace Valnevia.Space.Storage.DAL;
 

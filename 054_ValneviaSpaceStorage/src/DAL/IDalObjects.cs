@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using DbObjects;
+using static Valnevia.Space.Storage.DAL.DbObjects;
 
 namespace Valnevia.Space.Storage.DAL;
 

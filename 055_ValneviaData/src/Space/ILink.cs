@@ -1,4 +1,3 @@
-using Valnevia.Common.Abstractions.Space;
 
 namespace Valnevia.Data.Space;
 

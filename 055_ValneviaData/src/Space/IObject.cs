@@ -1,4 +1,3 @@
-using Valnevia.Common.Abstractions.Space;
 using System.Collections.Generic;
 using System.Diagnostics;
 

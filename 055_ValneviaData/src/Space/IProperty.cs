@@ -1,5 +1,4 @@
 using System;
-using Valnevia.Space.Dictionary.Abstractions;
 
 namespace Valnevia.Data.Space;
 

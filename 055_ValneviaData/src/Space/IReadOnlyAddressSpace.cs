@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Valnevia.Space.Dictionary.Abstractions;
 
 namespace Valnevia.Data.Space
 {

@@ -1,4 +1,3 @@
-using Valnevia.Common.Abstractions.ObjectModel;
 
 namespace Valnevia.Data.Space;
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using Valnevia.Common.Abstractions.Space;
-using Valnevia.Space.Dictionary.Abstractions;
 
 namespace Valnevia.Data.Space;
 

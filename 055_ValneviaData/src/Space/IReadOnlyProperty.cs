@@ -1,6 +1,4 @@
-using Valnevia.Common.Abstractions.Space;
 using System;
-using Valnevia.Space.Dictionary.Abstractions;
 
 namespace Valnevia.Data.Space;
 

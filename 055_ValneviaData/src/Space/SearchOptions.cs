@@ -108,9 +108,9 @@ namespace Valnevia.Data.Space
             // meters only.
             List<SearchByStringParams> paramsList = new List<SearchByStringParams>();
             if(byAbonentFIO)
-                paramsList.Add(new SearchByObjectTypeNameParam { Pattern = pattern, IsContains = true, IsCaseSensitive = false, ObjectType = ObjectConsts.IndPerson });
+                paramsList.Add(new SearchByObjectTypeNameParam { Pattern = pattern, IsContains = true, IsCaseSensitive = false, ObjectType = ObjectConsts.Subscriber });
             if (byStreet)
-                paramsList.Add(new SearchByObjectTypeNameParam { Pattern = pattern, IsContains = true, IsCaseSensitive = false, ObjectType = ObjectConsts.Street });
+                paramsList.Add(new SearchByObjectTypeNameParam { Pattern = pattern, IsContains = true, IsCaseSensitive = false, ObjectType = ObjectConsts.ASStreet });
             if(bySN)
                 paramsList.Add(new SearchBySerialNumber { Pattern = pattern, IsContains = true, IsCaseSensitive = false, Categories = ObjectCategory.MetersElectric });
 

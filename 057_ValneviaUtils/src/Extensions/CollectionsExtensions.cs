@@ -246,7 +246,7 @@ public static class CollectionsExtensions
 	/// The first of several equal maxima wins; an empty list gives default. The sequence is
 	/// enumerated twice.
 	/// </summary>
-	public static T ElementOfMax<T, K>(IEnumerable<T> list, Func<T, K> keySelector)
+	public static T ElementOfMax<T, K>(this IEnumerable<T> list, Func<T, K> keySelector)
 	{
 		var result = list.FirstOrDefault();
 		foreach (var member in list)
@@ -257,7 +257,7 @@ public static class CollectionsExtensions
 		return result;
 	}
 
-	public static T ElementOfMin<T, K>(IEnumerable<T> list, Func<T, K> keySelector)
+	public static T ElementOfMin<T, K>(this IEnumerable<T> list, Func<T, K> keySelector)
 	{
 		var result = list.FirstOrDefault();
 		foreach (var member in list)

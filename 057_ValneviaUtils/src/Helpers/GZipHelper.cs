@@ -29,7 +29,7 @@ public static class GZipHelper
 
 	private const int HeaderLength = 4;
 
-	public static byte[] Unpack(byte[] packed)
+	public static byte[] Unpack(this byte[] packed)
 	{
 		using (MemoryStream mso = new MemoryStream())
 		{
@@ -39,7 +39,7 @@ public static class GZipHelper
 		}
 	}
 
-	public static bool IsGZip(byte[] bytes)
+	public static bool IsGZip(this byte[] bytes)
 	{
 		if (bytes == null) return false;
 		if (bytes.Length < HeaderLength) return false;

@@ -73,7 +73,7 @@ namespace Diagrams.Svg.VectorDiagram
 			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 
 			// svg style
-			const string fact = "* { fill:none; stroke:#ccc; stroke-width:1; }\r\ntext, tspan { stroke:none; }\r\ntspan { baseline-shift sub; fill:inherit; }";
+			const string fact = "* { fill:none; stroke:#ccc; stroke-width:1; }\r\ntext, tspan { stroke:none; }\r\ntspan { baseline-shift:sub; fill:inherit; }";
 			// Integer division: a size of 240 gives a viewBox from -120 to 120 centered on the
 			// origin, and an odd size drops the half pixel.
 			var valuebox  = new Vector4(-size / 2, -size / 2, size, size);

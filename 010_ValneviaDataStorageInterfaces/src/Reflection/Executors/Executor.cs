@@ -91,7 +91,7 @@ namespace Valnevia.Data.Storage.Interfaces.Reflection.Executors
         {
             return classType
                 .GetMethods()
-                .Where(m => m.GetCustomAttributes(typeof(ContractMethodAttribute), false)
+                .Where(m => m.GetCustomAttributes(typeof(ContractMethodAttribute), true)
                              .Any(cma => ((ContractMethodAttribute)cma).ContractMethodName == contractMethodName))
                 .FirstOrDefault();
         }

@@ -11,9 +11,9 @@ namespace Valnevia.Swift.Utils.Helpers
             // Исключения согласно правилам русского языка
             if (count < 21)
             {
-                // 0 returns the singular form here. Count 5 falls through and reaches
-                // genitivePlural through the last-digit rules below.
-                if (count == 0 || count == 1)
+                // Counts 0 and 5 fall through and reach genitivePlural through the last-digit
+                // rules below.
+                if (count == 1)
                     return nominativeSingular;
                 if (count >= 2 && count <= 4)
                     return genitiveSingular;

@@ -51,6 +51,18 @@ namespace Valnevia.Data.Measures
         /// Appended last so that earlier numeric values stay unchanged.
         /// </summary>
         [Description("Годовой архив")]
-        Year
+        Year,
+
+        /// <summary>Секундный архив</summary>
+        [Description("Секундный архив")]
+        Second,
+
+        /// <summary>Минутный архив</summary>
+        [Description("Минутный архив")]
+        Minute,
+
+        /// <summary>Квартальный архив</summary>
+        [Description("Квартальный архив")]
+        Quarter
     }
 }

@@ -1,5 +1,4 @@
 using Valnevia.Data.Strings;
-using Valnevia.System;
 using System;
 
 namespace Valnevia.Data.Measures;

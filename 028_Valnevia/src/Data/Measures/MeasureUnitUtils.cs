@@ -1,4 +1,3 @@
-using Valnevia.Data.Shared;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

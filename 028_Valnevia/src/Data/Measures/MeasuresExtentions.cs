@@ -1,6 +1,7 @@
 using System;
 using Valnevia.Data.Measures.CIM;
 using Valnevia.Data.Space;
+using Quality = Valnevia.Data.Measures.CIM.Quality;
 using Valnevia.Measures.Limits;
 using Valnevia.Utils.Extensions;
 
@@ -1535,11 +1536,11 @@ namespace Valnevia.Data.Measures
 			switch (limitsSetType)
 			{
 				case LimitsSetType.Analog:
-					return ObjectConsts.pr_lmt_mea;
+					return ObjectConsts.AnalLimitsSet;
 				case LimitsSetType.Cumulative:
-					return ObjectConsts.pr_lmt_int;
+					return ObjectConsts.CumulativeLimitsSet;
 				case LimitsSetType.Alternative:
-					return ObjectConsts.pr_lmt_disc;
+					return ObjectConsts.AlternativeValuesSet;
 				default:
 					// The set type is added to the message, so the log shows which unsupported
 					// value was passed.

@@ -1,5 +1,4 @@
 using Valnevia.Data.Strings;
-using Valnevia.System;
 using System;
 using System.ComponentModel;
 using System.Runtime.Serialization;

@@ -31,5 +31,11 @@ public enum ValueInterpretation : byte
     /// Остаток (с учетом коэф.)
     /// </summary>
     [Description("Остаток (с учетом коэф.)")] 
-    RemainderWithK = 3
+    RemainderWithK = 3,
+
+    /// <summary>
+    /// Действующее (мгновенное) значение
+    /// </summary>
+    [Description("Действующее значение")]
+    RMS = 4
 }

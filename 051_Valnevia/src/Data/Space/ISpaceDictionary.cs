@@ -24,7 +24,7 @@ public interface ISpaceDictionary {
     /// Both arguments accept wildcards: ObjectType.AnyERType (-2) and ObjectSubtype.AnySubtype
     /// (-1).
     /// </summary>
-    IEnumerable<IObjectDefinition> SupportedObjects(ObjectType type, ObjectSubtype subType);
+    IEnumerable<IObjectDefinition> SupportedObjects(ObjectType type, ObjectSubtype subType = ObjectSubtype.AnySubtype);
     IEnumerable<IObjectDefinition> SupportedSubObjects(IObjectDefinition obj);
     IEnumerable<IObjectDefinition> SupportedSubObjects(IObjectDefinition obj, ObjectType subObjectType);
     IObjectRelation RelationBetweenObjects(int firstObjectID, int secondObjectID);

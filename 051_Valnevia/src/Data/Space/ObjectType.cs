@@ -118,5 +118,7 @@ public enum ObjectType {
     /// Lies outside every Begin/End range above.
     /// </summary>
     [Description("Активная прямая")]
-    PEEnergy = 1200001
+    PEEnergy = 1200001,
+    Undefined = -3,
+    GenericCommunicationNode = 24
 }

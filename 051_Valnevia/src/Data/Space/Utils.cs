@@ -102,7 +102,7 @@ namespace Valnevia.Data.Space
         /// Throws on null or unparsable input. Blank input gives the type's zero; integer types
         /// parse using the current culture.
         /// </summary>
-        public static object GetTypedValue(string value, PropertyValueType type)
+        public static object GetTypedValue(this string value, PropertyValueType type)
         {
             value = value.Trim();
             switch (type)
@@ -311,7 +311,7 @@ namespace Valnevia.Data.Space
         /// CLR type matching each PropertyValueType, in line with what GetTypedValue returns.
         /// Unknown values throw NotSupportedException.
         /// </summary>
-        public static Type GetValueType(PropertyValueType propertyValueType)
+        public static Type GetValueType(this PropertyValueType propertyValueType)
         {
             switch (propertyValueType)
             {

@@ -1,5 +1,5 @@
 using Dapper;
-using DbObjects;
+using static Valnevia.Space.Storage.DAL.DbObjects;
 using Microsoft.Extensions.Logging;
 using Valnevia.Data.DateTimes;
 using Valnevia.Data.Space;

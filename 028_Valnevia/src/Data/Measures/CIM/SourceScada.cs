@@ -29,5 +29,11 @@ public enum SourceScada
     /// IEC61850 - SubstitutedValue
     /// IEC61970 - MeasurementValueSource="substituted value"
     [Description("Замещение")]
-    Substituted
+    Substituted,
+
+    /// <summary>
+    /// Рассчитано по аналоговым измерениям.
+    /// </summary>
+    [Description("Рассчитано")]
+    CalculatedWithAnalog
 }

@@ -1,0 +1,19 @@
+// Example: one short subcommand per library area, each calling the product's real classes.
+// Usage: dotnet run --project example -- <subcommand> [args]
+namespace Example;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        var name = args.Length > 0 ? args[0] : "";
+        var rest = args.Skip(1).ToArray();
+        switch (name)
+        {
+            case "hope": return HopeCommand.Run(rest);
+            default:
+                Console.Error.WriteLine("subcommands: (none yet)");
+                return 1;
+        }
+    }
+}
