@@ -63,7 +63,7 @@ public partial class App
         WorkMode workMode;
         // Only factory mode asks for a mode. Any selection other than Manual becomes automatic
         // mode.
-        if (HopeSql.HopeMode.IsFactoryMode == false)
+        if (Model.HopeSql.HopeMode.IsFactoryMode == false)
             workMode = WorkMode.ManualMode;
         else
         {

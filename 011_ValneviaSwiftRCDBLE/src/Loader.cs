@@ -45,7 +45,7 @@ public static class Loader
                 // pathToDbliteFile.
                 var registerListCore = new RegisterListCore(new LiteDbStorage(pathToDbliteFile), bleEnumerator, dpConfigurer, sqlStoreProcedureExecutor);
                 // The factory flag is passed from HopeSql rather than as a constant.
-                return MainWindowViewModel.CreateFactoryOptimized(HopeSql.HopeMode.IsFactoryMode, sqlStoreProcedureExecutor, bleEnumerator, dpConfigurer, registerListCore, mb03Scanner);
+                return MainWindowViewModel.CreateFactoryOptimized(Model.HopeSql.HopeMode.IsFactoryMode, sqlStoreProcedureExecutor, bleEnumerator, dpConfigurer, registerListCore, mb03Scanner);
 
             // Any other WorkMode value is treated as a program error.
             default: throw new InvalidProgramException();

@@ -12,6 +12,20 @@ namespace Valnevia.Commands
 		Unsupported,
 		Queued,
 		Processing,
-		Enqueueing
+		Enqueueing,
+
+		// Names the executor, the object commands and the sandbox manager use. Aliases keep the
+		// values above (the sandbox result codes are cast to this enum), new states follow them.
+		Unkown = Unknown,
+		Success = Successed,
+		NotSupport = Unsupported,
+		Executing = Processing,
+		Error = 7,
+		Retry = 8,
+		Timeout = 9,
+		NoData = 10,
+		Unconfirmed = 11,
+		ExecutingUnconfirmed = 12,
+		Ignore = 13
 	}
 }

@@ -15,6 +15,7 @@ public static class ConnectionResultExtensions
         ConnectionResult.Garbage => CommunicationResult.WrongAnswerFormat,
         ConnectionResult.Error => CommunicationResult.ConnectionError,
         ConnectionResult.ConnectionError => CommunicationResult.ConnectionError,
+        ConnectionResult.Timeout => CommunicationResult.Timeout,
         _ => CommunicationResult.ConnectionError
     };
 }

@@ -29,6 +29,14 @@ public sealed record SendAndReceiveResult : ReceiveResult, IEquatable<SendAndRec
     }
 
     /// <summary>
+    /// Собирает результат из времени отправки и итога приёма драйвера.
+    /// </summary>
+    public SendAndReceiveResult(DateTimeOffset sendTimestamp, Extensions.DriverReceiveResult receiveResult)
+        : this(receiveResult.ConnectionResult, ReadOnlyMemory<byte>.Empty, receiveResult.Timestamp, sendTimestamp)
+    {
+    }
+
+    /// <summary>
     ///     Timestamp the send occurred
     /// </summary>
     public DateTimeOffset SendTimestamp

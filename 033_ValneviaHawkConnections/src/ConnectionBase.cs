@@ -1,6 +1,5 @@
 using System.ComponentModel.DataAnnotations;
 using Microsoft.Extensions.Logging;
-using Valnevia.Hawk.Abstractions;
 using Valnevia.Hawk.Extensions;
 
 namespace Valnevia.Hawk.Connections;

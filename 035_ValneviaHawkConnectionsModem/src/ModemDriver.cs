@@ -299,7 +299,7 @@ internal sealed class ModemDriver
 
         _serialStream.ApplyOptions(new()
         {
-            IsDtrEnable = false,
+            Dtr = false,
         });
 
         // DTR is held low for 20 ms, the figure also written to the log above.
@@ -307,7 +307,7 @@ internal sealed class ModemDriver
 
         _serialStream.ApplyOptions(new()
         {
-            IsDtrEnable = true,
+            Dtr = true,
         });
     }
 

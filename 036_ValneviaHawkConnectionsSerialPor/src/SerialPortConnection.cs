@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 
 using Microsoft.Extensions.Logging;
 
-using Valnevia.Hawk.Connections.Common;
 
 namespace Valnevia.Hawk.Connections.SerialPort;
 

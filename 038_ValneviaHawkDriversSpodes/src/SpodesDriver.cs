@@ -9,7 +9,6 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using Valnevia.Data.Measures;
-using Valnevia.Hawk.Common;
 using Valnevia.Hawk.Extensions;
 using Valnevia.Hawk.Protocols.Spodes;
 using Valnevia.Swift.HopeToDevice;

@@ -210,6 +210,14 @@ namespace Valnevia.Journal {
         ChangeLink,
         [EnumMember]
         ReplaceDevice,
+        [EnumMember]
+        APP_ERROR,
+        [EnumMember]
+        AppCriticalErr,
+        [EnumMember]
+        SystemTimeChanged,
+        [EnumMember]
+        OPCServerErr,
 
     }
 }

@@ -1,5 +1,7 @@
 using Valnevia.Data.DateTimes;
 using Valnevia.Data.Measures.CIM;
+using Quality = Valnevia.Data.Measures.CIM.Quality;
+using CimQuality = Valnevia.Data.Measures.CIM.Quality;
 using Valnevia.Data.Space;
 using Valnevia.Measures.Properties;
 using System;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Valnevia.Data.Measures;
 using Valnevia.Data.Measures.CIM;
+using Validity = Valnevia.Data.Measures.Validity;
 
 namespace Valnevia.Measures
 {
@@ -79,7 +80,7 @@ namespace Valnevia.Measures
 
 		    // This overload always marks the reading as operator input and stamps TimeInsert with
 		    // the current UTC time.
-		    this.Source = Source.OperatorInput;
+		    this.Source = Source.Operator;
 
 			IdObject = idObject;
 			Channel = channel;

@@ -1,5 +1,6 @@
 using Valnevia.Data.Measures;
 using Valnevia.Data.Measures.CIM;
+using Validity = Valnevia.Data.Measures.Validity;
 using System;
 using System.Runtime.Serialization;
 

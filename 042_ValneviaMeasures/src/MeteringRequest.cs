@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Valnevia.Data.Measures;
 using Valnevia.Data.Measures.CIM;
-using Valnevia.Data.Shared.CIM;
-using Valnevia.Data.Shared.CIM.Measurements;
-using Valnevia.Space3.Abstractions;
-using Valnevia.Space3.Abstractions.Role;
+using Validity = Valnevia.Data.Measures.Validity;
 using Valnevia.Utils.Extensions;
 
 namespace Valnevia.Measures

@@ -4,6 +4,7 @@ using System.Linq;
 using System.ComponentModel;
 using Valnevia.Data.Measures;
 using Valnevia.Data.Measures.CIM;
+using Quality = Valnevia.Data.Measures.CIM.Quality;
 using Valnevia.Data.Space;
 
 namespace Valnevia.Measures
@@ -104,7 +105,7 @@ namespace Valnevia.Measures
         /// </summary>
         public static string Title(this ChannelDescription description, ISpaceDictionary dictionary = null)
         {
-            if (description.Type == MeasureType.NONE) return @"Отсутствует канал измерений";
+            if (description.Type == MeasureType.None) return @"Отсутствует канал измерений";
             var obj = dictionary?.GetObjectByID((int) description.Type);
 
             return obj != null? obj.Name: DescriptionAttr(description.Type);
@@ -165,7 +166,7 @@ namespace Valnevia.Measures
             }
 
             var aggregateIdSum = 1;
-            var aggregator = new QualityAggregator(QualityInternal.Normal);
+            var aggregator = new QualityAggregator(QualityInternal.Ok);
             foreach (var metering in meterings)
             {
                 if (objecIds.Contains(metering.IdObject))
@@ -182,14 +183,14 @@ namespace Valnevia.Measures
                 return aggregator.GetResult();
 
                // Objects are missing: if the aggregate shows no data at all, the result is
-               // Special2; otherwise it becomes Bad.
+               // NoData; otherwise it becomes Damaged.
                var quality = aggregator.GetResult();
                if (quality.NoData && !quality.Ok)
                 {
-                    return new Quality(QualityInternal.Special2, SourceScada.NotDefined);
+                    return new Quality(QualityInternal.NoData, SourceScada.NotDefined);
                 }
 
-                 return new Quality(QualityInternal.Bad, SourceScada.NotDefined);
+                 return new Quality(QualityInternal.Damaged, SourceScada.NotDefined);
         }
 
         public static Quality AggregateQuality(params Quality[] qualities)
@@ -204,11 +205,11 @@ namespace Valnevia.Measures
 
         public static Quality AggregateQuality(this IEnumerable<Quality> qualities)
         {
-            // An empty sequence is Special2 (no data) rather than the Normal seed of the
+            // An empty sequence is NoData rather than the Ok seed of the
             // aggregator.
-            if (!qualities.Any()) return new Quality(QualityInternal.Special2, SourceScada.NotDefined);
+            if (!qualities.Any()) return new Quality(QualityInternal.NoData, SourceScada.NotDefined);
 
-            var aggregator = new QualityAggregator(QualityInternal.Normal);
+            var aggregator = new QualityAggregator(QualityInternal.Ok);
             foreach (var quality in qualities)
                 aggregator.AddToAggregation(quality);
 

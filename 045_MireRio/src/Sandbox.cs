@@ -21,7 +21,9 @@ namespace MireRio
         Double = 8,
         String = 9,
         DateTime = 10,
-        Array = 11
+        Array = 11,
+        None = 12,
+        Object = 13
     }
 }
 namespace MireRio

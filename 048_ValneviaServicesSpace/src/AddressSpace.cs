@@ -8,7 +8,6 @@ using Microsoft.Extensions.Logging;
 using System;
 using System.Linq;
 using System.Text;
-using Valnevia.Space.Dictionary.Extensions;
 
 namespace Valnevia.Services.Space
 {
@@ -100,6 +99,20 @@ namespace Valnevia.Services.Space
             // This is also reached when a binary blob holds a non-byte[] value, and for any value
             // type other than the two blob kinds.
             throw new AssException($"Не могу прочитать блоб с ожидаемым типом {def.ValueType} и типом значения: {argValue?.GetType().FullName}");
+        }
+
+        /// <summary>
+        /// The number is kept in the ObjectNumber property, which is added when the object lacks it.
+        /// </summary>
+        public void SetNumber(SpaceObject obj, int number)
+        {
+            var property = obj[PropertyType.ObjectNumber];
+            if (property == null)
+            {
+                AddProperties((obj, new[] { new PropertyArgs(PropertyType.ObjectNumber, number, Quality.Good, DateTimeOffset.Now) }));
+                return;
+            }
+            UpdateProperty(this, property, number, Quality.Good, DateTimeOffset.Now);
         }
 
         private SpaceObject CreateObject(ObjectInfo objectInfo)

@@ -435,7 +435,7 @@ namespace Valnevia.Services.Space
         /// <param name="loadDownDepth">Глубина догрузки подчиненных объектов</param>
         /// <param name="loadUpDepth">Глубина догрузки объектов, от которых зависят текущие объекты</param>
         /// <returns>Количество догруженных объектов</returns>
-        public int LoadRecursive(IEnumerable<O> startObjects, LoadMode mode = LoadMode.SomeDown | LoadMode.IncludeChildren | LoadMode.IncludeLinks | LoadMode.IncludeProperties, int loadDownDepth = int.MaxValue, int loadUpDepth = 1)
+        public int LoadRecursive(IEnumerable<O> startObjects, LoadMode mode = LoadMode.All, int loadDownDepth = int.MaxValue, int loadUpDepth = 1)
         {
             // A new recursive reader is created for each call and shares this instance's reader
             // and read context. That way it works on the same cache as all other reads.

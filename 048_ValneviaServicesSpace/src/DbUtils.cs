@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using Valnevia.Space3.Abstractions;
-using Valnevia.Space.Extensions.Shared;
 using Valnevia.Services.Space.Connections;
 
 namespace Valnevia.Services.Space

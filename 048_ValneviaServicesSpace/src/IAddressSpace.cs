@@ -35,7 +35,7 @@ public interface IAddressSpace<O, P, L> : IReadOnlyAddressSpace<O, P, L>, IAddre
     /// </summary>
     /// <param name="source">Источник обновления, используется в событии <see cref="IAddressSpaceEvents{О,П,Л}" />, когда выполняется изменения свойствa.</param>
     /// <param name="updates">Свойства, которые необходимо обновить.</param>
-    void UpdateProperties(object source, params (P property, object? newValue, Quality newQuality, DateTimeOffset newTimestamp)[] updates);
+    void UpdateProperties(object source, params (P Property, object Value, Quality Quality, DateTimeOffset Time)[] updates);
 
     /// <summary>
     /// применяет изменения для имён обекта
@@ -69,7 +69,7 @@ public interface IAddressSpace<O, P, L> : IReadOnlyAddressSpace<O, P, L>, IAddre
     /// <param name="where">Владелец новых объектов</param>
     /// <param name="what">Определения новых объектов с настройкой свойств</param>
     /// <returns>Новые объекты с заполнением <see cref="IObject.Id" />.</returns>
-    IReadOnlyList<O> AddObjects(O where, params (IObjectDefinition, string,PropertyArgs[])[] what);
+    IReadOnlyList<O> AddObjects(O where, params (IObjectDefinition Definition, string Name, PropertyArgs[] PropertyArgs)[] what);
 
     /// <summary>
     /// Добавляет объекты со свойствами, скоэффициэнтом и временными рамками
@@ -77,7 +77,7 @@ public interface IAddressSpace<O, P, L> : IReadOnlyAddressSpace<O, P, L>, IAddre
     /// <param name="where">Владелец новых объектов</param>
     /// <param name="what">Определения новых объектов с настройкой свойств</param>
     /// <returns>Новые объекты с заполнением <see cref="IObject.Id" />.</returns>
-    IReadOnlyList<O> AddObjects(O where, params (IObjectDefinition, string, PropertyArgs[], double, TimeInterval)[] what);
+    IReadOnlyList<O> AddObjects(O where, params (IObjectDefinition Definition, string Name, PropertyArgs[] PropertyArgs, double Coef, TimeInterval Interval)[] what);
 
     /// <summary>
     /// Bulk variant taking complete argument sets per object.
@@ -92,7 +92,7 @@ public interface IAddressSpace<O, P, L> : IReadOnlyAddressSpace<O, P, L>, IAddre
     /// </summary>
     /// <param name="what">Владелец + описание добавляемых свойств</param>
     /// <returns>Новые свойства с заполнением <see cref="IReadOnlyProperty.Id" />.</returns>
-    IReadOnlyList<P> AddProperties(params (O, PropertyArgs[])[] what);
+    IReadOnlyList<P> AddProperties(params (O space, PropertyArgs[] props)[] what);
 
     /// <summary>
     /// Добавление исторических значений к свойствам двигателя
@@ -133,7 +133,7 @@ public interface IAddressSpace<O, P, L> : IReadOnlyAddressSpace<O, P, L>, IAddre
     /// Деактивирует объекты.
     /// </summary>
     /// <param name="what">Объекты, которые нужно деактивировать.</param>
-    void Deactivate(params (O, DateTimeOffset)[] what);
+    void Deactivate(params (O Object, DateTimeOffset Time)[] what);
 
     /// <summary>
     /// Деактивировать связи
@@ -142,7 +142,7 @@ public interface IAddressSpace<O, P, L> : IReadOnlyAddressSpace<O, P, L>, IAddre
     /// </para>
     /// </summary>
     /// <param name="what">Связи для деактивации</param>
-    void Deactivate(params (L, DateTimeOffset)[] what);
+    void Deactivate(params (L Link, DateTimeOffset Time)[] what);
 
     /// <summary>
     /// Добавляет связь
@@ -151,7 +151,7 @@ public interface IAddressSpace<O, P, L> : IReadOnlyAddressSpace<O, P, L>, IAddre
     /// </para>
     /// </summary>
     /// <param name="updates">Связи, которые нужно добавит</param>
-    void Add(params (L, DateTimeOffset, DateTimeOffset, double)[] updates);
+    void Add(params (L Link, DateTimeOffset TimeUpdated, DateTimeOffset TimeInstalled, double Coef)[] updates);
 
     /// <summary>
     /// Обновляет связи
@@ -160,18 +160,18 @@ public interface IAddressSpace<O, P, L> : IReadOnlyAddressSpace<O, P, L>, IAddre
     /// </para>
     /// </summary>
     /// <param name="updates">Связи, которые нужно обновить</param>
-    void Change(params (L link, DateTimeOffset from, double? coefficient, DateTimeOffset? linkInstall, DateTimeOffset? linkUninstall)[] updates);
+    void Change(params (L Link, DateTimeOffset TimeUpdated, double? Coef, DateTimeOffset? TimeInstalled, DateTimeOffset? TimeUninstalled)[] updates);
 
     /// <summary>
     /// Удаляет интервал связи.
     /// </summary>
     /// <param name="times">Связи, которые нужно удалить</param>
-    void Delete(params (L, DateTimeOffset)[] times);
+    void Delete(params (L Link, DateTimeOffset TimeUpdated)[] times);
 
     /// <summary>
     /// Связывает объекты.
     /// </summary>
     /// <param name="updates">Родитель, потомок, коэффициент и интервал действия связи</param>
     /// <returns>Созданные связи</returns>
-    IReadOnlyList<L> Link(params (O, O, double, DateTimeOffset, DateTimeOffset)[] updates);
+    IReadOnlyList<L> Link(params (O Source, O Target, double Coef, DateTimeOffset Installed, DateTimeOffset TimeUpdated)[] updates);
 }

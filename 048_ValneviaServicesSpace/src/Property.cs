@@ -55,7 +55,7 @@ public class Property : IProperty, IReadOnlyProperty
 
     public void Set(object sender, 
                     object value, 
-                    Quality quality = Quality.Local, 
+                    Quality quality = Quality.LocalOverride, 
                     DateTimeOffset? timestamp = null)
     {
         // A missing timestamp means local now, taken at the call.
@@ -64,12 +64,19 @@ public class Property : IProperty, IReadOnlyProperty
     }
     
     public void AddToHistory(object value, 
-                             Quality quality = Quality.Local, 
+                             Quality quality = Quality.LocalOverride, 
                              DateTimeOffset? timestamp = null)
     {
         timestamp ??= DateTimeOffset.Now;
         var item = new PropertyHistoryItem<Property>(this, value, quality, timestamp.Value);
         Owner.Writer.AddToHistory(new[] {item});
+    }
+
+    public void Deconstruct(out object v, out Quality q, out DateTimeOffset t)
+    {
+        v = Value;
+        q = Quality;
+        t = Timestamp;
     }
 
     public override string ToString() =>

@@ -23,7 +23,7 @@ static class StorageFactory
         return dalFactory.Provider switch
         {
             EProvider.Sql => GetStorage(dalFactory, GetPathToCreateAddressSpaceScript(pathToScripts), logger),
-            EProvider.Postgres => GetStorage(dalFactory, GetPathToCreateAddressSpacePsqlScript(pathToScripts), logger),
+            EProvider.PostgreSql => GetStorage(dalFactory, GetPathToCreateAddressSpacePsqlScript(pathToScripts), logger),
             _ => throw new NotSupportedException()
         };
     }

@@ -13,7 +13,7 @@ namespace Valnevia.Space.Storage
 		/// <summary>
 		/// Adding a PropertyType that should be stored as a large value means adding a case here.
 		/// </summary>
-		public static bool IsBlob(PropertyType t)
+		public static bool IsBlob(this PropertyType t)
 		{
 			switch (t)
 			{

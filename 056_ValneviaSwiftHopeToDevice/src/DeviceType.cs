@@ -48,6 +48,18 @@ namespace Valnevia.Swift.HopeToDevice
         /// <summary>
         /// KPR is not handled by GetShortName or by the name lookups.
         /// </summary>
-        KPR = 200144
+        KPR = 200144,
+        /// <summary>
+        /// Names of the meter types under which the RCD app (006) looks them up.
+        /// </summary>
+        DeviceType_ElectricitySwift04 = C04,
+        DeviceType_ElectricitySwift05 = C05,
+        DeviceType_ElectricitySwift07 = C07,
+        /// <summary>
+        /// Names of the meter types whose DP-01 name prefix the BLE RCD app (011) picks (C04, C05, C07).
+        /// </summary>
+        DP0D = C04,
+        DP0E = C05,
+        DP0G = C07
     }
 }

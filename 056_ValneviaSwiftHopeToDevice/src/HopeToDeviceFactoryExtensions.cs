@@ -98,9 +98,9 @@ namespace Valnevia.Swift.HopeToDevice
             var deviceExists =
                 !ReferenceEquals(factory.GetDeviceInfo(serialNumber), DeviceCodeInfo.Default);
 
-            // Positions 6–9 as a year-and-month/week string, for example "1801" is year 18, week
-            // 01.
-            var dataSubstring = SerialNumberUtils.GetDateSubstring(serialNumber);
+            // Positions 6–13, the date and the running number, as the exceptional value holds
+            // both.
+            var dataSubstring = serialNumber.Substring(6);
 
             if (deviceExists && dataSubstring == SerialNumberUtils.ExceptionMeterDate)
             {

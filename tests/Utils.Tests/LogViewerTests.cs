@@ -20,16 +20,16 @@ public class LogViewerTests : IDisposable
 
     public void Dispose() => Directory.Delete(_dir, true);
 
-    private string WriteLines(string name, Encoding encoding, int count)
+    private string WriteLines(string name, Encoding encoding, int count, string word = "строка")
     {
         var path = Path.Combine(_dir, name);
-        File.WriteAllText(path, string.Concat(Enumerable.Range(1, count).Select(i => $"строка {i}\n")), encoding);
+        File.WriteAllText(path, string.Concat(Enumerable.Range(1, count).Select(i => $"{word} {i}\n")), encoding);
         return path;
     }
 
     private static string[] Texts(ILogViewerViewModel vm) => vm.Lines.Select(l => l.Line.TrimEnd('\n')).ToArray();
 
-    private static string[] Expected(int from, int count) => Enumerable.Range(from, count).Select(i => $"строка {i}").ToArray();
+    private static string[] Expected(int from, int count, string word = "строка") => Enumerable.Range(from, count).Select(i => $"{word} {i}").ToArray();
 
     [Fact]
     public void ViewModel_pages_a_windows1251_log_and_follows_its_end()
@@ -52,10 +52,11 @@ public class LogViewerTests : IDisposable
 
         vm.EndCommand.Execute(null);
         File.AppendAllText(path, "строка 31\n", cp1251);
-        var deadline = DateTime.UtcNow.AddSeconds(10);
-        while (Texts(vm).Last() != "строка 31" && DateTime.UtcNow < deadline)
-            Thread.Sleep(50);
-        Assert.Equal(Expected(27, 5), Texts(vm));
+        // The watcher rebuilds the frame on the dispatcher thread, so the lines are read there too.
+        string[] shown = null;
+        for (var deadline = DateTime.UtcNow.AddSeconds(10); shown?.LastOrDefault() != "строка 31" && DateTime.UtcNow < deadline; Thread.Sleep(50))
+            DispatcherHelper.Instance.Invoke(() => shown = Texts(vm));
+        Assert.Equal(Expected(27, 5), shown);
     }
 
     [Fact]
@@ -72,7 +73,7 @@ public class LogViewerTests : IDisposable
     [Fact]
     public void ViewModel_open_folder_hands_the_path_to_the_callback()
     {
-        var path = WriteLines("b.log", Encoding.ASCII, 2);
+        var path = WriteLines("b.log", Encoding.ASCII, 2, "line");
         string opened = null;
         using var vm = new LogViewerViewModelFactory().CreateInstance(path, NullLogger.Instance, p => opened = p);
         vm.OpenFolderCommand.Execute(null);
@@ -82,26 +83,25 @@ public class LogViewerTests : IDisposable
     [Fact]
     public void FileLineReader_pages_forward_and_back()
     {
-        var path = WriteLines("c.log", Encoding.ASCII, 10);
+        var path = WriteLines("c.log", Encoding.ASCII, 10, "line");
         using var reader = new FileLineReader(path, 3);
         reader.SetPosition(0);
-        Assert.Equal(Expected(1, 3), reader.GetNextLines(3).Select(l => l.Line.TrimEnd('\n')));
-        Assert.Equal(Expected(4, 2), reader.GetNextLines(2).Select(l => l.Line.TrimEnd('\n')));
-        Assert.Equal(Expected(2, 1), reader.GetPreviousLines(1).Select(l => l.Line.TrimEnd('\n')));
+        Assert.Equal(Expected(1, 3, "line"), reader.GetNextLines(3).Select(l => l.Line.TrimEnd('\n')));
+        Assert.Equal(Expected(4, 2, "line"), reader.GetNextLines(2).Select(l => l.Line.TrimEnd('\n')));
+        Assert.Equal(Expected(2, 1, "line"), reader.GetPreviousLines(1).Select(l => l.Line.TrimEnd('\n')));
         Assert.Throws<ArgumentException>(() => reader.SetPosition(reader.GetFileSize() + 1));
     }
 
     [Fact]
-    public void FileSizeChangeWatcher_reports_growth()
+    public async Task FileSizeChangeWatcher_reports_growth()
     {
-        var path = WriteLines("d.log", Encoding.ASCII, 1);
+        var path = WriteLines("d.log", Encoding.ASCII, 1, "line");
         using var watcher = new FileSizeChangeWatcher(path, TimeSpan.FromMilliseconds(50));
         var grown = new TaskCompletionSource<long>();
         watcher.FileSizeChanged += (_, size) => grown.TrySetResult(size);
         watcher.Run();
         File.AppendAllText(path, "more\n");
-        Assert.True(grown.Task.Wait(TimeSpan.FromSeconds(5)));
-        Assert.Equal(new FileInfo(path).Length, grown.Task.Result);
+        Assert.Equal(new FileInfo(path).Length, await grown.Task.WaitAsync(TimeSpan.FromSeconds(5)));
         Assert.Throws<FileNotFoundException>(() => new FileSizeChangeWatcher(Path.Combine(_dir, "none"), TimeSpan.FromSeconds(1)));
     }
 }

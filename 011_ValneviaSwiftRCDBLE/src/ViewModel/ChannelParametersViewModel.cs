@@ -1,5 +1,4 @@
 using Valnevia.Swift.RCD.BLE.Model;
-using Valnevia.Swift.RCD.BLE.Model.Bluetooth.Nightjar;
 using CommunityToolkit.Mvvm.ComponentModel;
 
 namespace Valnevia.Swift.RCD.BLE.ViewModel

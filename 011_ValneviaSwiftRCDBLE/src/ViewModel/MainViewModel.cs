@@ -78,7 +78,7 @@ namespace Valnevia.Swift.RCD.BLE.ViewModel
             // Any modem type not listed shows as "---".
             return MySettings.Instance.SelectedModemType switch
             {
-                ModemType.Default => "Windows Driver",
+                ModemType.WinRt => "Windows Driver",
                 ModemType.Mb03 => $"{Resources.MB03} {MySettings.Instance.Mb03ComPortName}",
                 _ => "---",
             };

@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using Valnevia.Swift.RCD.BLE.Assets.Controls;
 using Valnevia.Swift.RCD.BLE.Extensions;
 using Valnevia.Swift.RCD.BLE.Model;
 using Valnevia.Swift.RCD.BLE.Model.Commands;

@@ -2165,4 +2165,17 @@ public enum ObjectConsts
     Tor_ServiceCenter = 100272
     #endregion
     #endregion
+    ,AlternativeLimitSets = 2200074
+    ,AlternativeLimits = 2200075
+    ,AnalogLimitSets = 2200076
+    ,AnalogLimits = 2200077
+    ,AnalogMeterDeviceAgent = 2200078
+    ,CumulativeLimitSets = 2200079
+    ,DsdtElement = 2200080
+    ,Location = 2200081
+    ,RootType = 2200082
+    ,Street = 2200083
+    ,SymbolGroupStorage = 2200084
+    ,SymbolItem = 2200085
+    ,SymbolItemStorage = 2200086
 }

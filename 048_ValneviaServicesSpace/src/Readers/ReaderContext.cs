@@ -46,7 +46,7 @@ namespace Valnevia.Services.Space.Readers
 		/// <summary>
 		///     Вспомогательные метода.
 		/// </summary>
-		public Utils Utils { get; }
+		public Internals.Utils Utils { get; }
 
 		/// <summary>
 		///     Логгер.

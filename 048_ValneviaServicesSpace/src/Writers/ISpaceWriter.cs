@@ -55,7 +55,7 @@ namespace Valnevia.Services.Space.Writers
         /// <param name="where">Parent</param>
         /// <param name="what">Object description</param>
         /// <returns>Added object</returns>
-        O Add(O @where, IObjectDefinition what);
+        O Add(O where, IObjectDefinition what);
 
         /// <summary>
         /// Adds objects
@@ -63,19 +63,19 @@ namespace Valnevia.Services.Space.Writers
         /// <param name="where">Parent</param>
         /// <param name="what">Object description</param>
         /// <returns>Added objects</returns>
-        IReadOnlyList<O> Add(O @where, IEnumerable<IObjectDefinition> what);
+        IReadOnlyList<O> Add(O where, IEnumerable<IObjectDefinition> what);
         
         /// <summary>
         /// Adds timed links in one call. Each tuple gives a link with its start, end and rate, so
         /// one link can hold several active periods, each with its own rate.
         /// </summary>
-        void Add(params (L link, DateTimeOffset start, DateTimeOffset end, double rate)[] updates);
+        void Add(params (L link, DateTimeOffset from, DateTimeOffset to, double asset)[] updates);
 
         /// <summary>Adds objects as dynamics</summary>
         /// <param name="where">Node where to add</param>
         /// <param name="what">Objects to add</param>
         /// <returns>A list of added objects</returns>
-        IReadOnlyList<O> Add(O @where, params (IObjectDefinition objDef, string objName, PropertyArgs[] initial)[] what);
+        IReadOnlyList<O> Add(O @where, params (IObjectDefinition what, string name, PropertyArgs[] args)[] what);
 
         /// <summary>
         /// Adds objects as profiles
@@ -83,7 +83,7 @@ namespace Valnevia.Services.Space.Writers
         /// <param name="where">Node where to add</param>
         /// <param name="what">Objects to add</param>
         /// <returns>A list of added objects</returns>
-        IReadOnlyList<O> Add(O @where, params (IObjectDefinition objDef, string objName, PropertyArgs[] initial, double activityRate, TimeInterval activeInterval)[] what);
+        IReadOnlyList<O> Add(O @where, params (IObjectDefinition definition, string name, PropertyArgs[] properties, double asset, TimeInterval time)[] what);
 
         /// <summary>
         /// Adds objects
@@ -110,7 +110,7 @@ namespace Valnevia.Services.Space.Writers
 
         /// <summary>Deactivate objects</summary>
         /// <param name="what">List of objects to deactivate</param>
-        void Deactivate(params (O obj, DateTimeOffset end)[] what);
+        void Deactivate(params (O @object, DateTimeOffset timestamp)[] what);
 
         /// <summary>
         /// Updates history items already written for properties. All changes are passed as one
@@ -120,17 +120,17 @@ namespace Valnevia.Services.Space.Writers
 
         /// <summary>Deactivate links</summary>
         /// <param name="what">List of links to deactivate</param>
-        void Deactivate(params (L link, DateTimeOffset end)[] what);
+        void Deactivate(params (L link, DateTimeOffset timestamp)[] what);
 
         /// <summary>Change links</summary>
         /// <param name="updates">List of link changes (specify values to be changed)</param>
-        void Change(params (L link, DateTimeOffset time, double? rate, DateTimeOffset? start, DateTimeOffset? end)[] updates);
+        void Change(params (L link, DateTimeOffset timestamp, double? a, DateTimeOffset? from, DateTimeOffset? to)[] updates);
 
         /// <summary>
         /// Deletes physical representation
         /// </summary>
         /// <param name="times">Objects</param>
-        void Delete(params (L link, DateTimeOffset start)[] times);
+        void Delete(params (L link, DateTimeOffset time)[] times);
 
         /// <summary>
         /// Deletes history items by identifier. Unlike the other Delete overloads this returns an
@@ -144,7 +144,7 @@ namespace Valnevia.Services.Space.Writers
         /// </summary>
         /// <param name="updates">Updates</param>
         /// <returns>Created links</returns>
-        IReadOnlyList<L> Link(params (O from, O to, double rate, DateTimeOffset start, DateTimeOffset end)[] updates);
+        IReadOnlyList<L> Link(params (O source, O target, double asset, DateTimeOffset from, DateTimeOffset to)[] updates);
 
         /// <summary>
         /// Adds properties

@@ -2,7 +2,6 @@ using Microsoft.Extensions.Logging;
 using Valnevia.Data.Queues;
 using Valnevia.Data.Space;
 using Valnevia.Space.Storage;
-using Valnevia.Space.Storage.Extensions;
 
 namespace Valnevia.Services.Space.Writers;
 

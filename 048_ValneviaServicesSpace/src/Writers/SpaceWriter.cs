@@ -5,7 +5,6 @@ using Valnevia.Data;
 using Valnevia.Data.Space;
 using Valnevia.Services.Space.Writers.Links;
 using Valnevia.Services.Space.Writers.Objects;
-using Valnevia.Services.Space.Writers.Properties;
 using Valnevia.Space.Storage;
 
 namespace Valnevia.Services.Space.Writers;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Valnevia.Data.Space;
 using Valnevia.Services.Space.Internals;
-using Valnevia.Space.Abstractions;
 using Valnevia.Space.Storage;
 using Valnevia.Utils;
 

@@ -6,8 +6,7 @@ using Microsoft.Extensions.Logging;
 using Valnevia.Data.Space;
 using Valnevia.Data.Space.Extentions;
 using Valnevia.Space.Storage.DAL;
-using Valnevia.Space.Storage.DAL.DbObjects;
-using Valnevia.Utils.Dapper;
+using static Valnevia.Space.Storage.DAL.DbObjects;
 using Valnevia.Utils.Extensions;
 using Valnevia.Utils.Threads;
 
@@ -84,7 +83,7 @@ public class DbAddressSpaceStorage : ISpaceStorage, IReadOnlySpaceStorage
             using var dal = OpenDal();
             switch (dal.Provider)
             {
-                case EProvider.Mssql:
+                case EProvider.Sql:
                     CreateAddressSpaceInSqlStep(script, dal);
                     break;
                 case EProvider.PostgreSql:

@@ -63,7 +63,7 @@ namespace Valnevia.Space.Storage.BLL
       con.Execute("CREATE DATABASE \""+(dbName ?? string.Empty).Replace("\"", "\"\"")+"\";");
     }
 
-    public EProvider Provider=>EProvider.eProvPostgres;
+    public EProvider Provider=>EProvider.PostgreSql;
     public string ConnectionString => _connectionString;
   }
 }

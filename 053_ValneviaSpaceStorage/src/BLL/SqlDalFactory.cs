@@ -93,7 +93,7 @@ namespace Valnevia.Space.Storage.BLL
       con.Execute("CREATE DATABASE \""+(dbName ?? string.Empty).Replace("\"", "\"\"")+"\";");
     }
 
-    public EProvider Provider => EProvider.eProvSql;
+    public EProvider Provider => EProvider.Sql;
     public string ConnectionString => _connectionString;
   }
 }

@@ -3,7 +3,6 @@ using static Valnevia.Space.Storage.DAL.DbObjects;
 using Microsoft.Data.SqlClient;
 using Microsoft.Data.SqlClient.Server;
 using Microsoft.Extensions.Logging;
-using Valnevia.Space.Dictionary.Abstractions;
 using Valnevia.Utils.Extensions;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -65,7 +64,7 @@ public class Dal : IDal, IDalObjects, IDalLinks, IDalMeterings, IDalProperties, 
 
 	public TimeSpan ThreadLocalInSqlTime => CrudWrapper.ThreadLocalInSqlTime;
 
-	public EProvider Provider => EProvider.CompanionSQL;
+	public EProvider Provider => EProvider.Sql;
 
 	private ICrudWrapper CrudWrapper { get; }
 
@@ -171,7 +170,7 @@ public class Dal : IDal, IDalObjects, IDalLinks, IDalMeterings, IDalProperties, 
 	}
 
 	/// <inheritdoc/>
-	public IEnumerable<TblLinkObjects> GetLinksMany(IEnumerable<(int FromId, int ToId)> objectsFromAndToIds)
+	public IEnumerable<TblLinkObjects> GetLinksMany(IEnumerable<(int fromObjectId, int toObjectId)> objectsFromAndToIds)
 	{
 		if (objectsFromAndToIds == null)
 		{
@@ -188,7 +187,7 @@ public class Dal : IDal, IDalObjects, IDalLinks, IDalMeterings, IDalProperties, 
 		// without extra brackets. Example: pairs (1,2) and (3,4) give IDOBJECT_FROM = 1 AND
 		// IDOBJECT_TO = 2 OR IDOBJECT_FROM = 3 AND IDOBJECT_TO = 4.
 		string where = " WHERE " + string.Join(" OR ", objectsFromAndToIds.Select(o => 
-				$"IDOBJECT_FROM = {o.FromId} AND IDOBJECT_TO = {o.ToId}"));
+				$"IDOBJECT_FROM = {o.fromObjectId} AND IDOBJECT_TO = {o.toObjectId}"));
 
 		return CrudWrapper.Select<TblLinkObjects>(where);
 	}

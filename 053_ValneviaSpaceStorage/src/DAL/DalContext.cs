@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Valnevia.Space.Storage.DAL.DbObjects;
+using static Valnevia.Space.Storage.DAL.DbObjects;
 
 namespace Valnevia.Space.Storage.DAL
 {

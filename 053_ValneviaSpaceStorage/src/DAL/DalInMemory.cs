@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Valnevia.Utils.Extensions;
-using DbObjects = Valnevia.Space.Storage.DbObjects;
+using DbObjects = Valnevia.Space.Storage.DAL.DbObjects;
 using Valnevia.Data.Space;
 
 namespace Valnevia.Space.Storage.DAL;
@@ -260,7 +260,7 @@ public class DalInMemory : IDal
     }
 
     public IEnumerable<DbObjects.TblLinkObjects> GetLinksMany(
-        IEnumerable<(int parentObjectId, int childObjectId)> objectsFromAndToIds)
+        IEnumerable<(int fromObjectId, int toObjectId)> objectsFromAndToIds)
     {
         // Tuples compare by value, so the first element must be the link's IdobjectFrom and the
         // second its IdobjectTo.
@@ -509,5 +509,5 @@ public class DalInMemory : IDal
 
     public TimeSpan ThreadLocalInSqlTime => throw new NotImplementedException();
 
-    public EProvider Provider => EProvider.Custom;
+    public EProvider Provider => EProvider.Memory;
 }

@@ -7,7 +7,7 @@ using Dapper;
 using Microsoft.Data.SqlClient.Server;
 using Microsoft.Extensions.Logging;
 using Valnevia.Data.DateTimes;
-using Valnevia.Space.Storage.DAL.DbObjects;
+using static Valnevia.Space.Storage.DAL.DbObjects;
 using Valnevia.Utils;
 
 namespace Valnevia.Space.Storage.DAL

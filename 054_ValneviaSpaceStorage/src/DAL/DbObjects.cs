@@ -517,7 +517,7 @@ ORDER BY ObjectId,
 		{
 			public TblProperties() { }
 
-			public TblProperties(int idProperty, int idTypeProperty, int idObjectParent, object propertyValue, DateTime timeStamp, int quality, bool? isHistory)
+			public TblProperties(int idProperty, int idTypeProperty, int idObjectParent, object propertyValue, DateTime timeStamp, int quality, bool? isHistory = null)
 			{
 				IdProperty = idProperty;
 				IdTypeProperty = idTypeProperty;

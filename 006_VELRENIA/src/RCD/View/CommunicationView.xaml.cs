@@ -13,7 +13,12 @@ public partial class CommunicationView : Window
     /// <summary>
     ///     기본 생성자
     /// </summary>
-    public CommunicationView() => InitializeComponent();
+    public CommunicationView()
+    {
+        InitializeComponent();
+        // The view model closes this window when its exchange succeeds.
+        DataContextChanged += (s, e) => (e.NewValue as RCD.ViewModel.ClosedViewModel)?.InitCommand.Execute(this);
+    }
 
     #endregion
 

@@ -1,4 +1,3 @@
-using VELRENIA.RCD.Helpers;
 using VELRENIA.RCD.Model;
 using Valnevia.Swift.Utils.Helpers;
 using NLog;

@@ -23,7 +23,12 @@ public partial class MainWindow
     /// <summary>
     ///     기본 생성자
     /// </summary>
-    public MainWindow() => InitializeComponent();
+    public MainWindow()
+    {
+        InitializeComponent();
+        // Closing asks the view model to close, which saves its settings.
+        Closing += (s, e) => (DataContext as global::RCD.ViewModel.ClosedViewModel)?.CloseCommand.Execute(null);
+    }
 
     #endregion
 

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Valnevia.Swift.RCD.BLE.Model.Hope;
 using Valnevia.Swift.RCD.BLE.Model.Exceptions;
-using Valnevia.Swift.RCD.BLE.Resources.Languages;
 
 namespace Valnevia.Swift.RCD.BLE.Model.Commands
 {
@@ -47,9 +46,13 @@ namespace Valnevia.Swift.RCD.BLE.Model.Commands
             _commands.Add(command);
             var progress = new Progress<MyProgress>();
             progress.ProgressChanged += (s, e) => command.SetState(e.State, e.Progress, e.Message);
+            var isRunning = false;
 
             try
             {
+                // One command at a time: a later one waits here, and can be canceled while it waits.
+                await _oneAtATime.WaitAsync(command.CancellationTokenSource.Token);
+                isRunning = true;
                 _mb03ScannerManager.StopIfNeed();
 
                 if (command.Type == CommandType.Read)
@@ -130,6 +133,7 @@ namespace Valnevia.Swift.RCD.BLE.Model.Commands
             }
             finally
             {
+                if (isRunning) _oneAtATime.Release();
                 // This runs on every outcome, so a failed or canceled command never leaves the
                 // scanner stopped.
                 _commands.Remove(command);
@@ -157,6 +161,7 @@ namespace Valnevia.Swift.RCD.BLE.Model.Commands
         private readonly IDpConfigurer _dpConfigurer;
         private readonly Mb03ScannerManager _mb03ScannerManager;
         private readonly List<Command> _commands = new List<Command>();
+        private readonly SemaphoreSlim _oneAtATime = new(1, 1);
         private readonly Logger _logger = LogManager.GetCurrentClassLogger();
     }
 }

@@ -38,7 +38,7 @@ namespace Valnevia.Swift.RCD.BLE.Model.HopeSql
             await connection.OpenAsync(cancellationToken);
             progress.Report(MyProgress.Of(CommandState.InQueue, 0.01d, "Подключен к СУБД"));
             using var command = new SqlCommand(GetPinStoreProcName, connection);
-            command.CommandType = CommandType.StoredProcedure;
+            command.CommandType = System.Data.CommandType.StoredProcedure;
             command.Parameters.AddWithValue(MeterSerialNumberVarName, serialNumber);
             // Index 1 in the parameter list; the error branch below reads it by that position.
             command.Parameters.Add("@retval", SqlDbType.Int).Direction = ParameterDirection.Output;
@@ -94,7 +94,7 @@ namespace Valnevia.Swift.RCD.BLE.Model.HopeSql
             await connection.OpenAsync();
             progress.Report(MyProgress.Of(CommandState.InQueue, 0.96d, "Подключен к СУБД"));
             using var command = new SqlCommand(RegisterBindingProcName, connection);
-            command.CommandType = CommandType.StoredProcedure;
+            command.CommandType = System.Data.CommandType.StoredProcedure;
             command.Parameters.AddWithValue(MeterSerialNumberVarName, meterSerialNumber);
             command.Parameters.AddWithValue(DpSerialNumberVarName, dpSerialNumber);
             command.Parameters.AddWithValue(SomeIdVarName, meterRecordId);

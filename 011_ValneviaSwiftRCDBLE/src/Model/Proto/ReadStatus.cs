@@ -6,6 +6,6 @@ namespace Valnevia.Swift.RCD.BLE.Model.Proto;
 /// </summary>
 internal enum ReadStatus
 {
-    Success,
+    Configured,
     NoConfiguration
 }

@@ -9,7 +9,7 @@ namespace Valnevia.Swift.RCD.BLE.View.Helpers
         /// Depth-first search of the visual tree; returns the first descendant of type T, or null
         /// when none exists or depObj is null.
         /// </summary>
-        public static T GetChildOfType<T>(DependencyObject depObj) where T : DependencyObject
+        public static T GetChildOfType<T>(this DependencyObject depObj) where T : DependencyObject
         {
             if (depObj == null) return default(T);
 

@@ -83,6 +83,22 @@ namespace Valnevia.Data.Measures
             Source = Source.SCADA;
         }
         
+        /// <summary>
+        /// Measure of one object's channel (version 4): the channel gives type, interval and
+        /// interpretation, the times are kept in UTC.
+        /// </summary>
+        public Measure(MeasureChannelIdentity identity, double value, DateTimeOffset begin, DateTimeOffset end, Quality quality, Source source)
+            : this(identity.ChannelDescription.Type, value, identity.ChannelDescription.IntervalType, begin.UtcDateTime, end.UtcDateTime, identity.ChannelDescription.ValueInterpretation, quality)
+        {
+            ObjectId = identity.ObjectId;
+            Source = source;
+        }
+
+        /// <summary>
+        /// Global id of the measured object (version 4 measures).
+        /// </summary>
+        public Guid ObjectId;
+
         public override string ToString()
         {
             // TimeBegin is left out of the text, so two measures that differ only in start time

@@ -30,6 +30,9 @@ using Valnevia.Space3.Abstractions;
 
 namespace MireRio.Manager.Connections
 {
+    using OscillogramFormat = Valnevia.Oscillograms.OscillogramFormat;
+    using OscillogramType = Valnevia.Oscillograms.OscillogramType;
+
     /// <summary>
     /// Соединение к внешней песочнице.
     /// </summary>
@@ -343,7 +346,7 @@ namespace MireRio.Manager.Connections
                 message = Resources.SystemTime;
             }
 
-            // For a time change the text goes in params1 and the message slot is null. Other codes
+            // For a time change the text goes in the parameter and the message slot is null. Other codes
             // carry the sandbox message with the object label.
             if (code == Code.SystemTimeChanged)
             {
@@ -354,8 +357,9 @@ namespace MireRio.Manager.Connections
                    code,
                    null,
                    date,
-                   params1: message,
-                   params2: objectName));
+                   user: string.Empty,
+                   parameter: message,
+                   value: objectName));
             }
             else
             {
@@ -366,8 +370,9 @@ namespace MireRio.Manager.Connections
                code,
                message,
                date,
-               params1: Resources.Object,
-               params2: objectName));
+               user: string.Empty,
+               parameter: Resources.Object,
+               value: objectName));
             }
 
             // A time change is only journalled. Every other code marks the sandbox as refused.

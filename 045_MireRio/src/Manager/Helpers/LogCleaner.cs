@@ -5,7 +5,7 @@ using Microsoft.Extensions.Logging;
 
 namespace MireRio.Manager.Helpers;
 
-using Utils;
+using Valnevia.Utils;
 
 internal class LogCleaner : IDisposable
 {

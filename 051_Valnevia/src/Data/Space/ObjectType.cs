@@ -121,4 +121,5 @@ public enum ObjectType {
     PEEnergy = 1200001,
     Undefined = -3,
     GenericCommunicationNode = 24
+    ,MeasureType = 1200002
 }

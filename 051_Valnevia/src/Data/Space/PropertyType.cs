@@ -1032,6 +1032,15 @@ namespace Valnevia.Data.Space
 		FeederCell = 2257,
 		RegionalOffice = 2301,
 
-		CimDiscreteNormalValue = 1979,
-	}
+		CimDiscreteNormalValue = 1979
+    ,Blob = 2642
+    ,ChannelT = 2643
+    ,DocumentT = 2644
+    ,String = 2645
+    ,ApartmentName = 2646
+    ,BlockedValue = 2647
+    ,HousingUnit = 2648
+    ,ManualMeasurement = 2649
+    ,SideName = 2650
+}
 }

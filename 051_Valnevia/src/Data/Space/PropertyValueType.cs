@@ -60,4 +60,7 @@ public enum PropertyValueType
     /// <summary>SAFEARRAY</summary>
     [EnumMember]
     Array = 8209
+    ,BinaryBlob = 8210
+    ,Enumerated = 8211
+    ,StringBlob = 8212
 }

@@ -68,4 +68,9 @@ public enum Relation
     /// Skip populate to dictionary (as DOP, or prepared object list)
     /// </summary>
     SkipedDictionaryBegin = 30000
+    ,None = 30001
+    ,Comes = 30002
+    ,ContainsObject = 30003
+    ,Mapping = 30004
+    ,Ti = 30005
 }

@@ -7,7 +7,6 @@ using Valnevia.Space.Storage.DAL.Postgres.Models.Links;
 using Valnevia.Space.Storage.DAL.Postgres.Models.Measures;
 using Valnevia.Space.Storage.DAL.Postgres.Models.Objects;
 using Valnevia.Space.Storage.DAL.Postgres.Models.Properties;
-using Valnevia.Utils.DB;
 using Valnevia.Utils.Extensions;
 using Npgsql;
 using Valnevia.Space.Storage.DAL.Postgres;
@@ -18,6 +17,7 @@ using Valnevia.Space.Storage.DAL.Postgres.Models;
 
 namespace Valnevia.Space.Storage.DAL.Postgres
 {
+    using ObjectData = Models.Objects.ObjectData;
     /// <summary>
     /// Реализация <see cref="IDal"/> для работы с PostgreSql.
     /// </summary>
@@ -426,13 +426,13 @@ namespace Valnevia.Space.Storage.DAL.Postgres
         }
 
         /// <inheritdoc/>
-        public IEnumerable<TblLinkObjects> GetLinksMany(IEnumerable<(int objFromId, int objToId)> objectsFromAndToIds)
+        public IEnumerable<TblLinkObjects> GetLinksMany(IEnumerable<(int fromObjectId, int toObjectId)> objectsFromAndToIds)
         {
             const string LinksByFromTo = "SELECT * FROM em_objects.\"GetLinksByFromTo\"(@ids)";
             return _dbConnection
                 .Query<LinkData>(LinksByFromTo, new
                 {
-                    ids = objectsFromAndToIds.Select(id => new NewLinkData(0, id.objFromId, id.objToId)).ToList()
+                    ids = objectsFromAndToIds.Select(id => new NewLinkData(0, id.fromObjectId, id.toObjectId)).ToList()
                 })
                 .Select(ToTblLink);
         }
@@ -777,7 +777,7 @@ namespace Valnevia.Space.Storage.DAL.Postgres
         public TimeSpan ThreadLocalInProcessingTime { get; }
         public TimeSpan ThreadLocalInSqlTime { get; }
 
-        public Valnevia.Space.Storage.EProvider Provider => Valnevia.Space.Storage.EProvider.Postgresql;
+        public Valnevia.Space.Storage.EProvider Provider => Valnevia.Space.Storage.EProvider.PostgreSql;
         #endregion
 
         #region ИДисспоуз

@@ -1,5 +1,3 @@
-using VELRENIA.RCD.ViewModels;
-
 using System.Windows.Controls;
 
 namespace VELRENIA.RCD.View;

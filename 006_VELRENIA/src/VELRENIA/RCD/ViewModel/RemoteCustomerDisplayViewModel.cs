@@ -52,11 +52,12 @@ namespace VELRENIA.RCD.ViewModel
             Address = new DisplayAddressViewModel(_hopeIntegrationDetector.IsIntergrationEnabled);
 
             // Every change to the address re-evaluates whether the write command can run. The
-            // re-check is posted to the dispatcher, so it runs after the current property change
-            // finishes. The write hint depends only on the integration choice.
+            // re-check is posted to the UI dispatcher (also from the exchange's worker thread),
+            // so it runs after the current property change finishes. The write hint depends only
+            // on the integration choice.
             Address.PropertyChanged += (s, e) =>
             {
-                System.Windows.Threading.Dispatcher.CurrentDispatcher.InvokeAsync(() => { WriteConfigCommand.NotifyCanExecuteChanged(); });
+                Valnevia.DispatcherHelper.Instance.RunAsync(() => { WriteConfigCommand.NotifyCanExecuteChanged(); });
 
                 if (e.PropertyName == nameof(DisplayAddressViewModel.IsUserWantIntegration))
                 {

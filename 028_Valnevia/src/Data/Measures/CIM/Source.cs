@@ -55,5 +55,11 @@ public enum Source : byte
     /// Распределенное
     /// </summary>
     [Description("Распределено")]
-    Allocated
+    Allocated,
+
+    /// <summary>
+    /// Рассчитано по балансу
+    /// </summary>
+    [Description("По балансу")]
+    FromBalanceOf
 }

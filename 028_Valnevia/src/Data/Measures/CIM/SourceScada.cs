@@ -35,5 +35,11 @@ public enum SourceScada
     /// Рассчитано по аналоговым измерениям.
     /// </summary>
     [Description("Рассчитано")]
-    CalculatedWithAnalog
+    CalculatedWithAnalog,
+
+    /// <summary>
+    /// Источник не определён.
+    /// </summary>
+    [Description("Не определён")]
+    NotDefined
 }

@@ -1,4 +1,3 @@
-using Valnevia.Swift.RCD.BLE.Model.Bluetooth.Services;
 
 namespace Valnevia.Swift.RCD.BLE.Model.Bluetooth.Mb03.Mb03;
 

@@ -11,7 +11,7 @@ namespace Valnevia.Swift.RCD.BLE.Model.Bluetooth.Mb03.Mb03.Protocol
         /// </summary>
         public static SiLabFrame CreateConnectionOpen(ConnectionOpenData data)
         {
-            return new SiLabFrame(CommandCode.BluetoothConnectionOpen_0x33, data.ToArray(), WirelessProtocol.BLE);
+            return new SiLabFrame(CommandCode.BleConnectionOpen_0x33, data.ToArray(), WirelessProtocol.BLE);
         }
     }
 }

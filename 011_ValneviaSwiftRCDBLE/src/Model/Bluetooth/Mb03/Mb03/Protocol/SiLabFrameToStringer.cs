@@ -1,6 +1,5 @@
 using Valnevia.Swift.RCD.BLE.Model.Bluetooth.Mb03.Mb03.Protocol.CommandData;
 using Valnevia.Swift.RCD.BLE.Model.Bluetooth.Mb03.Mb03.Protocol.CommandData.Advertising;
-using Valnevia.Swift.Utils.Extensions;
 using Valnevia.Swift.Utils.Helpers;
 
 namespace Valnevia.Swift.RCD.BLE.Model.Bluetooth.Mb03.Mb03.Protocol

@@ -1,5 +1,4 @@
 using Valnevia.Swift.Utils.Helpers;
-using static Valnevia.Swift.RCD.BLE.Model.Bluetooth.Mb03.Mb03.Protocol.CommandData.BleAddressExtensins;
 
 namespace Valnevia.Swift.RCD.BLE.Model.Bluetooth.Mb03.Mb03.Protocol.CommandData
 {
