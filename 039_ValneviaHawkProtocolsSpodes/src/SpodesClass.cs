@@ -26,7 +26,8 @@ namespace Valnevia.Hawk.Protocols.Spodes
         IECHDLCSetup = 0x17, // объект конфигурации порта связи с сопрягаемым оборудованием
         PushSetup = 0x28, // объект инициативной передачи данных
         SecuritySetup = 0x40, // объект безопасности
-        DisconnectControl = 0x46 // объект ключа управления
+        DisconnectControl = 0x46, // объект ключа управления
+        ProfileGeneric = GenericProfile,
     }
 #pragma warning restore 1591
 }

@@ -53,5 +53,6 @@ namespace Valnevia.Hawk.Protocols.Spodes
 
 		GMAC = 0x01,
 		AES = 0x03,
+		NoEncryption = None,
 	}
 }

@@ -283,6 +283,8 @@ namespace Valnevia.Hawk.Protocols.Spodes
 		/// Only this value means the work is complete. NeedGetRequest is not completion even after
 		/// every block has been sent, because activation requests can still follow.
 		/// </summary>
-		Success = 2
+		Success = 2,
+		Proccessing = NeedGetRequest,
+		Done = Success,
 	}
 }

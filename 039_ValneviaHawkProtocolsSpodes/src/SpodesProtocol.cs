@@ -499,6 +499,42 @@ public sealed class SpodesProtocol : ISpodesProtocol
 	}
 
 	/// <inheritdoc/>
+	public List<ReadOnlyMemory<byte>> WriteParamRequest(SpodesParamId paramId, object value, Memory<byte> buffer, out WriteParamResultCode errorCode)
+	{
+		GXDLMSObject? gxObject = Client.FindOrCreate(paramId.Cid, paramId.LN);
+		if (gxObject == null)
+		{
+			errorCode = WriteParamResultCode.IncorrectCid;
+			return new List<ReadOnlyMemory<byte>>();
+		}
+
+		byte[][] chunks;
+		try
+		{
+			chunks = Client.Write(gxObject, paramId.Attr, ConvertToDLMSDataType(value));
+		}
+		catch (Exception ex) when (ex is SpodesException or GXDLMSException or FormatException or InvalidCastException or OverflowException)
+		{
+			_logger.LogError(ex, "{Name}: Значение параметра {ParamId} не может быть записано", _name, paramId);
+			errorCode = WriteParamResultCode.InvalidRequest;
+			return new List<ReadOnlyMemory<byte>>();
+		}
+
+		errorCode = WriteParamResultCode.Success;
+		List<ReadOnlyMemory<byte>> result = new List<ReadOnlyMemory<byte>>();
+		int blockOffset = 0;
+		foreach (byte[] chunk in chunks)
+		{
+			Memory<byte> memory = buffer.Slice(blockOffset, chunk.Length);
+			chunk.CopyTo(memory);
+			result.Add(memory);
+			blockOffset += chunk.Length;
+		}
+
+		return result;
+	}
+
+	/// <inheritdoc/>
 	public WriteParamResult ParseWriteParamAnswer(SpodesParamId paramId, SpodesReply reply)
 	{
 		if (reply.ReplyData.Error != (short)SpodesResult.Ok)
@@ -1103,7 +1139,8 @@ public sealed class SpodesProtocol : ISpodesProtocol
 		{
 			return gxen.Value;
 		}
-		if (v is GXDateTime gxdt)
+		// Daylight-saving begin/end of the clock are transition rules, handled below.
+		if (v is GXDateTime gxdt && !(pid.Cid == SpodesClass.Clock && pid.Attr is 5 or 6))
 		{
 			return ((GXDateTime)v).ToSpodesTime();
 		}

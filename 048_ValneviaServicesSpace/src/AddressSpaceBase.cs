@@ -1,3 +1,4 @@
+using Valnevia.Services.Space.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -233,7 +234,7 @@ namespace Valnevia.Services.Space
             {
                 // Only root-type objects are taken out of the root list. Other deleted objects
                 // were never in it.
-                if (o.Definition.Type == ObjectConsts.RootType)
+                if (o.Definition.Type == ObjectType.Root)
                 {
                     DeleteRootInstance(o);
                 }
@@ -626,7 +627,7 @@ namespace Valnevia.Services.Space
         {
             // Only root-type objects may enter the root list. Anything else throws
             // ObjectDefinitionException, carrying the object id and definition id.
-            if (root.Definition.Type != ObjectConsts.RootType)
+            if (root.Definition.Type != ObjectType.Root)
             {
                 throw new ObjectDefinitionException(string.Format(
                     Properties.Resources.ObjectIsNotRootType,
@@ -643,7 +644,7 @@ namespace Valnevia.Services.Space
         protected void DeleteRootInstance(O root)
         {
             // Removal has the same type rule as addition, so a non-root object throws here too.
-            if (root.Definition.Type != ObjectConsts.RootType)
+            if (root.Definition.Type != ObjectType.Root)
             {
                 throw new ObjectDefinitionException(string.Format(
                     Properties.Resources.ObjectIsNotRootType,

@@ -1,3 +1,4 @@
+using Valnevia.Services.Space.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

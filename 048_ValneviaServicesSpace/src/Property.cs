@@ -158,7 +158,7 @@ public class Property : IProperty, IReadOnlyProperty
     internal object? ToCanonicalType(object? value) =>
         value == null
             ? null
-            : value.NormalizeValue(Definition, throwIfInvalid: false);
+            : value.NormalizeValue(Definition);
 
     /// <summary>
     /// A stored value that fails to normalize does not abort construction; the property takes the
@@ -175,7 +175,7 @@ public class Property : IProperty, IReadOnlyProperty
         catch (Exception)
         {
             Value = Definition.DefaultValue;
-            Quality = Quality.Invalid;
+            Quality = Valnevia.Data.Space.Quality.Invalid;
         }
     }
     

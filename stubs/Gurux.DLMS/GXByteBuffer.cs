@@ -29,7 +29,7 @@ namespace Gurux.DLMS
         {
             if (Size + count > _data.Length)
             {
-                Array.Resize(ref _data, Math.Max(_data.Length * 2, Size + count));
+                System.Array.Resize(ref _data, Math.Max(_data.Length * 2, Size + count));
             }
         }
 

@@ -26,24 +26,30 @@ namespace Rcd.Tests
         private readonly string _dir;
         public string AppPort { get; }
 
-        static DisplayLine()
+        private static readonly Lazy<bool> SetUp = new(() =>
         {
-            // The history file goes under Documents, here a temp home.
+            // As the program's start does: the UI dispatcher helper and the device catalogue. The
+            // history file goes under Documents, here a temp home.
             var home = Path.Combine(Path.GetTempPath(), "rcd-tests-" + Environment.ProcessId);
             Directory.CreateDirectory(home);
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => Directory.Delete(home, true);
             Environment.SetEnvironmentVariable("HOME", home);
             Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", home);
             DispatcherHelper.TryInitialize(new NoUiDispatcher());
             HopeToDeviceXml.Initialize(Path.Combine(AppContext.BaseDirectory, "Plugins", "DlmsCosemFiles", "HopeToDevice.xml"));
-        }
+            return true;
+        });
+
+        public static void EnsureSetUp() => _ = SetUp.Value;
 
         public DisplayLine(bool withDisplay = true)
         {
+            EnsureSetUp();
             _dir = Directory.CreateTempSubdirectory("dp01-").FullName;
             AppPort = Path.Combine(_dir, "app");
             var devicePort = Path.Combine(_dir, "dev");
             _socat = Process.Start(new ProcessStartInfo("socat",
-                $"pty,raw,echo=0,link={AppPort} pty,raw,echo=0,link={devicePort}") { RedirectStandardError = true });
+                $"pty,raw,echo=0,link={AppPort} pty,raw,echo=0,link={devicePort}"));
             var deadline = DateTime.Now.AddSeconds(5);
             while (!(File.Exists(AppPort) && File.Exists(devicePort)))
             {

@@ -16,7 +16,7 @@ namespace Rcd.Tests
 
         public HopeIntegrationTests()
         {
-            using (new DisplayLine(withDisplay: false)) { } // sets the test home and catalogue
+            DisplayLine.EnsureSetUp();
             Loader.Save(Array.Empty<SerialsBundle>());
         }
 

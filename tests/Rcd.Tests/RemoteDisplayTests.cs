@@ -14,6 +14,8 @@ namespace Rcd.Tests
         private const string MeterC04 = "42935924100123";
         private const string MeterC05 = "43864723050042";
 
+        public RemoteDisplayTests() => DisplayLine.EnsureSetUp();
+
         private static void SetMeter(RemoteCustomerDisplayViewModel vm, string serial)
         {
             vm.Address.DisplayType = DisplayType.dtExtended;

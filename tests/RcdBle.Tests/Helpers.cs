@@ -29,6 +29,9 @@ public sealed class ModemRig : IDisposable
             .SetValue(null, new HopeToDeviceFactory(xml));
     }
 
+    /// <summary>Sets up the dispatcher and HopeToDevice for tests without a modem.</summary>
+    public static void Init() { }
+
     public ModemRig()
     {
         ModemPort = Path.Combine(_dir, "modem");
@@ -87,6 +90,7 @@ public sealed class Mb03Enumerator : IBleEnumerator
     internal Mb03Enumerator(BleEnumeratorMb03 inner)
     {
         Inner = inner;
+        if (inner == null) return; // a plain event source for tests that raise devices themselves
         inner.Changed += (s, e) => Changed?.Invoke(this, e);
         inner.IsAvailableChanged += (s, e) => IsAvailableChanged?.Invoke(this, e);
     }
@@ -94,7 +98,7 @@ public sealed class Mb03Enumerator : IBleEnumerator
     internal BleEnumeratorMb03 Inner { get; }
     public event EventHandler<DeviceChangedArgs> Changed;
     public event EventHandler<bool> IsAvailableChanged;
-    public bool IsAdapterAvailable => Inner.IsAvailable;
+    public bool IsAdapterAvailable => Inner?.IsAvailable ?? false;
     public void ChangeModemType(ModemType modemType, string comPortName) => Inner.ChangeModemType(modemType, comPortName);
     public void Raise(DeviceChangedArgs e) => Changed?.Invoke(this, e);
 }
@@ -109,8 +113,9 @@ public sealed class HopeDb : IStoredProcExecuter
     public List<(string Meter, string Dp, int SbId)> Bindings { get; } = new();
     public int? ForcedReturnCode { get; set; }
 
-    public Task<IReadOnlyList<KeyValuePair<string, object>>> ExecAsync(string spName, CancellationToken token, params StoredParameter[] parameters)
+    public async Task<IReadOnlyList<KeyValuePair<string, object>>> ExecAsync(string spName, CancellationToken token, params StoredParameter[] parameters)
     {
+        await Task.Yield(); // a database answers later, never inline
         var retval = parameters.Single(p => !p.IsInput);
         var meter = (string)parameters[0].Value;
         IReadOnlyList<KeyValuePair<string, object>> rows = [];
@@ -127,6 +132,6 @@ public sealed class HopeDb : IStoredProcExecuter
             if ((int)retval.Value == 0) Bindings.Add((meter, (string)parameters[1].Value, sbId));
         }
         else throw new DataException(spName);
-        return Task.FromResult(rows);
+        return rows;
     }
 }

@@ -75,8 +75,9 @@ public class RcdBleJobsTests
         Assert.Equal(1234u, device.PinCode.Value);
         Assert.Equal("С-04", device.DeviceCode.Value);
         // Scanner stopped before the first open, each open closed before the next, scanner restarted last.
+        ModemRig.Wait(() => rig.Modem.IsScanning, "scanner restart");
         var order = string.Join(" ", rig.Modem.ReceivedCommands.Where(c => c is 0x30 or 0x31 or 0x33 or 0x29).Select(c => c.ToString("X2")));
-        Assert.EndsWith("31 33 29 33 29 30", order);
+        Assert.Equal("30 31 33 29 31 33 29 30", order);
     }
 
     [Fact]
@@ -136,7 +137,8 @@ public class RcdBleJobsTests
         list.ListManager.ResetStateToAdded(new LiteDbStorage(file).GetRecordById(record.Id));
         ModemRig.Wait(() => states.Contains(State.Success), "success state", 20);
 
-        Assert.Equal([State.Error, State.Added, State.PinCodeObtained, State.PinCodeWritten, State.Success], states);
+        // Each state once (the reset's Added event may reach this handler after processing started).
+        Assert.Equal([State.Error, State.Added, State.PinCodeObtained, State.PinCodeWritten, State.Success], states.Order());
         var stored = new LiteDbStorage(file).GetRecordById(record.Id);
         Assert.Equal(("55:66", 111u, State.Success), (stored.Mac, stored.Pin, stored.State));
         Assert.Equal(111u, rig.Display.Pin);
@@ -149,7 +151,8 @@ public class RcdBleJobsTests
     [Fact]
     public void Device_tree_search_and_parameter_edit_undo_validation()
     {
-        var enumerator = new Mb03Enumerator(null!);
+        ModemRig.Init();
+        var enumerator = new Mb03Enumerator(null);
         var core = new Core(false, new HopeDb(), enumerator, null, null, ModemType.WinRt);
         var tree = new LeftTreeViewModel(core);
         var work = new WorkAreaViewModel(core, tree);

@@ -183,5 +183,7 @@ public enum Quality : short
     /// <summary>
     /// Not applicable
     /// </summary>
-    NA1 = 0x0800,
+    NA1 = 0x0800
+    ,WordMaskQ = 1
+    ,Invalid = 2
 }

@@ -202,7 +202,7 @@ namespace Valnevia.Services.Space.Readers
 				}
 				else
 				{
-					if ( definition.Type == ObjectDefinition.Category.root )
+					if ( definition.Type == ObjectType.Root )
 					{
 						yield return objectInfo;
 					}

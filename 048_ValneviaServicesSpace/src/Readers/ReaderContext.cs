@@ -26,7 +26,7 @@ namespace Valnevia.Services.Space.Readers
 			Cache = cache ?? throw new ArgumentNullException(nameof(cache));
 			// Utils is built from the dictionary of the context, so known-type checks follow the
 			// same dictionary used for cleanup.
-			Utils = new Utils(context.Dictionary);
+			Utils = new Internals.Utils(context.Dictionary);
 			// The logger is not null-checked, but readers call it unconditionally on errors, so a
 			// null logger would fail at the first creation error.
 			Logger = logger;

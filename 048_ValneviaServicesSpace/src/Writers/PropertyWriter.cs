@@ -1,3 +1,4 @@
+using Valnevia.Services.Space.Extensions;
 using Microsoft.Extensions.Logging;
 using Valnevia.Data.Queues;
 using Valnevia.Data.Space;
@@ -177,7 +178,7 @@ internal class PropertyWriter<O, P, L>: IDisposable
             try
             {
                 _context.Context.Storage.UpdateProperties(list.Select(ToUpdateProperty));
-                return QueueItemAction.Processed;
+                return QueueItemAction.Drop;
             }
             catch (Exception ex)
             {
@@ -190,7 +191,7 @@ internal class PropertyWriter<O, P, L>: IDisposable
         catch (Exception exc)
         {
             _context.Logger.LogError(exc, $"Сбой при обработке очереди записи свойств адресного пространства");
-            return QueueItemAction.RetryWorkItemLater; // если какая-либо ошибка то через 1 сек 
+            return QueueItemAction.Retry; // если какая-либо ошибка то через 1 сек 
         }
     }
 

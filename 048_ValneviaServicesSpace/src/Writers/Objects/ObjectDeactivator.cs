@@ -1,3 +1,4 @@
+using Valnevia.Data;
 using System;
 using System.Linq;
 using Valnevia.Data.Space;

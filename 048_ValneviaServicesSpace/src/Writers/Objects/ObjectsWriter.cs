@@ -142,7 +142,7 @@ internal class ObjectsWriter<O, P, L> where O : SpaceObject where P : Property w
 		// Only a definition of type Ti may be created without a parent.
 		if (where is null)
 		{
-			if (item.What.Type != Relation.Ti)
+			if (item.What.Type != ObjectType.Root)
 			{
 				throw new ObjectDefinitionException(
 					string.Format(Resources.ObjectIsNotRootType, item.What.Name, item.What.ID), item.What.ID);

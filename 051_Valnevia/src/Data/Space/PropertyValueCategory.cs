@@ -23,6 +23,8 @@ namespace Valnevia.Data.Space
         GridStrBitMask = 30, 
         Password = 50, 
         DateTimeUtc = 51, 
-        FormulaCalculate = 100,
-    } 
+        FormulaCalculate = 100
+    ,BinaryMask = 101
+    ,DecimalMask = 102
+} 
 }

@@ -1,3 +1,4 @@
+using Valnevia.Services.Space.Extensions;
 using System.Collections.Generic;
 using System.Linq;
 using Valnevia.Space.Extensions.Shared.MappedModels.Mapping;
