@@ -11,6 +11,8 @@ public static class Program
         switch (name)
         {
             case "hope": return HopeCommand.Run(rest);
+            case "meter": return MeterCommand.Run(rest);
+            case "space": return SpaceCommand.Run(rest);
             default:
                 Console.Error.WriteLine("subcommands: (none yet)");
                 return 1;

@@ -3,6 +3,7 @@ using System.Linq;
 
 using Valnevia.Data.Space;
 using Valnevia.Services.Space;
+using Valnevia.Services.Space.Extensions;
 using Valnevia.Space.Dictionary;
 
 namespace Valnevia.Commands;
@@ -21,7 +22,7 @@ public static class CimCommandsExtensions
 
     public static bool IsCimCommand(this IObjectDefinition definition)
     {
-        return definition.IsInheritedFrom(ObjectConsts.MDProto_Operation_ControlOperation);
+        return definition.IsInheritedFrom(ObjectConsts.Cim_Command_Discrete);
     }
 
     public static IEnumerable<IObjectDefinition> SupportedCimCommands(this IObjectDefinition objectDefinition)
@@ -86,7 +87,7 @@ public static class CimCommandsExtensions
 
         // True only when a whole pair is present: TurnOn with TurnOff, or Open with Close. One
         // command of a pair alone gives false.
-        return (supportedCommands.Contains(CommandType.MDCommand_Cim_TurnOff) && supportedCommands.Contains(CommandType.MDCommand_Cim_TurnOn)) ||
+        return (supportedCommands.Contains(CommandType.CIM_TurnTuOff) && supportedCommands.Contains(CommandType.CIM_TurnTuOn)) ||
             (supportedCommands.Contains(CommandType.MDCommand_Cim_Close) && supportedCommands.Contains(CommandType.MDCommand_Cim_Open));
     }
 }

@@ -58,7 +58,7 @@ public class SmartViewModel : ValidateService
 
         // A null value reaches an extension method as its receiver, so this runs even when value
         // is null.
-        _value = value.NormalizeValue(_definition, ignoreOutOfRange: false);
+        _value = value.NormalizeValue(_definition);
     }
 
     public IPropertyDefinition Definition {
@@ -72,7 +72,7 @@ public class SmartViewModel : ValidateService
             
             // A value that normalises to null is dropped with no error reported, so the old value
             // and message stay in place.
-            var normalized = _normalize ? value.NormalizeValue(_definition, ignoreOutOfRange: false) : value;
+            var normalized = _normalize ? value.NormalizeValue(_definition) : value;
 
             if (normalized == null)
             {
@@ -116,7 +116,7 @@ public class SmartViewModel : ValidateService
     /// </summary>
     protected void SetValue(object value)
     {
-        var normalized = _normalize ? value.NormalizeValue(_definition, ignoreOutOfRange: false) : value;
+        var normalized = _normalize ? value.NormalizeValue(_definition) : value;
         Validate(normalized);
 
         if (EqualityComparer<object>.Default.Equals(_value, normalized))

@@ -92,7 +92,7 @@ public class ValidateService : InfoViewModel
     {
         return result switch
         {
-            ValidationResult.InvalidValue => Resources.ValueIsInvalid,
+            ValidationResult.Invalid => Resources.ValueIsInvalid,
             ValidationResult.OutOfRange => Resources.ValueIsOutOfRange,
             ValidationResult.TooLong => Resources.ValueIsTooLong,
             ValidationResult.TooShort => Resources.ValueIsTooShort,
@@ -108,7 +108,7 @@ public class ValidateService : InfoViewModel
     {
         // The third argument is always null here.
         var validationResult = ValueValidation.ValidateValue(_definition, value, null);
-        if (validationResult == ValidationResult.OK)
+        if (validationResult == ValidationResult.Valid)
         {
             errorMessage = null;
             return true;

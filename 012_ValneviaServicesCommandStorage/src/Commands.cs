@@ -194,7 +194,7 @@ namespace Valnevia.Services.CommandStorage
         {
             // The value is encoded by its declared value type, so reading it back needs ValueType
             // to decode it; both are kept together.
-            Type = p.Definition.Type;
+            Type = (Data.Space.PropertyType)p.Definition.Type;
             Value = Data.Space.Utils.EncodedValue(p.Value, p.Definition.ValueType);
             ValueType = p.Definition.ValueType;
         }

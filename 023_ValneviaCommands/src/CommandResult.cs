@@ -26,6 +26,8 @@ namespace Valnevia.Commands
 		NoData = 10,
 		Unconfirmed = 11,
 		ExecutingUnconfirmed = 12,
-		Ignore = 13
+		Ignore = 13,
+		// Swift configurator names: a queued command waits, a successful one is ready.
+		Waiting = Queued, Ready = Successed, Cancelled = Canceled
 	}
 }

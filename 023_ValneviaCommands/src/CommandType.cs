@@ -77,6 +77,14 @@ namespace Valnevia.Commands
 		CIM_TurnTuOff = 130104,
 		CIM_ShiftRegulatorOneStepUp = 130105,
 		CIM_ShiftRegulatorOneStepDown = 130106,
-		CIM_Ack = 130240
+		CIM_Ack = 130240,
+
+		// CIM open and close commands follow the discrete commands (130102-130106).
+		MDCommand_Cim_Open = 130107,
+		MDCommand_Cim_Close = 130108,
+		// Device commands named by the CIM command mapping and the relay/command reset choice.
+		MDCommand_Light_TurnOn = 700065,
+		CmdRelayResetAndWait = 700066,
+		CmdCommandResetAndWait = 700067
 	}
 }

@@ -18,9 +18,9 @@ public interface ICommandsReader
     /// <summary>
     /// withStateValues controls whether each record's Values is loaded.
     /// </summary>
-    IAsyncEnumerable<IExecutionStateRecord> GetExecutionStatesAsync(ExecutionStatesFilter filter, bool withStateValues, CancellationToken cancellation = default);
+    IAsyncEnumerable<IExecutionStateRecord> GetExecutionStatesAsync(ExecutionStatesFilter filter, bool withStateValues = false, CancellationToken cancellation = default);
 
     IAsyncEnumerable<ICommandArgument> GetCommandsArgumentsAsync(Guid[] commandsIds, CancellationToken cancellation = default);
 
-    IAsyncEnumerable<ICommandPolicyRecord> GetExecutionPoliciesAsync(Guid[] executionPoliciesIds, bool withCommands, CancellationToken cancellation = default);
+    IAsyncEnumerable<ICommandPolicyRecord> GetExecutionPoliciesAsync(Guid[] executionPoliciesIds = null, bool withCommands = false, CancellationToken cancellation = default);
 }

@@ -1,5 +1,4 @@
 using Microsoft.Extensions.Logging;
-using Valnevia.Hawk.Connections.Common;
 using Valnevia.Hawk.Connections.MB03.Models.Bluetooth;
 
 namespace Valnevia.Hawk.Connections.MB03;

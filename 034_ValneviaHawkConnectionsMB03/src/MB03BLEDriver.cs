@@ -1,7 +1,6 @@
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using Microsoft.Extensions.Logging;
-using Valnevia.Hawk.Connections.SerialPort;
 using Valnevia.Hawk.Connections.MB03.Properties;
 using Valnevia.Hawk.Connections.MB03.Enums.Bluetooth;
 using Valnevia.Hawk.Connections.MB03.Models;
@@ -349,7 +348,7 @@ namespace Valnevia.Hawk.Connections.MB03
                         var pass_key_answer = new PassKeyAnswer(connectionHandle, pin);
                         bufs.Request.SetValue(ref pass_key_answer);
                         var n = await _driver.SendMessageAsync(
-                                            MB03Command.cmdBluetoothPasskeyAnswer,
+                                            MB03Command.reqBluetoothPasskeyRequest,
                                             WirelessType.WIRELESS_BLUETOOTH,
                                             bufs.Request[..Unsafe.SizeOf<PassKeyAnswer>()],
                                             false)
@@ -656,7 +655,7 @@ namespace Valnevia.Hawk.Connections.MB03
                 data.CopyTo(bufs.Request[Unsafe.SizeOf<FrameRemoteNode>()..]);
 
                 var rres = await _driver.SendCommandAsync(
-                                        MB03Command.cmdBluetoothFrameToRemoteNode,
+                                        MB03Command.cmdBluetoothFrameToRemoteNodeSend,
                                         WirelessType.WIRELESS_BLUETOOTH,
                                         bufs.Request[..(Unsafe.SizeOf<FrameRemoteNode>() + data.Length)],
                                         bufs.Reply,

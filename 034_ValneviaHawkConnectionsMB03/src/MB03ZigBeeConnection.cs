@@ -49,6 +49,21 @@ public sealed class MB03ZigBeeConnection : ConnectionBase, IConnection, IDisposa
         return ValueTask.CompletedTask;
     }
 
+    /// <summary>
+    /// As over BLE, only combined send-and-receive reaches the driver; a separate send or receive
+    /// always throws.
+    /// </summary>
+    public Task<SendResult> SendAsync(string requestName, ReadOnlyMemory<byte> request, CancellationToken cancellation)
+    {
+        throw new NotSupportedException();
+    }
+
+    public Task<ReceiveResult> ReceiveAsync(string requestName, Memory<byte> replyBuffer, IsFullReplyDelegate isFullReply,
+        CancellationToken cancellation)
+    {
+        throw new NotSupportedException();
+    }
+
     public async Task<SendAndReceiveResult> SendAndReceiveAsync(
         string requestName,
         ReadOnlyMemory<byte> request,

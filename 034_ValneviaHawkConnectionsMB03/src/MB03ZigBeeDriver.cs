@@ -417,10 +417,9 @@ internal sealed partial class MB03ZigBeeDriver
     /// <param name="data"></param>
     internal void NetworkStateChangedReceived(ReadOnlySpan<byte> data)
     {
-        // The flag is set before processing, so a waiting method that checks it sees that the
-        // event arrived.
-        _networkStateChangedReceived = true;
+        // The state goes in before the flag: a waiter that sees the flag reads the new state.
         ProcessNetworkStateChanged(data);
+        _networkStateChangedReceived = true;
         _zigbeeAddress = null; // при смене статуса сброс адреса
     }
 
@@ -501,7 +500,7 @@ internal sealed partial class MB03ZigBeeDriver
         // Все же нам нужно проверить на предмет того, что состояние не в покое
         // Там, судя по описанию, такие варианта вход в сеть и энергетическое сканирование
         // Если состояние не покоится - надо покоится
-        if (networkInfo.NodeState != NodeStatus.Idle && networkInfo.NodeState != NodeStatus.OutProcessing)
+        if (networkInfo.NodeState != NodeStatus.Offline && networkInfo.NodeState != NodeStatus.OutProcessing)
             _needLeaveNetwork = true;
 
         // Если параметры входа в сеть не заданы - то вроде как любой будет ОК
@@ -529,7 +528,7 @@ internal sealed partial class MB03ZigBeeDriver
 
         // Matching parameters count only while the node is active. An idle node with the right
         // settings returns false, and a forced check then tries a join.
-        return _inNetwork = (networkInfo.NodeState != NodeStatus.Idle && networkInfo.NodeState != NodeStatus.OutProcessing);
+        return _inNetwork = (networkInfo.NodeState != NodeStatus.Offline && networkInfo.NodeState != NodeStatus.OutProcessing);
     }
 
     /// <summary>
@@ -552,12 +551,12 @@ internal sealed partial class MB03ZigBeeDriver
         var request = buffers.Request.Span;
         request.WriteValue(appAddress);
         var receiveResult = await _driver
-            .SendCommandAsync(MB03Command.cmdZigBeeAddressGet, WirelessType.WIRELESS_ZIGBEE, buffers.Request[..sizeof(ushort)], buffers.Reply, cancellation, _routeSettings.AnswerTimeout)
+            .SendCommandAsync(MB03Command.cmdZigBeeAddressRequest, WirelessType.WIRELESS_ZIGBEE, buffers.Request[..sizeof(ushort)], buffers.Reply, cancellation, _routeSettings.AnswerTimeout)
             .ConfigureAwait(false);
         if (receiveResult.Result != ConnectionResult.Ok)
             return new(receiveResult.Result);
 
-        var reply = receiveResult.Reply.Span;
+        var reply = MB03Driver.ExtractData(receiveResult.Reply);
 
         // The address in the reply is read byte-reversed, so its byte order is the opposite of the
         // request's.
@@ -577,12 +576,12 @@ internal sealed partial class MB03ZigBeeDriver
         var request = buffers.Request.Span;
         request.WriteValue(zigBeeAddress);
         var receiveResult = await _driver
-            .SendCommandAsync(MB03Command.cmdZigBeeApplicationAddrGet, WirelessType.WIRELESS_ZIGBEE, buffers.Request[..sizeof(ushort)], buffers.Reply, cancellation, _routeSettings.AnswerTimeout)
+            .SendCommandAsync(MB03Command.cmdZigBeeRemoteAppAddressRequest, WirelessType.WIRELESS_ZIGBEE, buffers.Request[..sizeof(ushort)], buffers.Reply, cancellation, _routeSettings.AnswerTimeout)
             .ConfigureAwait(false);
         if (receiveResult.Result != ConnectionResult.Ok)
             return new(receiveResult.Result);
 
-        var reply = receiveResult.Reply.Span;
+        var reply = MB03Driver.ExtractData(receiveResult.Reply);
 
         // Byte-reversed read, the same as for the ZigBee address lookup.
         return new AddressRequestResult(ConnectionResult.Ok, reply.ReadValue<Reversed<ushort>>());
@@ -850,12 +849,12 @@ internal sealed partial class MB03ZigBeeDriver
         // 255 wrap around.
         request[0] = (byte)duration.TotalSeconds;
         var receiveResult = await _driver
-                .SendCommandAsync(MB03Command.cmdZigBeePandScanBegin, WirelessType.WIRELESS_ZIGBEE, buffers.Request[..sizeof(byte)], buffers.Reply, cancellation, _routeSettings.AnswerTimeout)
+                .SendCommandAsync(MB03Command.cmdZigBeeEnergyScanStart, WirelessType.WIRELESS_ZIGBEE, buffers.Request[..sizeof(byte)], buffers.Reply, cancellation, _routeSettings.AnswerTimeout)
                 .ConfigureAwait(false);
         while (true)
         {
             receiveResult = await _driver
-                .WaitAnswerAsync(MB03Command.evZigBeePandScanReport, WirelessType.WIRELESS_ZIGBEE, buffers.Reply, TimeSpan.FromSeconds(duration.TotalSeconds + 10), cancellation)
+                .WaitAnswerAsync(MB03Command.evZigBeeEnergyScanReport, WirelessType.WIRELESS_ZIGBEE, buffers.Reply, TimeSpan.FromSeconds(duration.TotalSeconds + 10), cancellation)
                 .ConfigureAwait(false);
 
             // Progress is elapsed time over the requested duration, so it can go above 1 when the
@@ -876,10 +875,10 @@ internal sealed partial class MB03ZigBeeDriver
                     var command = receiveResult.Reply.Span.PeekValue<FrameHeader>();
                     // The report wait can deliver the completion event; when it does, the scan
                     // ends without an item.
-                    if (command.Command == MB03Command.evZigBeePandScanComplete)
+                    if (command.Command == MB03Command.evZigBeeScanComplete)
                         break;
 
-                    var represented = command.Command == MB03Command.evZigBeePandScanReport;
+                    var represented = command.Command == MB03Command.evZigBeeEnergyScanReport;
 
                     progress.Notify(timeouted.TotalSeconds / duration.TotalSeconds, represented ? Resources.EnergyScanReport : Resources.EnergyScanNotReport);
 
@@ -888,10 +887,10 @@ internal sealed partial class MB03ZigBeeDriver
 
                     if (represented)
                     {
-                        var report = new EnergyScanReport(ExtractData(receiveResult.Reply.Span));
+                        var report = ExtractData(receiveResult.Reply.Span).ReadValue<EnergyScanReport>();
                         // The set drops repeated reports, using EnergyScanReport's own equality.
                         if (foundedReports.Add(report))
-                            yield return new(ConnectionResult.Ok, report);
+                            yield return new(ConnectionResult.Ok, report.Record);
                     }
                 }
             }
@@ -901,7 +900,7 @@ internal sealed partial class MB03ZigBeeDriver
                 if (wasTimeout)
                 {
                     receiveResult = await _driver
-                        .WaitAnswerAsync(MB03Command.evZigBeePandScanComplete, WirelessType.WIRELESS_ZIGBEE, buffers.Reply, TimeSpan.FromSeconds(10), cancellation)
+                        .WaitAnswerAsync(MB03Command.evZigBeeScanComplete, WirelessType.WIRELESS_ZIGBEE, buffers.Reply, TimeSpan.FromSeconds(10), cancellation)
                         .ConfigureAwait(false);
                 }
             }
@@ -932,12 +931,12 @@ internal sealed partial class MB03ZigBeeDriver
         // One-byte duration in whole seconds, truncated the same way as for the energy scan.
         request[0] = (byte)duration.TotalSeconds;
         var receiveResult = await _driver
-                .SendCommandAsync(MB03Command.cmdZigBeePanidScanBegin, WirelessType.WIRELESS_ZIGBEE, buffers.Request[..sizeof(byte)], buffers.Reply, cancellation, _routeSettings.AnswerTimeout)
+                .SendCommandAsync(MB03Command.cmdZigBeeActiveScanStart, WirelessType.WIRELESS_ZIGBEE, buffers.Request[..sizeof(byte)], buffers.Reply, cancellation, _routeSettings.AnswerTimeout)
                 .ConfigureAwait(false);
         while (true)
         {
             receiveResult = await _driver
-                .WaitAnswerAsync(MB03Command.evZigBeePanidScanReport, WirelessType.WIRELESS_ZIGBEE, buffers.Reply, TimeSpan.FromSeconds(duration.TotalSeconds + 10), cancellation)
+                .WaitAnswerAsync(MB03Command.evZigBeeActiveScanReport, WirelessType.WIRELESS_ZIGBEE, buffers.Reply, TimeSpan.FromSeconds(duration.TotalSeconds + 10), cancellation)
                 .ConfigureAwait(false);
 
             timeouted = sw.Elapsed;
@@ -952,10 +951,10 @@ internal sealed partial class MB03ZigBeeDriver
                 if (receiveResult.Result == ConnectionResult.Ok)
                 {
                     var command = receiveResult.Reply.Span.PeekValue<FrameHeader>();
-                    if (command.Command == MB03Command.evZigBeePanidScanComplete)
+                    if (command.Command == MB03Command.evZigBeeScanComplete)
                         break;
 
-                    var represented = command.Command == MB03Command.evZigBeePanidScanReport;
+                    var represented = command.Command == MB03Command.evZigBeeActiveScanReport;
 
                     progress.Notify(timeouted.TotalSeconds / duration.TotalSeconds, represented ? Resources.ActiveScanReport : Resources.ActiveScanNotReport);
 
@@ -984,7 +983,7 @@ internal sealed partial class MB03ZigBeeDriver
                 if (wasTimeout)
                 {
                     receiveResult = await _driver
-                        .WaitAnswerAsync(MB03Command.evZigBeePanidScanComplete, WirelessType.WIRELESS_ZIGBEE, buffers.Reply, TimeSpan.FromSeconds(10), cancellation)
+                        .WaitAnswerAsync(MB03Command.evZigBeeScanComplete, WirelessType.WIRELESS_ZIGBEE, buffers.Reply, TimeSpan.FromSeconds(10), cancellation)
                         .ConfigureAwait(false);
                 }
             }
@@ -1040,7 +1039,7 @@ internal sealed partial class MB03ZigBeeDriver
         using var buffers = new Buffers();
 
         var receiveResult = await _driver.
-            SendCommandAsync(MB03Command.cmdZigBeeFrameToRemoteNode, WirelessType.WIRELESS_ZIGBEE, data, buffers.Reply, cancellation, _routeSettings.AnswerTimeout)
+            SendCommandAsync(MB03Command.cmdZigBeeFrameToRemoteNodeSend, WirelessType.WIRELESS_ZIGBEE, data, buffers.Reply, cancellation, _routeSettings.AnswerTimeout)
             .ConfigureAwait(false);
         return receiveResult.Result;
     }

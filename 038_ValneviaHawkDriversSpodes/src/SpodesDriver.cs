@@ -18,6 +18,9 @@ using DriverStrings = Valnevia.Hawk.Drivers.Strings.Properties.Resources;
 
 namespace Valnevia.Hawk.Drivers.Spodes
 {
+    using Conformance = Gurux.DLMS.Enums.Conformance;
+    using DeviceType = Valnevia.Swift.HopeToDevice.DeviceType;
+
     public sealed partial class SpodesDriver
         : DriverBase
     {
@@ -520,7 +523,7 @@ namespace Valnevia.Hawk.Drivers.Spodes
             // preparatory read stops the whole write.
             await foreach ( var readResult in PrepareWriteParams( @params, multiProgress, cancellation ).ConfigureAwait( false ) ) {
                 if ( readResult.CommResult is not CommunicationResult.Success || readResult.ReadResult is not ReadParamResultCode.Success ) {
-                    yield return new ParamWriteResult( readResult.CommResult, readResult.ParamId, readResult.Timestamp, readResult.ReadResult );
+                    yield return new ParamWriteResult( readResult.CommResult, readResult.ParamId, readResult.Timestamp, ( WriteParamResultCode )readResult.ReadResult );
                     yield break;
                 }
                 // First throws if the result carries an id that is not among the arguments;
@@ -717,32 +720,48 @@ namespace Valnevia.Hawk.Drivers.Spodes
         {
             // The first yield reports the send result before any parsing, so callers see a
             // communication failure before the exceptions below are thrown.
-            var (sendTimestamp, receiveResult) = await _channel.SendAndReceiveWithDelayAsync( query, readBuffer, cancellation, OnSending, OnReceived ).ConfigureAwait( false );
+            var request = query;
+            while ( true ) {
+                var (sendTimestamp, receiveResult) = await _channel.SendAndReceiveWithDelayAsync( request, readBuffer, cancellation, OnSending, OnReceived ).ConfigureAwait( false );
 
-            yield return new SendAndReceiveResult( sendTimestamp, receiveResult );
+                var exchange = new SendAndReceiveResult( sendTimestamp, receiveResult );
+                yield return exchange;
 
-            // A canceled exchange ends the sequence quietly; every other failed exchange throws.
-            if ( receiveResult.Result != CommunicationResult.Success ) {
-                if ( receiveResult.Result != CommunicationResult.Canceled ) {
-                    throw new Exception( $"Ошибка обмена для запроса '{requestName}' - {receiveResult.Result}" );
+                // A canceled exchange ends the sequence quietly; every other failed exchange throws.
+                if ( receiveResult.Result != CommunicationResult.Success ) {
+                    if ( receiveResult.Result != CommunicationResult.Canceled ) {
+                        throw new Exception( $"Ошибка обмена для запроса '{requestName}' - {receiveResult.Result}" );
+                    }
+
+                    yield break;
                 }
 
-                yield break;
-            }
+                var dataBuf = readBuffer[..receiveResult.BytesReceived];
 
-            var dataBuf = readBuffer[..receiveResult.BytesReceived];
+                _protocol.CollectReply( dataBuf.Span, reply );
 
-            _protocol.ParseReply( dataBuf.Span, reply );
+                // A reply still waiting for further blocks ends this frame without error; the caller
+                // sends the next request and the same reply keeps filling.
+                if ( reply.Result is SpodesResult.Cancelled ) {
+                    // Не была получена последняя часть блока
+                    yield break;
+                }
 
-            // A reply still waiting for further blocks ends this frame without error; the caller
-            // sends the next request and the same reply keeps filling.
-            if ( reply.Result is SpodesResult.Cancelled ) {
-                // Не была получена последняя часть блока
-                yield break;
-            }
+                if ( reply.Result != SpodesResult.Success ) {
+                    throw new Exception( $"Ошибка выполнения запроса '{requestName}' - {reply.ErrorMessage}" );
+                }
 
-            if ( reply.Result != SpodesResult.Success ) {
-                throw new Exception( $"Ошибка выполнения запроса '{requestName}' - {reply.Message}" );
+                // Rows that came with this part, and the complete reply, are reported once parsed.
+                if ( reply.HasNewValues || reply.IsFull ) {
+                    yield return exchange;
+                }
+
+                if ( reply.IsFull ) {
+                    yield break;
+                }
+
+                // The reply goes on in further HDLC segments or data blocks: the next part is asked for.
+                request = _protocol.ReceiverReady( new byte[Consts.DefaultMaxTXRXSize], reply );
             }
         }
 
@@ -1107,6 +1126,10 @@ namespace Valnevia.Hawk.Drivers.Spodes
 
             return new TimeSyncResult( result.CommResult, result.Timestamp.DateTime, result.ExecuteResult.ToTimeSyncResultCode() );
         }
+
+        /// <summary>A reply is complete when the protocol finds a whole frame in it.</summary>
+        protected override bool OnReceived( ReadOnlyMemory<byte> receivedBytes, out ReadOnlyMemory<byte> fullReply )
+            => _protocol.IsFullReply( receivedBytes, out fullReply );
 
         public override bool NeedOpenSession => _protocol.IsSessionOpen() is false;
 

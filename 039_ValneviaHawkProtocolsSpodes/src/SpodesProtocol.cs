@@ -337,7 +337,7 @@ public sealed class SpodesProtocol : ISpodesProtocol
 	}
 
 	/// <inheritdoc/>
-	public ReadParamResult ParseReadAnswer(SpodesParamId pid, SpodesReply reply, DataType? targetType)
+	public ReadParamResult ParseReadAnswer(SpodesParamId pid, SpodesReply reply, DataType? targetType = null)
 	{
 		GXDLMSObject? gxObject = Client.Objects.FindByLN(pid.Cid, pid.LN);
 		if (gxObject == null)
@@ -504,7 +504,7 @@ public sealed class SpodesProtocol : ISpodesProtocol
 		GXDLMSObject? gxObject = Client.FindOrCreate(paramId.Cid, paramId.LN);
 		if (gxObject == null)
 		{
-			errorCode = WriteParamResultCode.IncorrectCid;
+			errorCode = WriteParamResultCode.UnknownByDriver;
 			return new List<ReadOnlyMemory<byte>>();
 		}
 

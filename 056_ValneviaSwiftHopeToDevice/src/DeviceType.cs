@@ -60,6 +60,11 @@ namespace Valnevia.Swift.HopeToDevice
         /// </summary>
         DP0D = C04,
         DP0E = C05,
-        DP0G = C07
+        DP0G = C07,
+        /// <summary>Device types the SPODES driver (038) tells apart by serial number.</summary>
+        ACRON_3_01_3D = 1040101,
+        RCEM_100 = 1040102,
+        RCEM_M_100 = 1040103,
+        SPODES_3_03_B = 1040104,
     }
 }

@@ -44,6 +44,8 @@ namespace Gurux.DLMS
 
         public void SetUInt8(byte value) { Reserve(1); _data[Size++] = value; }
 
+        public void SetUInt8(int index, byte value) => _data[index] = value;
+
         public void SetUInt16(ushort value) { SetUInt8((byte)(value >> 8)); SetUInt8((byte)value); }
 
         public void SetUInt32(uint value) { SetUInt16((ushort)(value >> 16)); SetUInt16((ushort)value); }

@@ -115,6 +115,9 @@ namespace Gurux.DLMS
             data.Position = 0;
             // The server's transmit limit bounds what we receive and its receive limit bounds what we send.
             var (serverTx, serverRx) = ParseHdlcParameters(data, 0xFFFF, 0xFFFF);
+            // Parameters left out of the UA mean the default of 128 bytes.
+            if (serverTx == 0xFFFF) serverTx = 128;
+            if (serverRx == 0xFFFF) serverRx = 128;
             Settings.Hdlc.MaxInfoRX = Math.Min(Settings.Hdlc.MaxInfoRX, serverTx);
             Settings.Hdlc.MaxInfoTX = Math.Min(Settings.Hdlc.MaxInfoTX, serverRx);
             ConnectionState = ConnectionState.Hdlc;
@@ -131,7 +134,7 @@ namespace Gurux.DLMS
         /// <summary>Wraps an APDU in I-frames (LLC header first), splitting it at MaxInfoTX.</summary>
         private byte[][] IFrames(byte[] apdu)
         {
-            byte[] info = [0xE6, 0xE6, 0x00, .. apdu];
+            byte[] info = [0xE6, 0xE6, 0x00, .. Protect(apdu)];
             int max = Math.Max((int)Settings.Hdlc.MaxInfoTX, 16);
             var frames = new List<byte[]>();
             for (int offset = 0; offset < info.Length; offset += max)
@@ -160,10 +163,20 @@ namespace Gurux.DLMS
         // ---------------- association ----------------
         private static readonly byte[] ContextLn = [0xA1, 0x09, 0x06, 0x07, 0x60, 0x85, 0x74, 0x05, 0x08, 0x01, 0x01];
 
+        /// <summary>APDUs of the association are ciphered (application context "LN with ciphering").</summary>
+        protected virtual bool IsCiphered => false;
+
+        /// <summary>Ciphers an xDLMS APDU (glo- form); the base client sends APDUs as they are.</summary>
+        protected virtual byte[] Protect(byte[] apdu) => apdu;
+
+        /// <summary>Deciphers the body (security header, data, tag) of a glo- APDU.</summary>
+        protected virtual byte[] Unprotect(byte[] body) => throw new GXDLMSCipherException("Ciphered APDU without a security context");
+
         public byte[][] AARQRequest()
         {
             var a = new GXByteBuffer();
             a.Set(ContextLn);
+            if (IsCiphered) a.SetUInt8(a.Size - 1, 3);
             var auth = Settings.Authentication;
             if (this is Secure.GXDLMSSecureClient sc && auth == Authentication.HighGMAC)
             {
@@ -191,8 +204,9 @@ namespace Gurux.DLMS
             int conf = (int)Settings.ProposedConformance;
             ini.Set([(byte)(conf >> 16), (byte)(conf >> 8), (byte)conf]);
             ini.SetUInt16(Settings.MaxPduSize);
-            a.Set([0xBE, (byte)(ini.Size + 2), 0x04, (byte)ini.Size]);
-            a.Set(ini.AsSpan());
+            byte[] initiate = Protect(ini.Array());
+            a.Set([0xBE, (byte)(initiate.Length + 2), 0x04, (byte)initiate.Length]);
+            a.Set(initiate);
             byte[] aarq = [0x60, (byte)a.Size, .. a.Array()];
             return IFrames(aarq);
         }
@@ -216,18 +230,24 @@ namespace Gurux.DLMS
                     case 0xAA: data.GetUInt8(); _stoC = data.GetBytes(data.GetUInt8()); break;
                     case 0xBE:
                         data.GetUInt8(); data.GetUInt8();
-                        byte t = data.GetUInt8();
+                        var ini = data;
+                        if (data[data.Position] == 0x28)
+                        {
+                            data.GetUInt8();
+                            ini = new GXByteBuffer(Unprotect(data.GetBytes(GXCommon.GetObjectCount(data))));
+                        }
+                        byte t = ini.GetUInt8();
                         if (t == (byte)Command.ConfirmedServiceError)
                         {
-                            data.GetUInt8(); data.GetUInt8();
-                            throw new GXDLMSException(data.GetUInt8(), "Initiate error");
+                            ini.GetUInt8(); ini.GetUInt8();
+                            throw new GXDLMSException(ini.GetUInt8(), "Initiate error");
                         }
                         if (t != 0x08) throw new GXDLMSException("InitiateResponse expected");
-                        if (data.GetUInt8() != 0) data.GetUInt8();
-                        data.GetUInt8(); // dlms version
-                        data.GetBytes(4); // 5F 1F 04 00
-                        NegotiatedConformance = (Conformance)((data.GetUInt8() << 16) | (data.GetUInt8() << 8) | data.GetUInt8());
-                        ServerMaxPduSize = data.GetUInt16();
+                        if (ini.GetUInt8() != 0) ini.GetUInt8();
+                        ini.GetUInt8(); // dlms version
+                        ini.GetBytes(4); // 5F 1F 04 00
+                        NegotiatedConformance = (Conformance)((ini.GetUInt8() << 16) | (ini.GetUInt8() << 8) | ini.GetUInt8());
+                        ServerMaxPduSize = ini.GetUInt16();
                         break;
                 }
                 data.Position = next;
@@ -470,7 +490,10 @@ namespace Gurux.DLMS
                 case Command.GloGetResponse:
                 case Command.GloSetResponse:
                 case Command.GloMethodResponse:
-                    throw new GXDLMSCipherException("Ciphered APDUs are not supported");
+                    var inner = new GXByteBuffer(Unprotect(apdu.GetBytes(GXCommon.GetObjectCount(apdu))));
+                    HandleApdu(inner, reply);
+                    reply.CipheredCommand = cmd;
+                    return;
                 case Command.GetResponse:
                     HandleGetResponse(apdu, reply);
                     return;
@@ -518,9 +541,8 @@ namespace Gurux.DLMS
                     SetError(reply, apdu.GetUInt8());
                     return;
                 }
-                reply.Data.Position = reply.Data.Size;
                 reply.Data.Set(apdu.GetBytes(GXCommon.GetObjectCount(apdu)));
-                reply.Data.Position = reply.Data.Size;
+                reply.Data.Position = 0;
                 if (last)
                 {
                     reply.MoreData &= ~RequestTypes.DataBlock;
@@ -553,7 +575,6 @@ namespace Gurux.DLMS
                 }
                 reply.Value = values;
                 reply.DataType = DataType.Array;
-                reply.Data.Position = reply.Data.Size;
             }
         }
 
@@ -570,7 +591,9 @@ namespace Gurux.DLMS
             reply.Data.Position = 0;
             reply.Value = GXCommon.GetData(reply.Data, Settings, out var type);
             reply.DataType = type;
+            // The data stays readable from its start (Peek-style); ReadPosition marks its end.
             reply.ReadPosition = reply.Data.Position;
+            reply.Data.Position = 0;
         }
 
         /// <summary>

@@ -35,6 +35,13 @@ public sealed partial class Mb03Modem : IDisposable
     /// <summary>Frames the modem took, by command code, for a caller to read what it was asked.</summary>
     public List<byte> ReceivedCommands { get; } = new();
 
+    /// <summary>
+    /// The protocol revision the modem reports (0x39). From revision 3 on, as part 034 speaks it,
+    /// the opened-link info carries the address type (16 bytes, not 15), frames to a node carry a
+    /// channel byte, and a display sends no session-opened message of its own.
+    /// </summary>
+    public ushort ProtocolRevision { get; set; } = 2;
+
     /// <summary>When set, a passkey request (0x35) is sent after a BLE open, and only this PIN opens the link.</summary>
     public uint? RequiredPasskey { get; set; }
 
@@ -130,6 +137,9 @@ public sealed partial class Mb03Modem : IDisposable
                 version[2] = 1;
                 Send(command, Response, 2, wireless, version);
                 break;
+            case 0x39: // protocol revision
+                Send(command, Response, 0, wireless, [(byte)ProtocolRevision, (byte)(ProtocolRevision >> 8)]);
+                break;
             case 0x30: // scanner start
                 Send(command, Response, 0, Ble, Status(0));
                 _scanner ??= new Timer(_ => Report(), null, 0, 200);
@@ -180,7 +190,7 @@ public sealed partial class Mb03Modem : IDisposable
         if (RequiredPasskey.HasValue)
         {
             _pendingPasskey = display;
-            var request = new byte[7];
+            var request = new byte[8];
             request[0] = _nextDescriptor;
             display.Address.CopyTo(request, 1);
             Send(0x35, Request, 0, Ble, request);
@@ -209,6 +219,19 @@ public sealed partial class Mb03Modem : IDisposable
             descriptor = _nextDescriptor++;
             _connections[descriptor] = display;
         }
+        if (ProtocolRevision >= 3)
+        {
+            // handle, address (6), address type, link handle, MTU 500, channel 2 (transparent), idle timeout 20 s
+            var info3 = new byte[16];
+            info3[0] = descriptor;
+            display.Address.CopyTo(info3, 1);
+            info3[9] = 0xF4;
+            info3[10] = 0x01;
+            info3[11] = 2;
+            info3[12] = 20;
+            Send(0x2D, Indicator, 0, Ble, info3);
+            return;
+        }
         var info = new byte[15];
         info[0] = descriptor;
         display.Address.CopyTo(info, 1);
@@ -226,7 +249,7 @@ public sealed partial class Mb03Modem : IDisposable
         Send(0x23, Response, 0, Ble, Status(display == null ? (ushort)3 : (ushort)0));
         if (display == null) return;
         Send(0x24, Indicator, 0, Ble, [0, 0, data[0]]);
-        var answer = display.Answer(data[1..]);
+        var answer = display.Answer(data[(ProtocolRevision >= 3 ? 2 : 1)..]);
         if (answer != null) FromDisplay(data[0], answer);
     }
 

@@ -24,6 +24,8 @@ public sealed class ModemRig : IDisposable
     static ModemRig()
     {
         DispatcherHelper.TryInitialize(DispatcherHelperMock.Instance);
+        // As on WPF's dispatcher, awaits and Progress reports on the UI thread come back to it in order.
+        DispatcherHelperMock.Instance.RunAsync(() => SynchronizationContext.SetSynchronizationContext(new UiContext())).Wait();
         var xml = Path.Combine(AppContext.BaseDirectory, "Plugins", "DlmsCosemFiles", "HopeToDevice.xml");
         typeof(HopeToDeviceSingletone).GetProperty(nameof(HopeToDeviceSingletone.HopeToDevice))!
             .SetValue(null, new HopeToDeviceFactory(xml));
@@ -82,6 +84,14 @@ public sealed class ModemRig : IDisposable
         _socat.WaitForExit(5000);
         Directory.Delete(_dir, true);
     }
+}
+
+/// <summary>The synchronization context of the mock UI thread.</summary>
+public sealed class UiContext : SynchronizationContext
+{
+    public override void Post(SendOrPostCallback d, object state) => DispatcherHelperMock.Instance.RunAsync(() => d(state));
+    public override void Send(SendOrPostCallback d, object state) => DispatcherHelperMock.Instance.RunAsyncIfNeed(() => d(state)).Wait();
+    public override SynchronizationContext CreateCopy() => this;
 }
 
 /// <summary>The MB03 enumerator as the IBleEnumerator Core and RegisterListCore take.</summary>

@@ -74,10 +74,11 @@ public class RcdBleJobsTests
         Assert.Equal(ModemRig.MeterSerial, device.SerialNumber.Value);
         Assert.Equal(1234u, device.PinCode.Value);
         Assert.Equal("С-04", device.DeviceCode.Value);
-        // Scanner stopped before the first open, each open closed before the next, scanner restarted last.
+        // Scanner stopped before each open, each link closed before the next opens, scanner restarted
+        // last (the canceled command, if it ends before the others start, restarts it once more first).
         ModemRig.Wait(() => rig.Modem.IsScanning, "scanner restart");
         var order = string.Join(" ", rig.Modem.ReceivedCommands.Where(c => c is 0x30 or 0x31 or 0x33 or 0x29).Select(c => c.ToString("X2")));
-        Assert.Equal("30 31 33 29 31 33 29 30", order);
+        Assert.Matches("^30 (30 )?31 33 29 31 33 29 30$", order);
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using LinqToDB;
+using LinqToDB.Async;
 using Valnevia.Data.Storage.Interfaces.Context;
 using Valnevia.Services.CommandStorage.DbContext;
 using System;

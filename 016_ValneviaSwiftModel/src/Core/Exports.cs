@@ -8,7 +8,6 @@ using Valnevia.Swift.Model.Objects.Devices;
 using Valnevia.Swift.Model.Objects.Devices.NetMap;
 using Valnevia.Swift.Strings.Properties;
 using VELRENIA.Model;
-using Syncfusion.XlsIO;
 
 namespace Valnevia.Swift.Model.Core
 {

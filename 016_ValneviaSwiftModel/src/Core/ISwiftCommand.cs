@@ -1,4 +1,4 @@
-using Grid.Commands;
+using Valnevia.Services.CommandManager;
 using VELRENIA.Model.DLMS;
 using Valnevia.Swift.Model.Objects;
 
@@ -17,7 +17,7 @@ namespace Valnevia.Swift.Model.Core
 		/// <summary>
 		/// Тип команды.
 		/// </summary>
-		CommandSerializer.CommandType Type { get; }
+		VELRENIA.Model.DLMS.CommandSerializer.CommandType Type { get; }
 
 		/// <summary>
 		/// Устройство.

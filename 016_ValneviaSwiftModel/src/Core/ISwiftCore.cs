@@ -1,8 +1,8 @@
 using Grid;
-using Grid.Model;
-using Grid.Model.Display;
-using Grid.Model.Schedule.Relay;
-using Grid.Model.Tariffs;
+using Valnevia.Data;
+using Valnevia.Data.Display;
+using Valnevia.Data.Schedule.Relay;
+using Valnevia.Data.Tariffs;
 using VELRENIA.Model.DLMS;
 using Valnevia.Swift.Model.Core.Config.PowerUser;
 using Valnevia.Swift.Model.Core.Diagnostics;
@@ -319,7 +319,7 @@ namespace Valnevia.Swift.Model.Core
 		/// Создать календарь тарифов на основе поставляемого календаря
 		/// </summary>
 		/// <returns></returns>
-		Objects.TariffCalendar AddTariffCalendar(Grid.Model.Tariffs.TariffCalendar calendarData);
+		Objects.TariffCalendar AddTariffCalendar(Valnevia.Data.Tariffs.TariffCalendar calendarData);
 
 		/// <summary>
 		/// Создать конфигурацию дисплея
@@ -331,7 +331,7 @@ namespace Valnevia.Swift.Model.Core
 		/// Создать конфигурацию дисплея на основе данных
 		/// </summary>
 		/// <returns></returns>
-		Objects.Display.ConfigsDisplay AddConfigsDispaly(Grid.Model.Display.ConfigDisplay config);
+		Objects.Display.ConfigsDisplay AddConfigsDispaly(Valnevia.Data.Display.ConfigDisplay config);
 
 		/// <summary>
 		/// Удалить календарь

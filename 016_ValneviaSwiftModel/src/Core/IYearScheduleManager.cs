@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Grid;
-using Grid.Model.Schedule.Relay;
+using Valnevia.Data.Schedule.Relay;
 
 namespace Valnevia.Swift.Model.Core
 {

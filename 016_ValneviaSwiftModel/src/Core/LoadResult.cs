@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Grid.Model.Schedule.Relay;
+using Valnevia.Data.Schedule.Relay;
 using Valnevia.Swift.Model.Objects;
 using Valnevia.Swift.Model.Objects.Display;
 

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Grid;
-using Grid.Model.Schedule.Relay;
+using Valnevia.Data.Schedule.Relay;
 using Valnevia.Swift.Model.Objects;
 using Valnevia.Swift.Model.Objects.Display;
 using Valnevia.Swift.Strings.Properties;
@@ -174,7 +174,7 @@ namespace Valnevia.Swift.Model.Core
         {
             // Only links whose target is a supported channel type are considered. First() throws
             // when the requested channelId is not among them.
-            IObjectBase[] srcChannels = (from l in communicationRoot.Links where Factory.IsSupportedChannel(l.To) select l.To).ToArray();
+            IObjectBase[] srcChannels = (from l in communicationRoot.AllLinks where Factory.IsSupportedChannel(l.To) select l.To).ToArray();
             if (channelId != null)
                 srcChannels = new[] { srcChannels.First(c => c.Id == channelId.Value) };
             _cancelation.ThrowIfCancellationRequested();
@@ -201,7 +201,7 @@ namespace Valnevia.Swift.Model.Core
         {
             ChannelObject channel = Factory.CreateChannel(srcChannel);
 
-            IObjectBase[] devices = (srcChannel.Links.Where(l => Factory.IsSupportedDevice(l.To))
+            IObjectBase[] devices = (srcChannel.AllLinks.Where(l => Factory.IsSupportedDevice(l.To))
                                                  .Select(l => l.To)).ToArray();
 
             // Splits the channel's weight evenly across its devices. With zero devices the loop

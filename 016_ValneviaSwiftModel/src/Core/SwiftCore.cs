@@ -1,10 +1,7 @@
 using Grid;
-using Grid.Commands;
-using Grid.DataMiner;
-using Grid.Interfaces.Commands;
+using Valnevia.Services.CommandManager;
 using VELRENIA.Model;
 using VELRENIA.Model.DLMS;
-using VELRENIA.Model.Workspace;
 using VELRENIA.Utils;
 using Valnevia.Swift.Model.Core.Commands;
 using Valnevia.Swift.Model.Core.Commands.Results;
@@ -22,8 +19,7 @@ using Valnevia.Swift.Model.Objects.Devices.Relay;
 using Valnevia.Swift.Model.Objects.Devices.Tariffs;
 using Valnevia.Swift.Model.Objects.Display;
 using NLog;
-using RightLogic;
-using Sandbox.Multisandbox;
+using Valnevia.Services.Space.Logic;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,6 +28,7 @@ using System.Reflection;
 using System.Threading;
 using System.Xml.Serialization;
 using Thread.Utils;
+using Module = VELRENIA.Model.DLMS.Module;
 
 namespace Valnevia.Swift.Model.Core
 {
@@ -46,7 +43,7 @@ namespace Valnevia.Swift.Model.Core
 		private ICommandManager _commandManager;
 		private SandboxConnections _sandboxConnections;
 
-		private OpcSyncWrapper _opcSync;
+		private object _opcSync;
 
 		private List<Channel> _channels;
 
@@ -295,7 +292,7 @@ namespace Valnevia.Swift.Model.Core
 
 		public TariffCalendar AddTariffCalendar()
 		{
-			var calendarData = new Grid.Model.Tariffs.TariffCalendar();
+			var calendarData = new Valnevia.Data.Tariffs.TariffCalendar();
 			var tariffDay = calendarData.AddDay();
 			tariffDay.Name = string.Format("{0} 1", Common.Strings.Properties.Resources.Day);
 
@@ -308,7 +305,7 @@ namespace Valnevia.Swift.Model.Core
 			return AddTariffCalendar(calendarData, false);
 		}
 
-		public TariffCalendar AddTariffCalendar(Grid.Model.Tariffs.TariffCalendar calendarData)
+		public TariffCalendar AddTariffCalendar(Valnevia.Data.Tariffs.TariffCalendar calendarData)
 		{
 			return AddTariffCalendar(calendarData, true);
 		}
@@ -480,10 +477,10 @@ namespace Valnevia.Swift.Model.Core
 
 		public ConfigsDisplay AddConfigsDispaly()
 		{
-			return AddConfigsDispaly(new Grid.Model.Display.ConfigDisplay(), false);
+			return AddConfigsDispaly(new Valnevia.Data.Display.ConfigDisplay(), false);
 		}
 
-		public ConfigsDisplay AddConfigsDispaly(Grid.Model.Display.ConfigDisplay gridConfig)
+		public ConfigsDisplay AddConfigsDispaly(Valnevia.Data.Display.ConfigDisplay gridConfig)
 		{
 			return AddConfigsDispaly(gridConfig, true);
 		}
@@ -916,8 +913,8 @@ namespace Valnevia.Swift.Model.Core
 		{
 			try
 			{
-				_space.LinkCreated -= OnRemoteLinkCreated;
-				_space.LinkRemoved -= OnRemoteLinkRemoved;
+				_space.LinksCreated -= OnRemoteLinksCreated;
+				_space.LinksRemoved -= OnRemoteLinksRemoved;
 				_logger.Info("Начинаем остановку песочницы...");
 				_sandboxConnections?.Dispose();
 				_logger.Info("Песочница остановлена");
@@ -975,8 +972,8 @@ namespace Valnevia.Swift.Model.Core
 			}
 			else
 			{
-				_space.LinkCreated += OnRemoteLinkCreated;
-				_space.LinkRemoved += OnRemoteLinkRemoved;
+				_space.LinksCreated += OnRemoteLinksCreated;
+				_space.LinksRemoved += OnRemoteLinksRemoved;
 			}
 
 			progress.Report(new ProgressStep(1, Strings.Properties.Resources.ModelPrepared));
@@ -1097,6 +1094,18 @@ namespace Valnevia.Swift.Model.Core
 		/// agent removes that device; a link pointing to a logical channel removes the channel.
 		/// Events are raised after the locks are released.
 		/// </summary>
+		private void OnRemoteLinksRemoved(object sender, Valnevia.Data.Space.LinksEventArgs<ILinkBase> e)
+		{
+			foreach (var link in e.Links)
+				OnRemoteLinkRemoved(sender, new LinkBaseRemovedEventArg(link));
+		}
+
+		private void OnRemoteLinksCreated(object sender, Valnevia.Data.Space.LinksEventArgs<ILinkBase> e)
+		{
+			foreach (var link in e.Links)
+				OnRemoteLinkCreated(sender, new LinkBaseCreatedEventArg(link));
+		}
+
 		private void OnRemoteLinkRemoved(object sender, LinkBaseRemovedEventArg e)
 		{
 			if (e.Link.To.IsAgent() && e.Link.From.IsLogicalChannel())
@@ -1165,7 +1174,7 @@ namespace Valnevia.Swift.Model.Core
 				// This runs on the event thread, so link events are held up for that long.
 				for (int i = 0; i < 30; i++)
 				{
-					if (e.Link.To.Links.Any())
+					if (e.Link.To.AllLinks.Any())
 					{
 						break;
 					}
@@ -1694,7 +1703,7 @@ namespace Valnevia.Swift.Model.Core
 		/// When nameFromData is true, the calendar takes the name from the data; otherwise the data
 		/// takes the name the new object got.
 		/// </summary>
-		private TariffCalendar AddTariffCalendar(Grid.Model.Tariffs.TariffCalendar calendarData, bool nameFromData)
+		private TariffCalendar AddTariffCalendar(Valnevia.Data.Tariffs.TariffCalendar calendarData, bool nameFromData)
 		{
 			var root = _space.Root(ObjectConsts.CombinedTariffCalendarsGeneratorsContainer, false);
 			var calendarObj = _logic.Add(root, ObjectConsts.TariffCalendar);
@@ -1822,7 +1831,7 @@ namespace Valnevia.Swift.Model.Core
 		/// <summary>
 		/// Same naming rule as tariff calendars.
 		/// </summary>
-		private ConfigsDisplay AddConfigsDispaly(Grid.Model.Display.ConfigDisplay gridConfig, bool nameFromData)
+		private ConfigsDisplay AddConfigsDispaly(Valnevia.Data.Display.ConfigDisplay gridConfig, bool nameFromData)
 		{
 			var root = _space.Root(ObjectConsts.CombinedDisplayConfigsGeneratorsContainer, false);
 			var configObj = _logic.Add(root, ObjectConsts.ConfigsDisplay);

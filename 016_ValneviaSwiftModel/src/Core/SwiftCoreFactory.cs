@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Grid;
-using Grid.Commands;
+using Valnevia.Services.CommandManager;
 
 namespace Valnevia.Swift.Model.Core
 {

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using Grid;
-using Grid.Model.Schedule.Relay;
+using Valnevia.Data.Schedule.Relay;
 using Valnevia.Swift.Model.Objects.Devices.Relay;
 using Valnevia.Swift.Strings.Properties;
 using Thread.Utils;

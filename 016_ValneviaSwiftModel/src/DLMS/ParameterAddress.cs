@@ -21,6 +21,11 @@ namespace Valnevia.Swift.Model.DLMS
 
         private readonly string _text;
 
+        /// <summary>No address: class 0, logical name 0.0.0.0.0.0, attribute 0.</summary>
+        public static ParameterAddress Undefined { get; } = new ParameterAddress(0, new LogicalName(), 0);
+
+        public bool IsUndefined => Equals(Undefined);
+
         public int ClassId { get; }
 
         public LogicalName LogicalName { get; }

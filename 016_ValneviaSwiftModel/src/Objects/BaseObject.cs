@@ -39,7 +39,7 @@ namespace Valnevia.Swift.Model.Objects
         internal BaseObject(IObjectBase sourceObject)
         {
             SourceObject = sourceObject ?? throw new ArgumentNullException("sourceObject");
-            SourceObject.NameChanged += OnSourceObjectNameChanged;
+            SourceObject.Changed += OnSourceObjectNameChanged;
 
             _properties = new List<Property>();
             _parameters = new List<Parameter>();
@@ -421,7 +421,7 @@ namespace Valnevia.Swift.Model.Objects
             {
                 if (disposing)
                 {
-                    SourceObject.NameChanged -= OnSourceObjectNameChanged;
+                    SourceObject.Changed -= OnSourceObjectNameChanged;
 
                     _properties.ForEach(DisposeProperty);
                     _parameters.ForEach(DisposeParameter);

@@ -3,10 +3,9 @@ using System.Diagnostics;
 using System.IO;
 using Grid;
 using Valnevia.Swift.Model.Core;
-using Valnevia.Swift.Model.Objects.Properties;
 using Valnevia.Swift.Strings;
 using NLog;
-using RightLogic;
+using Valnevia.Services.Space.Logic;
 using Valnevia.Swift.Model.DLMS;
 using Valnevia.Swift.Model.Objects.Devices;
 using Thread.Utils;
@@ -19,7 +18,7 @@ namespace Valnevia.Swift.Model.Objects
 	/// </summary>
 	public class TariffCalendar : BaseObject
 	{
-		private Grid.Model.Tariffs.TariffCalendar _data;
+		private Valnevia.Data.Tariffs.TariffCalendar _data;
 
 		internal TariffCalendar(IObjectBase calendarObject) : base(calendarObject)
 		{
@@ -27,16 +26,16 @@ namespace Valnevia.Swift.Model.Objects
 			// A missing or empty payload yields a blank calendar, whose name is left unset here
 			// rather than copied from the object.
 			if (data == null || data.Length == 0)
-				_data = new Grid.Model.Tariffs.TariffCalendar();
+				_data = new Valnevia.Data.Tariffs.TariffCalendar();
 			else
 			{
-				_data = Grid.Model.Tariffs.TariffCalendar.Load(data);
+				_data = Valnevia.Data.Tariffs.TariffCalendar.Load(data);
 				// The stored object's name overrides whatever name was serialized inside the
 				// calendar bytes.
 				_data.Name = Name;
 			}
 		}
-		public Grid.Model.Tariffs.TariffCalendar Data
+		public Valnevia.Data.Tariffs.TariffCalendar Data
 		{
 			get => _data;
 			set
@@ -64,7 +63,7 @@ namespace Valnevia.Swift.Model.Objects
 		/// Validates by converting to DLMS form and discarding the results; any exception from the
 		/// converter propagates to the setter.
 		/// </summary>
-		private void CheckTariffData(Grid.Model.Tariffs.TariffCalendar value)
+		private void CheckTariffData(Valnevia.Data.Tariffs.TariffCalendar value)
 		{
 			Devices.Tariffs.CalendarConverter.ToDlmsData(value, out _, out _, out _);
 		}

@@ -1,7 +1,6 @@
 using Common.Strings.Properties;
 using Grid;
-using Grid.Model.Display;
-using Grid.TagExtensions;
+using Valnevia.Data.Display;
 using VELRENIA.Model;
 using VELRENIA.Model.DLMS;
 using Valnevia.Swift.Model.DLMS;
@@ -11,6 +10,7 @@ using System;
 
 namespace Valnevia.Swift.Model.Objects
 {
+	using Measures = Valnevia.Data.Display.Measures;
     /// <summary>
     /// Расширения классов реализованных в модуле Valnevia.Swift.Model
     /// </summary>

@@ -2178,4 +2178,5 @@ public enum ObjectConsts
     ,SymbolGroupStorage = 2200084
     ,SymbolItem = 2200085
     ,SymbolItemStorage = 2200086
+    ,G_170_1_26_СКУ = 130110
 }

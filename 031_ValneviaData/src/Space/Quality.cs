@@ -186,4 +186,6 @@ public enum Quality : short
     NA1 = 0x0800
     ,WordMaskQ = 1
     ,Invalid = 2
+    // Swift configurator flags: Entered | Workable | Good is a user-entered value (LocalOverride).
+    ,Entered = 0x10, Workable = 0x08
 }

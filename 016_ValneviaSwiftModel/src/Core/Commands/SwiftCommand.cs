@@ -3,7 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Thread.Utils;
 using Grid;
-using Grid.Commands;
+using Valnevia.Services.CommandManager;
 using VELRENIA.Model.DLMS;
 using Valnevia.Swift.Model.DLMS;
 using Valnevia.Swift.Model.Objects;
@@ -25,7 +25,7 @@ namespace Valnevia.Swift.Model.Core.Commands
 
             // The underlying command is created before the null check on device, so a null device
             // fails with NullReferenceException here instead of ArgumentNullException.
-            Command = ObjectCommandFactory.Create(space, device.Agent, Grid.Commands.CommandType.SwiftCommand);
+            Command = ObjectCommandFactory.Create(space, device.Agent, Valnevia.Commands.CommandType.SwiftCommand);
             SubscribeCommandEvents();
 
             Type = type;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Valnevia.Swift.Model.Objects;
-using Grid.Commands;
+using Valnevia.Services.CommandManager;
 using Valnevia.Swift.Strings.Properties;
 using NLog;
 

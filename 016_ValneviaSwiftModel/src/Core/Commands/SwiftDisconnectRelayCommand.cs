@@ -1,5 +1,5 @@
 using Grid;
-using Grid.Commands;
+using Valnevia.Services.CommandManager;
 using VELRENIA.Model.DLMS;
 using Valnevia.Swift.Model.Objects;
 using Valnevia.Swift.Model.Objects.Devices.Relay;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using VELRENIA.Model.DLMS;
 using Valnevia.Swift.Model.DLMS;
 using Grid;
-using Grid.Commands;
+using Valnevia.Services.CommandManager;
 using Valnevia.Swift.Model.Objects;
 
 namespace Valnevia.Swift.Model.Core.Commands

@@ -4,7 +4,7 @@ using System.Linq;
 using VELRENIA.Model.DLMS;
 using Valnevia.Swift.Model.DLMS;
 using Grid;
-using Grid.Commands;
+using Valnevia.Services.CommandManager;
 using Valnevia.Swift.Model.Objects;
 using Valnevia.Swift.Model.Core.Commands.Results;
 

@@ -1,6 +1,6 @@
 using System;
 using Grid;
-using Grid.Commands;
+using Valnevia.Services.CommandManager;
 using VELRENIA.Model.DLMS;
 using Valnevia.Swift.Model.DLMS;
 using Valnevia.Swift.Model.Objects;

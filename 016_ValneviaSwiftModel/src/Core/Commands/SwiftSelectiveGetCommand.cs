@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Thread.Utils;
 using Common.Strings.Properties;
 using Grid;
-using Grid.Commands;
+using Valnevia.Services.CommandManager;
 using VELRENIA.Model.DLMS;
 using Valnevia.Swift.Model.DLMS;
 using Valnevia.Swift.Model.Objects;

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Grid;
-using Grid.Commands;
+using Valnevia.Services.CommandManager;
 using NLog;
 using Valnevia.Swift.Model.Objects;
 using Valnevia.Swift.Model.Objects.Devices.Relay;

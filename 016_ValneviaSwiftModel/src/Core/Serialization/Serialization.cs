@@ -2,7 +2,6 @@ using Grid;
 using VELRENIA.Model.DLMS;
 using Valnevia.Swift.Model.DLMS;
 using Valnevia.Swift.Model.Objects;
-using Valnevia.Swift.Model.Objects.Definitions;
 using System;
 using System.Xml.Serialization;
 

@@ -1,6 +1,5 @@
 using Grid;
-using Grid.Model;
-using ObjectConsts = Grid.ObjectConsts;
+using Valnevia.Data;
 
 namespace Valnevia.Swift.Model.Objects.Channels
 {

@@ -1,5 +1,5 @@
 using Grid;
-using Grid.Model;
+using Valnevia.Data;
 
 namespace Valnevia.Swift.Model.Objects.Channels
 {

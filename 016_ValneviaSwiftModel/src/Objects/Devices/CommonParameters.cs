@@ -3,7 +3,7 @@ using System.Net.NetworkInformation;
 using Grid;
 using Valnevia.Swift.Model.DLMS;
 using Valnevia.Swift.Model.Objects.Devices.DisplayConfigs;
-using RightLogic;
+using Valnevia.Services.Space.Logic;
 using Thread.Utils;
 
 namespace Valnevia.Swift.Model.Objects.Devices
@@ -59,7 +59,7 @@ namespace Valnevia.Swift.Model.Objects.Devices
 		{
 			if (SerialNumber.Device is MeterDevice && !SerialNumber.IsBadValue && !SerialNumber.IsUncertainValue)
 			{
-			    return Utils.GetDefaultAddressFromSerialNumber(SerialNumber.Value);
+			    return Model.Utils.GetDefaultAddressFromSerialNumber(SerialNumber.Value);
             }
             // Fallback for non-meters, or when the serial number cannot be trusted as read.
             return address.Definition.DefaultValue;

@@ -1,10 +1,9 @@
 using Grid;
-using Grid.Model.Tariffs;
+using Valnevia.Data.Tariffs;
 using VELRENIA.Model;
 using Valnevia.Swift.Model.DLMS;
 using Valnevia.Swift.Model.Objects.Devices.Common;
-using Valnevia.Swift.Model.Objects.Properties;
-using RightLogic;
+using Valnevia.Services.Space.Logic;
 
 namespace Valnevia.Swift.Model.Objects.Devices
 {

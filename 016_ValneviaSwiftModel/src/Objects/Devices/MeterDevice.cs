@@ -16,7 +16,7 @@ using Valnevia.Swift.Model.Objects.Devices.Tariffs;
 using Valnevia.Swift.Model.DLMS;
 using VELRENIA.Model.DLMS;
 using NLog;
-using RightLogic;
+using Valnevia.Services.Space.Logic;
 using Thread.Utils;
 
 namespace Valnevia.Swift.Model.Objects.Devices

@@ -13,7 +13,6 @@ using Valnevia.Swift.Model.Objects.Devices.Profile;
 using Valnevia.Swift.Model.Objects.Devices.Relay;
 using Valnevia.Swift.Model.Objects.Devices.State;
 using Valnevia.Swift.Model.Objects.Devices.Tariffs;
-using Valnevia.Swift.Model.Objects.Properties;
 using Valnevia.Swift.Model.DLMS;
 using NLog;
 

@@ -12,11 +12,10 @@ using Valnevia.Swift.Model.Objects.Devices.Relay;
 using Valnevia.Swift.Model.Objects.Devices.State;
 using Valnevia.Swift.Model.Objects.Devices.Tariffs;
 using Grid;
-using Valnevia.Swift.Model.Objects.Properties;
 using Valnevia.Swift.Model.DLMS;
 using VELRENIA.Model.DLMS;
 using NLog;
-using RightLogic;
+using Valnevia.Services.Space.Logic;
 using Thread.Utils;
 
 namespace Valnevia.Swift.Model.Objects.Devices

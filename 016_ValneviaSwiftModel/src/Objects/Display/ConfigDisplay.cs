@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Grid.Model.Display;
+using Valnevia.Data.Display;
 using Valnevia.Swift.Model.DLMS;
 
 namespace Valnevia.Swift.Model.Objects.Display

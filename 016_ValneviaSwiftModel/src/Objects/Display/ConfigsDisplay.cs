@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Grid.Model.Display;
+using Valnevia.Data.Display;
 using Valnevia.Swift.Model.Core;
 using Thread.Utils;
 
@@ -13,7 +13,7 @@ namespace Valnevia.Swift.Model.Objects.Display
     public class ConfigsDisplay : BaseObject
     {
         private ConfigDisplay _config;
-        private Grid.Model.Display.ConfigDisplay _data;
+        private Valnevia.Data.Display.ConfigDisplay _data;
 
         internal ConfigsDisplay(IObjectBase indicatorsObject)
             :
@@ -21,9 +21,9 @@ namespace Valnevia.Swift.Model.Objects.Display
         {
             byte[] data = indicatorsObject.Get<byte[]>();
             if (data == null || data.Length == 0)
-                _data = new Grid.Model.Display.ConfigDisplay();
+                _data = new Valnevia.Data.Display.ConfigDisplay();
             else
-                _data = Grid.Model.Display.ConfigDisplay.Load(data);
+                _data = Valnevia.Data.Display.ConfigDisplay.Load(data);
 
             // Unlike the tariff calendar, the object's name is applied even to a freshly created
             // empty config.
@@ -40,7 +40,7 @@ namespace Valnevia.Swift.Model.Objects.Display
             set { this._config = value; }
         }
 
-        public Grid.Model.Display.ConfigDisplay Data
+        public Valnevia.Data.Display.ConfigDisplay Data
         {
             get => _data;
             set

@@ -615,7 +615,7 @@ namespace MireRio.Manager.Connections
 
                 // Only the data changes. The timestamp and quality stay as they are, and the value
                 // is persisted and propagated.
-                prop.Set(this, data, prop.Timestamp, prop.Quality, propagate: true, saveInDb: true);
+                prop.Set(this, data, prop.Timestamp, prop.Quality, save: true, notify: true);
                 return true;
             }
             catch (Exception ex)

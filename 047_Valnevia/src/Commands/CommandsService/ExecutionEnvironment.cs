@@ -55,7 +55,7 @@ namespace Valnevia.Commands.CommandsService
                 .Count > 0
                     ? policies.Max(p => p.MaxDuration)
                     : CommandPolicy.Default.MaxDuration;
-            CommandsFilter filter = CommandsFilter.AllCommands(DateTimeOffset.Now.AddSeconds(-duration));
+            Storage.CommandsFilter filter = Storage.CommandsFilter.AllCommands(DateTimeOffset.Now.AddSeconds(-duration));
             // Ordering by packet id places the commands of each packet in one contiguous run,
             // which the grouping loop below relies on.
             ICommandRecord[] commandRecords = await _commandsReader.GetCommandsAsync(filter, true)
@@ -211,7 +211,7 @@ namespace Valnevia.Commands.CommandsService
                     CommandResult resultCode = default;
                     // States are sorted newest first, so index 0 holds the latest recorded state.
                     if (executionStates[i] != null && executionStates[i].Length > 1)
-                        resultCode = executionStates[i][0].State;
+                        resultCode = (CommandResult)executionStates[i][0].State;
 
                     stateResolvers[n] = CreateCompletedResolver(commands[i], resultCode);
                     tasks[n] = Task.CompletedTask;
@@ -325,7 +325,7 @@ namespace Valnevia.Commands.CommandsService
 
             // запишем состояние
             _commandsWriter.AddCommandsStatesAsync(
-                new[] { new AddExecutionStateArgs(commandState.CommandId, DateTimeOffset.Now, commandState.State, CommandStateReason.None, rValues) }
+                new[] { new AddExecutionStateArgs(commandState.CommandId, DateTimeOffset.Now, (CommandResultEx)commandState.State, CommandStateReason.None, rValues) }
             );
 
             // если команда завершена - отметим

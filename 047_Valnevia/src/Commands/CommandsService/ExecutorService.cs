@@ -9,8 +9,6 @@ using Valnevia.Services.Space;
 using Valnevia.Data.Space;
 using Valnevia.Services.CommandManager.Commands;
 using Valnevia.Services.CommandManager.Objects;
-using Valnevia.Commands.Extentions;
-using Valnevia.Ccp.TlCollections;
 using System.Diagnostics.CodeAnalysis;
 
 namespace Valnevia.Commands.CommandsService;
@@ -238,7 +236,7 @@ public class ExecutorService
 
         // Argument types are passed as their int values. The 0 argument is passed in the position
         // that ObjectCommandFactory.CreateEx uses for the period.
-        var commandObject = ObjectCommandFactory.CreateEx(
+        var commandObject = (ObjectCommand)ObjectCommandFactory.CreateEx(
             _space,
             targetObject.Id,
             targetObject.Definition.ID,

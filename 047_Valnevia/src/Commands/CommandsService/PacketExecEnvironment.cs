@@ -4,7 +4,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Valnevia.Commands;
 using Valnevia.Commands.Storage;
-using Valnevia.Enumerable.Extentions;
 using Microsoft.Extensions.Logging;
 using Valnevia.Services.CommandManager.Commands;
 using Valnevia.Services.CommandManager.Objects;

@@ -1,14 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Valnevia.Common.Extentions;
 using Valnevia.Commands;
 using Valnevia.Data.Space;
 using Valnevia.Services.CommandManager.Commands;
 using Valnevia.Services.CommandManager.Commands.CIM;
 using Valnevia.Services.CommandManager.Events;
+using CommandsCompletedEventArgs = Valnevia.Services.CommandManager.Events.CommandsCompletedEventArgs;
 using Valnevia.Services.CommandManager.Objects;
 using Valnevia.Services.Space;
+using Valnevia.Services.Space.Extensions;
 using Valnevia.Utils.Extensions;
 
 namespace Valnevia.Services.CommandManager;
@@ -138,7 +139,7 @@ public class CimCommandManagerProxy : ICommandManager, IDisposable
         //Получить объект - cim cmd агента.
         var cimAgentO = GetCimCmdObjectByCmdObjId(objId);
         if (cimAgentO  != null)
-            cimAgentO.Set(_space, this, PropertyTypes.OperationInProgress, state);
+            cimAgentO.Set(_space, this, PropertyType.Cim_OperationInProgress, state);
     }
 
     /// <summary>
@@ -166,7 +167,7 @@ public class CimCommandManagerProxy : ICommandManager, IDisposable
         //Получить у объекта входящие ссылки, определить в одной из ссылок...
         return foundO.IncomingLinks().FirstOrDefault(l => l.Definitition.Type == Relation.GENERIC_165 && l.From.Definition.IsTypeRecurce(ObjectConsts.G_170_1_26_СКУ))
             //...взять связанный объект.
-            ?.From;
+            ?.From as SpaceObject;
     }
 
     private readonly ICommandManager _commandManagerInternal;

@@ -2,13 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Valnevia.Ccp.TlCollections;
 using Valnevia.Commands;
 using Valnevia.Services.CommandManager;
 using Valnevia.Services.CommandManager.Commands;
 using Valnevia.Services.CommandManager.Events;
+using CommandsCompletedEventArgs = Valnevia.Services.CommandManager.Events.CommandsCompletedEventArgs;
 using Valnevia.Services.CommandManager.Objects;
 using Microsoft.Extensions.Logging;
+using Valnevia.Services.Space.Extensions;
 using Valnevia.Utils.Extensions;
 
 namespace Valnevia.Services.CommandManager;

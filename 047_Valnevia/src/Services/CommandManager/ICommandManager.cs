@@ -1,6 +1,7 @@
 using Valnevia.Commands;
 using Valnevia.Services.CommandManager.Commands;
 using Valnevia.Services.CommandManager.Events;
+using CommandsCompletedEventArgs = Valnevia.Services.CommandManager.Events.CommandsCompletedEventArgs;
 
 namespace Valnevia.Services.CommandManager
 {

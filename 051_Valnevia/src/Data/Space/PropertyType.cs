@@ -1042,5 +1042,8 @@ namespace Valnevia.Data.Space
     ,HousingUnit = 2648
     ,ManualMeasurement = 2649
     ,SideName = 2650
+    ,TargetId = 2701
+    ,UserId = 2702
+    ,Cim_Control_Command = 2703
 }
 }

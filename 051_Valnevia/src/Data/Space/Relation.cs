@@ -73,4 +73,6 @@ public enum Relation
     ,ContainsObject = 30003
     ,Mapping = 30004
     ,Ti = 30005
+    ,Agent = 30006
+    ,GENERIC_165 = 165
 }

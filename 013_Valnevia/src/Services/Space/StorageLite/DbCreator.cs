@@ -1,6 +1,5 @@
 using Microsoft.Data.Sqlite;
 using Microsoft.Extensions.Logging;
-using Valnevia.Swift.Utils;
 using Valnevia.Services.Space.StorageLite.Model;
 
 namespace Valnevia.Services.Space.StorageLite;

@@ -16,7 +16,7 @@ namespace Valnevia.Services.Space.StorageLite
     /// Implements the writable, read-only and transaction-control storage interfaces over one
     /// SQLite file; every call opens its work through the shared DbTransactor.
     /// </summary>
-    public class LiteStorage : ISpaceStorage, IReadOnlySpaceStorage, ISpaceStorageTransactor
+    public partial class LiteStorage : ISpaceStorage, IReadOnlySpaceStorage, ISpaceStorageTransactor
     {
         private readonly string _pathToSpaceFile;
         private readonly ILogger _logger;

@@ -1,5 +1,4 @@
 using Valnevia.Swift.Model.Objects;
-using Valnevia.Swift.Model.Objects.Enums;
 using Valnevia.Swift.Strings.Properties;
 
 namespace Valnevia.Swift.Model.Core.Diagnostics.Solutions
@@ -22,13 +21,13 @@ namespace Valnevia.Swift.Model.Core.Diagnostics.Solutions
 
 			if (parameterProblem.Type == ProblemType.PlcIsDisabled)
 			{
-				VELRENIA.Model.DeviceCodeInfo deviceInfo = VELRENIA.Model.HopeToDevice.GetDeviceInfo(device.Common.SerialNumber.Value);
+				DeviceCodeInfo deviceInfo = VELRENIA.Model.HopeToDevice.GetDeviceInfo(device.Common.SerialNumber.Value);
 				// A default info means the serial number was not recognised, so no fix is offered.
 				return !deviceInfo.IsDefault() && deviceInfo.HasPLC;
 			}
 			else if (parameterProblem.Type == ProblemType.ZigBeeIsDisabled)
 			{
-				VELRENIA.Model.DeviceCodeInfo deviceInfo = VELRENIA.Model.HopeToDevice.GetDeviceInfo(device.Common.SerialNumber.Value);
+				DeviceCodeInfo deviceInfo = VELRENIA.Model.HopeToDevice.GetDeviceInfo(device.Common.SerialNumber.Value);
 				return !deviceInfo.IsDefault() && deviceInfo.HasZigBee;
 			}
 

@@ -1,6 +1,6 @@
 using System.Linq;
 using Grid;
-using Grid.Model.Display;
+using Valnevia.Data.Display;
 using VELRENIA.Model;
 using VELRENIA.Model.DLMS;
 using Valnevia.Swift.Model.DLMS;
@@ -9,6 +9,7 @@ using Valnevia.Swift.Model.Objects;
 
 namespace Valnevia.Swift.Model.Objects.Devices.DisplayConfigs
 {
+    using Measures = Valnevia.Data.Display.Measures;
     public class DisplayConfigsConverter
     {
         public static ConfigDisplay ToSunriseModel(byte[] config)

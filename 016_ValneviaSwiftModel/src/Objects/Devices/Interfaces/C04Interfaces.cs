@@ -1,4 +1,3 @@
-using Grid.DataMiner;
 using System.Collections.Generic;
 using Grid;
 

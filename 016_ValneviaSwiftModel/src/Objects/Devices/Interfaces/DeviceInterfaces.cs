@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Grid.DataMiner;
 using Grid;
 
 namespace Valnevia.Swift.Model.Objects.Devices.Interfaces

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Grid;
-using Grid.DataMiner;
 using VELRENIA.Model.DLMS;
 using Valnevia.Swift.Model.DLMS;
 

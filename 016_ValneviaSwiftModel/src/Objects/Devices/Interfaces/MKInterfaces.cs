@@ -1,7 +1,6 @@
 using GSM = Valnevia.Swift.Model.Objects.Devices.Interfaces.GSM;
 
 using System.Collections.Generic;
-using Grid.DataMiner;
 using Grid;
 
 namespace Valnevia.Swift.Model.Objects.Devices.Interfaces

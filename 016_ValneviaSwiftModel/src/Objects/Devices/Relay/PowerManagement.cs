@@ -4,11 +4,11 @@ using System.Linq;
 using Grid;
 using Valnevia.Swift.Model.DLMS;
 using Valnevia.Swift.Model.Objects.Devices.Monitoring;
-using Valnevia.Swift.Model.Objects.Devices.Utils.Actions;
+using static Valnevia.Swift.Model.Objects.Devices.Utils.Actions;
 using Valnevia.Swift.Strings.Properties;
 using VELRENIA.Model;
 using VELRENIA.Model.DLMS;
-using DisplayMeasures = Grid.Model.Display.Measures;
+using DisplayMeasures = Valnevia.Data.Display.Measures;
 
 namespace Valnevia.Swift.Model.Objects.Devices.Relay
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Grid.Model.Schedule.Relay;
+using Valnevia.Data.Schedule.Relay;
 using VELRENIA.Model;
 using VELRENIA.Model.DLMS;
 using Valnevia.Swift.Strings.Properties;
@@ -23,7 +23,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Relay
         /// Transform swift schedule to sunrise
         /// </summary>
         /// <param name="schedule">Schedule for convert</param>
-        public static Grid.Model.Schedule.Relay.Schedule ToSunriseModel(RelaySchedule schedule)
+        public static Valnevia.Data.Schedule.Relay.Schedule ToSunriseModel(RelaySchedule schedule)
         {
             if (schedule == null)
             {
@@ -37,10 +37,10 @@ namespace Valnevia.Swift.Model.Objects.Devices.Relay
         /// Transform list of swift schedule records to sunrise schedule
         /// </summary>
         /// <param name="records">List of swift schedule records for convert</param>
-        public static Grid.Model.Schedule.Relay.Schedule ToSunriseModel(
+        public static Valnevia.Data.Schedule.Relay.Schedule ToSunriseModel(
             IEnumerable<RelayScheduleRecord> records)
         {
-            var sunriseSchedule = new Grid.Model.Schedule.Relay.Schedule();
+            var sunriseSchedule = new Valnevia.Data.Schedule.Relay.Schedule();
             var recordsOrderedByBeginDate = records.OrderBy(r => r.BeginDate);
             foreach (var record in recordsOrderedByBeginDate)
             {
@@ -65,7 +65,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Relay
         /// Transform DLMS compatible bytes data to sunrise schedule
         /// </summary>
         /// <param name="data">The array schedule</param>
-        public static Grid.Model.Schedule.Relay.Schedule ToSunriseModel(byte[] data)
+        public static Valnevia.Data.Schedule.Relay.Schedule ToSunriseModel(byte[] data)
         {
             return ToSunriseModel(ToRecords(data));
         }
@@ -74,7 +74,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Relay
         /// Transform sunrise schedule to enumeration of swift records
         /// </summary>
         /// <param name="schedule">Schedule for convert</param>
-        public static IEnumerable<RelayScheduleRecord> ToSwiftRecords(Grid.Model.Schedule.Relay.Schedule schedule)
+        public static IEnumerable<RelayScheduleRecord> ToSwiftRecords(Valnevia.Data.Schedule.Relay.Schedule schedule)
         {
             foreach (var record in NightModeRecords(schedule))
             {
@@ -163,7 +163,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Relay
         /// Extract night mode records from sunrise schedule
         /// </summary>
         /// <param name="schedule">Schedule for extract</param>
-        private static IEnumerable<RelayScheduleRecord> NightModeRecords(Grid.Model.Schedule.Relay.Schedule schedule)
+        private static IEnumerable<RelayScheduleRecord> NightModeRecords(Valnevia.Data.Schedule.Relay.Schedule schedule)
         {
             var switchOffTime = NullDate.Add(schedule.NightMode.SwitchOffTime);
             var switchOnTime = NullDate.Add(schedule.NightMode.SwitchOnTime);
@@ -217,7 +217,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Relay
         /// Extract period records from sunrise schedule
         /// </summary>
         /// <param name="schedule">Schedule for extract</param>
-        private static IEnumerable<RelayScheduleRecord> PeriodRecords(Grid.Model.Schedule.Relay.Schedule schedule)
+        private static IEnumerable<RelayScheduleRecord> PeriodRecords(Valnevia.Data.Schedule.Relay.Schedule schedule)
         {
             var outIndex = PeriodRecordsStartIndex;
             var inIndex = 0;
@@ -259,7 +259,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Relay
         /// <param name="schedule">Schedule for calculate</param>
         /// <param name="index">Index of record in schedule from wich should be calculated switch window</param>
         /// <param name="isOn">Calculated window for switch on record. If false - switch off record</param>
-        private static int GetPeriodRecordWindow(Grid.Model.Schedule.Relay.Schedule schedule, int index, bool isOn)
+        private static int GetPeriodRecordWindow(Valnevia.Data.Schedule.Relay.Schedule schedule, int index, bool isOn)
         {
             ScheduleRecord srcRecord = schedule[index];
 
@@ -303,7 +303,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Relay
         /// Calculate end record window for night mode 
         /// </summary>
         /// <param name="schedule">Schedule for calculate</param>
-        private static int GetNightModeEndRecordWindow(Grid.Model.Schedule.Relay.Schedule schedule)
+        private static int GetNightModeEndRecordWindow(Valnevia.Data.Schedule.Relay.Schedule schedule)
         {
             var defaultWindow = 1440;
 
@@ -338,7 +338,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Relay
         /// </summary>
         /// <param name="record">Swift schedule record for extract</param>
         /// <param name="sunriseSchedule">Sunrise schedule to set</param>
-        private static void AddPeriodRecord(RelayScheduleRecord record, Grid.Model.Schedule.Relay.Schedule sunriseSchedule)
+        private static void AddPeriodRecord(RelayScheduleRecord record, Valnevia.Data.Schedule.Relay.Schedule sunriseSchedule)
         {
             if (record == null)
             {
@@ -402,7 +402,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Relay
         /// </summary>
         /// <param name="record">Swift schedule record for extract</param>
         /// <param name="sunriseSchedule">Sunrise schedule to set</param>
-        private static void FillNightMode(RelayScheduleRecord record, Grid.Model.Schedule.Relay.Schedule sunriseSchedule)
+        private static void FillNightMode(RelayScheduleRecord record, Valnevia.Data.Schedule.Relay.Schedule sunriseSchedule)
         {
             if (record == null)
             {

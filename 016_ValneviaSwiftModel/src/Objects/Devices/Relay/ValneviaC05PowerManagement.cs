@@ -2,7 +2,6 @@ namespace Valnevia.Swift.Model.Objects.Devices.Relay
 {
     using System.Collections.Generic;
     using Monitoring;
-    using Properties.DataProcessing;
 
     /// <summary>
     /// Object incapsulates work with power management device object with relay.
@@ -13,7 +12,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Relay
         /// Requires C05 thresholds so that the typed Thresholds cast stays valid.
         /// </summary>
         internal ValneviaC05PowerManagement(ValneviaC05 device, 
-            IReadOnlyDictionary<string, Grid.IPropertyBase> properties, 
+            IReadOnlyDictionary<string, IPropertyBase> properties, 
             Relays relays, 
             IEnumerable<Parameter> measures, 
             RelaySchedule schedule,

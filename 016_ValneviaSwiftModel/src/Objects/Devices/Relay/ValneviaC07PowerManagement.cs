@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Grid;
 using Valnevia.Swift.Model.Objects.Devices.Monitoring;
-using Valnevia.Swift.Model.Properties.DataProcessing;
 
 namespace Valnevia.Swift.Model.Objects.Devices.Relay
 {

@@ -5,7 +5,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Tariffs
     using VELRENIA.Model.DLMS;
     using VELRENIA.Model.DLMS.ActivityCalendarClasses;
     using CommonResources = global::Common.Strings.Properties.Resources;
-    using Grid.Model.Tariffs;
+    using Valnevia.Data.Tariffs;
     using Valnevia.Swift.Strings.Properties;
 
     /// <summary>

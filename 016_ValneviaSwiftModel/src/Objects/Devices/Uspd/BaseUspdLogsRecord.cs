@@ -1,6 +1,6 @@
 using System;
 using Valnevia.Swift.Model.DLMS;
-using VELRENIA.Model.DLMS.Table;
+using static VELRENIA.Model.DLMS.Table;
 using Grid;
 
 namespace Valnevia.Swift.Model.Objects.Devices.Uspd

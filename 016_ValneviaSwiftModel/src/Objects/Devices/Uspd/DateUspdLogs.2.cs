@@ -22,7 +22,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Uspd
 
         public new IEnumerable<DateLogsRecord> Events() => base.Events().Cast<DateLogsRecord>().ToList();
 
-        internal DateUspdLogs(Device device, Grid.IPropertyBase data)
+        internal DateUspdLogs(Device device, IPropertyBase data)
             : base(device, data)
         {
         }

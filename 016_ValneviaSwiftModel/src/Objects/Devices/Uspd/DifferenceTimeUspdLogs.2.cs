@@ -10,7 +10,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Uspd
 
         public new IEnumerable<DifferenceTimeLogsRecord> Events() => base.Events().Cast<DifferenceTimeLogsRecord>().ToList();
 
-        internal DifferenceTimeUspdLogs(Device device, Grid.IPropertyBase data)
+        internal DifferenceTimeUspdLogs(Device device, IPropertyBase data)
             : base(device, data)
         {
         }

@@ -11,7 +11,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Uspd
 
         public new IEnumerable<EventsLogsRecord> Events() => base.Events().Cast<EventsLogsRecord>().ToList();
 
-        internal EventsUspdLogs(Device device, Grid.IPropertyBase data)
+        internal EventsUspdLogs(Device device, IPropertyBase data)
             : base(device, data)
         {
         }

@@ -13,7 +13,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Uspd
 
         public new IEnumerable<TransformationCoefficientsLogsRecord> Events() => base.Events().Cast<TransformationCoefficientsLogsRecord>().ToList();
 
-        internal TransformationCoefficientsUspdLogs(Device device, Grid.IPropertyBase data)
+        internal TransformationCoefficientsUspdLogs(Device device, IPropertyBase data)
             : base(device, data)
         {
         }

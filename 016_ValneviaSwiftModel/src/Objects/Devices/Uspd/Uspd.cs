@@ -1,5 +1,4 @@
 using Grid;
-using Grid.DataMiner;
 using VELRENIA.Utils;
 using Valnevia.Swift.Model.Core;
 using Valnevia.Swift.Model.DLMS;
@@ -66,13 +65,13 @@ namespace Valnevia.Swift.Model.Objects.Devices.Uspd
         public void ClearUSPDLog()
         {
             IObjectBase device = SourceObject;
-            List<Grid.ObjectConsts> objectConsts = new List<Grid.ObjectConsts>();
-            objectConsts.Add(Grid.ObjectConsts.c24_InfoLog);
-            objectConsts.Add(Grid.ObjectConsts.c24_EventsLog);
-            objectConsts.Add(Grid.ObjectConsts.c24_ChargeLogCurPhones);
-            objectConsts.Add(Grid.ObjectConsts.c24_ChargeLogCounters);
-            objectConsts.Add(Grid.ObjectConsts.c24_Rate);
-            objectConsts.Add(Grid.ObjectConsts.c24_ChargeLogAbsPhones);
+            List<ObjectConsts> objectConsts = new List<ObjectConsts>();
+            objectConsts.Add(ObjectConsts.c24_InfoLog);
+            objectConsts.Add(ObjectConsts.c24_EventsLog);
+            objectConsts.Add(ObjectConsts.c24_ChargeLogCurPhones);
+            objectConsts.Add(ObjectConsts.c24_ChargeLogCounters);
+            objectConsts.Add(ObjectConsts.c24_Rate);
+            objectConsts.Add(ObjectConsts.c24_ChargeLogAbsPhones);
             IEnumerable<IObjectBase> childs = Grid.ObjectExtentions.GetChildFromTree(device, objectConsts);
             foreach (var item in childs)
             {
@@ -121,7 +120,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Uspd
 
         public event EventHandler<TypedEventArgs<UspdLogs>> Changed;
 
-        internal UspdLogs(Device device, Grid.IPropertyBase data)
+        internal UspdLogs(Device device, IPropertyBase data)
             : base(data.Owner)
         {
             Device = device;

@@ -115,7 +115,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Uspd
 
         public class DeviceInfo
         {
-            public DeviceInfo(BaseUspdLogsRecord record, VELRENIA.Model.DeviceCodeInfo deviceInfo)
+            public DeviceInfo(BaseUspdLogsRecord record, DeviceCodeInfo deviceInfo)
             {
                 SerialNumber = record.SerialNumber;
                 TypeName = deviceInfo.DeviceName;

@@ -11,5 +11,15 @@ namespace Valnevia.Hawk.Connections.MB03.Models.Protocol.Bluetooth
     {
         public readonly byte ConnectionHandle;
         public readonly BtChannelId  ChannelId;
+
+        /// <summary>
+        /// Head of a frame to a meter: the data (its length goes in the frame header) travels over
+        /// the transparent channel.
+        /// </summary>
+        public FrameRemoteNode(byte connectionHandle, int dataLength)
+        {
+            ConnectionHandle = connectionHandle;
+            ChannelId = BtChannelId.TransparentChannel;
+        }
     }
 }

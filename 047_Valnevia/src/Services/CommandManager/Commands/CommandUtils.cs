@@ -14,13 +14,13 @@ namespace Valnevia.Services.CommandManager.Commands
         public static IntervalType GetIntervalType(this IObjectCommand command)
         {
             // A missing value reads as 0, which is hour.
-            switch (command.CommandData.Get(PropertyTypes.IntervalType, 0))
+            switch (command.CommandData.Get(PropertyType.AverInterval, 0))
             {
                 // Any value that is not matched, including 1, falls back to hour.
                 default:
-                case 0: return IntervalType.hour;
-                case 2: return IntervalType.month;
-                case 3: return IntervalType.year;
+                case 0: return IntervalType.Hour;
+                case 2: return IntervalType.Month;
+                case 3: return IntervalType.Year;
             }
         }
     }

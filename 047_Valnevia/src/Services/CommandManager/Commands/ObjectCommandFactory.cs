@@ -3,6 +3,7 @@ using Valnevia.Data.Space;
 using Valnevia.Services.CommandManager.Commands.CIM;
 using Valnevia.Services.CommandManager.Objects;
 using Valnevia.Services.Space;
+using Valnevia.Services.Space.Extensions;
 using Valnevia.Space;
 using Valnevia.Utils;
 
@@ -99,7 +100,7 @@ namespace Valnevia.Services.CommandManager.Commands
                 throw new Exception($"Сбой при создании команды. В пространстве не найден объект ID={objectId}");
 
             IObjectCommand command;
-            if (objectForExecute.Definition.IsTypeRecurce(ObjectConsts.ObjCimControlDef))
+            if (objectForExecute.Definition.IsTypeRecurce(ObjectConsts.Cim_Command_Discrete))
                 command = CreateCimControl(space, objectForExecute, commandType, arguments, period, priority);
             else
                 command = Create(space.Dictionary, objectId, objectDefinitionId, commandType, period, priority);
@@ -126,11 +127,11 @@ namespace Valnevia.Services.CommandManager.Commands
 
             // An explicit Cim_Control_Command argument takes precedence over the value stored on
             // the object.
-            var commandCIMProperty = arguments != null ? arguments.FirstOrDefault(a => a.propertyType == (int)PropertyTypeConsts.Cim_Control_Command).value : null;
+            var commandCIMProperty = arguments != null ? arguments.FirstOrDefault(a => a.propertyType == (int)PropertyType.Cim_Control_Command).value : null;
 
             if (commandCIMProperty == null)
             {
-                commandCIMProperty = obj.Properties.FirstOrDefault(p => p.Definition.Type == PropertyTypeConsts.Cim_Control_Command)?.Value;
+                commandCIMProperty = obj.Properties.FirstOrDefault(p => p.Definition.Type == PropertyType.Cim_Control_Command)?.Value;
                 if (commandCIMProperty == null)
                 {
                     throw new Exception($"Сбой при создании команды. Не задан аргумент для команды Id={obj.Id} Name = {obj.Name}");
@@ -150,7 +151,7 @@ namespace Valnevia.Services.CommandManager.Commands
         {
             var supportedCommandsOfCimControlTypes = obj.Definition.SupportedCommands().Select(c => c.ID);
             // Only the first Agent link that leads to a PhysicalDevice is used.
-            var destuffedAgent = obj.Links().FirstOrDefault(l => l.Definitition.Type == Relation.Agent && l.To.Definition.Type == ObjectType.PhysicalDevice)?.To;
+            var destuffedAgent = obj.Links().FirstOrDefault(l => l.Definitition.Type == Relation.Agent && l.To.Definition.Type == ObjectType.Device)?.To;
             if (destuffedAgent == null)
                 throw new Exception($"Сбой при создании команды. Не найдена привязка Cim_Команда[id={obj.Id}] -> Физ.устройство");
 

@@ -16,8 +16,8 @@ public class ObjectCommandEventArgsBase : EventArgs
         Command = command;
 
         // A missing TargetId gives Guid.Empty.
-        var targetId = Command.CommandData.Get(PropertyTypes.TargetId, Guid.Empty);
-        Command.ResultData.TrySet(PropertyTypes.TargetId, targetId);
+        var targetId = Command.CommandData.Get(PropertyType.TargetId, Guid.Empty);
+        Command.ResultData.TrySet((int)PropertyType.TargetId, targetId);
     }
 
     public IObjectCommand Command { get; }

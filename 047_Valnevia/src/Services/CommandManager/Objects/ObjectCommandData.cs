@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Valnevia.Ccp.TlCollections;
 using Valnevia.Commands;
 using Valnevia.Data.Space;
 

@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using Microsoft.Extensions.Logging;
 using Valnevia.Space.Storage.SQLite;
-using Valnevia.Swift.Utils.Helpers;
+using Valnevia.Utils.Helpers;
 
 namespace Valnevia.Services.Space.StorageLite.Model;
 

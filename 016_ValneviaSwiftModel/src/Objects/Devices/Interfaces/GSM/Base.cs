@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using Grid.DataMiner;
 using Grid;
+using Valnevia.Swift.Model.DLMS;
 
 namespace Valnevia.Swift.Model.Objects.Devices.Interfaces.GSM
 {

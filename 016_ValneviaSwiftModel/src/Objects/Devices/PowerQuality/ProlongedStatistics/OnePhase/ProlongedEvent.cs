@@ -2,7 +2,7 @@ using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
 using Valnevia.Swift.Model.Core;
-using VELRENIA.Model.DLMS.Table;
+using static VELRENIA.Model.DLMS.Table;
 using VELRENIA.Utils;
 
 namespace Valnevia.Swift.Model.Objects.Devices.PowerQuality.ProlongedStatistics.OnePhase

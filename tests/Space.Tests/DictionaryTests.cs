@@ -1,0 +1,35 @@
+using Valnevia.Data.Space;
+using Valnevia.Services.Space;
+using Valnevia.Space.Dictionary;
+using Valnevia.Space.Dictionary.Opc;
+using Xunit;
+using DbUtils = Valnevia.Services.Space.DbUtils;
+
+namespace Space.Tests;
+
+public class DictionaryTests
+{
+    [Fact]
+    public void Job1_ShippedDictionaryLoadsThroughDbUtils()
+    {
+        var dictionary = SpaceFixture.LoadDictionary();
+
+        var device = dictionary.GetObjectByID((int)ObjectConsts.SpodesDevice);
+        Assert.Equal(ObjectType.Device, device.Type);
+        Assert.True(device.CheckTag(Valnevia.Data.TagID.ClassElectricMeter));
+        Assert.True(device.GetProperty(PropertyType.Value).IsHistorical());
+        Assert.Equal(16, device.Get<int>(PropertyType.DeviceAddress));
+        Assert.Contains(device, dictionary.SupportedSubObjects(dictionary.GetObjectByID((int)ObjectConsts.Group)));
+        Assert.Equal(Relation.LinkObject, dictionary.RelationBetweenObjects((int)ObjectConsts.SpodesDeviceAgent, (int)ObjectConsts.SpodesDevice).Type);
+        Assert.Equal(3, dictionary.SupportedObjects(ObjectType.Root, ObjectSubtype.AnySubtype).Count());
+    }
+
+    [Fact]
+    public void Job1_OpcDictionaryReadsValueLists()
+    {
+        using var connection = DbUtils.CreateConnection(DbUtils.CreateConnectionString(SpaceFixture.DictionaryPath));
+        var opc = new OpcDictionary(connection);
+
+        Assert.Equal(new[] { "9600", "19200" }, opc.EnumsDefinition[1].Values.Select(v => v.ValueDescription));
+    }
+}
