@@ -127,7 +127,7 @@ namespace Valnevia.Services.Space
 				res = space.AddObject(null, rootType);
 				// Only contained child types with a required count of exactly 1 are created
 				// automatically; optional or multiple children are left for the caller.
-				var relations = res.Definition.Relations.Where(r => (r.Type == Relation.ContainsObject) && (r.RequiredCount == 1)).Select(r => r.Object);
+				var relations = res.Definition.Relations.Where(r => (r.Type == Relation.Contains) && (r.RequiredCount == 1)).Select(r => r.Object);
 				foreach (var r in relations) space.AddObject(res, r);
 			}
 			return res;

@@ -86,7 +86,7 @@ namespace Valnevia.Swift.Model.Core
             foreach (var plcDevice in communicator.NetMap.Plc.Devices.Skip(1))
             {
                 token?.ThrowIfCancellationRequested();
-                var deviceInfo = HopeToDevice.GetDeviceInfo(plcDevice.SerialNumber);
+                var deviceInfo = VELRENIA.Model.HopeToDevice.GetDeviceInfo(plcDevice.SerialNumber);
                 // Serial numbers are quoted and prefixed with an apostrophe so that spreadsheet
                 // programs keep them as text. Net and subnet share one cell, as "net.subnet".
                 writer.WriteLine("\"{0} - {1}\";\"'{2}'\";{3};{4}.{5};{6};\"'{7}'\";{8};{9}",
@@ -109,7 +109,7 @@ namespace Valnevia.Swift.Model.Core
                 foreach (var zigBeeDevice in communicator.NetMap.ZigBee.Devices.Skip(1))
                 {
                     token?.ThrowIfCancellationRequested();
-                    var deviceInfo = HopeToDevice.GetDeviceInfo(zigBeeDevice.SerialNumber);
+                    var deviceInfo = VELRENIA.Model.HopeToDevice.GetDeviceInfo(zigBeeDevice.SerialNumber);
                     writer.WriteLine("\"{0} - {1}\";\"'{2}'\";{3};{4};{5};\"'{6}'\";{7};{8}",
                         communicator.Channel.Name,
                         communicator.Name,

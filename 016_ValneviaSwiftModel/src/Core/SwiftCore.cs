@@ -268,7 +268,7 @@ namespace Valnevia.Swift.Model.Core
 
 			// The device type is taken from the serial number; serials that are not recognised are
 			// rejected.
-			var deviceInfo = HopeToDevice.GetDeviceInfo(serialNumber);
+			var deviceInfo = VELRENIA.Model.HopeToDevice.GetDeviceInfo(serialNumber);
 			if (deviceInfo.IsDefault())
 			{
 				throw new SwiftException(String.Format(Strings.Properties.Resources.UnknownDeviceSerialNumber, serialNumber));

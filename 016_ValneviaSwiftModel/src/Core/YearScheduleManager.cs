@@ -63,7 +63,7 @@ namespace Valnevia.Swift.Model.Core
         public ScheduleObject Add(string name, Schedule schedule)
         {
             MemoryStream ms = new MemoryStream();
-            schedule.Save(ms);
+            schedule.SaveTo(ms);
             byte[] me = ms.ToArray();
             IObjectBase scheduleObject = _logic.Add(_repositoryRoot, ObjectConsts.YearScheduleSour2);
             scheduleObject.Name = name;
@@ -170,7 +170,7 @@ namespace Valnevia.Swift.Model.Core
         {
             offTimeShift = TimeSpan.Zero;
             onTimeShift = TimeSpan.Zero;
-            if (!left.NightMode.Equals(right.NightMode))
+            if (!left.NightMode1.Equals(right.NightMode1))
                 return false;
             if(left.RecordsCount != right.RecordsCount)
                 return false;

@@ -46,7 +46,7 @@ namespace Grid
     /// The calls the configurator model makes on space objects and properties, over the objects of
     /// the address space (048).
     /// </summary>
-    public static class SpaceObjectExtensions
+    public static class ObjectExtentions
     {
         /// <summary>Name of the protocol whose specification is a property's DLMS address.</summary>
         public const string DlmsProtocol = "DLMS";
@@ -124,8 +124,6 @@ namespace Grid
         /// <summary>True when the definition has every one of the tags.</summary>
         public static bool CheckTags(this IObjectDefinition definition, IEnumerable<TagID> tags) => tags.All(t => definition.CheckTag(t));
 
-        public static Property FindProperty(this SpaceObject obj, PropertyType type) =>
-            obj.Properties.FirstOrDefault(p => p.Definition.Type == type);
 
         /// <summary>The value of the object's Value property.</summary>
         public static T Get<T>(this SpaceObject obj) => obj.Get<T>(PropertyType.Value);
@@ -138,6 +136,8 @@ namespace Grid
 
         /// <summary>Writes the object's Value property.</summary>
         public static void Set(this SpaceObject obj, object value) => obj.Set(PropertyType.Value, value);
+
+        public static void Set<T>(this SpaceObject obj, PropertyType type, T value) => obj.Set(type, (object)value);
 
         public static void Set(this SpaceObject obj, PropertyType type, object value)
         {
@@ -184,6 +184,13 @@ namespace Grid
             return $"CID={parts["CID"]};LN={parts["LN"]};Att={parts["Att"]}";
         }
 
+        /// <summary>The definition of the object's property of the type, or null.</summary>
+        public static IPropertyDefinition GetProperty(this IObjectDefinition definition, PropertyType type) =>
+            definition.Properties.Concat(definition.PropertiesStatic).FirstOrDefault(p => p.Type == type);
+
+        public static bool IsWriteableValue(this IPropertyDefinition definition) =>
+            PropertyDefinitionExtensions.IsWriteableValue(definition);
+
         /// <summary>A further key of the DLMS specification (DataType, CloseSession ...), or the default.</summary>
         public static T DLMSMetaAttribute<T>(this IPropertyDefinition definition, string name, T defaultValue)
         {
@@ -202,6 +209,48 @@ namespace Grid
                 .Select(p => p.Split(new[] { '=' }, 2))
                 .Where(p => p.Length == 2)
                 .ToDictionary(p => p[0].Trim(), p => p[1].Trim(), StringComparer.OrdinalIgnoreCase);
+    }
+
+    /// <summary>
+    /// Property lookups by type.
+    /// </summary>
+    public static class FnFinders
+    {
+        public static Property FindProperty(this SpaceObject obj, PropertyType type) =>
+            obj.Properties.FirstOrDefault(p => p.Definition.Type == type);
+    }
+
+    /// <summary>
+    /// The address space calls of the configurator model.
+    /// </summary>
+    public static class AddressSpaceBridge
+    {
+        public static SpaceObject Root(this AddressSpace space, ObjectConsts rootType, bool create = false) =>
+            AddressSpaceExtentions.Root<SpaceObject, Property, Link>(space, rootType, create);
+
+        /// <summary>Deletes the object.</summary>
+        public static void RemoveObject(this AddressSpace space, SpaceObject obj) => space.Delete(obj);
+    }
+
+    /// <summary>
+    /// Tags the configurator checks on definitions.
+    /// </summary>
+    public static class Tags
+    {
+        /// <summary>The agent is a communicator (a data concentrator with USPD functions).</summary>
+        public const TagID IsCommunicator = TagID.VELRENIAConfigFunctionUSPD;
+    }
+
+    public static class SwiftTags
+    {
+        /// <summary>A configuration object that every device of the configurator carries.</summary>
+        public const TagID ValneviaConfigObjectTag = TagID.VELRENIAConfig;
+    }
+
+    public static class RightLogicUtils
+    {
+        /// <summary>Definitions offered in the list of objects the configurator can add.</summary>
+        public const TagID DefaultShowedIncludingListTag = TagID.SwiftObject;
     }
 
     /// <summary>
@@ -233,10 +282,33 @@ namespace Grid
             }
         }
 
-        /// <summary>The value of a command file text, of the definition's value type.</summary>
-        public static object DecodedValue(this IPropertyDefinition definition, string text)
+        /// <summary>The value of an encoded text, of the value type.</summary>
+        public static object DecodeValue(this string text, PropertyValueType valueType)
         {
-            var type = definition.TypeOfValue ?? typeof(string);
+            switch (valueType)
+            {
+                case PropertyValueType.I1: return DecodedValue(typeof(sbyte), text);
+                case PropertyValueType.UI1: return DecodedValue(typeof(byte), text);
+                case PropertyValueType.I2: return DecodedValue(typeof(short), text);
+                case PropertyValueType.UI2: return DecodedValue(typeof(ushort), text);
+                case PropertyValueType.I4: return DecodedValue(typeof(int), text);
+                case PropertyValueType.UI4: return DecodedValue(typeof(uint), text);
+                case PropertyValueType.R4: return DecodedValue(typeof(float), text);
+                case PropertyValueType.R8:
+                case PropertyValueType.Currency: return DecodedValue(typeof(double), text);
+                case PropertyValueType.Date: return DecodedValue(typeof(DateTime), text);
+                case PropertyValueType.Bool: return DecodedValue(typeof(bool), text);
+                case PropertyValueType.Array: return DecodedValue(typeof(byte[]), text);
+                default: return text;
+            }
+        }
+
+        /// <summary>The value of a command file text, of the definition's value type.</summary>
+        public static object DecodedValue(this IPropertyDefinition definition, string text) =>
+            DecodedValue(definition.TypeOfValue ?? typeof(string), text);
+
+        private static object DecodedValue(Type type, string text)
+        {
             if (type == typeof(byte[]))
                 return VELRENIA.Model.DLMS.Utils.HexStringToByteArray(text);
             if (type == typeof(string))

@@ -55,7 +55,7 @@ namespace Valnevia.Swift.Model.Objects
             {
                 var name = base.Name;
                 // если имя константы - то возвращаем пустую строку
-                if (name == $"{Definition.PrintName} №{Number:D3}")
+                if (name == $"{Definition.DefaultInstanceName} №{Number:D3}")
                     return string.Empty;
 
                 return name;

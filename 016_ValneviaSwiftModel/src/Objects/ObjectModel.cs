@@ -29,7 +29,7 @@ namespace Valnevia.Swift.Model.Objects
 				_data = new Valnevia.Data.Tariffs.TariffCalendar();
 			else
 			{
-				_data = Valnevia.Data.Tariffs.TariffCalendar.Load(data);
+				_data = Valnevia.Data.Tariffs.TariffCalendar.LoadFrom(data);
 				// The stored object's name overrides whatever name was serialized inside the
 				// calendar bytes.
 				_data.Name = Name;
@@ -48,7 +48,7 @@ namespace Valnevia.Swift.Model.Objects
 				_data = value;
 				using (var ms = new MemoryStream())
 				{
-					_data.Save(ms);
+					_data.SaveTo(ms);
 					// GetBuffer returns the whole internal buffer, which can be longer than the
 					// written data; ToArray would return exactly the written bytes.
 					SourceObject.Set(ms.GetBuffer());

@@ -32,7 +32,7 @@ namespace Valnevia.Swift.Model.Objects
 		/// </summary>
 		public static bool IsSupportTU(this Device device)
 		{
-			var deviceInfo = HopeToDevice.GetDeviceInfo(device.Common.SerialNumber.Value);
+			var deviceInfo = VELRENIA.Model.HopeToDevice.GetDeviceInfo(device.Common.SerialNumber.Value);
 			return deviceInfo.RelayCount > 0;
 		}
 		/// <summary>

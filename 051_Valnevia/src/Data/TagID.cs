@@ -229,4 +229,6 @@ public enum TagID
     ,OperativeInputAnalogPoint = 1121
     ,OperativeOutputDiscretePoint = 1122
     ,OperativeOutputAnalogPoint = 1123
+    // Swift configurator names: phase accounting under its name, then its own tag.
+    ,PhaseAccount = FunctionPhaseAccount, DisplayParametersWithoutPhaseAccounting = 32100
 }

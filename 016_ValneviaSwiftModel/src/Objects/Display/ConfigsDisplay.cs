@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Grid;
 using Valnevia.Data.Display;
 using Valnevia.Swift.Model.Core;
 using Thread.Utils;
@@ -23,7 +24,7 @@ namespace Valnevia.Swift.Model.Objects.Display
             if (data == null || data.Length == 0)
                 _data = new Valnevia.Data.Display.ConfigDisplay();
             else
-                _data = Valnevia.Data.Display.ConfigDisplay.Load(data);
+                _data = Valnevia.Data.Display.ConfigDisplay.LoadFrom(data);
 
             // Unlike the tariff calendar, the object's name is applied even to a freshly created
             // empty config.
@@ -49,7 +50,7 @@ namespace Valnevia.Swift.Model.Objects.Display
 
                 using (var ms = new System.IO.MemoryStream())
                 {
-                    _data.Save(ms);
+                    _data.SaveTo(ms);
                     // GetBuffer can include unused trailing bytes beyond the saved length.
                     SourceObject.Set(ms.GetBuffer());
                     SourceObject.Name = _data.Name;

@@ -139,7 +139,7 @@ internal class ObjectsWriter<O, P, L> where O : SpaceObject where P : Property w
 	{
 		var relation = default(Relation);
 
-		// Only a definition of type Ti may be created without a parent.
+		// Only a root-type definition may be created without a parent.
 		if (where is null)
 		{
 			if (item.What.Type != ObjectType.Root)

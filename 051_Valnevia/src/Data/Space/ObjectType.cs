@@ -122,4 +122,6 @@ public enum ObjectType {
     Undefined = -3,
     GenericCommunicationNode = 24
     ,MeasureType = 1200002
+    // Swift configurator name of a device.
+    ,SimpleDevice = Device
 }

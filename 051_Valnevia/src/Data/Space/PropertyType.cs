@@ -1037,13 +1037,11 @@ namespace Valnevia.Data.Space
     ,ChannelT = 2643
     ,DocumentT = 2644
     ,String = 2645
-    ,ApartmentName = 2646
-    ,BlockedValue = 2647
-    ,HousingUnit = 2648
-    ,ManualMeasurement = 2649
-    ,SideName = 2650
     ,TargetId = 2701
     ,UserId = 2702
     ,Cim_Control_Command = 2703
+    // Swift configurator names: the same properties under the configurator's names, then its own.
+    ,AnswerTimeout = AnswerTimeOut, DataFiledSize = DataFieldSize, DebugMode = Debug, DebugLowLevel = DebugChannel, DeviceAccessLevel = AccessLevel, DeviceAddressRaw = LogicalDeviceAddress, DevicePassword = PasswordFirstLevel, DevicePolling = PollDevice, DeviceSerialNo = SerialNumber, DeviceSwitchTimeout = TimeSwitching, DisconnectTimeout = DisconnectOnIdleTimeOut, Enable = Activity, IP = IPAddress, PORT = TcpPort, PortNumber = SerialPortNumber, RS485 = RS485Mode, InitString = InitializationString, ModemFlag = UsingModem, Note = Comment, LChannelEventCode = EventCode, RepeatCount = CommandRepeatCount, ParamProfile = Data, prDataProfile = Data, ScheduleYear = Value
+    ,DLMSSpecs = 2750
 }
 }

@@ -69,10 +69,8 @@ public enum Relation
     /// </summary>
     SkipedDictionaryBegin = 30000
     ,None = 30001
-    ,Comes = 30002
-    ,ContainsObject = 30003
-    ,Mapping = 30004
-    ,Ti = 30005
     ,Agent = 30006
     ,GENERIC_165 = 165
+    // Swift configurator name of the containment relation.
+    ,Composition = Contains
 }

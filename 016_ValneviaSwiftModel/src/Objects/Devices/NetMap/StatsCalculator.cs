@@ -38,7 +38,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.NetMap
                         if (device.ConnectQuality == ConnectQuality.Excellent || device.ConnectQuality == ConnectQuality.Good)
                             inWorkCount.Plc++;
 
-                        var codeInfo = HopeToDevice.GetDeviceInfo(device.SerialNumber);
+                        var codeInfo = VELRENIA.Model.HopeToDevice.GetDeviceInfo(device.SerialNumber);
                         if (!codeInfo.IsDefault())
                             summary[(ObjectConsts)codeInfo.DeviceType].Plc++;
                     }
@@ -53,7 +53,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.NetMap
                         if (device.ConnectQuality == ConnectQuality.Excellent || device.ConnectQuality == ConnectQuality.Good)
                             inWorkCount.ZigBee++;
 
-                        var codeInfo = HopeToDevice.GetDeviceInfo(device.SerialNumber);
+                        var codeInfo = VELRENIA.Model.HopeToDevice.GetDeviceInfo(device.SerialNumber);
 
                         if (!codeInfo.IsDefault())
                             summary[(ObjectConsts)codeInfo.DeviceType].ZigBee++;
@@ -68,7 +68,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.NetMap
                         if (IsOnline(device, plcDevices, zigbeeDevices, false))
                             inWorkCount.PlcZigBeeUnion++;
 
-                        var codeInfo = HopeToDevice.GetDeviceInfo(device.SerialNumber);
+                        var codeInfo = VELRENIA.Model.HopeToDevice.GetDeviceInfo(device.SerialNumber);
                         if (!codeInfo.IsDefault())
                             summary[(ObjectConsts)codeInfo.DeviceType].PlcZigBeeUnion++;
 
@@ -82,7 +82,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.NetMap
                         if (IsOnline(device, plcDevices, zigbeeDevices, true))
                             inWorkCount.PlcZigBeeIntersection++;
 
-                        var codeInfo = HopeToDevice.GetDeviceInfo(device.SerialNumber);
+                        var codeInfo = VELRENIA.Model.HopeToDevice.GetDeviceInfo(device.SerialNumber);
                         if (!codeInfo.IsDefault())
                             summary[(ObjectConsts)codeInfo.DeviceType].PlcZigBeeIntersection++;
                     }

@@ -19,7 +19,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Profile
         public ProfileBase(Device device, IPropertyBase data) : base(data.Owner)
         {
             Device = device;
-            _data = AddParameter(device, data);
+            _data = AddParameter<byte[]>(device, data);
             _data.Changed += OnDataChanged;
         }
 

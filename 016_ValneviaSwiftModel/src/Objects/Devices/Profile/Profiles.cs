@@ -56,7 +56,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Profile
                 }))
             {
                 var profile = child.FindProperty(PropertyType.ParamProfile);
-                if (profile != null) profile.Value = new byte[0];
+                if (profile != null) profile.Set(profile, new byte[0], Quality.Good);
             }
 
             IsClean = true;

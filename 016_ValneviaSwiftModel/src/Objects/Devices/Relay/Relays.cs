@@ -34,7 +34,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Relay
         {
             get
             {
-                DeviceCodeInfo info = HopeToDevice.GetDeviceInfo(_device.Common.SerialNumber.Value);
+                DeviceCodeInfo info = VELRENIA.Model.HopeToDevice.GetDeviceInfo(_device.Common.SerialNumber.Value);
                 return info.IsDefault() ? AllRelays.Count() : info.RelayCount;
             }
         }

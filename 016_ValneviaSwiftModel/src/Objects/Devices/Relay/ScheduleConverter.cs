@@ -165,8 +165,8 @@ namespace Valnevia.Swift.Model.Objects.Devices.Relay
         /// <param name="schedule">Schedule for extract</param>
         private static IEnumerable<RelayScheduleRecord> NightModeRecords(Valnevia.Data.Schedule.Relay.Schedule schedule)
         {
-            var switchOffTime = NullDate.Add(schedule.NightMode.SwitchOffTime);
-            var switchOnTime = NullDate.Add(schedule.NightMode.SwitchOnTime);
+            var switchOffTime = NullDate.Add(schedule.NightMode1.SwitchOffTime);
+            var switchOnTime = NullDate.Add(schedule.NightMode1.SwitchOnTime);
             var window = switchOnTime - switchOffTime;
             var offWindow = (int)window.TotalMinutes - 1;
 
@@ -177,7 +177,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Relay
                 Number = index++,
                 IsEveryDay = true,
                 ScriptSelector = ScriptSelectorTypes.ScriptTable3,
-                IsEnabled = schedule.NightMode.SwitchOffPhaseA,
+                IsEnabled = schedule.NightMode1.SwitchOffPhaseA,
                 SwitchTime = switchOffTime,
                 ValidityWindow = offWindow,
             };
@@ -187,7 +187,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Relay
                 Number = index++,
                 IsEveryDay = true,
                 ScriptSelector = ScriptSelectorTypes.ScriptTable5,
-                IsEnabled = schedule.NightMode.SwitchOffPhaseB,
+                IsEnabled = schedule.NightMode1.SwitchOffPhaseB,
                 SwitchTime = switchOffTime,
                 ValidityWindow = offWindow,
             };
@@ -197,7 +197,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Relay
                 Number = index++,
                 IsEveryDay = true,
                 ScriptSelector = ScriptSelectorTypes.ScriptTable7,
-                IsEnabled = schedule.NightMode.SwitchOffPhaseC,
+                IsEnabled = schedule.NightMode1.SwitchOffPhaseC,
                 SwitchTime = switchOffTime,
                 ValidityWindow = offWindow,
             };
@@ -207,7 +207,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Relay
                 Number = index++,
                 IsEveryDay = true,
                 ScriptSelector = ScriptSelectorTypes.ScriptTable2,
-                IsEnabled = schedule.NightMode.IsEnabled,
+                IsEnabled = schedule.NightMode1.IsEnabled,
                 SwitchTime = switchOnTime,
                 ValidityWindow = GetNightModeEndRecordWindow(schedule),
             };
@@ -268,9 +268,9 @@ namespace Valnevia.Swift.Model.Objects.Devices.Relay
             if (isOn)
             {
                 windowStart = ScheduleChecker.ToDateTime(srcRecord.SwitchOnTime, srcRecord.SwitchOnTime);
-                if (schedule.NightMode.IsEnabled)
+                if (schedule.NightMode1.IsEnabled)
                 {
-                    windowEnd = ScheduleChecker.ToDateTime(schedule.NightMode.SwitchOffTime, srcRecord.SwitchOnTime);
+                    windowEnd = ScheduleChecker.ToDateTime(schedule.NightMode1.SwitchOffTime, srcRecord.SwitchOnTime);
                 }
                 else
                 {
@@ -309,7 +309,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Relay
 
             var switchOnTime =
                 ScheduleChecker.ToDateTime(
-                    schedule.NightMode.SwitchOnTime, schedule.NightMode.SwitchOnTime);
+                    schedule.NightMode1.SwitchOnTime, schedule.NightMode1.SwitchOnTime);
 
             foreach (var srcRecord in schedule.Records)
             {
@@ -422,19 +422,19 @@ namespace Valnevia.Swift.Model.Objects.Devices.Relay
             switch (record.ScriptSelector)
             {
                 case ScriptSelectorTypes.ScriptTable2:
-                    sunriseSchedule.NightMode.SwitchOnTime = record.SwitchTime.TimeOfDay;
+                    sunriseSchedule.NightMode1.SwitchOnTime = record.SwitchTime.TimeOfDay;
                     break;
                 case ScriptSelectorTypes.ScriptTable3:
-                    sunriseSchedule.NightMode.SwitchOffPhaseA = record.IsEnabled;
-                    sunriseSchedule.NightMode.SwitchOffTime = record.SwitchTime.TimeOfDay;
+                    sunriseSchedule.NightMode1.SwitchOffPhaseA = record.IsEnabled;
+                    sunriseSchedule.NightMode1.SwitchOffTime = record.SwitchTime.TimeOfDay;
                     break;
                 case ScriptSelectorTypes.ScriptTable5:
-                    sunriseSchedule.NightMode.SwitchOffPhaseB = record.IsEnabled;
-                    sunriseSchedule.NightMode.SwitchOffTime = record.SwitchTime.TimeOfDay;
+                    sunriseSchedule.NightMode1.SwitchOffPhaseB = record.IsEnabled;
+                    sunriseSchedule.NightMode1.SwitchOffTime = record.SwitchTime.TimeOfDay;
                     break;
                 case ScriptSelectorTypes.ScriptTable7:
-                    sunriseSchedule.NightMode.SwitchOffPhaseC = record.IsEnabled;
-                    sunriseSchedule.NightMode.SwitchOffTime = record.SwitchTime.TimeOfDay;
+                    sunriseSchedule.NightMode1.SwitchOffPhaseC = record.IsEnabled;
+                    sunriseSchedule.NightMode1.SwitchOffTime = record.SwitchTime.TimeOfDay;
                     break;
             }
         }

@@ -77,7 +77,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Uspd
             {
                 var profileProp = Grid.FnFinders.FindProperty(item, PropertyType.prDataProfile);
                 if (profileProp != null)
-                    profileProp.Value = new byte[] { };
+                    profileProp.Set(profileProp, new byte[] { }, Quality.Good);
             }
             IsClean = true;
         }
