@@ -22,5 +22,8 @@ public interface ICommandsReader
 
     IAsyncEnumerable<ICommandArgument> GetCommandsArgumentsAsync(Guid[] commandsIds, CancellationToken cancellation = default);
 
+    /// <summary>
+    /// Without ids (null) every policy is read.
+    /// </summary>
     IAsyncEnumerable<ICommandPolicyRecord> GetExecutionPoliciesAsync(Guid[] executionPoliciesIds = null, bool withCommands = false, CancellationToken cancellation = default);
 }

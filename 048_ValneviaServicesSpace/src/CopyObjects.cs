@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using Valnevia.Data.Space;
 using Valnevia.Space.Dictionary;
+using Valnevia.Services.Space.Extensions;
 
 namespace Valnevia.Services.Space
 {

@@ -4,6 +4,7 @@ using System . Linq ;
 using Valnevia . Data . Space ;
 using Valnevia . Space ;
 using Valnevia . Space . Dictionary ;
+using Valnevia.Services.Space.Extensions;
 
 namespace Valnevia . Services . Space . HistoricalReplaces
 {
@@ -29,7 +30,7 @@ namespace Valnevia . Services . Space . HistoricalReplaces
 
             return new ReplaceSpecification (
                 o => allTypes . Contains ( o . AsObjectConsts ( ) ) ,
-                LinkDirection . To ) ;
+                LinkDirection . Down ) ;
         }
 
         /// <summary>
@@ -38,7 +39,7 @@ namespace Valnevia . Services . Space . HistoricalReplaces
         public static ReplaceSpecification OneToOne (
             ObjectConsts ownerType ,
             ObjectConsts targetType ,
-            LinkDirection direction = LinkDirection . To
+            LinkDirection direction = LinkDirection . Down
         )
         {
             return new ReplaceSpecification (

@@ -4,6 +4,7 @@ using System . Linq ;
 using Valnevia . Data ;
 using Valnevia . Data . Space ;
 using Valnevia . Space . Dictionary ;
+using Valnevia.Services.Space.Extensions;
 
 namespace Valnevia . Services . Space . Logic
 {
@@ -21,7 +22,7 @@ namespace Valnevia . Services . Space . Logic
         public static O Add < O , P , L > ( this ISpaceLogic < O , P , L > logic , O where , ObjectConsts what , string name )  where O : class , IObject
             where P : class , IReadOnlyProperty
             where L : class , ILink =>
-                logic . AddObject2 ( where , logic . Space . Dictionary . GetObjectByID ( ( int ) what ) , name ) ;
+                logic . AddObject2 ( where , logic . Space . Dictionary . GetObjectByID ( ( int ) what ) , name , 1 , null , null ) ;
 
         public static O Add < O , P , L > ( this ISpaceLogic < O , P , L > logic , O where , ObjectConsts what , string name , Guid objectId )  where O : class , IObject
             where P : class , IReadOnlyProperty

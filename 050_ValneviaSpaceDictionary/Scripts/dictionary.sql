@@ -104,3 +104,25 @@ INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelT
 INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (5, 34, 1050002, 0, 1000, NULL, 0, FALSE, 0);
 INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (6, 1050002, 1041032, 0, 1000, NULL, 0, FALSE, 0);
 INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (7, 1041032, 1040032, 0, 1, NULL, 4, FALSE, 0);
+
+-- ==== Space services (048 rules, copy, search): rows the rules read ====
+-- The storage of external devices (tag ExternalDevices): a device added through a channel is made
+-- there, and the channel gets the device's agent linked to it.
+INSERT INTO CfgDicTags (ID, Name, Description) VALUES (13001, 'ExternalDevices', 'Хранилище внешних устройств');
+INSERT INTO CfgDicObject (ID, Name, ParentID, SubType, PrintName, ImageFile, Description, DicObject, ParentDicObject, ObjectNumberOPC, SortGroup) VALUES (1040101, 'PknOutsideDevices', 8, 0, 'Внешние устройства', NULL, NULL, NULL, NULL, NULL, NULL);
+INSERT INTO CfgRelTagsObject (IDFunction, IDObject) VALUES (13001, 1040101);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (101, 0, 1040101, 0, 1, NULL, 0, FALSE, 0);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (102, 1040101, 1040032, 1, 1000, NULL, 0, FALSE, 0);
+-- The agent's connection address (PropertyType.VALUE, a string) that the communication search reads.
+INSERT INTO CfgDicTypeProperty (ID, Name) VALUES (2816, 'VALUE');
+INSERT INTO CfgDicProperty (ID, TypePropertyID, Type) VALUES (2816, 2816, 2);
+INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) VALUES (101, 1041032, 2816, '', NULL, 'Адрес связи', 0, 0, NULL, NULL, 3, NULL, NULL);
+-- OPC kinds for the old OPC store (048 Opc): the root, a channel with an address and a protected
+-- (encrypted) password. DicObject.ParentID is the OPC object type (-1 root, 0 channel), UserID the subtype.
+INSERT INTO DicProperty (ID, Name, Description, DataType, DefaultValue, Required, AccessRight, EnumID, UseMax, MaxValue, UseMin, MinValue, Editable, Protect, Invisible) VALUES (1, 'Адрес', 'Адрес канала', 8, '', FALSE, 3, 0, FALSE, 0, FALSE, 0, TRUE, FALSE, 0);
+INSERT INTO DicProperty (ID, Name, Description, DataType, DefaultValue, Required, AccessRight, EnumID, UseMax, MaxValue, UseMin, MinValue, Editable, Protect, Invisible) VALUES (2, 'Пароль', 'Пароль канала', 8, '', FALSE, 3, 0, FALSE, 0, FALSE, 0, TRUE, TRUE, 0);
+INSERT INTO DicObject (ID, Name, ParentID, UserID, MinNum, MaxNum, PrintName, UseNumber) VALUES (1, 'Адресное пространство', -1, -1, 0, 0, 'Адресное пространство', FALSE);
+INSERT INTO DicObject (ID, Name, ParentID, UserID, MinNum, MaxNum, PrintName, UseNumber) VALUES (2, 'Канал', 0, -1, 1, 100, 'Канал', TRUE);
+INSERT INTO RelPropertyObject (IDObject, IDProperty) VALUES (2, 1);
+INSERT INTO RelPropertyObject (IDObject, IDProperty) VALUES (2, 2);
+INSERT INTO RelObjects (OwnerID, ParentID) VALUES (1, 2);

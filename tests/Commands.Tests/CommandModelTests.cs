@@ -18,8 +18,8 @@ internal sealed class TestDictionary : SpaceDictionary
     public static ObjectDefinition Def(int id, ObjectType type, string name = null)
         => new(id, name ?? type.ToString(), type, null, new List<IPropertyDefinition>(), name, null, null, null, 0, name);
 
-    public static void Link(ObjectDefinition from, ObjectDefinition to)
-        => from.AddRelation(new ObjectRelation(0, from, to, Relation.Contains, 0, 1));
+    public static void Link(ObjectDefinition from, ObjectDefinition to, Relation relation = Relation.Contains)
+        => from.AddRelation(new ObjectRelation(0, from, to, relation, 0, 1));
 }
 
 public class CommandModelTests

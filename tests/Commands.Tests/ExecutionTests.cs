@@ -213,7 +213,8 @@ public class ExecutionTests
         Assert.Equal(CommandResultEx.Run, states.First().State);
         Assert.Equal(CommandResultEx.Success, states.Last().State);
 
-        // an unfinished command with one try spent resumes with the other; one with all tries spent times out
+        // a restart restores the finished command with its last state, resumes an unfinished one with its
+        // remaining try and times out one with all tries spent
         Guid resumed = Guid.NewGuid(), spent = Guid.NewGuid();
         foreach (var id in new[] { resumed, spent })
             await store.AddCommandsAsync(new[] { new AddCommandArgs(id, id, Guid.NewGuid(), CommandType.QueryByInterval, agent.GlobalId, DateTimeOffset.Now, Guid.Empty, policy.Id) });
@@ -222,11 +223,12 @@ public class ExecutionTests
         await restored.RestoreCommandsAsync();
 
         var envs = restored.GetEnvironments();
-        Assert.Equal(new[] { resumed, spent }.OrderBy(g => g), envs.Select(e => e.Id).OrderBy(g => g));
+        Assert.Equal(new[] { command.Id, resumed, spent }.OrderBy(g => g), envs.Select(e => e.Id).OrderBy(g => g));
         await CommandsFixture.Within(Task.WhenAll(envs.Select(e => e.ExecutingTask)));
+        Assert.Equal(CommandResult.Success, envs.Single(e => e.Id == command.Id).StateResolvers[0].GetState().State);
         Assert.Equal(CommandResult.Timeout, envs.Single(e => e.Id == spent).StateResolvers[0].GetState().State);
         Assert.Equal(CommandResult.Success, envs.Single(e => e.Id == resumed).StateResolvers[0].GetState().State);
-        Assert.Equal(4, manager.Pushed.Count);
+        Assert.Equal(2, manager.Pushed.Count);
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 using Valnevia.Data.Space;
 using Valnevia.Services.Space;
+using Valnevia.Space.Dictionary;
 using Valnevia.Space.Storage;
 using Xunit;
 
@@ -20,7 +21,6 @@ public static class SpaceScenario
         space.PropertiesChanged += (_, e) => events.Add("property");
         space.LinksCreated += (_, e) => events.Add("linked");
         space.LinksDeactivated += (_, e) => events.Add("unlinked");
-        space.ObjectsRemoved += (_, e) => events.Add("removed");
 
         Assert.Empty(space.Roots);
         var root = space.AddObject(null, SpaceFixture.Def(ObjectConsts.PhysicRoot));
@@ -53,17 +53,32 @@ public static class SpaceScenario
         var reopened = SpaceFixture.CreateSpace(openStorage());
         var read = reopened.GetObjectById(meter.Id);
         Assert.Equal("Meter 1", read.Name);
-        if (storesValues) // the in-memory stub keeps no value updates
-            Assert.Equal("0123456789", read[PropertyType.SerialNumber].Value);
         Assert.Equal(16, read[PropertyType.DeviceAddress].Value);
-        if (storesValues)
-            Assert.Equal(5d, read[PropertyType.Value].Value);
+        if (storesValues) // the in-memory stub keeps no value updates
+            Assert.Equal(("0123456789", 5d), (read[PropertyType.SerialNumber].Value, read[PropertyType.Value].Value));
         if (keepsHistory) // the SQLite file keeps no history
             Assert.Contains(3d, read[PropertyType.Value].Values.Select(v => v.Value));
         Assert.Equal(new[] { meter.Id }, reopened.GetObjectsByType(ObjectConsts.SpodesDevice).Select(o => o.Id));
         Assert.Equal(2, reopened.Roots.Count);
         Assert.Equal(4, reopened.LoadRecursive(reopened.Roots)); // group, meter, channel, agent
         Assert.Equal(group.Id, read.AllIncomingLinks.Single(l => l.Definitition.Type == Relation.Contains).From.Id);
+
+        // a property lost in the storage is added back to the object
+        openStorage().RemoveProperties(new[] { group[PropertyType.Comment].Id });
+        var third = SpaceFixture.CreateSpace(openStorage());
+        var loaded = third.GetObjectById(group.Id);
+        Assert.Null(loaded[PropertyType.Comment]);
+        var comment = third.AddProperties((loaded, new[] { loaded.Definition.GetProperty(PropertyType.Comment).ToPropertyArgs() })).Single();
+        Assert.Same(comment, loaded[PropertyType.Comment]);
+
+        // deactivating an object closes its links and raises its event
+        var deactivated = new List<int>();
+        third.ObjectsDeactivated += (_, e) => deactivated.AddRange(e.Objects.Select(o => o.Id));
+        var thirdAgent = third.GetObjectById(agent.Id);
+        var owner = thirdAgent.AllIncomingLinks.Single(l => l.Definitition.Type == Relation.Contains);
+        third.Deactivate((thirdAgent, DateTimeOffset.UtcNow));
+        Assert.Equal(new[] { agent.Id }, deactivated);
+        Assert.False(owner.IsAlive());
 
         reopened.Delete(reopened.GetObjectById(group.Id));
         Assert.Null(SpaceFixture.CreateSpace(openStorage()).GetObjectById(group.Id));

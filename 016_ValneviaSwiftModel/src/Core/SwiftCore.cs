@@ -76,8 +76,7 @@ namespace Valnevia.Swift.Model.Core
 		{
 			Exports = new Exports();
 			Subscribers = new Subscribers.Subscribers(Utils.GetSubscribersFolder());
-			var logic = new RightLogic.RightLogic();
-			logic.Init(space, null);
+			var logic = new SpaceLogic(space);
 			BaseInit(space, logic, null);
 			_storage = storage;
 		}
@@ -525,8 +524,7 @@ namespace Valnevia.Swift.Model.Core
 		public Device GetTemplateDevice(DeviceType deviceType)
 		{
 			var fakeSpace = new AddressSpaceInMemory(_space.Dictionary, null, null);
-			var fakelogic = new RightLogic.RightLogic();
-			fakelogic.Init(fakeSpace, null);
+			var fakelogic = new SpaceLogic(fakeSpace);
 
 			var fakeRootObject = fakeSpace.AddObject(null, ObjectConsts.RootCommunication);
 			var fakeChannelAgentObject = fakelogic.Add(fakeRootObject, ObjectConsts.Physical6Channel);
@@ -552,8 +550,7 @@ namespace Valnevia.Swift.Model.Core
 		public Channel GetTemplateChannel(ChannelType channelType)
 		{
 			var fakeSpace = new AddressSpaceInMemory(_space.Dictionary, null, null);
-			var fakelogic = new RightLogic.RightLogic();
-			fakelogic.Init(fakeSpace, null);
+			var fakelogic = new SpaceLogic(fakeSpace);
 
 			var fakeRootObject = fakeSpace.AddObject(null, ObjectConsts.RootCommunication);
 			var fakeChannelAgentObject = fakelogic.Add(fakeRootObject, channelType);
@@ -591,7 +588,7 @@ namespace Valnevia.Swift.Model.Core
 				{
 					EventArgExtensions.Raise(new ChannelEventArgs(channel), this, ref ChannelRemoved);
 				}
-				channel.Dispose();
+				((IDisposable)channel).Dispose();
 			}
 		}
 
@@ -618,7 +615,7 @@ namespace Valnevia.Swift.Model.Core
 			{
 				EventArgExtensions.Raise(new TypedEventArgs<Device>(device), this, ref DeviceRemoved);
 			}
-			device.Dispose();
+			((IDisposable)device).Dispose();
 		}
 
 		public ISwiftCommand SynchronizeTime(Device device, Action<ISwiftCommand> commandStateHandler)
@@ -1128,7 +1125,7 @@ namespace Valnevia.Swift.Model.Core
 						}
 
 						device.Channel.RemoveDevice(device);
-						device.Dispose();
+						((IDisposable)device).Dispose();
 					}
 				}
 
@@ -1149,7 +1146,7 @@ namespace Valnevia.Swift.Model.Core
 					}
 
 					_channels.Remove(channel);
-					channel.Dispose();
+					((IDisposable)channel).Dispose();
 				}
 
 				if (ChannelRemoved != null)
@@ -1743,7 +1740,7 @@ namespace Valnevia.Swift.Model.Core
 			// The sandbox becomes the command manager, so RemoteConnection turns false from here
 			// on.
 			_commandManager = _sandboxConnections;
-			_commandManager.CommandCompleted += OnCommandCompleted;
+			_commandManager.CommandsCompleted += OnCommandCompleted;
 
 			progress.Report(new ProgressStep(0, Strings.Properties.Resources.RunningSandbox));
 

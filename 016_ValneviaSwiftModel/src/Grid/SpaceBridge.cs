@@ -108,9 +108,15 @@ namespace Grid
             }
         }
 
-        /// <summary>Position of the object among its parent's children of the same definition, counted from <paramref name="start"/>.</summary>
+        /// <summary>
+        /// The object's number: its ObjectNumber property when set, else its position among its
+        /// parent's children of the same definition, counted from <paramref name="start"/>.
+        /// </summary>
         public static int GetNumber(this SpaceObject obj, int start)
         {
+            var number = obj.FindProperty(PropertyType.ObjectNumber)?.Value;
+            if (number != null && !(number is DBNull))
+                return Convert.ToInt32(number, CultureInfo.InvariantCulture);
             var parent = obj.Parent();
             if (parent == null)
                 return start;
@@ -121,8 +127,10 @@ namespace Grid
 
         public static bool CheckTag(this SpaceObject obj, TagID tag) => obj.Definition.CheckTag(tag);
 
+        public static bool CheckTag(this IObjectDefinition definition, TagID tag) => ObjectDefinitionExtentions.CheckTag(definition, tag);
+
         /// <summary>True when the definition has every one of the tags.</summary>
-        public static bool CheckTags(this IObjectDefinition definition, IEnumerable<TagID> tags) => tags.All(t => definition.CheckTag(t));
+        public static bool CheckTags(this IObjectDefinition definition, IEnumerable<TagID> tags) => ObjectDefinitionExtentions.CheckTags(definition, tags);
 
 
         /// <summary>The value of the object's Value property.</summary>
@@ -227,6 +235,13 @@ namespace Grid
     {
         public static SpaceObject Root(this AddressSpace space, ObjectConsts rootType, bool create = false) =>
             AddressSpaceExtentions.Root<SpaceObject, Property, Link>(space, rootType, create);
+
+        public static SpaceObject AddObject(this AddressSpace space, SpaceObject where, ObjectConsts what) =>
+            AddressSpaceExtentions.AddObject<SpaceObject, Property, Link>(space, where, what);
+
+        /// <summary>A new object of the type in a space of its own, not in this one.</summary>
+        public static SpaceObject CreateObjectInstance(this AddressSpace space, int type) =>
+            new AddressSpaceInMemory(space.Dictionary, null, null).AddObject(null, space.Dictionary.GetObjectByID(type));
 
         /// <summary>Deletes the object.</summary>
         public static void RemoveObject(this AddressSpace space, SpaceObject obj) => space.Delete(obj);
@@ -371,5 +386,42 @@ namespace Grid
         }
 
         public Valnevia.Services.Space.Link Link { get; }
+    }
+}
+
+namespace Grid
+{
+    /// <summary>
+    /// An address space kept in memory only (templates of devices and channels): the space of the
+    /// services part over the storage stub of the storage part.
+    /// </summary>
+    public class AddressSpaceInMemory : Valnevia.Services.Space.AddressSpace
+    {
+        /// <param name="dictionary">The dictionary of the definitions.</param>
+        /// <param name="storage">Not used: the space keeps its objects in memory.</param>
+        /// <param name="logger">Not used: the space does not log.</param>
+        public AddressSpaceInMemory(Valnevia.Data.Space.ISpaceDictionary dictionary, object storage, object logger)
+            : base(new Valnevia.Space.Storage.AddressSpaceStorageStub(), dictionary,
+                Microsoft.Extensions.Logging.Abstractions.NullLogger<Valnevia.Services.Space.AddressSpace>.Instance)
+        {
+        }
+    }
+}
+
+namespace Grid
+{
+    /// <summary>
+    /// The rules calls of the configurator model, over the space logic of the services part.
+    /// </summary>
+    public static class SpaceLogicBridge
+    {
+        public static SpaceObject Add(this Valnevia.Services.Space.Logic.ISpaceLogic<SpaceObject, Property, Link> logic, SpaceObject where, ObjectConsts what) =>
+            logic.AddObject(where, logic.Space.Dictionary.GetObjectByID((int)what));
+
+        public static SpaceObject Add(this Valnevia.Services.Space.Logic.ISpaceLogic<SpaceObject, Property, Link> logic, SpaceObject where, Valnevia.Swift.Model.Core.ChannelType what) =>
+            logic.Add(where, (ObjectConsts)(int)what);
+
+        public static SpaceObject Add(this Valnevia.Services.Space.Logic.ISpaceLogic<SpaceObject, Property, Link> logic, SpaceObject where, Valnevia.Swift.Model.Core.DeviceType what) =>
+            logic.Add(where, (ObjectConsts)(int)what);
     }
 }

@@ -22,6 +22,8 @@ namespace Valnevia.Swift.Model.Objects
         public const Quality UserQuality = Quality.Entered | Quality.Workable | Quality.Good;
 
         private ISwiftCoreUtils _utils;
+        private Func<Parameter, object> _defaultValue;
+        private (object Value, Quality Quality, DateTimeOffset Timestamp)? _beforeUser;
 
         internal Parameter(Device device, IPropertyBase sourceProperty)
         {
@@ -47,6 +49,8 @@ namespace Valnevia.Swift.Model.Objects
             {
                 ErrorCode = 0;
                 ErrorMessage = string.Empty;
+                if (!IsUserValue)
+                    _beforeUser = (SourceProperty.Value, SourceProperty.Quality, SourceProperty.Timestamp);
                 SourceProperty.Set(this, value, UserQuality, DateTimeOffset.UtcNow);
             }
         }
@@ -86,6 +90,18 @@ namespace Valnevia.Swift.Model.Objects
             SourceProperty.Set(ModelSource, value, quality, timestamp);
         }
 
+        public void SetValue(object value, DateTimeOffset timestamp) => SetValue(value, timestamp, Quality.Good);
+
+        /// <summary>Puts back the value the parameter had before the user changed it.</summary>
+        public void Undo()
+        {
+            if (!IsUserValue || _beforeUser == null)
+                return;
+            var (value, quality, timestamp) = _beforeUser.Value;
+            _beforeUser = null;
+            SetValue(value, timestamp, quality);
+        }
+
         public void SetError(int errorCode, string errorMessage)
         {
             ErrorCode = errorCode;
@@ -93,7 +109,12 @@ namespace Valnevia.Swift.Model.Objects
             RaiseChanged(true);
         }
 
-        public void SetDefaultValue() => SetValue(Definition.DefaultValue, DateTimeOffset.UtcNow, Quality.Good);
+        /// <summary>Sets the default value: the one the generator gives, else the definition's.</summary>
+        public void SetDefaultValue() =>
+            SetValue(_defaultValue != null ? _defaultValue(this) : Definition.DefaultValue, DateTimeOffset.UtcNow, Quality.Good);
+
+        /// <summary>Sets how the default value is made (e.g. from another parameter).</summary>
+        public void SetDefaultValueProc(Func<Parameter, object> defaultValue) => _defaultValue = defaultValue;
 
         public void MarkAsUncertain() => SetValue(Value, SourceProperty.Timestamp, Quality.Uncertain);
 

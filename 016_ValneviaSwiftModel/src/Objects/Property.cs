@@ -23,11 +23,11 @@ namespace Valnevia.Swift.Model.Objects
 
         public IPropertyDefinition Definition => SourceProperty.Definition;
 
-        /// <summary>The stored value; setting it writes the source property as a user-entered value.</summary>
+        /// <summary>The stored value; setting it writes the source property.</summary>
         public object Value
         {
             get => SourceProperty.Value;
-            set => SourceProperty.Set(this, value, Quality.Entered | Quality.Workable | Quality.Good, DateTimeOffset.UtcNow);
+            set => SourceProperty.Set(this, value, Quality.Good, DateTimeOffset.UtcNow);
         }
 
         public event EventHandler<PropertyChangedEventArgs> Changed;

@@ -2165,8 +2165,24 @@ public enum ObjectConsts
     Tor_ServiceCenter = 100272
     #endregion
     #endregion
+    ,AlternativeLimitSets = 2200074
+    ,AlternativeLimits = 2200075
+    ,AnalogLimitSets = 2200076
+    ,AnalogLimits = 2200077
+    ,AnalogMeterDeviceAgent = 2200078
+    ,CumulativeLimitSets = 2200079
+    ,DsdtElement = 2200080
+    ,Location = 2200081
+    ,RootType = 2200082
+    ,Street = 2200083
+    ,SymbolGroupStorage = 2200084
+    ,SymbolItem = 2200085
+    ,SymbolItemStorage = 2200086
     ,G_170_1_26_СКУ = 130110
     // Swift configurator names: the same definitions under the configurator's names, then its own.
     ,RootCommunication = CommunicationRoot, CommunicationsRoot = CommunicationRoot, DisplayConfigsRoot = ConfigsDisplayRoot, YearSchedulesRoot = YearRelayScheduleRoot, SerialChannel = ConnectDirectCOM, TcpIpChannel = ConnectDirectTcpIp, Mb01Channel = ConnectMb02, ModemChannel = ModemParameters, DeviceTemplateVirtualGroup = DeviceTemplatesGroup, MIRC04Dcu = ValneviaC04Agent, MIRC05Dcu = ValneviaC05Agent, MIRC07Dcu = ValneviaC07Agent, VALNEVIAMk01Dcu = ValneviaMK01AAgent, ObjectDefinitionC04 = ValneviaC04, ObjectDefinitionC05 = ValneviaC05, ObjectDefinitionC07 = ValneviaC07, DeviceType_MIRC01 = ValneviaC01, DeviceType_MIRC04 = ValneviaC04, DeviceType_MIRC05 = ValneviaC05, DeviceType_MIRC07 = ValneviaC07, DeviceType_C01 = ValneviaC01, DeviceType_C04 = ValneviaC04, DeviceType_C05 = ValneviaC05, DeviceType_C07 = ValneviaC07, CpuC04Mk01 = ValneviaC04, CpuC05Mk01 = ValneviaC05, CpuC07Mk02 = ValneviaC07, CpuMk01 = ValneviaMK01WithoutA, TariffCalendarSource = TariffCalendar, ConfigsDisplay = DisplayConfig, DisplayConfigsSource = DisplayConfig, YearScheduleSour2 = YearRelaySchedule, IntervalProfile = VELRENIAProfile, DayProfile = VELRENIAProfileDay, MonthProfile = VELRENIAProfileMonth, PhasedIntervalProfile = VELRENIAProfileA, PhaseSIntervalProfile = VELRENIAProfileB, PhaseTIntervalProfile = VELRENIAProfileC, PhasedDayProfile = VELRENIAProfileDayA, PhaseSDayProfile = VELRENIAProfileDayB, PhaseTDayProfile = VELRENIAProfileDayC, PhasedMonthProfile = VELRENIAProfileMonthA, PhaseSMonthProfile = VELRENIAProfileMonthB, PhaseTMonthProfile = VELRENIAProfileMonthC, c24_InfoLog = JrnlUSPDRegistrations, c24_EventsLog = JrnlUSPDEventsMeters, c24_ChargeLogCurPhones = JrnlUSPDIndicationOfIntervals, c24_ChargeLogCounters = JrnlUSPDIndicationOfDay, c24_Rate = JrnlUSPDChangeKoef, c24_ChargeLogAbsPhones = JrnlUSPDIndicationOfMonth
     ,ChannelVirtual = 1049001, Physical6Channel = 1049002, StandardSpace = 1049003, CombinedTariffCalendarsGeneratorsContainer = 1049004, CombinedDisplayConfigsGeneratorsContainer = 1049005, CpuC07Mk01 = 1049006
+    // Space services (048 rules and historical replaces) definitions.
+    ,GATE = 2200090, SATELLITE = 2200091, MultyAttributeRecord = 2200092, ТочкаУчетаРесурса = 2200093
+    ,AddressUnitaryCommunicationEquipment = 2200094, BaseStation = 2200095, Contains_Array = 2200096, trLogin = 2200097, trPhoneNumber = 2200098
 }

@@ -188,4 +188,9 @@ public enum Quality : short
     ,Invalid = 2
     // Swift configurator flags: Entered | Workable | Good is a user-entered value (LocalOverride).
     ,Entered = 0x10, Workable = 0x08
+    // Space services name of the good quality.
+    ,GOOD = Good
+    ,AdministrativeSubstituted = 0x1000
+    // OPC limit bits: the value is not limited.
+    ,LimitOk = 0x00
 }

@@ -47,7 +47,7 @@ public class Awaitable : INotifyCompletion
     /// <summary>
     /// Resets state so the same instance can be awaited again.
     /// </summary>
-    public void Refresh()
+    public virtual void Refresh()
     {
         _isCompleted = false;
         _exception = null;

@@ -8,6 +8,7 @@ using Valnevia.Space;
 using Valnevia.Space.Replaces;
 using Valnevia.Utils.Extensions;
 using ServiceRes = Valnevia.Services.Space.Properties.Resources;
+using Valnevia.Services.Space.Extensions;
 
 namespace Valnevia.Services.Space.HistoricalReplaces;
 
@@ -71,8 +72,8 @@ public class SpaceHistoricalReplacesLogic : ISpaceHistoricalReplacesLogic
         var existHistory = GetHistory(owner, specification).ToList();
         ValidateReplace(existHistory, target, timestamp, specification);
 
-        var parent = specification.Direction == LinkDirection.ToChild ? owner : target;
-        var child = specification.Direction == LinkDirection.ToChild ? target : owner;
+        var parent = specification.Direction == LinkDirection.Down ? owner : target;
+        var child = specification.Direction == LinkDirection.Down ? target : owner;
         MakeSimpleReplace(parent, child, timestamp, existHistory);
     }
 
@@ -154,7 +155,7 @@ public class SpaceHistoricalReplacesLogic : ISpaceHistoricalReplacesLogic
             _space.Change((aliveFor.Link, aliveFor.Interval.From, null, null, timestamp));
     }
 
-    private static string DirectionToString(ReplaceSpecification specification) => specification.Direction == LinkDirection.ToChild ? "->" : "<-";
+    private static string DirectionToString(ReplaceSpecification specification) => specification.Direction == LinkDirection.Down ? "->" : "<-";
 
 
 
@@ -208,7 +209,7 @@ public class SpaceHistoricalReplacesLogic : ISpaceHistoricalReplacesLogic
     /// interval of a link becomes its own entry.
     /// </summary>
     private static IEnumerable<ReplaceInfo> GetHistory(SpaceObject owner, ReplaceSpecification specification) =>
-        specification.Direction == LinkDirection.ToChild
+        specification.Direction == LinkDirection.Down
             ? owner.AllLinks.Where(l => FilterBySpec(l, specification)).SelectMany(l => l.Times.Select(t => new ReplaceInfo(owner, l.To, l, t)))
             : owner.AllIncomingLinks.Where(l => FilterBySpec(l, specification)).SelectMany(l => l.Times.Select(t => new ReplaceInfo(owner, l.From, l, t)));
 
@@ -216,5 +217,5 @@ public class SpaceHistoricalReplacesLogic : ISpaceHistoricalReplacesLogic
         => existHistory.Any(h => h.Target == child && h.Interval.From == timestamp);
 
     private static bool FilterBySpec(Link l, ReplaceSpecification specification) => 
-        specification.TargetObjectsPredicate(specification.Direction == LinkDirection.ToChild ? l.To : l.From);
+        specification.TargetObjectsPredicate(specification.Direction == LinkDirection.Down ? l.To : l.From);
 }

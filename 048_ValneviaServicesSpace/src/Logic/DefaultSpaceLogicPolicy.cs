@@ -2,6 +2,7 @@ using Valnevia.Data;
 using Valnevia.Data.Space;
 using Valnevia.Services.Space.Properties;
 using Valnevia.Space.Dictionary;
+using Valnevia.Services.Space.Extensions;
 
 namespace Valnevia.Services.Space.Logic;
 

@@ -4,6 +4,7 @@ using System.Linq;
 using Valnevia.Data;
 using Valnevia.Data.Space;
 using Valnevia.Space.Dictionary;
+using Valnevia.Services.Space.Extensions;
 
 namespace Valnevia.Services.Space.Logic
 {

@@ -4,6 +4,7 @@ using Valnevia.Space.Dictionary;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Valnevia.Services.Space.Extensions;
 
 namespace Valnevia.Services.Space.Logic
 {
@@ -70,7 +71,7 @@ namespace Valnevia.Services.Space.Logic
         /// Depth-first search over Children(), not Links(). A node is tested before its subtree, so
         /// the first match in pre-order wins.
         /// </summary>
-        public static O FindChild<O>(this O parent, Predicate<O> condition, SearchMode searchMode = SearchMode.OnlyObjectChilds)
+        public static O FindChild<O>(this O parent, Predicate<O> condition, SearchMode searchMode = SearchMode.OneLevel)
             where O : IReadOnlyObject
         {
             foreach (var node in parent.Children())
@@ -78,7 +79,7 @@ namespace Valnevia.Services.Space.Logic
                 if (condition(node))
                     return node;
 
-                if (searchMode == SearchMode.AllChilds)
+                if (searchMode == SearchMode.Recursive)
                 {
                     var findnode = FindChild<O>(node, condition, searchMode);
                     if (findnode != null)
@@ -242,11 +243,11 @@ namespace Valnevia.Services.Space.Logic
         /// </summary>
         private static bool IsPropertyTagOrBaseID(IReadOnlyProperty property, Tuple<int, TagID> expect)
             => property.Definition.BaseID == expect.Item1 && 
-               (expect.Item2 == (TagID)(-1) || expect.Item2 == TagID.Undefined || PropertyExtensions.CheckTag(property, expect.Item2));
+               (expect.Item2 == (TagID)(-1) || expect.Item2 == TagID.Undefined || property.CheckTag(expect.Item2));
 
         private static bool IsPropertyTagOrID(IReadOnlyProperty property, Tuple<int, TagID> expect)
             => property.Definition.ID == expect.Item1 &&
-               (expect.Item2 == (TagID)(-1) || expect.Item2 == TagID.Undefined || PropertyExtensions.CheckTag(property, expect.Item2));
+               (expect.Item2 == (TagID)(-1) || expect.Item2 == TagID.Undefined || property.CheckTag(expect.Item2));
 
     }
 }

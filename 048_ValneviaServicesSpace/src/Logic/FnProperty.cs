@@ -2,6 +2,7 @@ using Valnevia.Data;
 using Valnevia.Data.Space;
 using Valnevia.Space.Dictionary;
 using System;
+using Valnevia.Services.Space.Extensions;
 
 namespace Valnevia.Services.Space.Logic
 {

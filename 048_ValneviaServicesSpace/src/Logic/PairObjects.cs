@@ -1,6 +1,7 @@
 using Valnevia.Data;
 using Valnevia.Data.Space;
 using Valnevia.Space.Dictionary;
+using Valnevia.Services.Space.Extensions;
 
 namespace Valnevia.Services.Space.Logic
 {

@@ -8,6 +8,7 @@ using Valnevia.Space.Dictionary;
 using Valnevia.Space.Extensions;
 using Valnevia.Space.Storage;
 using PropertyArgs = Valnevia.Space.Storage.PropertyArgs;
+using Valnevia.Services.Space.Extensions;
 
 namespace Valnevia.Services.Space.Logic
 {

@@ -1,7 +1,7 @@
 using Valnevia.Data.Space;
-using Valnevia.Space.Abstractions;
 using Valnevia.Space.Storage;
 using Microsoft.Extensions.Logging;
+using Valnevia.Services.Space.Extensions;
 
 namespace Valnevia.Services.Space.Migration;
 

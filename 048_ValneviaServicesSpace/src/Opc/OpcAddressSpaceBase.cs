@@ -13,6 +13,8 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using DB = System.Data.Common;
+using Valnevia.Services.Space.Extensions;
+using ObjectType = Valnevia.Data.Space.Opc.ObjectType;
 
 namespace Valnevia.Services.Space.Opc
 {
@@ -174,6 +176,17 @@ namespace Valnevia.Services.Space.Opc
         IOpcObject IOpcAddressSpace.AddObject(IOpcObject parent, IOpcObjectDefinition definition, string name, string description, bool allProperties, int number)
         {
             return AddObject((TObject)parent, definition, name, description, allProperties, number);
+        }
+
+        IOpcObject IOpcAddressSpace.AddObject(IOpcObject parent, IOpcObjectDefinition definition, string name, int number, IEnumerable<ObjectPropertyArg> properties)
+        {
+            return AddObject((TObject)parent, definition, name, string.Empty, number, properties?.ToArray() ?? Array.Empty<ObjectPropertyArg>());
+        }
+
+        IOpcProperty IOpcAddressSpace.AddProperty(IOpcObject owner, IOpcPropertyDefinition definition, object value)
+        {
+            var added = AddProperties((TObject)owner, new ObjectPropertyArg { PropertyDefinition = definition, Value = value });
+            return added == null ? null : added[0];
         }
 
         /// <summary>
@@ -813,7 +826,7 @@ namespace Valnevia.Services.Space.Opc
             var updated = record.GetBoolean(7);
             var definition = Dictionary.ObjectsDefinition[definitionID];
             AddToRelDic(relDic, parentID, id);
-            if (definition.Type == ObjectType.Reference)
+            if (definition.Type == ObjectType.Link)
             {
                 var refObj = _refObjectCreator(id, number, name, description, definition);
                 refObj.SetInternals(this);
@@ -833,14 +846,14 @@ namespace Valnevia.Services.Space.Opc
         /// Exceptions from PropertyCreated handlers are swallowed, so a faulty subscriber cannot
         /// stop a load or an insert.
         /// </summary>
-        TProperty CreatePropertyInstance(TObject parent, IOpcPropertyDefinition definition, int id, object value, DateTime timestamp, Valnevia.Data.Space.Quality quality, bool updated = false, SeasonType season = SeasonType.Any)
+        TProperty CreatePropertyInstance(TObject parent, IOpcPropertyDefinition definition, int id, object value, DateTime timestamp, Valnevia.Data.Space.Quality quality, bool updated = false, SeasonType season = SeasonType.NA)
         {
             var prop = _propertyCreator(id, parent, definition, value, timestamp, quality, updated, season);
             if (PropertyCreated != null)
             {
                 try
                 {
-                    EventsExtensions.Raise(new PropertyCreatedArgs(prop), this, ref PropertyCreated);
+                    SpaceObjectExtensions.Raise(new PropertyCreatedArgs(prop), this, ref PropertyCreated);
                 }
                 catch (Exception) { }
             }
@@ -1102,7 +1115,7 @@ namespace Valnevia.Services.Space.Opc
             var quality = OpcPropertyExtentions.IsConfig(propertyType) ? Quality.Good : Quality.Uncertain;
             (command.Parameters[0] as IDbDataParameter).Value = objectId;
             (command.Parameters[1] as IDbDataParameter).Value = propertyType.ID;
-            (command.Parameters[2] as IDbDataParameter).Value = propertyType.DefaultValue.EncodedValue(propertyType.ValueType);
+            (command.Parameters[2] as IDbDataParameter).Value = Valnevia.Data.Space.Utils.EncodedValue(propertyType.DefaultValue, propertyType.ValueType);
             (command.Parameters[3] as IDbDataParameter).Value = GetTimestamp(DateTime.UtcNow);
             (command.Parameters[4] as IDbDataParameter).Value = (short)(int)quality;
             command.ExecuteNonQuery();
@@ -1116,7 +1129,7 @@ namespace Valnevia.Services.Space.Opc
             (command.Parameters[0] as IDbDataParameter).Value = objectId;
             (command.Parameters[1] as IDbDataParameter).Value = propertyType.ID;
             value = CheckAndFixValue(propertyType, value);
-            (command.Parameters[2] as IDbDataParameter).Value = value.EncodedValue(propertyType.ValueType);
+            (command.Parameters[2] as IDbDataParameter).Value = Valnevia.Data.Space.Utils.EncodedValue(value, propertyType.ValueType);
             (command.Parameters[3] as IDbDataParameter).Value = GetTimestamp(timestamp);
             (command.Parameters[4] as IDbDataParameter).Value = (short)(int)quality;
             command.ExecuteNonQuery();
@@ -1321,7 +1334,7 @@ namespace Valnevia.Services.Space.Opc
         {
             if (realObj == null)
                 return OpcLinkResult.Success;
-            if (realObj.Definition.Type == ObjectType.Reference)
+            if (realObj.Definition.Type == ObjectType.Link)
                 return OpcLinkResult.ReferenceOnReference;
             if (obj.IsChildFor(realObj))
                 return OpcLinkResult.CyclycReference;
@@ -1341,7 +1354,7 @@ namespace Valnevia.Services.Space.Opc
         /// </summary>
         bool IsRecursiveReferenceInternal(IOpcObject obj, IOpcObject refObj)
         {
-            if (obj.Definition.Type == Data.Space.Opc.ObjectType.Reference)
+            if (obj.Definition.Type == Data.Space.Opc.ObjectType.Link)
             {
                 var rss = ((IOpcRefObject)obj).RealObject;
                 if (rss != null)
@@ -1377,8 +1390,8 @@ namespace Valnevia.Services.Space.Opc
         }
 
         /// <summary>
-        /// Jet and SQL CE get an OLE Automation date (a double). SQL Server and PostgreSQL get the
-        /// DateTime itself. Any other type throws.
+        /// Jet and SQL CE get an OLE Automation date (a double). SQL Server gets the DateTime itself,
+        /// PostgreSQL its wall time with no kind (a timestamp column takes no UTC kind). Any other type throws.
         /// </summary>
         private object GetTimestamp(DateTime timestamp)
         {
@@ -1386,8 +1399,8 @@ namespace Valnevia.Services.Space.Opc
             {
                 case DataBaseType.dbJet:
                 case DataBaseType.dbSqlCe: return timestamp.ToOADate();
-                case DataBaseType.dbSql:
-                case DataBaseType.dbPostgreSql: return timestamp;
+                case DataBaseType.dbSql: return timestamp;
+                case DataBaseType.dbPostgreSql: return DateTime.SpecifyKind(timestamp, DateTimeKind.Unspecified);
                 default: throw new InvalidOperationException();
             }
         }
@@ -1401,7 +1414,7 @@ namespace Valnevia.Services.Space.Opc
         {
             var value = CheckAndFixValue(property.Definition, property.Value);
             var strValue = string.Empty;
-            strValue = value.EncodedValue((property.Definition.ValueType));
+            strValue = Valnevia.Data.Space.Utils.EncodedValue(value, property.Definition.ValueType);
             // Cut to the column size before encryption, so a protected value's ciphertext can
             // still be longer than the column.
             if (_valueFieldSize != 0 && strValue.Length > _valueFieldSize)
@@ -1612,7 +1625,7 @@ namespace Valnevia.Services.Space.Opc
         /// </summary>
         TObject CreateObjectInstanceAndLoadProperties(TObject parent, IOpcObjectDefinition definition, string name, string description, int number, int childId)
         {
-            var child = definition.Type == ObjectType.Reference
+            var child = definition.Type == ObjectType.Link
                 ? (TObject)_refObjectCreator(childId, number, name, description, definition)
                 : _objectCreator(childId, number, name, description, definition);
             child.SetInternals(this);
@@ -1625,7 +1638,7 @@ namespace Valnevia.Services.Space.Opc
             }
             if (ObjectCreated != null)
             {
-                EventsExtensions.Raise(new ObjectCreatedArgs(parent, child), this, ref ObjectCreated);
+                SpaceObjectExtensions.Raise(new ObjectCreatedArgs(parent, child), this, ref ObjectCreated);
             }
             return child;
         }
@@ -1708,7 +1721,7 @@ namespace Valnevia.Services.Space.Opc
                 if ((DateTimeOffset.Now - _notifyFailedTime).TotalMinutes > 1)
                 {
                     _notifyFailedTime = DateTimeOffset.Now;
-                    EventsExtensions.Raise(new ConnectionFailArg(ConnectionString, errorMessage), this, ref ConnectionFailed);
+                    SpaceObjectExtensions.Raise(new ConnectionFailArg(ConnectionString, errorMessage), this, ref ConnectionFailed);
                 }
             }
         }
@@ -1972,7 +1985,7 @@ namespace Valnevia.Services.Space.Opc
             {
                 if (ObjectDeleted != null)
                 {
-                    EventsExtensions.Raise(new ObjectEventArgs(@object), this, ref ObjectDeleted);
+                    SpaceObjectExtensions.Raise(new ObjectEventArgs(@object), this, ref ObjectDeleted);
                 }
                 links = GetIncomingLinks(@object.ID);
                 if (links.Any())

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Valnevia.Data.Space;
 using Valnevia.Data.Space.Opc;
+using ObjectType = Valnevia.Data.Space.Opc.ObjectType;
 
 namespace Valnevia.Services.Space.Opc
 {

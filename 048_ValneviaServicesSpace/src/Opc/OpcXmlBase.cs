@@ -11,6 +11,7 @@ using Valnevia.Data.Space;
 using Valnevia.Data.Space.Opc;
 using Valnevia.Services.Space.Properties;
 using Valnevia.Space.Dictionary.Opc;
+using ObjectType = Valnevia.Data.Space.Opc.ObjectType;
 
 namespace Valnevia.Services.Space.Opc
 {

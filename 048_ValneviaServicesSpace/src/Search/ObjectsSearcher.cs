@@ -3,6 +3,7 @@ using Valnevia.Data.Space;
 using Valnevia.Space;
 using Valnevia.Space.Dictionary;
 using Valnevia.Utils;
+using Valnevia.Services.Space.Extensions;
 
 namespace Valnevia.Services.Space.Search;
 
@@ -94,7 +95,7 @@ public class ObjectsSearcher {
   }
 
   private void ProcessChildren(SpaceObject obj, uint hopCountLeft) {
-    if (_searchArgs.HopArgs.Direction != SearchDirection.Forward && _searchArgs.HopArgs.Direction != SearchDirection.Both)
+    if (_searchArgs.HopArgs.Direction != SearchDirection.Down && _searchArgs.HopArgs.Direction != SearchDirection.UpDown)
       return;
     IReadOnlyList<Link> outcomingLinks = obj.AllLinks;
     int count = outcomingLinks.Count;
@@ -112,7 +113,7 @@ public class ObjectsSearcher {
   }
 
   private void ProcessParents(SpaceObject obj, uint hopCountLeft) {
-    if (_searchArgs.HopArgs.Direction != SearchDirection.Backward && _searchArgs.HopArgs.Direction != SearchDirection.Both)
+    if (_searchArgs.HopArgs.Direction != SearchDirection.Up && _searchArgs.HopArgs.Direction != SearchDirection.UpDown)
       return;
     IReadOnlyList<Link> incomingLinks = obj.AllIncomingLinks;
     int count = incomingLinks.Count;
@@ -154,9 +155,9 @@ public class ObjectsSearcher {
     switch (contraints.FilterMode) {
       // Include passes when at least one linked object satisfies the nested constraints. Exclude
       // passes only when none of them do.
-      case FilterMode.IncludeLinkedByContraints:
+      case FilterMode.Include:
         return CheckLinks(obj, contraints, incoming, true);
-      case FilterMode.ExcludeLinkedByContraints:
+      case FilterMode.Exclude:
         return CheckLinks(obj, contraints, incoming, false);
       default: throw new NotSupportedException();
     }
@@ -198,11 +199,11 @@ public class ObjectsSearcher {
           if (_regex.IsMatch(obj.Name))
             return true;
           break;
-        case SearchObjectWhereEnum.Class:
+        case SearchObjectWhereEnum.DefinitionName:
           if (_regex.IsMatch(obj.Definition.Name))
             return true;
           break;
-        case SearchObjectWhereEnum.FullName:
+        case SearchObjectWhereEnum.NameAndPath:
           if (_regex.IsMatch(obj.FullName(true)))
             return true;
           break;

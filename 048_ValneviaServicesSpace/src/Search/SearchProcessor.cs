@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using Valnevia.Services.Space.Extensions;
 
 namespace Valnevia.Services.Space.Search
 {

@@ -231,4 +231,12 @@ public enum TagID
     ,OperativeOutputAnalogPoint = 1123
     // Swift configurator names: phase accounting under its name, then its own tag.
     ,PhaseAccount = FunctionPhaseAccount, DisplayParametersWithoutPhaseAccounting = 32100
+    // Space services rules (048 Logic) tags.
+    ,Undefined = NoTag
+    ,AgentFromDeviceOnly = 32200, ArchiveObject = 32201, BinaryReceiver = 32202, ByteModbusCommunicationCenterInfCenterAdress = 32203, CannotBeDeleted = 32204
+    ,ConnectableExtensions = 32205, ConnectableObject = 32206, IsODF = 32207, IsSpecialDevice = 32208, IsTemplateProperty = 32209, IsTransponder = 32210
+    ,IsueTransport = 32211, LogicalChannelRootSettings = 32212, MultiPointObject = 32213, NoMayBeUsedBecauseIsMultiplyElementOnly = 32214
+    ,NoNeedToSearchNumberBecauseHasCount = 32215, NotUseInUsoulyShers = 32216, NumberForObjWithCount = 32217, PairedObjectApplication = 32218
+    ,PairedObjectLicenseFactory = 32219, SimpleChannelUnique = 32220
+    ,CoordinatesConvertedByNaturalFormat = 32221
 }

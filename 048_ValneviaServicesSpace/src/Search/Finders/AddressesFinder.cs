@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
+using Valnevia.Services.Space.Extensions;
 
 namespace Valnevia.Services.Space.Search.Finders;
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using Valnevia.Services.Space.Extensions;
 
 namespace Valnevia.Services.Space.Search.Finders
 {

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Valnevia.Services.Space.Extensions;
 
 namespace Valnevia.Services.Space.Search.Finders
 {

@@ -1,4 +1,5 @@
 using System.Runtime.Serialization;
+using Valnevia.Services.Space.Extensions;
 
 namespace Valnevia.Services.Space.Search.Finders
 {

@@ -124,4 +124,8 @@ public enum ObjectType {
     ,MeasureType = 1200002
     // Swift configurator name of a device.
     ,SimpleDevice = Device
+    // Space services names: the agent and "no type" kinds under the rules' names, then their own kinds.
+    ,Agent = AgentDevice, None = Undefined
+    ,Access = 100, CommonSet = 101, ConnectionChannel = 102, ConnectionChannelExt = 103, DummyAgent = 104, Equipment = 105, INFO = 106
+    ,Meter = 107, ModuleUSB = 108, Net = 109, Registrator = 110
 }

@@ -1043,5 +1043,11 @@ namespace Valnevia.Data.Space
     // Swift configurator names: the same properties under the configurator's names, then its own.
     ,AnswerTimeout = AnswerTimeOut, DataFiledSize = DataFieldSize, DebugMode = Debug, DebugLowLevel = DebugChannel, DeviceAccessLevel = AccessLevel, DeviceAddressRaw = LogicalDeviceAddress, DevicePassword = PasswordFirstLevel, DevicePolling = PollDevice, DeviceSerialNo = SerialNumber, DeviceSwitchTimeout = TimeSwitching, DisconnectTimeout = DisconnectOnIdleTimeOut, Enable = Activity, IP = IPAddress, PORT = TcpPort, PortNumber = SerialPortNumber, RS485 = RS485Mode, InitString = InitializationString, ModemFlag = UsingModem, Note = Comment, LChannelEventCode = EventCode, RepeatCount = CommandRepeatCount, ParamProfile = Data, prDataProfile = Data, ScheduleYear = Value
     ,DLMSSpecs = 2750
+    // Space services names: the same properties under the rules' names, then their own.
+    ,OperationalAttributeNumber = ObjectNumber, NUMBER = ObjectNumber, DeviceSerialNumber = SerialNumber, Ip = IPAddress, UniqueID = GUID
+    ,ExternalKeyName = 2800, ExternalKeyType = 2801, ExternalKeyValue = 2802, FilterPriority = 2803, ForGenieObjectsConjux = 2804, LocationLatitude = 2805
+    ,ModbusCommunicationCenterInfCenterAdress = 2806, OBJ_CONTROLLER_DIR_CONFIG_FILES = 2807, PrintOPCID = 2808, RTPSPhysicalParameters = 2809
+    ,RTPSSoundCapacity = 2810, SERVICE_CONTROLLER_PROP_TM_STRUCT_VERSION = 2811, Security = 2812
+    ,VALUE = 2816, value_of_country_code = 2813, value_of_region_code = 2814, value_of_city_code = 2815
 }
 }

@@ -63,4 +63,7 @@ public enum PropertyValueType
     ,BinaryBlob = 8210
     ,Enumerated = 8211
     ,StringBlob = 8212
+    // OPC store names of the same types.
+    ,Int8 = I1, Int16 = I2, Int32 = I4, Float = R4, Double = R8, Uint8 = UI1, Uint16 = UI2, Uint32 = UI4
+    ,DateTime = Date, Decimal = Currency, Binary = Array
 }

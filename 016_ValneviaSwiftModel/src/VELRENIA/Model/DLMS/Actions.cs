@@ -173,7 +173,7 @@ namespace VELRENIA.Model.DLMS.Codes
 {
     /// <summary>
     /// Names of DLMS attributes ("CID=..;LN=..;Att=..") for texts where the device has no parameter
-    /// of that address, read once from DlmsCodes.xml in the dictionaries folder
+    /// of that address, read once from DlmsCodes.xml in the dictionaries folder when it is there
     /// (<c>&lt;Codes&gt;&lt;Code Address=".." Name=".."/&gt;&lt;/Codes&gt;</c>).
     /// </summary>
     public static class DLMSCodes
@@ -181,9 +181,6 @@ namespace VELRENIA.Model.DLMS.Codes
         public const string FileName = "DlmsCodes.xml";
 
         private static readonly Lazy<Dictionary<string, string>> Names = new Lazy<Dictionary<string, string>>(Load);
-
-        /// <summary>Folder of DlmsCodes.xml; set by the model when it loads its dictionaries.</summary>
-        public static string Folder { get; set; }
 
         /// <summary>The attribute's name, or null when none is known.</summary>
         public static string GetName(string address)
@@ -194,7 +191,8 @@ namespace VELRENIA.Model.DLMS.Codes
         private static Dictionary<string, string> Load()
         {
             var result = new Dictionary<string, string>();
-            var path = System.IO.Path.Combine(Folder ?? AppContext.BaseDirectory, FileName);
+            var path = System.IO.Path.Combine(Valnevia.Swift.Model.Utils.GetAssemblyFolder(),
+                Valnevia.Swift.Model.Properties.Settings.Default.DictionariesFolder, FileName);
             if (!System.IO.File.Exists(path))
                 return result;
             foreach (var code in XDocument.Load(path).Root.Elements("Code"))

@@ -94,6 +94,8 @@ namespace VELRENIA.Model.DLMS
 
             public IReadOnlyList<ValueDefinition> Definition => _table.ColumnDefs;
 
+            public int Count => _cells.Length;
+
             public string this[int index]
             {
                 get => _cells[index];

@@ -120,6 +120,15 @@ namespace Valnevia.Services.CommandManager.Commands
         }
 
         /// <summary>
+        /// A refreshed one-shot command is pushed again (the next try), so it may complete again.
+        /// </summary>
+        public override void Refresh()
+        {
+            Interlocked.Exchange(ref _completed, 0);
+            base.Refresh();
+        }
+
+        /// <summary>
         /// Установить состояние команды
         /// </summary>
         /// <param name="progress">прогресс выполнения - от 0.0 до 1.0</param>

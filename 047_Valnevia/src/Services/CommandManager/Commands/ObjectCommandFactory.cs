@@ -155,7 +155,7 @@ namespace Valnevia.Services.CommandManager.Commands
             if (destuffedAgent == null)
                 throw new Exception($"Сбой при создании команды. Не найдена привязка Cim_Команда[id={obj.Id}] -> Физ.устройство");
 
-            var agent = destuffedAgent.AgentForParameter();
+            var agent = destuffedAgent.AgentForDevice();
             
             
             if (agent == null)

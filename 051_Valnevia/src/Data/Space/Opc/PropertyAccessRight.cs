@@ -18,5 +18,9 @@ public enum PropertyAccessRight
     Write = 2,
 
     [EnumMember]
-    ReadWrite = 3
+    ReadWrite = 3,
+
+    // OPC store: a value the user may write.
+    [EnumMember]
+    UserWritable = 4
 }
