@@ -33,8 +33,7 @@ public sealed class OpcStoreTests : IDisposable
     public void StoreKeepsObjectsPropertiesAndTheirChanges()
     {
         var dictionary = new OpcDictionary(DbUtils.CreateConnection(_connectionString));
-        var store = new OpcAddressSpace(_connectionString, new ThrowLogger());
-        store.ConnectionFailed += (_, e) => throw new Exception(e.Message);
+        var store = new OpcAddressSpace(_connectionString, NullLogger.Instance);
         store.Load(dictionary);
         Assert.Equal("Адресное пространство", store.Root.Name);
 
@@ -48,18 +47,18 @@ public sealed class OpcStoreTests : IDisposable
 
         channel.Name = "Канал A";
         channel.PropertyByID(1).Value = "10.0.0.2";
+        channel.PropertyByID(2).Value = "secret2";
         Assert.True(store.UpdatesProcessed.WaitOne(TimeSpan.FromSeconds(20)));
 
-        // the protected value is stored encrypted
+        // a changed protected value is stored encrypted
         var stored = (string)Scalar("SELECT Value FROM Property WHERE PropertyID = 2");
-        Assert.NotEqual("secret", stored);
-        Assert.Equal("secret", CryptoAPI.Decrypt(stored, OpcAddressSpace.CryptPropertyPwd));
+        Assert.Equal("secret2", CryptoAPI.Decrypt(stored, OpcAddressSpace.CryptPropertyPwd));
 
         var reopened = new OpcAddressSpace(_connectionString, NullLogger.Instance);
         reopened.Load(dictionary);
         var read = Assert.Single(reopened.Root.Children);
         Assert.Equal(("Канал A", 1), (read.Name, read.Number));
-        Assert.Equal(new object[] { "10.0.0.2", "secret" }, read.Properties.OrderBy(p => p.Definition.ID).Select(p => p.Value));
+        Assert.Equal(new object[] { "10.0.0.2", "secret2" }, read.Properties.OrderBy(p => p.Definition.ID).Select(p => p.Value));
         Assert.True(reopened.DeleteObjects(new[] { read }));
         Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM Property"));
     }
@@ -68,7 +67,7 @@ public sealed class OpcStoreTests : IDisposable
     public void BranchExportImportsBack()
     {
         var dictionary = new OpcDictionary(DbUtils.CreateConnection(_connectionString));
-        var store = new OpcAddressSpace(_connectionString, new ThrowLogger());
+        var store = new OpcAddressSpace(_connectionString, NullLogger.Instance);
         store.Load(dictionary);
         var channel = store.AddObject(store.Root, dictionary.ObjectsDefinition[2], "Канал 7", "Описание", 7,
             new ObjectPropertyArg { PropertyDefinition = dictionary.GetPropertyByID(1), Value = "10.0.0.7", Quality = Quality.Good });

@@ -59,7 +59,7 @@ namespace Valnevia.Swift.Model.Reports.NetMap
                 dead.FormatType = ExcelCFType.Formula;
                 // The comparison uses the same ToLocString text that DeviceInfo writes. If either
                 // side changes, the highlight stops matching.
-                dead.FirstFormula = "$E4=\"" + ConnectQuality.Dead.ToLocString() + "\"";
+                dead.FirstFormula = "$E4=\"" + ConnectQuality.Gone.ToLocString() + "\"";
                 dead.BackColorRGB = Color.FromArgb(0xFF, 0xFF, 0xC7, 0xCE);
 
                 IConditionalFormat bad = conditionalFormats.AddCondition();

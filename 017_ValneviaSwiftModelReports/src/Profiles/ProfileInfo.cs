@@ -45,7 +45,7 @@ namespace Valnevia.Swift.Model.Reports.Profiles {
             // The separator stays empty until the first match, so the list has no leading comma.
             string ret = string.Empty;
             string separator = string.Empty;
-            if (_record.Status.HasFlag(ProfileCutState.TimeCorr)) {
+            if (_record.Status.HasFlag(ProfileCutState.TimeChanged)) {
                 ret += separator + Strings.Properties.Resources.ProfileCutStateTimeCorr;
                 separator = ", ";
             }
@@ -57,11 +57,11 @@ namespace Valnevia.Swift.Model.Reports.Profiles {
                 ret += separator + Strings.Properties.Resources.ProfileCutStatePowerOn;
                 separator = ", ";
             }
-            if (_record.Status.HasFlag(ProfileCutState.ConnectionErr)) {
+            if (_record.Status.HasFlag(ProfileCutState.ConnectionError)) {
                 ret += separator + Strings.Properties.Resources.ProfileCutStateConnectionError;
                 separator = ", ";
             }
-            if (_record.Status.HasFlag(ProfileCutState.TempFailure)) {
+            if (_record.Status.HasFlag(ProfileCutState.TemperatureChipFailure)) {
                 ret += separator + Strings.Properties.Resources.ProfileCutStateTemperatureChipFailure;
                 separator = ", ";
             }

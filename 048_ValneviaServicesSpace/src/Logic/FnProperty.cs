@@ -2,7 +2,6 @@ using Valnevia.Data;
 using Valnevia.Data.Space;
 using Valnevia.Space.Dictionary;
 using System;
-using Valnevia.Services.Space.Extensions;
 
 namespace Valnevia.Services.Space.Logic
 {

@@ -105,7 +105,13 @@ namespace Valnevia.Services.Space.Opc
                 opcObject.Parent = this;
         }
 
-        public virtual void AddProperty(IOpcProperty property) => _properties.Add(property);
+        /// <summary> Adds the property; it saves through the same store as its object </summary>
+        public virtual void AddProperty(IOpcProperty property)
+        {
+            _properties.Add(property);
+            if (_internals != null)
+                property.SetInternals(_internals);
+        }
 
         /// <summary> Moves the object under another parent with a new number and name (already stored) </summary>
         public void MoveTo(IOpcObject parent, int number, string name)

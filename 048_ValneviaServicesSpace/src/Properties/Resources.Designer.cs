@@ -137,5 +137,23 @@ namespace Valnevia.Services.Space.Properties {
                 return ResourceManager.GetString("WrongItemsOrder", resourceCulture);
             }
         }
+
+        public static string InvalidObjectType {
+            get {
+                return ResourceManager.GetString("InvalidObjectType", resourceCulture);
+            }
+        }
+
+        public static string Replace {
+            get {
+                return ResourceManager.GetString("Replace", resourceCulture);
+            }
+        }
+
+        public static string SomeAlreadyExist {
+            get {
+                return ResourceManager.GetString("SomeAlreadyExist", resourceCulture);
+            }
+        }
     }
 }

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using Valnevia.Services.Space.Extensions;
 
 namespace Valnevia.Services.Space.Search
 {

@@ -60,4 +60,15 @@ public enum Validity
     [Description("Значение по умолчанию")]
     [EnumMember]
     Default = 10,
+
+    /// <summary>
+    /// Недостоверные данные (код плагинов песочницы)
+    /// </summary>
+    [EnumMember]
+    Unreliable = 1,
+
+    /// <summary>
+    /// Достоверные данные: имя плагинов песочницы для Ok
+    /// </summary>
+    Good = Ok,
 }

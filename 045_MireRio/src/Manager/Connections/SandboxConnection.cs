@@ -8,10 +8,8 @@ using System.Threading.Tasks;
 using Ice;
 using Microsoft.Extensions.Logging;
 using Valnevia.Commands;
-using Valnevia.Commands.Extentions;
 using Valnevia.Data.Measures;
 using Valnevia.Data.Measures.CIM;
-using Valnevia.Data.Shared;
 using Valnevia.Data.Space;
 using Valnevia.Data.Space.Opc;
 using Valnevia.Data.Strings.Properties;
@@ -26,7 +24,9 @@ using Valnevia.Services.CommandManager.Events;
 using Valnevia.Services.CommandManager.Objects;
 using Valnevia.Services.Space;
 using Valnevia.Services.Space.Opc;
-using Valnevia.Space3.Abstractions;
+using CommandsCompletedEventArgs = Valnevia.Services.CommandManager.Events.CommandsCompletedEventArgs;
+using Quality = Valnevia.Data.Space.Quality;
+using Validity = Valnevia.Data.Measures.Validity;
 
 namespace MireRio.Manager.Connections
 {

@@ -1,6 +1,6 @@
 namespace MireRio.Manager.Events;
 
-using Data.Space;
+using Valnevia.Data.Space;
 
 public record NewDeviceProperty(PropertyType Type, object Value);
 

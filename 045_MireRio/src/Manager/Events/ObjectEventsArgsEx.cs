@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Valnevia.Components;
 using Valnevia.Data.Space;
 using Valnevia.Data.Space.Opc;
 using Valnevia.Journal;

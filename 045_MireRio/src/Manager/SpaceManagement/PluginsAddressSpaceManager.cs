@@ -8,13 +8,12 @@ using Valnevia.Data;
 using Valnevia.Data.Measures;
 using Valnevia.Data.Space;
 using Valnevia.Data.Space.Opc;
-using Valnevia.Measures.Abstractions;
 using MireRio.Manager.ConnectionsManagement.Abstractions;
 using MireRio.Manager.Events;
 using MireRio.SyncedPluginsSpace;
 using Valnevia.Services.Space;
 using Valnevia.Space.Dictionary;
-using RSSpace;
+using ObjectType = Valnevia.Data.Space.ObjectType;
 
 namespace MireRio.Manager.SpaceManagement;
 
@@ -322,7 +321,7 @@ public sealed class PluginsAddressSpaceManager : IDisposable
     {
         // A channel counts as dead only if it has no space object left and its activity property
         // is exactly false; a missing property keeps it alive.
-        return pluginsSpace.Root.Children.Where(c => c.Definition.Type == ObjectType.Channel)
+        return pluginsSpace.Root.Children.Where(c => c.Definition.Type == Valnevia.Data.Space.Opc.ObjectType.Channel)
                            .All(c => ((OpcSyncedObject)c).SpaceObject is null && c.PropertyByID(ActivityOpcTag)?.Value is false);
     }
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using Valnevia.Services.Space.Extensions;
 
 namespace Valnevia.Services.Space.Search.Finders
 {

@@ -1,5 +1,4 @@
 using System.Runtime.Serialization;
-using Valnevia.Services.Space.Extensions;
 
 namespace Valnevia.Services.Space.Search.Finders
 {

@@ -66,4 +66,6 @@ public enum PropertyValueType
     // OPC store names of the same types.
     ,Int8 = I1, Int16 = I2, Int32 = I4, Float = R4, Double = R8, Uint8 = UI1, Uint16 = UI2, Uint32 = UI4
     ,DateTime = Date, Decimal = Currency, Binary = Array
+    // Sandbox transfer names of the same types.
+    ,SByte = I1, Short = I2, Int = I4, Byte = UI1, UShort = UI2, UInt = UI4, ByteArray = Array
 }

@@ -11,7 +11,7 @@ public static class VariantExtensions
     /// Builds a transfer variant from a boxed value and its declared property type; a null value
     /// gives the type's zero, false or empty value.
     /// </summary>
-    public static Variant Create(object value, PropertyValueType valueType)
+    public static Variant Create(this object value, PropertyValueType valueType)
     {
         var variant = new Variant();
 

@@ -12,6 +12,7 @@ using Microsoft.Extensions.Logging;
 using System.Runtime.CompilerServices;
 using MireRio.Manager.Connections;
 using MireRio.Manager.Events;
+using CommandsCompletedEventArgs = Valnevia.Services.CommandManager.Events.CommandsCompletedEventArgs;
 
 namespace MireRio.Manager.SpaceManager.ConnectionsManagement;
 
