@@ -1,6 +1,7 @@
 using Valnevia.Data.Space;
 using Valnevia.Data.Space.Opc;
 using Valnevia.Services.Space;
+using Valnevia.Services.Space.Extensions;
 using Valnevia.Services.Space.Opc;
 
 namespace MireRio.SyncedPluginsSpace;

@@ -2,6 +2,7 @@ using Microsoft.Extensions.Logging;
 using Valnevia.Data;
 using Valnevia.Data.Space;
 using Valnevia.Services.Space;
+using Valnevia.Services.Space.Extensions;
 
 namespace MireRio.SyncedPluginsSpace;
 

@@ -6,6 +6,7 @@ using Microsoft.Extensions.Logging;
 using Valnevia.Data.Space;
 using Valnevia.Data.Space.Opc;
 using Valnevia.Services.Space;
+using Valnevia.Services.Space.Extensions;
 using Valnevia.Services.Space.Opc;
 using Valnevia.Space.Dictionary;
 using Valnevia.Utils.Extensions;
@@ -218,7 +219,7 @@ public sealed class SyncedPluginsAddressSpaceStub : IReadOnlyAddressSpace
 
     public int GetFreeObjectNumber(IOpcObject Owner, IOpcObjectDefinition ObjDef)
     {
-        return Services.Space.Opc.AddressSpaceHelpers.GetFreeObjectNumber(this, Owner, ObjDef);
+        return Valnevia.Services.Space.Opc.AddressSpaceHelpers.GetFreeObjectNumber(this, Owner, ObjDef);
     }
 
     public event EventHandler<ObjectCreatedArgs> ObjectCreated;

@@ -35,13 +35,24 @@ public class SandboxIceTests
     [Fact]
     public async Task GeneratedProxiesCarryRequestsRepliesAndCallbacksBetweenProcesses()
     {
-        var port = 21000 + Environment.ProcessId % 5000;
         var logs = Directory.CreateTempSubdirectory().FullName;
-        var start = new ProcessStartInfo("/bin/bash") { WorkingDirectory = StandInDir, RedirectStandardOutput = true };
-        foreach (var arg in new[] { "./start_server.sh", port.ToString(), "z:\\\\plugins\\\\", "z:" + logs.Replace("/", "\\\\") })
-            start.ArgumentList.Add(arg);
-        using var process = Process.Start(start)!;
-        Assert.Equal("0", await process.StandardOutput.ReadLineAsync().WaitAsync(TimeSpan.FromSeconds(30)));
+        // As the manager does, a busy port (status line 1) moves the start on to the next one.
+        var port = 21000 + Environment.ProcessId % 5000;
+        Process process = null;
+        for (var attempt = 0; attempt < 5 && process == null; attempt++, port++)
+        {
+            var start = new ProcessStartInfo("/bin/bash") { WorkingDirectory = StandInDir, RedirectStandardOutput = true };
+            foreach (var arg in new[] { "./start_server.sh", port.ToString(), "z:\\\\plugins\\\\", "z:" + logs.Replace("/", "\\\\") })
+                start.ArgumentList.Add(arg);
+            var started = Process.Start(start)!;
+            if (await started.StandardOutput.ReadLineAsync().WaitAsync(TimeSpan.FromSeconds(30)) == "0")
+                process = started;
+            else
+                started.WaitForExit(5000);
+        }
+        Assert.NotNull(process);
+        port--;
+        using var _ = process;
 
         var args = Array.Empty<string>();
         using var communicator = Ice.Util.initialize(ref args, new Ice.InitializationData());

@@ -2185,4 +2185,6 @@ public enum ObjectConsts
     // Space services (048 rules and historical replaces) definitions.
     ,GATE = 2200090, SATELLITE = 2200091, MultyAttributeRecord = 2200092, ТочкаУчетаРесурса = 2200093
     ,AddressUnitaryCommunicationEquipment = 2200094, BaseStation = 2200095, Contains_Array = 2200096, trLogin = 2200097, trPhoneNumber = 2200098
+    // Sandbox manager name of the channel's reserve settings.
+    ,ReserveSettings = CommReserveSettings
 }

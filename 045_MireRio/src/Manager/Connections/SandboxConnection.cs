@@ -23,6 +23,7 @@ using Valnevia.Services.CommandManager.Commands;
 using Valnevia.Services.CommandManager.Events;
 using Valnevia.Services.CommandManager.Objects;
 using Valnevia.Services.Space;
+using Valnevia.Services.Space.Extensions;
 using Valnevia.Services.Space.Opc;
 using CommandsCompletedEventArgs = Valnevia.Services.CommandManager.Events.CommandsCompletedEventArgs;
 using Quality = Valnevia.Data.Space.Quality;

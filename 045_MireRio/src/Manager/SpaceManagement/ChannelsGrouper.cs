@@ -1,6 +1,7 @@
 using Microsoft.Extensions.Logging;
 using Valnevia.Data.Space;
 using Valnevia.Services.Space;
+using Valnevia.Services.Space.Extensions;
 using Valnevia.Utils.Extensions;
 
 namespace MireRio.Manager.SpaceManagement;

@@ -12,6 +12,7 @@ using MireRio.Manager.ConnectionsManagement.Abstractions;
 using MireRio.Manager.Events;
 using MireRio.SyncedPluginsSpace;
 using Valnevia.Services.Space;
+using Valnevia.Services.Space.Extensions;
 using Valnevia.Space.Dictionary;
 using ObjectType = Valnevia.Data.Space.ObjectType;
 

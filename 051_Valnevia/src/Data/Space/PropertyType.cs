@@ -1049,5 +1049,7 @@ namespace Valnevia.Data.Space
     ,ModbusCommunicationCenterInfCenterAdress = 2806, OBJ_CONTROLLER_DIR_CONFIG_FILES = 2807, PrintOPCID = 2808, RTPSPhysicalParameters = 2809
     ,RTPSSoundCapacity = 2810, SERVICE_CONTROLLER_PROP_TM_STRUCT_VERSION = 2811, Security = 2812
     ,VALUE = 2816, value_of_country_code = 2813, value_of_region_code = 2814, value_of_city_code = 2815
+    // Sandbox manager names of the command properties.
+    ,Progress = CommandProgress, ProgressMessage = CommandState, CommandUserName = UserName
 }
 }

@@ -73,6 +73,8 @@ public enum Relation
     ,GENERIC_165 = 165
     // Swift configurator name of the containment relation.
     ,Composition = Contains
+    // Plugin space name of the containment relation (sub-objects).
+    ,Sub = Contains
     // Space services names: the same relations under the rules' names, then their own.
     ,All = Any, Link = LinkObject, Linking = LinkObject, Incapsulation = Contains, Parent = Contains
     ,Source = 30010, Accompaniment = 30011
