@@ -13,6 +13,7 @@ public static class Program
             case "hope": return HopeCommand.Run(rest);
             case "meter": return MeterCommand.Run(rest);
             case "space": return SpaceCommand.Run(rest);
+            case "commands": return CommandsCommand.Run(rest);
             default:
                 Console.Error.WriteLine("subcommands: (none yet)");
                 return 1;
