@@ -67,6 +67,9 @@ namespace Valnevia.Swift.Model.Core
 
 		static readonly IEnumerable<string> FilterErrorCodes = new[] {ObjectNotExist};
 
+		// The command files are windows-1251, a code page .NET has only through this provider.
+		static CommandSerializer() => System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
+
 		public static byte[] RestartDevice(int id)
 		{
 			XmlDocument output;

@@ -1,8 +1,4 @@
 using System;
-using System.Threading;
-using Microsoft.Extensions.Logging.Abstractions;
-using MireRio.Manager.ConnectionsManagement;
-using MireRio.Manager.SpaceManager.ConnectionsManagement;
 using Valnevia.Commands;
 using Valnevia.Data.Space;
 using Valnevia.Services.CommandManager.Commands;
@@ -18,7 +14,7 @@ namespace Grid
     public static class ObjectCommandFactoryBridge
     {
         public static IObjectCommand Create(AddressSpace space, SpaceObject obj, CommandType type) =>
-            ObjectCommandFactory.Create(space.Dictionary, obj.Id, obj.Definition.ID, type);
+            Valnevia.Services.CommandManager.Commands.ObjectCommandFactory.Create(space.Dictionary, obj.Id, obj.Definition.ID, type);
     }
 
     /// <summary>
@@ -33,23 +29,5 @@ namespace Grid
         /// <summary>Sets the result and state text, keeping the progress.</summary>
         public static void SetState(this IObjectCommand command, CommandResult result, string state) =>
             command.SetState(command.Progress, state, result);
-    }
-
-    /// <summary>
-    /// Local command execution of the configurator: the sandbox manager with sandboxes started from
-    /// the plugins folder, one port per sandbox from <see cref="StartPort"/>.
-    /// </summary>
-    public class SandboxConnections : SandboxConnectionsManager
-    {
-        public const int StartPort = 10100;
-
-        public SandboxConnections(AddressSpace space, ObjectConsts communicationRoot, string pluginsSearchPath, string pluginsLogsPath, int count)
-            : base(space, communicationRoot,
-                new IceSandboxConnectionsFactory(StartPort, count, pluginsSearchPath, pluginsLogsPath, NullLogger.Instance, null),
-                count, NullLogger.Instance, false)
-        {
-        }
-
-        public void Run() => RunAsync(CancellationToken.None).GetAwaiter().GetResult();
     }
 }

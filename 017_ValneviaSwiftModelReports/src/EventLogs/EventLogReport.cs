@@ -58,7 +58,7 @@ namespace Valnevia.Swift.Model.Reports.EventLogs
 
                 Device device = devicesArray[i];
                 // The device type is looked up once per device and shared by all of its events.
-                DeviceCodeInfo deviceInfo = HopeToDevice.GetDeviceInfo(device.Common.SerialNumber.Value);
+                DeviceCodeInfo deviceInfo = VELRENIA.Model.HopeToDevice.GetDeviceInfo(device.Common.SerialNumber.Value);
 
                 foreach (var log in device.Events.Logs)
                 {

@@ -90,7 +90,7 @@ namespace Valnevia.Swift.Model.Reports.NetMap
                     {
                         Communicator = communicator.Common.SerialNumber.Value,
                         SerialNumber = device.SerialNumber,
-                        TypeName = HopeToDevice.GetDeviceInfo(device.SerialNumber).DeviceName,
+                        TypeName = VELRENIA.Model.HopeToDevice.GetDeviceInfo(device.SerialNumber).DeviceName,
                         Address = device.Address,
                         ConnectQuality = device.ConnectQuality,
                     });
@@ -104,7 +104,7 @@ namespace Valnevia.Swift.Model.Reports.NetMap
                     {
                         Communicator = communicator.Common.SerialNumber.Value,
                         SerialNumber = device.SerialNumber,
-                        TypeName = HopeToDevice.GetDeviceInfo(device.SerialNumber).DeviceName,
+                        TypeName = VELRENIA.Model.HopeToDevice.GetDeviceInfo(device.SerialNumber).DeviceName,
                         Address = device.Address,
                         ConnectQuality = device.ConnectQuality,
                     });

@@ -67,7 +67,7 @@ namespace Valnevia.Swift.Model.Reports.PowerQuality.OnePhase
 
         public static void Generate(PowerLineTestReportSummary summary, ValneviaC05 meter, string fileName)
         {
-            HopeToDevice.GetDeviceInfo(meter.Common.SerialNumber.Value);
+            VELRENIA.Model.HopeToDevice.GetDeviceInfo(meter.Common.SerialNumber.Value);
             var indices = meter.PowerQualityIndices;
             // First() and Last() throw when the prolonged statistics hold no records, so a meter
             // without records cannot produce a report.

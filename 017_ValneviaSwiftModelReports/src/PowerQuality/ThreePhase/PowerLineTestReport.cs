@@ -34,7 +34,7 @@ namespace Valnevia.Swift.Model.Reports.PowerQuality.ThreePhase
         {
             // The device info supplies the rated voltage that is shown as NominalU through the
             // "Info" marker variable.
-            var device = HopeToDevice.GetDeviceInfo(meter.Common.SerialNumber.Value);
+            var device = VELRENIA.Model.HopeToDevice.GetDeviceInfo(meter.Common.SerialNumber.Value);
             var indices = meter.PowerQualityIndices;
             // First() and Last() throw when the prolonged statistics hold no records.
             summary.StartDate = indices.ProlongedEventStatistics.Records().First().Timestamp.Date;

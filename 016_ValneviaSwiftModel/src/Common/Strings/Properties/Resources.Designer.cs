@@ -36,5 +36,29 @@ namespace Common.Strings.Properties
         public static string Week => ResourceManager.GetString("Week", Culture);
         public static string Winter => ResourceManager.GetString("Winter", Culture);
         public static string WrongDataFormat => ResourceManager.GetString("WrongDataFormat", Culture);
+
+        // Measure names and relay states kept with the configurator strings of 018.
+        public static string UFullName => Valnevia.Swift.Strings.Properties.Resources.UFullName;
+        public static string UaFullName => Valnevia.Swift.Strings.Properties.Resources.UaFullName;
+        public static string UbFullName => Valnevia.Swift.Strings.Properties.Resources.UbFullName;
+        public static string UcFullName => Valnevia.Swift.Strings.Properties.Resources.UcFullName;
+        public static string PowerPEAverFullName => Valnevia.Swift.Strings.Properties.Resources.PowerPEAverFullName;
+        public static string PowerPEaAverFullName => Valnevia.Swift.Strings.Properties.Resources.PowerPEaAverFullName;
+        public static string PowerPEbAverFullName => Valnevia.Swift.Strings.Properties.Resources.PowerPEbAverFullName;
+        public static string PowerPEcAverFullName => Valnevia.Swift.Strings.Properties.Resources.PowerPEcAverFullName;
+        public static string PowerPECurrentFullName => Valnevia.Swift.Strings.Properties.Resources.PowerPECurrentFullName;
+        public static string PowerPEaCurrentFullName => Valnevia.Swift.Strings.Properties.Resources.PowerPEaCurrentFullName;
+        public static string PowerPEbCurrentFullName => Valnevia.Swift.Strings.Properties.Resources.PowerPEbCurrentFullName;
+        public static string PowerPEcCurrentFullName => Valnevia.Swift.Strings.Properties.Resources.PowerPEcCurrentFullName;
+        public static string IFullName => Valnevia.Swift.Strings.Properties.Resources.IFullName;
+        public static string IaFullName => Valnevia.Swift.Strings.Properties.Resources.IaFullName;
+        public static string IbFullName => Valnevia.Swift.Strings.Properties.Resources.IbFullName;
+        public static string IcFullName => Valnevia.Swift.Strings.Properties.Resources.IcFullName;
+        public static string IdiffFullName => Valnevia.Swift.Strings.Properties.Resources.IdiffFullName;
+        public static string MagneticFieldTimeFullName => Valnevia.Swift.Strings.Properties.Resources.MagneticFieldTimeFullName;
+        public static string TFullName => Valnevia.Swift.Strings.Properties.Resources.TFullName;
+        public static string IntensityMagneticField => Valnevia.Swift.Strings.Properties.Resources.IntensityMagneticField;
+        public static string On => Valnevia.Swift.Strings.Properties.Resources.On;
+        public static string Off => Valnevia.Swift.Strings.Properties.Resources.Off;
     }
 }

@@ -1,0 +1,64 @@
+using Microsoft.Data.Sqlite;
+using Microsoft.Extensions.Logging.Abstractions;
+using Valnevia.Commands;
+using Valnevia.Data.Space;
+using Valnevia.Services.CommandManager;
+using Valnevia.Services.CommandManager.Commands;
+using Valnevia.Services.Space;
+using Valnevia.Services.Space.StorageLite;
+using Valnevia.Space.Dictionary;
+using DbUtils = Valnevia.Services.Space.DbUtils;
+
+namespace Swift.Tests;
+
+/// <summary> A local space: 048's AddressSpace on 013's SQLite storage with the shipped dictionary scripts. </summary>
+public static class SwiftSpace
+{
+    private static readonly Lazy<SpaceDictionary> Dictionary = new(() =>
+    {
+        var path = Path.Combine(Path.GetTempPath(), $"swift-dic-{Guid.NewGuid():N}.db");
+        using (var connection = new SqliteConnection($"Data Source={path};Pooling=False"))
+        {
+            connection.Open();
+            foreach (var script in new[] { "dictionary.sql", "dictionary.swift.sql" })
+            {
+                var file = Path.Combine(AppContext.BaseDirectory, "Scripts", script);
+                if (!File.Exists(file)) continue;
+                using var command = connection.CreateCommand();
+                command.CommandText = File.ReadAllText(file);
+                command.ExecuteNonQuery();
+            }
+        }
+        var dictionary = new SpaceDictionary(DbUtils.CreateConnection(DbUtils.CreateConnectionString(path)));
+        dictionary.Load();
+        return dictionary;
+    });
+
+    public static AddressSpace Create() =>
+        new(new LiteStorage(Path.Combine(Path.GetTempPath(), $"swift-{Guid.NewGuid():N}.sqlite"), NullLogger.Instance),
+            Dictionary.Value, NullLogger<AddressSpace>.Instance);
+
+    public static SpaceObject Add(this AddressSpace space, SpaceObject parent, ObjectConsts type) =>
+        space.AddObject(parent, space.Dictionary.GetObjectByID((int)type));
+}
+
+/// <summary> Takes the commands the model pushes, as the sandbox manager does in the program. </summary>
+public sealed class PushedCommands : CommandManagerBase
+{
+    public readonly List<IObjectCommand> Pushed = new();
+
+    public PushedCommands() : base(NullLogger.Instance) { }
+
+    public override bool PushCommand(IObjectCommand command)
+    {
+        base.PushCommand(command);
+        Pushed.Add(command);
+        return true;
+    }
+
+    public override void CancelCommand(int id) { }
+
+    public override bool CanExecute(IObjectCommand command) => true;
+
+    public override IEnumerable<IObjectCommand> GetCommands(string userId, IEnumerable<CommandType> types) => Pushed;
+}
