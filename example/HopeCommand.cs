@@ -17,7 +17,7 @@ public static class HopeCommand
         var found = factory.TryGetDeviceInfo(serial, out var info);
         Console.WriteLine($"serial: {serial}");
         Console.WriteLine($"device: {(found ? info.DeviceName : "(not in the catalogue)")}");
-        Console.WriteLine($"type: {factory.GetDeviceType(serial)} ({info.DeviceType})");
+        Console.WriteLine($"type: {(found ? factory.GetDeviceType(serial).GetShortName() : "none")} ({info?.DeviceType ?? 0})");
         Console.WriteLine($"valid: {factory.IsSerialNumberValid(serial)}");
         if (found)
             Console.WriteLine($"made: {SerialNumberUtils.SerialNumberToDate(serial)}");

@@ -15,7 +15,7 @@ public static class Program
             case "space": return SpaceCommand.Run(rest);
             case "commands": return CommandsCommand.Run(rest);
             default:
-                Console.Error.WriteLine("subcommands: (none yet)");
+                Console.Error.WriteLine("subcommands: hope <serial> | meter <host:port> [password] | space [file.sqlite] | commands [store.db]");
                 return 1;
         }
     }
