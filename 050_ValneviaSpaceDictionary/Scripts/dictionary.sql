@@ -126,3 +126,24 @@ INSERT INTO DicObject (ID, Name, ParentID, UserID, MinNum, MaxNum, PrintName, Us
 INSERT INTO RelPropertyObject (IDObject, IDProperty) VALUES (2, 1);
 INSERT INTO RelPropertyObject (IDObject, IDProperty) VALUES (2, 2);
 INSERT INTO RelObjects (OwnerID, ParentID) VALUES (1, 2);
+
+-- ==== Sandbox manager (045, 046): rows it reads ====
+-- Tags: OPC (same id as the ForOPC property), objects for every sandbox, properties not followed after their first value.
+INSERT INTO CfgDicTags (ID, Name, Description) VALUES (2818, 'ForOPC', 'Объект для OPC (песочницы плагинов)');
+INSERT INTO CfgDicTags (ID, Name, Description) VALUES (32300, 'ForRSObserver', 'Объект для всех песочниц');
+INSERT INTO CfgDicTags (ID, Name, Description) VALUES (32301, 'NoPluginValueControll', 'Значение не отслеживается плагином');
+-- The technological parameters folder kind, and the properties: reserve channel number, OPC mark of a definition, item disabled (-100).
+INSERT INTO CfgDicType (ID, Name) VALUES (111, 'Технологические параметры');
+INSERT INTO CfgDicTypeProperty (ID, Name) VALUES (2817, 'AssignNetSettingsChannel');
+INSERT INTO CfgDicTypeProperty (ID, Name) VALUES (2818, 'ForOPC');
+INSERT INTO CfgDicTypeProperty (ID, Name) VALUES (2819, 'OPCItemIsDisabled');
+INSERT INTO CfgDicProperty (ID, TypePropertyID, Type) VALUES (2817, 2817, 1);
+INSERT INTO CfgDicProperty (ID, TypePropertyID, Type) VALUES (2818, 2818, 1);
+INSERT INTO CfgDicProperty (ID, TypePropertyID, Type) VALUES (2819, 2819, 1);
+-- The TCP/IP channel goes to the sandboxes (its link from the communication root is for OPC) as the OPC channel (DicObject 2),
+-- its address as the OPC address (DicProperty 1).
+UPDATE CfgRelObjects SET ForOPC = TRUE WHERE ID = 5;
+INSERT INTO CfgRelTagsObject (IDFunction, IDObject) VALUES (2818, 1050002);
+UPDATE CfgDicObject SET DicObject = 2 WHERE ID = 1050002;
+INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) VALUES (201, 1050002, 2818, '1', NULL, 'Для OPC', 0, 0, NULL, NULL, 9, NULL, NULL);
+INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) VALUES (202, 1050002, 2816, '', NULL, 'Адрес', 0, 0, NULL, NULL, 2, 1, NULL);

@@ -7,7 +7,7 @@
 //   QueryEventsLog (700012): each Double argument is reported as an event (code = argument type);
 //   WriteParameter (700036): each argument naming a property of the object is reported back as
 //   that property's new value;
-// then every command gets a successful result carrying its arguments. Kill ends the process at once,
+// then every command gets a successful result carrying its arguments (less the priority the manager appends). Kill ends the process at once,
 // Shutdown or the loss of the manager's connection ends it in order.
 using System.Collections.Concurrent;
 using MireRio;
@@ -41,6 +41,8 @@ return 0;
 internal sealed class SandboxServant : SandboxDisp_
 {
     private const long QueryCurrentData = 700010, QueryEventsLog = 700012, WriteParameter = 700036;
+    // The manager's last argument of every command: its priority (PropertyType.Priority).
+    private const long PriorityArgument = 530;
 
     private sealed class SbObject
     {
@@ -201,8 +203,9 @@ internal sealed class SandboxServant : SandboxDisp_
                     break;
             }
 
+            var results = Enumerable.Range(0, argTypes.Length).Where(i => argTypes[i] != PriorityArgument).ToArray();
             _callback.OnCommandResult(obj.SmHandle, type, id, (long)SandboxResultType.Result, (long)ObjectCommandResult.ocrSuccessed,
-                argTypes, argValues);
+                results.Select(i => argTypes[i]).ToArray(), results.Select(i => argValues[i]).ToArray());
         }
         catch (Exception ex)
         {

@@ -1,4 +1,7 @@
 using System.Xml;
+using Grid;
+using Valnevia.Commands;
+using Valnevia.Data.Space;
 using Valnevia.Swift.Model.Core;
 using Xunit;
 
@@ -30,5 +33,48 @@ public class CommandTests
         Assert.Equal("CID=1;LN=1.0.128.50.0.255;Att=2", results[0].Address.ToString());
         Assert.Equal(("1", 0), (results[0].Value, results[0].ErrorCode));
         Assert.Equal((CommandSerializer.WriteProtectedError, "read-only"), (results[1].ErrorCode, results[1].ErrorMessage));
+    }
+
+    [Fact]
+    public async Task ReadRequest_IsPushedAsDlmsCosemXmlAndItsAnswerUpdatesTheParameter()
+    {
+        var space = SwiftSpace.Create(out var storage);
+        using var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(30));
+        var local = await SwiftCoreFactory.CreateCore(space, storage, new Progress<Grid.ProgressStep>(), timeout.Token);
+        local.AddDevice(local.AddChannel(space.Dictionary.GetObjectByID((int)ObjectConsts.ConnectDirectTcpIp), Array.Empty<SimplePropertyValue>()),
+            "42935923010001", 21);
+        var manager = new PushedCommands();
+        var core = await CoreTests.Reload(space, manager);
+        var device = core.Channels.Single().Devices.Single();
+        var address = device.Common.DeviceAddress.Address;
+
+        var swiftCommand = core.ReadParameters(device, new[] { address }, _ => { });
+
+        // A configuration session is opened first; the read follows when it is done.
+        Assert.True(SpinWait.SpinUntil(() => manager.Snapshot().Any(), TimeSpan.FromSeconds(10)));
+        Assert.Equal(CommandType.StartConfigSession, manager.Snapshot()[0].Type);
+        foreach (var session in manager.Snapshot().Where(c => c.Type == CommandType.StartConfigSession))
+        {
+            session.SetState(1, "", CommandResult.Ready);
+            session.Complete();
+        }
+        Assert.True(SpinWait.SpinUntil(() => manager.Snapshot().Any(c => c.Type == CommandType.SwiftCommand), TimeSpan.FromSeconds(10)));
+        var pushed = manager.Snapshot().Single(c => c.Type == CommandType.SwiftCommand);
+        var request = new XmlDocument();
+        request.Load(new MemoryStream(global::Thread.Utils.CompressionUtils.Gzip.Inflate(pushed.CommandData.Get<byte[]>(PropertyType.Value))));
+        var item = (XmlElement)request.SelectSingleNode("/DlmsCosemCommand/GET/Item")!;
+        Assert.Equal(address.ToString(), $"CID={item.GetAttribute("CID")};LN={item.GetAttribute("LN")};Att={item.GetAttribute("Att")}");
+
+        // The device side answers: the value read, in the command's own id-prefixed, gzipped form.
+        item.SetAttribute("TimeStamp", "12/13/2026 10:00:00");
+        item.InnerText = "35";
+        var answer = new MemoryStream();
+        request.Save(answer);
+        pushed.ResultData.Set(PropertyType.Value, BitConverter.GetBytes(pushed.Id).Concat(global::Thread.Utils.CompressionUtils.Gzip.Deflate(answer.ToArray())).ToArray());
+        pushed.SetState(1, "", CommandResult.Ready);
+        pushed.Complete();
+
+        Assert.True(SpinWait.SpinUntil(() => device.Common.DeviceAddress.Value == 35, TimeSpan.FromSeconds(10)));
+        Assert.Equal(CommandResult.Ready, swiftCommand.State);
     }
 }

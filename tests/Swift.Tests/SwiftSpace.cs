@@ -34,9 +34,15 @@ public static class SwiftSpace
         return dictionary;
     });
 
-    public static AddressSpace Create() =>
-        new(new LiteStorage(Path.Combine(Path.GetTempPath(), $"swift-{Guid.NewGuid():N}.sqlite"), NullLogger.Instance),
-            Dictionary.Value, NullLogger<AddressSpace>.Instance);
+    /// <summary> A new space with the communication root and the storage of physical devices. </summary>
+    public static AddressSpace Create(out LiteStorage storage)
+    {
+        storage = new LiteStorage(Path.Combine(Path.GetTempPath(), $"swift-{Guid.NewGuid():N}.sqlite"), NullLogger.Instance);
+        var space = new AddressSpace(storage, Dictionary.Value, NullLogger<AddressSpace>.Instance);
+        space.Add(null, ObjectConsts.CommunicationRoot);
+        space.Add(space.Add(null, ObjectConsts.PhysicRoot), ObjectConsts.PknOutsideDevices);
+        return space;
+    }
 
     public static SpaceObject Add(this AddressSpace space, SpaceObject parent, ObjectConsts type) =>
         space.AddObject(parent, space.Dictionary.GetObjectByID((int)type));
@@ -45,14 +51,16 @@ public static class SwiftSpace
 /// <summary> Takes the commands the model pushes, as the sandbox manager does in the program. </summary>
 public sealed class PushedCommands : CommandManagerBase
 {
-    public readonly List<IObjectCommand> Pushed = new();
+    private readonly List<IObjectCommand> _pushed = new();
+
+    public IObjectCommand[] Snapshot() { lock (_pushed) return _pushed.ToArray(); }
 
     public PushedCommands() : base(NullLogger.Instance) { }
 
     public override bool PushCommand(IObjectCommand command)
     {
         base.PushCommand(command);
-        Pushed.Add(command);
+        lock (_pushed) _pushed.Add(command);
         return true;
     }
 
@@ -60,5 +68,5 @@ public sealed class PushedCommands : CommandManagerBase
 
     public override bool CanExecute(IObjectCommand command) => true;
 
-    public override IEnumerable<IObjectCommand> GetCommands(string userId, IEnumerable<CommandType> types) => Pushed;
+    public override IEnumerable<IObjectCommand> GetCommands(string userId, IEnumerable<CommandType> types) => Snapshot();
 }

@@ -78,7 +78,7 @@ namespace Grid
                 return node;
             if (!node.Definition.IsAgent() && node.Definition.Type != ObjectType.GenericCommunicationNode)
                 return null;
-            return node.Children().FirstOrDefault(c => c.Definition.IsDevice())
+            return node.Children(Relation.Any).FirstOrDefault(c => c.Definition.IsDevice())
                 ?? (node.Definition.Type == ObjectType.GenericCommunicationNode ? node : null);
         }
 

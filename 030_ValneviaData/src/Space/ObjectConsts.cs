@@ -2187,4 +2187,7 @@ public enum ObjectConsts
     ,AddressUnitaryCommunicationEquipment = 2200094, BaseStation = 2200095, Contains_Array = 2200096, trLogin = 2200097, trPhoneNumber = 2200098
     // Sandbox manager name of the channel's reserve settings.
     ,ReserveSettings = CommReserveSettings
+    // Sandbox manager names: the top root and the group class, then its own classes.
+    ,GeneralRoot = PhysicRoot, ObjectGroup = Group
+    ,FunctionControler = 2200099, ControlDevices = 2200100, AssignRzaChannelSettings = 2200101
 }

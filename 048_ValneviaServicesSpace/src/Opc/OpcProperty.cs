@@ -75,6 +75,14 @@ namespace Valnevia.Services.Space.Opc
 
         public void SetInternals(IAddressSpaceInternals internals) => _internals = internals;
 
+        /// <summary> The value converted to the type of this property's current value (unchanged while there is none) </summary>
+        public object ConvertToType(object value)
+        {
+            if (value == null || _value == null || value.GetType() == _value.GetType()) return value;
+            var type = _value.GetType();
+            return type.IsEnum ? Enum.ToObject(type, value) : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
         protected virtual bool SetValue(object value, bool save, bool notify)
         {
             if (Equals(_value, value)) return false;

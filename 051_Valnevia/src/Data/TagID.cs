@@ -239,4 +239,6 @@ public enum TagID
     ,NoNeedToSearchNumberBecauseHasCount = 32215, NotUseInUsoulyShers = 32216, NumberForObjWithCount = 32217, PairedObjectApplication = 32218
     ,PairedObjectLicenseFactory = 32219, SimpleChannelUnique = 32220
     ,CoordinatesConvertedByNaturalFormat = 32221
+    // Sandbox manager tags: OPC (same id as PropertyType.ForOPC), observer objects, properties not followed after their first value.
+    ,ForOPC = 2818, ForRSObserver = 32300, NoPluginValueControll = 32301
 }

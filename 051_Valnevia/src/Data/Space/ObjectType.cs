@@ -128,4 +128,6 @@ public enum ObjectType {
     ,Agent = AgentDevice, None = Undefined
     ,Access = 100, CommonSet = 101, ConnectionChannel = 102, ConnectionChannelExt = 103, DummyAgent = 104, Equipment = 105, INFO = 106
     ,Meter = 107, ModuleUSB = 108, Net = 109, Registrator = 110
+    // Sandbox manager kind of the technological parameters folder.
+    ,AssignTechParam = 111
 }

@@ -1051,5 +1051,7 @@ namespace Valnevia.Data.Space
     ,VALUE = 2816, value_of_country_code = 2813, value_of_region_code = 2814, value_of_city_code = 2815
     // Sandbox manager names of the command properties.
     ,Progress = CommandProgress, ProgressMessage = CommandState, CommandUserName = UserName
+    // Sandbox manager properties: the reserve channel number, the definition's OPC mark (same id as TagID.ForOPC), the item's disabled mark.
+    ,AssignNetSettingsChannel = 2817, ForOPC = 2818, OPCItemIsDisabled = 2819
 }
 }

@@ -33,5 +33,11 @@ public enum ObjectType
     Input = 5,
 
     [EnumMember]
-    Link = 6
+    Link = 6,
+
+    [EnumMember]
+    Agregat = 7,
+
+    [EnumMember]
+    SubAgregat = 8
 }

@@ -15,5 +15,8 @@ public enum PropertyVisibility
     InClients = 1,
 
     [EnumMember]
-    Nowhere = 2
+    Nowhere = 2,
+
+    [EnumMember]
+    Local = 3
 }
