@@ -1,6 +1,6 @@
--- Dictionary rows of the Swift configurator (016): the TCP/IP channel, roots, tariff calendars, the C04
--- meter with its DLMS attributes, and the configurator's commands. Runs after dictionary.sql on the same
--- database; new ids from 16001 keep clear of its rows.
+-- Dictionary rows of the Swift configurator (016): the TCP/IP channel, roots, tariff calendars, the C04,
+-- C05 and C07 meters and the MK01 concentrator with their DLMS attributes, and the configurator's commands.
+-- Runs after dictionary.sql on the same database; new ids from 16001 keep clear of its rows.
 
 -- Property kinds the channels read (ID = PropertyType) and their base properties (Type = category: 1 int, 2 string, 5 bool).
 INSERT INTO CfgDicTypeProperty (ID, Name) VALUES (44, 'Activity');
@@ -1323,6 +1323,44 @@ INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeV
 INSERT INTO CfgDicTypeProperty (ID, Name) VALUES (17410, 'Dlms CID=8;LN=0.0.1.0.0.255;Att=8');
 INSERT INTO CfgDicProperty (ID, TypePropertyID, Type) VALUES (17410, 17410, 5);
 INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) VALUES (16623, 1040004, 17410, 'False', NULL, 'CID=8;LN=0.0.1.0.0.255;Att=8', 0, 3, NULL, NULL, 410, NULL, 'DLMS(CID=8;LN=0.0.1.0.0.255;Att=8)');
+
+-- C05 (1040005), C07 (1040007) and the MK01 concentrator (1040001) with their agents, kept as the C04:
+-- agent in a channel linking its device in the external devices storage, the same agent properties and
+-- DLMS attribute kinds (17001 on), copied from the C04 rows. The MK01 agent is tagged as a communicator (32001); the agents take
+-- the configurator's commands.
+INSERT INTO CfgDicTags (ID, Name, Description) VALUES (32001, 'VELRENIAConfigFunctionUSPD', 'Функция УСПД');
+INSERT INTO CfgDicObject (ID, Name, ParentID, SubType, PrintName, ImageFile, Description, DicObject, ParentDicObject, ObjectNumberOPC, SortGroup) VALUES (1040005, 'ValneviaC05', 1, 0, 'С-05', NULL, NULL, NULL, NULL, NULL, NULL);
+INSERT INTO CfgDicObject (ID, Name, ParentID, SubType, PrintName, ImageFile, Description, DicObject, ParentDicObject, ObjectNumberOPC, SortGroup) VALUES (1041005, 'ValneviaC05Agent', 13, 0, 'С-05 (агент)', NULL, NULL, NULL, NULL, NULL, NULL);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16106, 1050002, 1041005, 0, 1000, NULL, 0, FALSE, 0);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16107, 1041005, 1040005, 0, 1, NULL, 4, FALSE, 0);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16108, 1040101, 1040005, 0, 1000, NULL, 0, FALSE, 0);
+INSERT INTO CfgRelTagsObject (IDFunction, IDObject) VALUES (31001, 1040005);
+INSERT INTO CfgRelTagsObject (IDFunction, IDObject) VALUES (31001, 1041005);
+INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) SELECT ID + 2000, CASE IDObject WHEN 1041004 THEN 1041005 ELSE 1040005 END, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific FROM CfgRelPropertyObject WHERE IDObject IN (1041004, 1040004) AND ID >= 16201;
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16206, 1041005, 700030, 0, 0, NULL, 4, FALSE, 0);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16207, 1041005, 700032, 0, 0, NULL, 4, FALSE, 0);
+INSERT INTO CfgDicObject (ID, Name, ParentID, SubType, PrintName, ImageFile, Description, DicObject, ParentDicObject, ObjectNumberOPC, SortGroup) VALUES (1040007, 'ValneviaC07', 1, 0, 'С-07', NULL, NULL, NULL, NULL, NULL, NULL);
+INSERT INTO CfgDicObject (ID, Name, ParentID, SubType, PrintName, ImageFile, Description, DicObject, ParentDicObject, ObjectNumberOPC, SortGroup) VALUES (1041007, 'ValneviaC07Agent', 13, 0, 'С-07 (агент)', NULL, NULL, NULL, NULL, NULL, NULL);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16109, 1050002, 1041007, 0, 1000, NULL, 0, FALSE, 0);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16110, 1041007, 1040007, 0, 1, NULL, 4, FALSE, 0);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16111, 1040101, 1040007, 0, 1000, NULL, 0, FALSE, 0);
+INSERT INTO CfgRelTagsObject (IDFunction, IDObject) VALUES (31001, 1040007);
+INSERT INTO CfgRelTagsObject (IDFunction, IDObject) VALUES (31001, 1041007);
+INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) SELECT ID + 3000, CASE IDObject WHEN 1041004 THEN 1041007 ELSE 1040007 END, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific FROM CfgRelPropertyObject WHERE IDObject IN (1041004, 1040004) AND ID >= 16201;
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16209, 1041007, 700030, 0, 0, NULL, 4, FALSE, 0);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16210, 1041007, 700032, 0, 0, NULL, 4, FALSE, 0);
+INSERT INTO CfgDicObject (ID, Name, ParentID, SubType, PrintName, ImageFile, Description, DicObject, ParentDicObject, ObjectNumberOPC, SortGroup) VALUES (1040001, 'ValneviaMK01A', 1, 0, 'МК-01', NULL, NULL, NULL, NULL, NULL, NULL);
+INSERT INTO CfgDicObject (ID, Name, ParentID, SubType, PrintName, ImageFile, Description, DicObject, ParentDicObject, ObjectNumberOPC, SortGroup) VALUES (1041001, 'ValneviaMK01AAgent', 13, 0, 'МК-01 (агент)', NULL, NULL, NULL, NULL, NULL, NULL);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16112, 1050002, 1041001, 0, 1000, NULL, 0, FALSE, 0);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16113, 1041001, 1040001, 0, 1, NULL, 4, FALSE, 0);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16114, 1040101, 1040001, 0, 1000, NULL, 0, FALSE, 0);
+INSERT INTO CfgRelTagsObject (IDFunction, IDObject) VALUES (31001, 1040001);
+INSERT INTO CfgRelTagsObject (IDFunction, IDObject) VALUES (31001, 1041001);
+INSERT INTO CfgRelTagsObject (IDFunction, IDObject) VALUES (32001, 1040001);
+INSERT INTO CfgRelTagsObject (IDFunction, IDObject) VALUES (32001, 1041001);
+INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) SELECT ID + 4000, CASE IDObject WHEN 1041004 THEN 1041001 ELSE 1040001 END, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific FROM CfgRelPropertyObject WHERE IDObject IN (1041004, 1040004) AND ID >= 16201;
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16212, 1041001, 700030, 0, 0, NULL, 4, FALSE, 0);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16213, 1041001, 700032, 0, 0, NULL, 4, FALSE, 0);
 
 -- The configurator's command (CommandType.SwiftCommand, 700030): gzipped DlmsCosem XML in its Value, the
 -- answer in the Value of the command result (700001). The meter agents support it.

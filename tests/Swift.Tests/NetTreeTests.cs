@@ -1,0 +1,43 @@
+using Valnevia.Data.Space;
+using Valnevia.Swift.Model.Core.Commands.Results;
+using Valnevia.Swift.Model.Core;
+using Valnevia.Swift.Model.Objects.Devices;
+using Valnevia.Swift.Model.Objects.Devices.NetMap;
+using VELRENIA.Model.DLMS;
+using Xunit;
+
+namespace Swift.Tests;
+
+public class NetTreeTests
+{
+    [Fact]
+    public async Task Mk01WithMeters_NetTreeExportedToCsv()
+    {
+        var space = SwiftSpace.Create(out var storage);
+        using var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(30));
+        var core = await SwiftCoreFactory.CreateCore(space, storage, new Progress<Grid.ProgressStep>(), timeout.Token);
+        var channel = core.AddChannel(space.Dictionary.GetObjectByID((int)ObjectConsts.ConnectDirectTcpIp), Array.Empty<SimplePropertyValue>());
+        Assert.IsType<ValneviaC05>(core.AddDevice(channel, "43864723010002", 22));
+        Assert.IsType<ValneviaC07>(core.AddDevice(channel, "42635223010003", 23));
+        var mk01 = Assert.IsType<ValneviaMk01>(core.AddDevice(channel, space.Dictionary.GetObjectByID((int)ObjectConsts.ValneviaMK01A),
+            new[] { new SimplePropertyValue(PropertyType.SerialNumber, "50000023010001") }));
+
+        // The PLC net map as a selective read leaves it: a table of id, parent, address, serial, quality.
+        var columns = Enumerable.Range(0, 5).Select(_ => new ValueDefinition());
+        var table = new Table(new ValueDefinition(7, "0.0.128.0.2.255", 2), columns);
+        var row = table.AddRow();
+        (row[0], row[1], row[2], row[3], row[4]) = ("2", "1", "22", "43864723010002", "1");
+        var plcMap = mk01.AllParameters.Single(p => p.Address.ToString() == "CID=7;LN=0.0.128.0.2.255;Att=2");
+        plcMap.SetSelectiveGetResult(new ParameterSelectiveGetResult(table, plcMap.Address, DateTime.UtcNow));
+
+        var text = new MemoryStream();
+        using (var writer = new StreamWriter(text))
+            core.Exports.ExportNetTreeToCsv(writer, new[] { mk01 }, NetMapType.Plc, new Progress<double>(), timeout.Token);
+
+        var lines = System.Text.Encoding.UTF8.GetString(text.ToArray()).Split('\n', StringSplitOptions.RemoveEmptyEntries);
+        Assert.Equal(2, lines.Length);
+        Assert.Contains("'50000023010001'", lines[1]);
+        Assert.Contains(";PLC;", lines[1]);
+        Assert.Contains("\"'43864723010002'\";22;", lines[1]);
+    }
+}
