@@ -147,3 +147,6 @@ INSERT INTO CfgRelTagsObject (IDFunction, IDObject) VALUES (2818, 1050002);
 UPDATE CfgDicObject SET DicObject = 2 WHERE ID = 1050002;
 INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) VALUES (201, 1050002, 2818, '1', NULL, 'Для OPC', 0, 0, NULL, NULL, 9, NULL, NULL);
 INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) VALUES (202, 1050002, 2816, '', NULL, 'Адрес', 0, 0, NULL, NULL, 2, 1, NULL);
+-- A command the TCP/IP channel runs through its sandbox (047's ExecutorService); its kind (16) and its result (700001) are in 023's commands-dictionary.sql.
+INSERT INTO CfgDicObject (ID, Name, ParentID, SubType, PrintName, ImageFile, Description, DicObject, ParentDicObject, ObjectNumberOPC, SortGroup) VALUES (700010, 'QueryCurrentData', 16, 0, 'Текущие данные', NULL, NULL, NULL, NULL, NULL, NULL);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (700201, 1050002, 700010, 0, 1, NULL, 0, FALSE, 0);

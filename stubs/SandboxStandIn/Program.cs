@@ -167,9 +167,10 @@ internal sealed class SandboxServant : SandboxDisp_
         if (!_objects.TryGetValue(sbObjectHandle, out var obj) || _callback == null)
             return ObjectCommandResult.ocrFailed;
 
-        // Executed after the reply, as a plugin does, so results arrive through the callback.
-        Task.Run(() => Execute(obj, type, ID, argTypes, argValues));
-        return ObjectCommandResult.ocrQueued;
+        // Executing now (a queued command would count as finished to the caller's await), answered
+        // shortly after the reply, as a plugin does, so results arrive through the callback once the push has returned.
+        Task.Delay(100).ContinueWith(_ => Execute(obj, type, ID, argTypes, argValues));
+        return ObjectCommandResult.ocrProcessing;
     }
 
     private void Execute(SbObject obj, long type, long id, long[] argTypes, Variant[] argValues)

@@ -4,7 +4,9 @@ using Microsoft.Extensions.Logging.Abstractions;
 using MireRio.Manager.ConnectionsManagement;
 using MireRio.Manager.Events;
 using MireRio.Manager.SpaceManager.ConnectionsManagement;
+using MireRio.SyncedPluginsSpace;
 using Valnevia.Commands;
+using Valnevia.Commands.CommandsService;
 using Valnevia.Data.Measures;
 using Valnevia.Data.Space;
 using Valnevia.Journal;
@@ -55,7 +57,8 @@ public sealed class ManagerTests : IDisposable
         {
             connection.Open();
             using var command = connection.CreateCommand();
-            command.CommandText = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Scripts", "dictionary.sql"));
+            command.CommandText = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Scripts", "dictionary.sql"))
+                + File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Scripts", "commands-dictionary.sql"));
             command.ExecuteNonQuery();
         }
         var dictionary = new SpaceDictionary(DbUtils.CreateConnection(DbUtils.CreateConnectionString(dicPath)));
@@ -136,6 +139,33 @@ public sealed class ManagerTests : IDisposable
         Assert.Equal((_channel.Id, 16, 230.5), (measure.Object.Id, (int)measure.Measure.Type, measure.Measure.Value));
         Assert.True(events.TryTake(out var ev, TimeSpan.FromSeconds(15)));
         Assert.Equal((_channel.GlobalId, 5), (ev.ObjectId, ev.EventCode));
+    }
+
+    [Fact]
+    public async Task ExecutorServiceRunsACommandThroughTheManager()
+    {
+        var resolver = new CommandStateResolver(Guid.NewGuid());
+        var command = new GenericCommand(Guid.NewGuid(), Guid.Empty, _channel.GlobalId, Guid.NewGuid(), CommandType.QueryCurrentData);
+
+        await new ExecutorService(_space, _manager).Run(command, new CommandPolicy(30, 1, 0, ExecutionPriority.Normal), resolver, CancellationToken.None)
+            .WaitAsync(TimeSpan.FromSeconds(40));
+
+        Assert.Equal(CommandResult.Success, resolver.GetState().State);
+        Assert.Contains("PushCommand 700010", SandboxLog());
+    }
+
+    [Fact]
+    public void SyncedSpaceMirrorsTheChannelAndSyncsValuesBothWays()
+    {
+        var mirror = SyncedPluginsAddressSpaceFactory.CreateSpace(_space, (int)ObjectConsts.CommunicationRoot, NullLogger.Instance);
+        var address = mirror.GetObjectBySpaceId(_channel.Id).Properties.OfType<OpcSyncedProperty>()
+            .Single(p => p.SpaceProperty == _channel[PropertyType.VALUE]);
+
+        _space.UpdateProperty(_space, _channel[PropertyType.VALUE], "10.0.0.8", Quality.Good, DateTimeOffset.Now);
+        Assert.Equal("10.0.0.8", address.Value);
+
+        address.Set(this, "10.0.0.9", DateTime.UtcNow, Quality.Good, true, true);
+        Assert.Equal("10.0.0.9", _channel[PropertyType.VALUE].Value);
     }
 
     [Fact]

@@ -10,7 +10,7 @@ public class CoreTests
 {
     /// <summary> The configurator over a local space: commands go to the sandbox manager it starts
     /// (no sandbox process runs here, so the space has no channel yet when it starts). </summary>
-    private static async Task<ISwiftCore> Open(Valnevia.Services.Space.AddressSpace space, Valnevia.Space.Storage.ISpaceStorage storage)
+    internal static async Task<ISwiftCore> Open(Valnevia.Services.Space.AddressSpace space, Valnevia.Space.Storage.ISpaceStorage storage)
     {
         using var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(30));
         return await SwiftCoreFactory.CreateCore(space, storage, new Progress<Grid.ProgressStep>(), timeout.Token);

@@ -30,6 +30,10 @@ public class NetTreeTests
         var plcMap = mk01.AllParameters.Single(p => p.Address.ToString() == "CID=7;LN=0.0.128.0.2.255;Att=2");
         plcMap.SetSelectiveGetResult(new ParameterSelectiveGetResult(table, plcMap.Address, DateTime.UtcNow));
 
+        // The PLC settings as read: network 12345678, subnet 1.
+        var plc = new PLC { ModemControl = 1 };
+        plc.Key.Bytes = new byte[] { 0x12, 0x34, 0x56, 0x78, 0, 0, 0, 0x01 };
+        mk01.AllParameters.Single(p => p.Address.ToString() == "CID=1;LN=0.0.128.0.0.255;Att=2").SetValue(plc.SerializeWithType(), DateTimeOffset.UtcNow);
         var text = new MemoryStream();
         using (var writer = new StreamWriter(text))
             core.Exports.ExportNetTreeToCsv(writer, new[] { mk01 }, NetMapType.Plc, new Progress<double>(), timeout.Token);
@@ -37,7 +41,7 @@ public class NetTreeTests
         var lines = System.Text.Encoding.UTF8.GetString(text.ToArray()).Split('\n', StringSplitOptions.RemoveEmptyEntries);
         Assert.Equal(2, lines.Length);
         Assert.Contains("'50000023010001'", lines[1]);
-        Assert.Contains(";PLC;", lines[1]);
+        Assert.Contains(";PLC;12345678.1;", lines[1]);
         Assert.Contains("\"'43864723010002'\";22;", lines[1]);
     }
 }

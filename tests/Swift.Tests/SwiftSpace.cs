@@ -35,14 +35,21 @@ public static class SwiftSpace
     });
 
     /// <summary> A new space with the communication root and the storage of physical devices. </summary>
-    public static AddressSpace Create(out LiteStorage storage)
+    public static AddressSpace Create(out LiteStorage storage) => Create(out storage, out _);
+
+    public static AddressSpace Create(out LiteStorage storage, out string path)
     {
-        storage = new LiteStorage(Path.Combine(Path.GetTempPath(), $"swift-{Guid.NewGuid():N}.sqlite"), NullLogger.Instance);
+        path = Path.Combine(Path.GetTempPath(), $"swift-{Guid.NewGuid():N}.sqlite");
+        storage = new LiteStorage(path, NullLogger.Instance);
         var space = new AddressSpace(storage, Dictionary.Value, NullLogger<AddressSpace>.Instance);
         space.Add(null, ObjectConsts.CommunicationRoot);
         space.Add(space.Add(null, ObjectConsts.PhysicRoot), ObjectConsts.PknOutsideDevices);
         return space;
     }
+
+    /// <summary> The space kept in a storage file, opened again. </summary>
+    public static AddressSpace Open(string path) =>
+        new(new LiteStorage(path, NullLogger.Instance), Dictionary.Value, NullLogger<AddressSpace>.Instance);
 
     public static SpaceObject Add(this AddressSpace space, SpaceObject parent, ObjectConsts type) =>
         space.AddObject(parent, space.Dictionary.GetObjectByID((int)type));

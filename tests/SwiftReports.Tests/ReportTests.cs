@@ -4,7 +4,11 @@ using Valnevia.Swift.Model.Objects.Devices.NetMap;
 using Valnevia.Swift.Model.Reports.Mechanisms.SimpleTable;
 using Valnevia.Swift.Model.Reports.PowerQuality;
 using Valnevia.Swift.Model.Reports.Profiles;
+using Valnevia.Swift.Model.Reports.UspdLog;
 using Valnevia.Swift.Model.Reports.NetMap;
+using Valnevia.Swift.Model.Reports.EventLogs;
+using Valnevia.Swift.Model.Objects;
+using Valnevia.Data.Space;
 using Valnevia.Swift.Model.Reports.PowerQuality.ThreePhase;
 using Xunit;
 
@@ -40,21 +44,55 @@ public class ReportTests
     }
 
     [Fact]
-    public void NetMapReport_WithoutConcentratorsKeepsSheetsAndHighlightsLostAndBadLinks()
+    public async Task NetMapReport_ListsConcentratorMetersAndHighlightsLostAndBadLinks()
     {
+        var (core, channel) = await SwiftModel.Open();
+        var mk01 = (ValneviaMk01)core.AddDevice(channel, core.Dictionary.GetObjectByID((int)ObjectConsts.ValneviaMK01A), new[]
+            { new SimplePropertyValue(PropertyType.DeviceAddressRaw, 16), new SimplePropertyValue(PropertyType.SerialNumber, "50000023010001") });
+        mk01.Common.SerialNumber.SetValue("50000023010001", DateTimeOffset.Now);
+        // PLC net map rows: id, parent id, address, serial number, quality; the concentrator's own record is left out.
+        mk01.Get("CID=7;LN=0.0.128.0.2.255;Att=2").SetValue(SwiftModel.TableBlob(
+            new[] { "2", "1", "21", "42935923010001", "0" }, new[] { "65535", "1", "22", "43864723010002", "1" }), DateTimeOffset.Now);
         var file = TempXlsx();
-        NetMapReport.Generate(Array.Empty<ValneviaMk01>(), file, CancellationToken.None, new Progress<double>());
+
+        NetMapReport.Generate(new[] { mk01 }, file, CancellationToken.None, new Progress<double>());
 
         using var book = new XLWorkbook(file);
-        foreach (var sheet in new[] { book.Worksheet("PLC"), book.Worksheet("ZigBee") })
+        var plc = book.Worksheet("PLC");
+        Assert.Equal(new[] { "50000023010001", "Счётчик электроэнергии трёхфазный С-04", "42935923010001", "21", ConnectQuality.Bad.ToLocString() },
+            plc.Row(4).Cells(1, 5).Select(c => c.GetFormattedString()));
+        Assert.Equal(new[] { "43864723010002", "22", ConnectQuality.Gone.ToLocString() }, plc.Row(5).Cells(3, 5).Select(c => c.GetFormattedString()));
+        Assert.True(plc.Row(6).IsEmpty());
+        Assert.True(book.Worksheet("ZigBee").Row(4).IsEmpty());
+        foreach (var sheet in book.Worksheets)
         {
-            Assert.Equal("Качество связи", sheet.Cell("E3").GetString());
-            Assert.True(sheet.Row(4).IsEmpty());
             var formats = sheet.ConditionalFormats.ToArray();
             Assert.Equal(new[] { $"$E4=\"{ConnectQuality.Gone.ToLocString()}\"", $"$E4=\"{ConnectQuality.Bad.ToLocString()}\"" },
                 formats.Select(f => f.Values.Values.Single().Value));
             Assert.All(formats, f => Assert.Equal("A4:E60000", f.Range.RangeAddress.ToString()));
         }
+    }
+
+    [Fact]
+    public async Task EventLogReport_ListsEachLogNewestFirst()
+    {
+        var (core, channel) = await SwiftModel.Open();
+        var meter = core.AddDevice(channel, "42935923010001", 21);
+        // Config log rows: timestamp, event code.
+        meter.Get("CID=7;LN=0.0.21.0.129.255;Att=2").SetValue(SwiftModel.TableBlob(
+            new[] { "2024-03-01T10:00:00+03:00", "1" }, new[] { "2024-03-02T11:30:00+03:00", "2" }), DateTimeOffset.Now);
+        var file = TempXlsx();
+
+        EventLogReport.Generate(new[] { meter }, file, CancellationToken.None, new Progress<double>());
+
+        using var book = new XLWorkbook(file);
+        var sheet = book.Worksheet(1);
+        Assert.Equal(new object[] { meter.NameOrAddress(), "42935923010001", "Счётчик электроэнергии трёхфазный С-04",
+                Valnevia.Swift.Strings.Properties.Resources.EventLogsTablesConfig, 1.0, new DateTime(2024, 3, 2, 11, 30, 0), "+03:00",
+                Common.Strings.Properties.Resources.Winter, "0x0002", "Фаза A - восстановление напряжения" },
+            sheet.Row(4).Cells(1, 10).Select(c => c.Value.IsNumber ? c.Value.GetNumber() : c.Value.IsDateTime ? c.Value.GetDateTime() : (object)c.GetString()));
+        Assert.Equal(new[] { "0", "0x0001" }, new[] { "E5", "I5" }.Select(a => sheet.Cell(a).GetFormattedString()));
+        Assert.True(sheet.Row(6).IsEmpty());
     }
 
     private static string Stat(int overLimit2 = 0, int overLimit1 = 0) =>
@@ -89,6 +127,52 @@ public class ReportTests
         Assert.Equal(0, Line("Перенапряжение 180%")[5].GetDouble());
         var verdicts = sheet.Column(2).CellsUsed(c => c.GetString().Contains("ГОСТ")).Select(c => c.GetString().ToUpper()).ToArray();
         Assert.Equal(new[] { false, true, false, true }, verdicts.Select(v => v.Contains("НЕ СООТВЕТСТВУЕТ")));
+    }
+
+    [Fact]
+    public async Task OnePhasePowerLineTestReport_FillsProtocolWithVerdicts()
+    {
+        var (core, channel) = await SwiftModel.Open();
+        var meter = (ValneviaC05)core.AddDevice(channel, "43864723010001", 22);
+        // Items F-, F+, U- and U+ (steady), U- and U+; frequency goes 144 minutes (10 %) beyond the first limit and fails.
+        var items = Enumerable.Range(0, 6).Select(i => i == 1 ? Stat(overLimit1: 144) : Stat());
+        meter.Get("CID=7;LN=0.0.21.0.142.255;Att=2").SetValue(SwiftModel.TableBlob(
+            new[] { "2024-03-05T09:10:00+03:00", $"<ITEM>{string.Concat(items)}</ITEM>" }), DateTimeOffset.Now);
+        var file = TempXlsx();
+
+        Valnevia.Swift.Model.Reports.PowerQuality.OnePhase.PowerLineTestReport.Generate(new PowerLineTestReportSummary { ProtocolNumber = 3 }, meter, file);
+
+        using var book = new XLWorkbook(file);
+        var sheet = book.Worksheet(1);
+        IXLCell[] Line(string label) => sheet.Column(1).CellsUsed(c => c.GetString() == label).Single().WorksheetRow().Cells(2, 7).ToArray();
+        Assert.Equal((new DateTime(2024, 3, 5), new DateTime(2024, 3, 6)), (Line("Начало испытаний")[0].GetDateTime(), Line("Окончание испытаний")[0].GetDateTime()));
+        Assert.Equal(10, Line("Δf, Гц")[4].GetDouble(), 6);
+        Assert.Equal(new[] { 1.5, 1.5, 0 }, Line("δU(-), δU(+), T2").Take(3).Select(c => c.GetDouble()));
+        var verdicts = sheet.Column(2).CellsUsed(c => c.GetString().Contains("ГОСТ")).Select(c => c.GetString().ToUpper()).ToArray();
+        Assert.Equal(new[] { true, false }, verdicts.Select(v => v.Contains("НЕ СООТВЕТСТВУЕТ")));
+    }
+
+    [Fact]
+    public async Task UspdLogReport_WritesConcentratorDayLog()
+    {
+        var (core, channel) = await SwiftModel.Open();
+        var mk01 = (ValneviaMk01)core.AddDevice(channel, core.Dictionary.GetObjectByID((int)ObjectConsts.ValneviaMK01A), new[]
+            { new SimplePropertyValue(PropertyType.DeviceAddressRaw, 16), new SimplePropertyValue(PropertyType.SerialNumber, "50000023010001") });
+        // Day log rows: index, meter address, meter serial, time, then A+ (sum, T1..T4), A- (sum, T1..T4), R+, R- as DLMS items (Wh; the log gives kWh).
+        static string Item(int value) => $"<ITEM><ITEM><Value>{value}</Value></ITEM></ITEM>";
+        mk01.Get("CID=7;LN=1.0.98.2.0.255;Att=2").SetValue(SwiftModel.TableBlob(new[] { "7", "21", "42935923010001", "2024-03-01T00:00:00+03:00" }
+            .Concat(new[] { 1500, 1000, 500, 0, 0, 20, 20, 0, 0, 0, 300, 4 }.Select(Item)).ToArray()), DateTimeOffset.Now);
+        var file = TempXlsx();
+
+        UspdLogReport.Generate(new Device[] { mk01 }, file, CancellationToken.None, new Progress<double>());
+
+        using var book = new XLWorkbook(file);
+        var day = book.Worksheet("Суточный");
+        Assert.Equal(new object[] { mk01.NameOrAddress(), "42935923010001", 7.0, new DateTime(2024, 3, 1), "+03:00", Common.Strings.Properties.Resources.Winter,
+                1.5, 1.0, 0.5, 0.0, 0.0, 0.02, 0.02, 0.0, 0.0, 0.0, 0.3, 0.004 },
+            day.Row(4).Cells(1, 18).Select(c => c.Value.IsNumber ? c.Value.GetNumber() : c.Value.IsDateTime ? c.Value.GetDateTime() : (object)c.GetString()));
+        Assert.True(day.Row(5).IsEmpty());
+        Assert.True(book.Worksheet("События").Row(4).IsEmpty());
     }
 
     [Fact]

@@ -48,7 +48,7 @@ public static class SwiftModel
     /// <summary> A read table as the model stores it (a BinaryFormatter blob of <see cref="Table"/>). </summary>
     public static byte[] TableBlob(params string[][] rows)
     {
-        var table = new Table(null, rows[0].Select(_ => (ValueDefinition)null));
+        var table = new Table(new ValueDefinition(), rows[0].Select(_ => new ValueDefinition()));
         foreach (var cells in rows)
         {
             var row = table.AddRow();

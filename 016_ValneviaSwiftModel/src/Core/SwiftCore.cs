@@ -899,6 +899,8 @@ namespace Valnevia.Swift.Model.Core
 				return;
 			}
 
+			// The space writes property values to its storage in the background: all are written before it closes.
+			_space.IsPropertyQueueEmpty.Wait();
 			_storage.Close();
 		}
 

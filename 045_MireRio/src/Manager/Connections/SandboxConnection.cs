@@ -215,6 +215,9 @@ namespace MireRio.Manager.Connections
                     _logger.LogTrace("Получено уведомление о состоянии команды для '{Name}': {CmdType}, id={CmdId}, state={CmdResult}", obj.FullName(true), command.Type, command.Id, command.Result);
                 }
 
+                // Under the command's lock, as PushCommand's check of the Ignore mark: a result arriving
+                // while the push returns is not overwritten by the push's own answer.
+                lock (command)
                 // DigitalOn and DigitalOff results are let through even when the type differs,
                 // because GetCommandTypeForPlugin can send DigitalOff in place of DigitalOn.
                 if (command.Type != (CommandType)commandType && commandType != (int)CimCommandsPlugin.CimCommandType.DigitalOn &&
@@ -1256,6 +1259,7 @@ namespace MireRio.Manager.Connections
                     command.Id, soId, command.Period, args, vars);
             }
 
+            lock (command)
             if (command.Result == CommandResult.Ignore)
             {
                 command.SetStateSilent(command.Progress, command.State, (CommandResult)sbRes);

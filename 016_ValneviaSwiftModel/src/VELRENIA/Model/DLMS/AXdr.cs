@@ -37,6 +37,7 @@ namespace VELRENIA.Model.DLMS
     /// <summary>
     /// A value that is written to and read from A-XDR bytes with its type tag.
     /// </summary>
+    [Serializable]
     public abstract class DLMSData
     {
         /// <summary>Writes the tagged value.</summary>
