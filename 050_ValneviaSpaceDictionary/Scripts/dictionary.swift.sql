@@ -1388,6 +1388,13 @@ INSERT INTO CfgRelTagsObject (IDFunction, IDObject) VALUES (32001, 1041001);
 INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) SELECT ID + 4000, CASE IDObject WHEN 1041004 THEN 1041001 ELSE 1040001 END, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific FROM CfgRelPropertyObject WHERE IDObject IN (1041004, 1040004) AND ID >= 16201;
 INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16212, 1041001, 700030, 0, 0, NULL, 4, FALSE, 0);
 INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16213, 1041001, 700032, 0, 0, NULL, 4, FALSE, 0);
+-- The channel kind (Physical6Channel) a device template is built in, apart from the space, taking every meter agent.
+INSERT INTO CfgDicObject (ID, Name, ParentID, SubType, PrintName, ImageFile, Description, DicObject, ParentDicObject, ObjectNumberOPC, SortGroup) VALUES (1049002, 'Physical6Channel', 0, 0, 'Канал шаблонов', NULL, NULL, NULL, NULL, NULL, NULL);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16115, 34, 1049002, 0, 1000, NULL, 0, FALSE, 0);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16116, 1049002, 1041004, 0, 1000, NULL, 0, FALSE, 0);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16117, 1049002, 1041005, 0, 1000, NULL, 0, FALSE, 0);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16118, 1049002, 1041007, 0, 1000, NULL, 0, FALSE, 0);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16119, 1049002, 1041001, 0, 1000, NULL, 0, FALSE, 0);
 
 -- The configurator's command (CommandType.SwiftCommand, 700030): gzipped DlmsCosem XML in its Value, the
 -- answer in the Value of the command result (700001). The meter agents support it.
