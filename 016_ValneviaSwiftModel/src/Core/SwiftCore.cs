@@ -527,6 +527,8 @@ namespace Valnevia.Swift.Model.Core
 			var fakelogic = new SpaceLogic(fakeSpace);
 
 			var fakeRootObject = fakeSpace.AddObject(null, ObjectConsts.RootCommunication);
+			// 048's logic puts the device in the storage of physical devices, beside its agent.
+			fakeSpace.AddObject(fakeSpace.AddObject(null, ObjectConsts.PhysicRoot), ObjectConsts.PknOutsideDevices);
 			var fakeChannelAgentObject = fakelogic.Add(fakeRootObject, ObjectConsts.Physical6Channel);
 			var fakeDeviceObject = fakelogic.Add(fakeChannelAgentObject, deviceType);
 			Loader.CheckAndCreateConfigObjects(fakeDeviceObject, fakelogic);

@@ -1,0 +1,52 @@
+using Valnevia.Data.Display;
+using Valnevia.Data.Schedule.Relay;
+using Valnevia.Data.Space;
+using Valnevia.Swift.Model.Objects.Devices.DisplayConfigs;
+using Valnevia.Swift.Model.Objects.Devices.Relay;
+using Xunit;
+
+namespace Swift.Tests;
+
+public class ConfigTests
+{
+    [Fact]
+    public async Task DisplayConfigs_AddFindByDeviceBytesAndRemove()
+    {
+        var space = SwiftSpace.Create(out var storage);
+        space.Add(null, ObjectConsts.ConfigsDisplayRoot);
+        var core = await CoreTests.Open(space, storage);
+        var device = core.AddDevice(core.AddChannel(space.Dictionary.GetObjectByID((int)ObjectConsts.ConnectDirectTcpIp), Array.Empty<SimplePropertyValue>()),
+            "42935923010001", 21);
+        var added = core.AddConfigsDispaly(new ConfigDisplay { Name = "Energy", Ids = new[] { Measures.WhEffective, Measures.We1, Measures.UaMin } });
+
+        // The bytes the meter keeps: an array of capture object definitions.
+        DisplayConfigsConverter.ToDlmsData(added.Data, device, out var bytes);
+        Assert.Equal(new[] { Measures.WhEffective, Measures.We1, Measures.UaMin }, DisplayConfigsConverter.ToSunriseModel(bytes).Ids);
+        Assert.Same(added, core.FindConfigsDisplay(bytes, device));
+        Assert.Equal("Energy", (await CoreTests.Reload(space)).DisplayConfigs.Single().Name);
+
+        core.RemoveConfigsDispaly(added);
+        Assert.Null(core.FindConfigsDisplay(bytes, device));
+        Assert.Empty((await CoreTests.Reload(space)).DisplayConfigs);
+    }
+
+    [Fact]
+    public async Task YearSchedules_AddFindShiftedAndRemove()
+    {
+        var space = SwiftSpace.Create(out var storage);
+        space.Add(null, ObjectConsts.YearRelayScheduleRoot);
+        var manager = (await CoreTests.Open(space, storage)).YearScheduleManager;
+        var added = manager.Add("Street", Schedule.Generate(10, new TimeSpan(18, 0, 0), new TimeSpan(7, 0, 0)));
+        Assert.NotNull(manager.Add());
+
+        // A meter's table whose times are all shifted by the same amounts is the same schedule.
+        var shifted = Schedule.Generate(10, new TimeSpan(18, 20, 0), new TimeSpan(6, 50, 0));
+        var found = manager.FindByData(ScheduleConverter.ToDlmsData(ScheduleConverter.ToSwiftRecords(shifted)), out var off, out var on);
+        Assert.Same(added, found);
+        Assert.Equal((TimeSpan.FromMinutes(20), TimeSpan.FromMinutes(-10)), (off, on));
+        Assert.Equal(new[] { "Street" }, (await CoreTests.Reload(space)).YearScheduleManager.Schedules.Select(s => s.Name).Where(n => n == "Street"));
+
+        manager.Remove(added);
+        Assert.DoesNotContain((await CoreTests.Reload(space)).YearScheduleManager.Schedules, s => s.Name == "Street");
+    }
+}
