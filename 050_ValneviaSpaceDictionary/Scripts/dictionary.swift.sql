@@ -52,6 +52,13 @@ INSERT INTO CfgDicType (ID, Name) VALUES (23, 'Конфигурация');
 INSERT INTO CfgDicObject (ID, Name, ParentID, SubType, PrintName, ImageFile, Description, DicObject, ParentDicObject, ObjectNumberOPC, SortGroup) VALUES (1060000, 'TariffCalendar', 23, 0, 'Тарифный календарь', NULL, NULL, NULL, NULL, NULL, NULL);
 INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16002, 4, 1060000, 0, 1000, NULL, 0, FALSE, 0);
 INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) VALUES (16101, 1060000, 16232, NULL, NULL, 'Календарь', 0, 0, NULL, NULL, 1, NULL, NULL);
+-- Display configs (1060001) and year relay schedules (1060002), kept the same way under their roots.
+INSERT INTO CfgDicObject (ID, Name, ParentID, SubType, PrintName, ImageFile, Description, DicObject, ParentDicObject, ObjectNumberOPC, SortGroup) VALUES (1060001, 'DisplayConfig', 23, 0, 'Конфигурация индикации', NULL, NULL, NULL, NULL, NULL, NULL);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16003, 5, 1060001, 0, 1000, NULL, 0, FALSE, 0);
+INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) VALUES (16104, 1060001, 16232, NULL, NULL, 'Конфигурация', 0, 0, NULL, NULL, 1, NULL, NULL);
+INSERT INTO CfgDicObject (ID, Name, ParentID, SubType, PrintName, ImageFile, Description, DicObject, ParentDicObject, ObjectNumberOPC, SortGroup) VALUES (1060002, 'YearRelaySchedule', 23, 0, 'Годовое расписание реле', NULL, NULL, NULL, NULL, NULL, NULL);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16004, 15, 1060002, 0, 1000, NULL, 0, FALSE, 0);
+INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) VALUES (16105, 1060002, 16232, NULL, NULL, 'Расписание', 0, 0, NULL, NULL, 1, NULL, NULL);
 
 -- Meters. C04 (1040004) and its agent (1041004): the agent sits in a channel and links the device, which
 -- lives in the external devices storage. The device keeps each DLMS attribute it reads in a property of

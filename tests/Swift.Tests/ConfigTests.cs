@@ -36,17 +36,22 @@ public class ConfigTests
         var space = SwiftSpace.Create(out var storage);
         space.Add(null, ObjectConsts.YearRelayScheduleRoot);
         var manager = (await CoreTests.Open(space, storage)).YearScheduleManager;
-        var added = manager.Add("Street", Schedule.Generate(10, new TimeSpan(18, 0, 0), new TimeSpan(7, 0, 0)));
+        // A schedule as a meter keeps it (one night mode over the year), saved under a name.
+        var added = manager.Add("Street", ScheduleConverter.ToSunriseModel(MeterBytes(new TimeSpan(18, 0, 0), new TimeSpan(7, 0, 0))));
         Assert.NotNull(manager.Add());
 
         // A meter's table whose times are all shifted by the same amounts is the same schedule.
-        var shifted = Schedule.Generate(10, new TimeSpan(18, 20, 0), new TimeSpan(6, 50, 0));
-        var found = manager.FindByData(ScheduleConverter.ToDlmsData(ScheduleConverter.ToSwiftRecords(shifted)), out var off, out var on);
-        Assert.Same(added, found);
-        Assert.Equal((TimeSpan.FromMinutes(20), TimeSpan.FromMinutes(-10)), (off, on));
-        Assert.Equal(new[] { "Street" }, (await CoreTests.Reload(space)).YearScheduleManager.Schedules.Select(s => s.Name).Where(n => n == "Street"));
+        Assert.Same(added, manager.FindByData(MeterBytes(new TimeSpan(18, 0, 0), new TimeSpan(7, 0, 0)), out var off, out var on));
+        Assert.Equal((TimeSpan.Zero, TimeSpan.Zero), (off, on));
+        Assert.Same(added, manager.FindByData(MeterBytes(new TimeSpan(18, 20, 0), new TimeSpan(6, 50, 0)), out off, out on));
+        Assert.Equal((TimeSpan.FromMinutes(-10), TimeSpan.FromMinutes(20)), (off, on));
+        Assert.Null(manager.FindByData(MeterBytes(new TimeSpan(20, 0, 0), new TimeSpan(7, 0, 0)), out _, out _));
+        Assert.Contains((await CoreTests.Reload(space)).YearScheduleManager.Schedules, s => s.Name == "Street");
 
         manager.Remove(added);
         Assert.DoesNotContain((await CoreTests.Reload(space)).YearScheduleManager.Schedules, s => s.Name == "Street");
     }
+
+    private static byte[] MeterBytes(TimeSpan switchOn, TimeSpan switchOff) =>
+        ScheduleConverter.ToDlmsData(ScheduleConverter.ToSwiftRecords(Schedule.Generate(10, switchOn, switchOff)));
 }

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Swift.Tests;
 
-public class NetTreeTests
+public class DeviceDataTests
 {
     [Fact]
     public async Task Mk01WithMeters_NetTreeExportedToCsv()
@@ -43,5 +43,26 @@ public class NetTreeTests
         Assert.Contains("'50000023010001'", lines[1]);
         Assert.Contains(";PLC;12345678.1;", lines[1]);
         Assert.Contains("\"'43864723010002'\";22;", lines[1]);
+    }
+
+    [Fact]
+    public async Task EventLog_DecodedFromTheReadTable()
+    {
+        var space = SwiftSpace.Create(out var storage);
+        var core = await CoreTests.Open(space, storage);
+        var meter = (ValneviaC04)core.AddDevice(core.AddChannel(space.Dictionary.GetObjectByID((int)ObjectConsts.ConnectDirectTcpIp), Array.Empty<SimplePropertyValue>()),
+            "42935923010001", 21);
+        var log = meter.Events.Registration;
+        Assert.True(log.IsClean);
+
+        var table = new Table(new ValueDefinition(7, "1.0.99.98.0.255", 2),
+            new[] { new ValueDefinition(8, "0.0.1.0.0.255", 2), new ValueDefinition(1, "0.0.96.11.0.255", 2) });
+        var row = table.AddRow();
+        (row[0], row[1]) = ("2026-12-13 10:00:00+03:00", "1");
+        log.AllParameters.Single().SetSelectiveGetResult(new ParameterSelectiveGetResult(table, log.Address, DateTime.UtcNow));
+
+        var record = log.Events().Single();
+        Assert.Equal((new DateTimeOffset(2026, 12, 13, 10, 0, 0, TimeSpan.FromHours(3)), 1), (record.Timestamp, record.EventCode));
+        Assert.Equal("Фаза A - пропадание напряжения", record.EventText);
     }
 }
