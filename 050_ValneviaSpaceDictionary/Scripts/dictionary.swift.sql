@@ -1415,3 +1415,9 @@ INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelT
 -- The start of a configuration session (CommandType.StartConfigSession, 700032) that raises a device's priority.
 INSERT INTO CfgDicObject (ID, Name, ParentID, SubType, PrintName, ImageFile, Description, DicObject, ParentDicObject, ObjectNumberOPC, SortGroup) VALUES (700032, 'StartConfigSession', 16, 0, 'Начало сеанса конфигурирования', NULL, NULL, NULL, NULL, NULL, NULL);
 INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16105, 1041004, 700032, 0, 0, NULL, 4, FALSE, 0);
+-- The meters and the concentrator a TCP/IP channel offers for adding (SpaceLogic.AllowedDefinitionsToCreate offers
+-- devices, never agents): each is added through its agent above, in the external devices storage.
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16220, 1050002, 1040004, 0, 1000, NULL, 0, FALSE, 0);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16221, 1050002, 1040005, 0, 1000, NULL, 0, FALSE, 0);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16222, 1050002, 1040007, 0, 1000, NULL, 0, FALSE, 0);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16223, 1050002, 1040001, 0, 1000, NULL, 0, FALSE, 0);

@@ -65,4 +65,91 @@ public class DeviceDataTests
         Assert.Equal((new DateTimeOffset(2026, 12, 13, 10, 0, 0, TimeSpan.FromHours(3)), 1), (record.Timestamp, record.EventCode));
         Assert.Equal("Фаза A - пропадание напряжения", record.EventText);
     }
+    [Fact]
+    public async Task Profiles_DecodedFromTheReadTables()
+    {
+        var space = SwiftSpace.Create(out var storage);
+        var core = await CoreTests.Open(space, storage);
+        var meter = (ValneviaC04)core.AddDevice(core.AddChannel(space.Dictionary.GetObjectByID((int)ObjectConsts.ConnectDirectTcpIp), Array.Empty<SimplePropertyValue>()),
+            "42935923010001", 21);
+
+        // Load profile: time, status, A+, A-, R+, R-, Ua.
+        var load = meter.Profiles.IntervalProfile;
+        var table = new Table(new ValueDefinition(7, "1.0.99.1.0.255", 2), Enumerable.Range(0, 7).Select(_ => new ValueDefinition()));
+        var row = table.AddRow();
+        (row[0], row[1], row[2], row[3], row[4], row[5], row[6]) = ("2026-12-13 10:30:00+03:00", "0", "1.5", "0", "0.25", "0", "229.5");
+        load.AllParameters.Single().SetSelectiveGetResult(new ParameterSelectiveGetResult(table, load.Address, DateTime.UtcNow));
+        var record = load.Records().Single();
+        Assert.Equal((new DateTimeOffset(2026, 12, 13, 10, 30, 0, TimeSpan.FromHours(3)), 1.5, 0.25, 229.5), (record.Timestamp, record.APlus, record.RPlus, record.Ua));
+
+        // Billing profile: time, A+ with its four tariffs, A- with its four, R+, R-.
+        var month = meter.Profiles.MonthProfile;
+        table = new Table(new ValueDefinition(7, "1.0.98.1.0.255", 2), Enumerable.Range(0, 13).Select(_ => new ValueDefinition()));
+        row = table.AddRow();
+        row[0] = "2026-12-01 00:00:00+03:00";
+        for (var i = 1; i < 13; i++) row[i] = i.ToString();
+        month.AllParameters.Single().SetSelectiveGetResult(new ParameterSelectiveGetResult(table, month.Address, DateTime.UtcNow));
+        var bill = month.Records().Single();
+        Assert.Equal((1.0, 4.0, 6.0, 11.0, 12.0), (bill.APlus, bill.APlus3, bill.AMinus, bill.RPlus, bill.RMinus));
+    }
+    [Fact]
+    public async Task UspdMonthLog_DecodedFromTheReadTable()
+    {
+        var space = SwiftSpace.Create(out var storage);
+        var core = await CoreTests.Open(space, storage);
+        var mk01 = (ValneviaMk01)core.AddDevice(core.AddChannel(space.Dictionary.GetObjectByID((int)ObjectConsts.ConnectDirectTcpIp), Array.Empty<SimplePropertyValue>()),
+            space.Dictionary.GetObjectByID((int)ObjectConsts.ValneviaMK01A), new[] { new SimplePropertyValue(PropertyType.SerialNumber, "50000023010001") });
+
+        // Index, meter address, serial, time, then twelve energies as structures in Wh.
+        var log = mk01.Uspd.MonthLogs;
+        var table = new Table(new ValueDefinition(7, "1.0.98.1.0.255", 2), Enumerable.Range(0, 16).Select(_ => new ValueDefinition()));
+        var row = table.AddRow();
+        (row[0], row[1], row[2], row[3]) = ("5", "22", "43864723010002", "2026-12-01 00:00:00+03:00");
+        for (var i = 4; i < 16; i++) row[i] = $"<Structure><Item><Value>{i * 1000}</Value></Item></Structure>";
+        log.AllParameters.Single().SetSelectiveGetResult(new ParameterSelectiveGetResult(table, log.Address, DateTime.UtcNow));
+
+        var record = log.Events().Single();
+        Assert.Equal((5, 22, "43864723010002", new DateTimeOffset(2026, 12, 1, 0, 0, 0, TimeSpan.FromHours(3))),
+            (record.Index, record.DeviceAddress, record.SerialNumber, record.Date));
+        Assert.Equal((4.0, 9.0, 15.0), (record.ActiveDirectPlusTariffSumm, record.ActiveDirectMinusTariffSumm, record.ReactiveDirectMinus));
+    }
+    [Fact]
+    public async Task PowerQualityStatistics_DecodedFromTheReadTable()
+    {
+        var space = SwiftSpace.Create(out var storage);
+        var core = await CoreTests.Open(space, storage);
+        var meter = (ValneviaC05)core.AddDevice(core.AddChannel(space.Dictionary.GetObjectByID((int)ObjectConsts.ConnectDirectTcpIp), Array.Empty<SimplePropertyValue>()),
+            "43864723010002", 22);
+
+        // A day: six statistics (f-, f+, Uu-, Uu+, U-, U+), each max, 95 %, times NDO, PDO, marked, measured.
+        var stats = Enumerable.Range(0, 6).Select(k => "<ITEM><ITEM>" + string.Concat(new[] { $"{50 + k}.5", "50.1", "0", "0", "36", "1440" }
+            .Select(v => $"<ITEM><Value>{v}</Value></ITEM>")) + "</ITEM></ITEM>");
+        var statistics = meter.PowerQualityIndices.ProlongedEventStatistics;
+        var table = new Table(new ValueDefinition(7, "0.0.21.0.142.255", 2), new[] { new ValueDefinition(), new ValueDefinition() });
+        var row = table.AddRow();
+        (row[0], row[1]) = ("2026-12-13 00:00:00", "<ITEM>" + string.Concat(stats) + "</ITEM>");
+        statistics.AllParameters.Single().SetSelectiveGetResult(new ParameterSelectiveGetResult(table, statistics.Address, DateTime.UtcNow));
+
+        Assert.Equal((new DateTime(2026, 12, 13), 51.5), (statistics.Records().Single().Timestamp, statistics.Records().Single().FPlus.MaxValueInDay));
+        Assert.Equal((1440, 2.5), (statistics.Durations.Measuring, statistics.Durations.MarkedDataRelativeDuration));
+    }
+    [Fact]
+    public async Task MeasuresAndEnergy_DecodedFromTheReadValues()
+    {
+        var space = SwiftSpace.Create(out var storage);
+        var core = await CoreTests.Open(space, storage);
+        var meter = (ValneviaC04)core.AddDevice(core.AddChannel(space.Dictionary.GetObjectByID((int)ObjectConsts.ConnectDirectTcpIp), Array.Empty<SimplePropertyValue>()),
+            "42935923010001", 21);
+
+        // Ua as read: the value, its A-XDR type and the scaler_unit {integer -1, enum volt}.
+        var ua = meter.Measures.Ua;
+        ua.Value.SetValue(2295, DateTimeOffset.UtcNow);
+        ua.ValueType.SetValue((int)DataType.LongUnsigned, DateTimeOffset.UtcNow);
+        ua.DotPosition.SetValue(new byte[] { 0x02, 0x02, 0x0F, 0xFF, 0x16, 0x23 }, DateTimeOffset.UtcNow);
+        meter.Energy.PE.SetValue(1234.5, DateTimeOffset.UtcNow);
+
+        Assert.Equal((2295.0, DataType.LongUnsigned), (ua.Value.Value, ua.ValueType.Value));
+        Assert.Equal(0.1, ua.DotPosition.Value, 6);
+        Assert.Equal(1234.5, meter.Energy.PE.Value);
+    }
 }

@@ -17,6 +17,9 @@ public class EditTests
         var channel = core.AddChannel(space.Dictionary.GetObjectByID((int)ObjectConsts.ConnectDirectTcpIp),
             new[] { new SimplePropertyValue(PropertyType.IP, "10.0.0.9") });
         var device = core.AddDevice(channel, "43864723010002", 22);
+        Assert.Contains(ObjectConsts.ConnectDirectTcpIp, core.AvailableForAdd(null).Select(d => (ObjectConsts)d.ID));
+        Assert.Equal(new[] { ObjectConsts.ValneviaMK01A, ObjectConsts.ValneviaC04, ObjectConsts.ValneviaC05, ObjectConsts.ValneviaC07 },
+            core.AvailableForAdd(channel).Select(d => (ObjectConsts)d.ID).OrderBy(id => id));
 
         var copy = (TcpIpChannel)core.CopyChannel(channel);
         Assert.Equal(("10.0.0.9", 0), (copy.IpAddress.Value, copy.Devices.Count()));

@@ -75,4 +75,23 @@ public class RequestTests
         set.Deserialize(VELRENIA.Model.DLMS.Utils.HexStringToByteArray(item.InnerText), 0);
         Assert.Equal(new DateTime(2026, 12, 13, 10, 0, 0), set.AsDateTime);
     }
+    [Fact]
+    public async Task RelayCleanAndFirmwareRequests_BecomeActionAndImageCommands()
+    {
+        var manager = new PushedCommands();
+        var (core, device) = await Meter(manager);
+        var meter = (Valnevia.Swift.Model.Objects.Devices.MeterDevice)device;
+        var relay = meter.PowerManagement.Relays.MasterRelay;
+
+        core.DisconnectRelay(relay, _ => { });
+        var disconnect = (XmlElement)Pushed(manager).Item2.SelectSingleNode("/DlmsCosemCommand/ACTION/Item")!;
+        Assert.Equal((relay.ObjectState.Address.LogicalName.AsString, "1"), (disconnect.GetAttribute("LN"), disconnect.GetAttribute("Att")));
+
+        core.CleanProfiles(device, new[] { meter.Profiles.MonthProfile.Address }, _ => { });
+        var clean = (XmlElement)Pushed(manager, 1).Item2.SelectSingleNode("/DlmsCosemCommand/ACTION/Item")!;
+        Assert.Equal(("7", "1.0.98.1.0.255", "1"), (clean.GetAttribute("CID"), clean.GetAttribute("LN"), clean.GetAttribute("Att")));
+
+        core.UpdateFirmware(device, new byte[] { 0x0A, 0xFF }, default, _ => { });
+        Assert.Equal("0A FF", Pushed(manager, 2).Item2.SelectSingleNode("/DlmsCosemCommand/IMAGE")!.InnerText);
+    }
 }
