@@ -64,9 +64,11 @@ public class LiteStorageTests
                 "CREATE TABLE links (link_id INTEGER PRIMARY KEY, object_from_id INTEGER NOT NULL, object_to_id INTEGER NOT NULL);" +
                 "CREATE INDEX links_indexes ON links (object_from_id, object_to_id);" +
                 "CREATE TABLE properties (id INTEGER PRIMARY KEY, property_type_id INTEGER NOT NULL, object_owner_id INTEGER NOT NULL, property_value BLOB, time_stamp TEXT NOT NULL, quality INTEGER NOT NULL, property_value_type INTEGER NOT NULL);" +
-                $"INSERT INTO objects VALUES (-1, -1, 'utility', '{Guid.Empty}');" +
-                $"INSERT INTO objects VALUES (1, 0, 'old root', '{Guid.NewGuid()}');" +
+                "INSERT INTO objects VALUES (-1, -1, 'utility', $utility);" +
+                "INSERT INTO objects VALUES (1, 0, 'old root', $root);" +
                 "INSERT INTO links VALUES (1, -1, 1);";
+            command.Parameters.AddWithValue("$utility", Guid.Empty.ToString());
+            command.Parameters.AddWithValue("$root", Guid.NewGuid().ToString());
             command.ExecuteNonQuery();
         }
 

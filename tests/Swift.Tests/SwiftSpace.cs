@@ -23,7 +23,7 @@ public static class SwiftSpace
             foreach (var script in new[] { "dictionary.sql", "dictionary.swift.sql" })
             {
                 var file = Path.Combine(AppContext.BaseDirectory, "Scripts", script);
-                if (!File.Exists(file)) continue;
+                if (!File.Exists(file)) throw new FileNotFoundException($"The dictionary script {file} is not beside the tests.", file);
                 using var command = connection.CreateCommand();
                 command.CommandText = File.ReadAllText(file);
                 command.ExecuteNonQuery();
