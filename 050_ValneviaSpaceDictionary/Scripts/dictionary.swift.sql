@@ -1421,3 +1421,65 @@ INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelT
 INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16221, 1050002, 1040005, 0, 1000, NULL, 0, FALSE, 0);
 INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16222, 1050002, 1040007, 0, 1000, NULL, 0, FALSE, 0);
 INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16223, 1050002, 1040001, 0, 1000, NULL, 0, FALSE, 0);
+
+-- The configurator's commands run in the sandbox of the device's channel: the meter agents go there with
+-- their channel (its link to them is for OPC, they are marked for OPC) as the OPC device (DicObject 16001)
+-- under the OPC channel (2).
+INSERT INTO DicObject (ID, Name, ParentID, UserID, MinNum, MaxNum, PrintName, UseNumber) VALUES (16001, 'Устройство', 13, -1, 1, 1000, 'Устройство', TRUE);
+INSERT INTO RelObjects (OwnerID, ParentID) VALUES (2, 16001);
+UPDATE CfgDicObject SET DicObject = 16001 WHERE ID IN (1041004, 1041005, 1041007, 1041001);
+UPDATE CfgRelObjects SET ForOPC = TRUE WHERE ID IN (16101, 16106, 16109, 16112);
+INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) VALUES (16060, 1041004, 2818, '1', NULL, 'Для OPC', 0, 0, NULL, NULL, 13, NULL, NULL);
+INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) VALUES (16061, 1041005, 2818, '1', NULL, 'Для OPC', 0, 0, NULL, NULL, 13, NULL, NULL);
+INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) VALUES (16062, 1041007, 2818, '1', NULL, 'Для OPC', 0, 0, NULL, NULL, 13, NULL, NULL);
+INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) VALUES (16063, 1041001, 2818, '1', NULL, 'Для OPC', 0, 0, NULL, NULL, 13, NULL, NULL);
+
+-- The serial (COM, 1050001) and MB02 (1050009) channel kinds, kept as the TCP/IP one: under the communication
+-- root and in the sandboxes as the OPC channel (2), with the standard space, the common channel properties,
+-- the OPC mark and address, and the meters with their agents. The serial channel adds its port settings
+-- and a modem parameters child (3186) with the modem's initialization string; the MB02 channel its port.
+INSERT INTO CfgDicTypeProperty (ID, Name) VALUES (47, 'AsyncMode');
+INSERT INTO CfgDicTypeProperty (ID, Name) VALUES (643, 'SerialPortNumber');
+INSERT INTO CfgDicTypeProperty (ID, Name) VALUES (602, 'DTRControl');
+INSERT INTO CfgDicTypeProperty (ID, Name) VALUES (632, 'BaudRate');
+INSERT INTO CfgDicTypeProperty (ID, Name) VALUES (393, 'PhoneNumber');
+INSERT INTO CfgDicTypeProperty (ID, Name) VALUES (346, 'UsingModem');
+INSERT INTO CfgDicTypeProperty (ID, Name) VALUES (430, 'DisconnectOnIdleTimeOut');
+INSERT INTO CfgDicTypeProperty (ID, Name) VALUES (31, 'RS485Mode');
+INSERT INTO CfgDicTypeProperty (ID, Name) VALUES (1946, 'InitializationString');
+INSERT INTO CfgDicProperty (ID, TypePropertyID, Type) VALUES (47, 47, 5);
+INSERT INTO CfgDicProperty (ID, TypePropertyID, Type) VALUES (643, 643, 1);
+INSERT INTO CfgDicProperty (ID, TypePropertyID, Type) VALUES (602, 602, 5);
+INSERT INTO CfgDicProperty (ID, TypePropertyID, Type) VALUES (632, 632, 1);
+INSERT INTO CfgDicProperty (ID, TypePropertyID, Type) VALUES (393, 393, 2);
+INSERT INTO CfgDicProperty (ID, TypePropertyID, Type) VALUES (346, 346, 5);
+INSERT INTO CfgDicProperty (ID, TypePropertyID, Type) VALUES (430, 430, 1);
+INSERT INTO CfgDicProperty (ID, TypePropertyID, Type) VALUES (31, 31, 5);
+INSERT INTO CfgDicProperty (ID, TypePropertyID, Type) VALUES (1946, 1946, 2);
+INSERT INTO CfgDicObject (ID, Name, ParentID, SubType, PrintName, ImageFile, Description, DicObject, ParentDicObject, ObjectNumberOPC, SortGroup) VALUES (1050001, 'ConnectDirectCOM', 0, 0, 'Прямое COM', NULL, NULL, 2, NULL, NULL, NULL);
+INSERT INTO CfgDicObject (ID, Name, ParentID, SubType, PrintName, ImageFile, Description, DicObject, ParentDicObject, ObjectNumberOPC, SortGroup) VALUES (1050009, 'ConnectMb02', 0, 0, 'МБ-02', NULL, NULL, 2, NULL, NULL, NULL);
+INSERT INTO CfgDicObject (ID, Name, ParentID, SubType, PrintName, ImageFile, Description, DicObject, ParentDicObject, ObjectNumberOPC, SortGroup) VALUES (3186, 'ModemParameters', 8, 0, 'Параметры модема', NULL, NULL, NULL, NULL, NULL, NULL);
+INSERT INTO CfgRelTagsObject (IDFunction, IDObject) VALUES (2818, 1050001);
+INSERT INTO CfgRelTagsObject (IDFunction, IDObject) VALUES (2818, 1050009);
+INSERT INTO CfgRelTagsObject (IDFunction, IDObject) VALUES (31001, 1050001);
+INSERT INTO CfgRelTagsObject (IDFunction, IDObject) VALUES (31001, 1050009);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16120, 34, 1050001, 0, 1000, NULL, 0, TRUE, 0);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16121, 34, 1050009, 0, 1000, NULL, 0, TRUE, 0);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16122, 1050001, 1049003, 1, 1, NULL, 0, FALSE, 0);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16123, 1050009, 1049003, 1, 1, NULL, 0, FALSE, 0);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16124, 1050001, 3186, 1, 1, NULL, 0, FALSE, 0);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) SELECT ID + 30, 1050001, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID FROM CfgRelObjects WHERE ID IN (16101, 16106, 16109, 16112, 16220, 16221, 16222, 16223);
+INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) SELECT ID + 60, 1050009, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID FROM CfgRelObjects WHERE ID IN (16101, 16106, 16109, 16112, 16220, 16221, 16222, 16223);
+INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) SELECT CASE WHEN ID < 1000 THEN ID + 15827 ELSE ID + 20 END, 1050001, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific FROM CfgRelPropertyObject WHERE ID BETWEEN 16001 AND 16007 OR ID IN (201, 202);
+INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) SELECT CASE WHEN ID < 1000 THEN ID + 15847 ELSE ID + 40 END, 1050009, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific FROM CfgRelPropertyObject WHERE ID BETWEEN 16001 AND 16007 OR ID IN (201, 202);
+INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) VALUES (16030, 1050001, 47, '0', NULL, 'Асинхронный режим', 0, 0, NULL, NULL, 19, NULL, NULL);
+INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) VALUES (16031, 1050001, 643, '1', '[1..255]', 'Номер COM-порта', 0, 0, NULL, NULL, 1, NULL, NULL);
+INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) VALUES (16032, 1050001, 602, '0', NULL, 'Управление DTR', 0, 0, NULL, NULL, 20, NULL, NULL);
+INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) VALUES (16033, 1050001, 632, '9600', NULL, 'Скорость обмена', 0, 0, NULL, NULL, 21, NULL, NULL);
+INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) VALUES (16034, 1050001, 393, '', NULL, 'Номер телефона', 0, 0, NULL, NULL, 22, NULL, NULL);
+INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) VALUES (16035, 1050001, 346, '0', NULL, 'Модем', 0, 0, NULL, NULL, 23, NULL, NULL);
+INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) VALUES (16036, 1050001, 430, '60', NULL, 'Таймаут разрыва связи при простое, с', 0, 0, NULL, NULL, 24, NULL, NULL);
+INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) VALUES (16037, 1050001, 31, '0', NULL, 'Режим RS-485', 0, 0, NULL, NULL, 25, NULL, NULL);
+INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) VALUES (16038, 3186, 1946, '', NULL, 'Строка инициализации', 0, 0, NULL, NULL, 1, NULL, NULL);
+INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) VALUES (16050, 1050009, 47, '0', NULL, 'Асинхронный режим', 0, 0, NULL, NULL, 19, NULL, NULL);
+INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) VALUES (16051, 1050009, 643, '1', '[1..255]', 'Номер COM-порта', 0, 0, NULL, NULL, 1, NULL, NULL);

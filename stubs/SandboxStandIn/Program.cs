@@ -7,13 +7,24 @@
 //   QueryEventsLog (700012): each Double argument is reported as an event (code = argument type);
 //   WriteParameter (700036): each argument naming a property of the object is reported back as
 //   that property's new value;
-// then every command gets a successful result carrying its arguments (less the priority the manager appends). Kill ends the process at once,
+// then every command gets a successful result carrying its arguments (less the priority the manager appends).
+// It also stands in for the meters behind a configurator's device (agent) object: a SwiftCommand
+// (700030) carries gzipped DlmsCosem XML and is answered with the command id (4 bytes, little-endian)
+// followed by the gzipped answer document, in which each GET item holds the value kept for that
+// object at its address (CID/LN/Att), each SET item's value is kept so that it reads back, each
+// ACTION is done, and every item is stamped; an address with no value kept gets the meter's
+// "object does not exist" error (4). The meters start with no values. Kill ends the process at once,
 // Shutdown or the loss of the manager's connection ends it in order.
 using System.Collections.Concurrent;
+using System.Globalization;
+using System.IO.Compression;
+using System.Xml;
 using MireRio;
 
 var port = args.Length > 0 && int.TryParse(args[0], out var p) ? p : 0;
 var logDir = args.Length > 2 ? SandboxServant.FromWinePath(args[2]) : Path.GetTempPath();
+// The configurator's command documents are windows-1251.
+System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
 var empty = Array.Empty<string>();
 using var communicator = Ice.Util.initialize(ref empty);
 communicator.getProperties().setProperty("Ice.MessageSizeMax", "20480");
@@ -40,7 +51,11 @@ return 0;
 
 internal sealed class SandboxServant : SandboxDisp_
 {
-    private const long QueryCurrentData = 700010, QueryEventsLog = 700012, WriteParameter = 700036;
+    private const long QueryCurrentData = 700010, QueryEventsLog = 700012, WriteParameter = 700036, SwiftCommand = 700030;
+    // The argument of a SwiftCommand and of its result: PropertyType.Value, the gzipped DlmsCosem XML.
+    private const long ValueArgument = 232;
+    // The meter's answer to an address it has no object for (the configurator's ObjectNotExistsError).
+    private const int ObjectNotExists = 4;
     // The manager's last argument of every command: its priority (PropertyType.Priority).
     private const long PriorityArgument = 530;
 
@@ -49,6 +64,8 @@ internal sealed class SandboxServant : SandboxDisp_
         public long SmHandle;
         public readonly ConcurrentDictionary<long, Variant> Tags = new ConcurrentDictionary<long, Variant>();
         public readonly ConcurrentDictionary<long, long> Qualities = new ConcurrentDictionary<long, long>();
+        // The values of the meter behind the object, by DLMS address "CID=..;LN=..;Att=..".
+        public readonly ConcurrentDictionary<string, string> Dlms = new ConcurrentDictionary<string, string>();
     }
 
     private readonly Ice.Communicator _communicator;
@@ -193,6 +210,12 @@ internal sealed class SandboxServant : SandboxDisp_
                     _callback.OnEvents(Fill(doubles.Length, obj.SmHandle), doubles.Select(i => argTypes[i]).ToArray(),
                         doubles.Select(i => argValues[i].DoubleValue.Value).ToArray(), FillD(doubles.Length, now));
                     break;
+                case SwiftCommand:
+                    var request = Array.FindIndex(argTypes, t => t == ValueArgument);
+                    var answer = AnswerDlmsCosem(obj, argValues[request].ArrayValue.Value, id);
+                    _callback.OnCommandResult(obj.SmHandle, type, id, (long)SandboxResultType.Result, (long)ObjectCommandResult.ocrSuccessed,
+                        new[] { ValueArgument }, new[] { new Variant { Type = VariantValueType.Array, ArrayValue = answer } });
+                    return;
                 case WriteParameter:
                     var own = Enumerable.Range(0, argTypes.Length).Where(i => obj.Tags.ContainsKey(argTypes[i])).ToArray();
                     foreach (var i in own)
@@ -212,6 +235,50 @@ internal sealed class SandboxServant : SandboxDisp_
         {
             Log($"Command {id} failed: {ex.Message}");
         }
+    }
+
+    /// <summary>
+    /// The meters' side of a configurator command: the request comes back with each item done, as
+    /// the command id followed by the gzipped answer document.
+    /// </summary>
+    private byte[] AnswerDlmsCosem(SbObject obj, byte[] packed, long id)
+    {
+        var document = new XmlDocument();
+        using (var request = new GZipStream(new MemoryStream(packed), CompressionMode.Decompress))
+            document.Load(request);
+        var stamp = DateTime.UtcNow.ToString(CultureInfo.InvariantCulture);
+        foreach (var command in document.DocumentElement!.ChildNodes.OfType<XmlElement>())
+        {
+            // Firmware images, time correction and profile reads are not kept by these meters.
+            if (command.Name is not ("GET" or "SET" or "ACTION"))
+                Refuse(command, $"{command.Name} is not supported");
+            foreach (var item in command.SelectNodes("Item")!.OfType<XmlElement>())
+            {
+                var address = $"CID={item.GetAttribute("CID")};LN={item.GetAttribute("LN")};Att={item.GetAttribute("Att")}";
+                if (command.Name == "SET")
+                    obj.Dlms[address] = item.InnerText;
+                else if (command.Name == "GET" && obj.Dlms.TryGetValue(address, out var value))
+                    item.InnerText = value;
+                else if (command.Name != "ACTION")
+                {
+                    Refuse(item, $"No object {address}");
+                    continue;
+                }
+                item.SetAttribute("TimeStamp", stamp);
+            }
+            Log($"{command.Name} id={id} object={obj.SmHandle} items={command.SelectNodes("Item")!.Count}");
+        }
+
+        var answer = new MemoryStream();
+        using (var gzip = new GZipStream(answer, CompressionMode.Compress, true))
+            document.Save(gzip);
+        return BitConverter.GetBytes((int)id).Concat(answer.ToArray()).ToArray();
+    }
+
+    private static void Refuse(XmlElement element, string message)
+    {
+        element.SetAttribute("ErrCode", ObjectNotExists.ToString(CultureInfo.InvariantCulture));
+        element.SetAttribute("ErrMsg", message);
     }
 
     public override void InitiateCallback(SandboxCallbackPrx proxy, Ice.Current current = null)

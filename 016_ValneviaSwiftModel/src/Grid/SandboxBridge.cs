@@ -17,7 +17,7 @@ namespace Grid
 
         public SandboxConnections(AddressSpace space, ObjectConsts communicationRoot, string pluginsSearchPath, string pluginsLogsPath, int count)
             : base(space, communicationRoot,
-                new IceSandboxConnectionsFactory(StartPort, count, pluginsSearchPath, pluginsLogsPath, NullLogger.Instance, null),
+                new IceSandboxConnectionsFactory(StartPort, count, pluginsSearchPath, pluginsLogsPath, NullLogger.Instance, new SandboxJournalWriter()),
                 count, NullLogger.Instance, false)
         {
         }
