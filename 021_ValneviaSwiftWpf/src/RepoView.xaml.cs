@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using Valnevia.Swift.ViewModel.Dialogs.DisplayConfig;
+using Valnevia.Swift.ViewModel.Dialogs.Indicators;
 using Clipboard = System.Windows.Clipboard;
 
 namespace

@@ -150,3 +150,8 @@ INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeV
 -- A command the TCP/IP channel runs through its sandbox (047's ExecutorService); its kind (16) and its result (700001) are in 023's commands-dictionary.sql.
 INSERT INTO CfgDicObject (ID, Name, ParentID, SubType, PrintName, ImageFile, Description, DicObject, ParentDicObject, ObjectNumberOPC, SortGroup) VALUES (700010, 'QueryCurrentData', 16, 0, 'Текущие данные', NULL, NULL, NULL, NULL, NULL, NULL);
 INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (700201, 1050002, 700010, 0, 1, NULL, 0, FALSE, 0);
+-- ==== The dictionary's own version (object -2, property DictionaryVersion): the configurator refuses a server dictionary older than its own ====
+INSERT INTO CfgDicObject (ID, Name, ParentID, SubType, PrintName, ImageFile, Description, DicObject, ParentDicObject, ObjectNumberOPC, SortGroup) VALUES (-2, 'Dictionary', -3, 0, 'Справочник', NULL, NULL, NULL, NULL, NULL, NULL);
+INSERT INTO CfgDicTypeProperty (ID, Name) VALUES (2820, 'DictionaryVersion');
+INSERT INTO CfgDicProperty (ID, TypePropertyID, Type) VALUES (2820, 2820, 1);
+INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) VALUES (203, -2, 2820, '1', NULL, 'Версия справочника', 0, 0, NULL, NULL, 1, NULL, NULL);

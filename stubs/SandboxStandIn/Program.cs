@@ -16,9 +16,6 @@
 // "object does not exist" error (4). The meters start with no values. Kill ends the process at once,
 // Shutdown or the loss of the manager's connection ends it in order.
 using System.Collections.Concurrent;
-using System.Globalization;
-using System.IO.Compression;
-using System.Xml;
 using MireRio;
 
 var port = args.Length > 0 && int.TryParse(args[0], out var p) ? p : 0;
@@ -54,8 +51,6 @@ internal sealed class SandboxServant : SandboxDisp_
     private const long QueryCurrentData = 700010, QueryEventsLog = 700012, WriteParameter = 700036, SwiftCommand = 700030;
     // The argument of a SwiftCommand and of its result: PropertyType.Value, the gzipped DlmsCosem XML.
     private const long ValueArgument = 232;
-    // The meter's answer to an address it has no object for (the configurator's ObjectNotExistsError).
-    private const int ObjectNotExists = 4;
     // The manager's last argument of every command: its priority (PropertyType.Priority).
     private const long PriorityArgument = 530;
 
@@ -212,7 +207,7 @@ internal sealed class SandboxServant : SandboxDisp_
                     break;
                 case SwiftCommand:
                     var request = Array.FindIndex(argTypes, t => t == ValueArgument);
-                    var answer = AnswerDlmsCosem(obj, argValues[request].ArrayValue.Value, id);
+                    var answer = DlmsCosemAnswers.Answer(obj.Dlms, argValues[request].ArrayValue.Value, id, Log);
                     _callback.OnCommandResult(obj.SmHandle, type, id, (long)SandboxResultType.Result, (long)ObjectCommandResult.ocrSuccessed,
                         new[] { ValueArgument }, new[] { new Variant { Type = VariantValueType.Array, ArrayValue = answer } });
                     return;
@@ -235,50 +230,6 @@ internal sealed class SandboxServant : SandboxDisp_
         {
             Log($"Command {id} failed: {ex.Message}");
         }
-    }
-
-    /// <summary>
-    /// The meters' side of a configurator command: the request comes back with each item done, as
-    /// the command id followed by the gzipped answer document.
-    /// </summary>
-    private byte[] AnswerDlmsCosem(SbObject obj, byte[] packed, long id)
-    {
-        var document = new XmlDocument();
-        using (var request = new GZipStream(new MemoryStream(packed), CompressionMode.Decompress))
-            document.Load(request);
-        var stamp = DateTime.UtcNow.ToString(CultureInfo.InvariantCulture);
-        foreach (var command in document.DocumentElement!.ChildNodes.OfType<XmlElement>())
-        {
-            // Firmware images, time correction and profile reads are not kept by these meters.
-            if (command.Name is not ("GET" or "SET" or "ACTION"))
-                Refuse(command, $"{command.Name} is not supported");
-            foreach (var item in command.SelectNodes("Item")!.OfType<XmlElement>())
-            {
-                var address = $"CID={item.GetAttribute("CID")};LN={item.GetAttribute("LN")};Att={item.GetAttribute("Att")}";
-                if (command.Name == "SET")
-                    obj.Dlms[address] = item.InnerText;
-                else if (command.Name == "GET" && obj.Dlms.TryGetValue(address, out var value))
-                    item.InnerText = value;
-                else if (command.Name != "ACTION")
-                {
-                    Refuse(item, $"No object {address}");
-                    continue;
-                }
-                item.SetAttribute("TimeStamp", stamp);
-            }
-            Log($"{command.Name} id={id} object={obj.SmHandle} items={command.SelectNodes("Item")!.Count}");
-        }
-
-        var answer = new MemoryStream();
-        using (var gzip = new GZipStream(answer, CompressionMode.Compress, true))
-            document.Save(gzip);
-        return BitConverter.GetBytes((int)id).Concat(answer.ToArray()).ToArray();
-    }
-
-    private static void Refuse(XmlElement element, string message)
-    {
-        element.SetAttribute("ErrCode", ObjectNotExists.ToString(CultureInfo.InvariantCulture));
-        element.SetAttribute("ErrMsg", message);
     }
 
     public override void InitiateCallback(SandboxCallbackPrx proxy, Ice.Current current = null)

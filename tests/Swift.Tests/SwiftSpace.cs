@@ -71,7 +71,14 @@ public sealed class PushedCommands : CommandManagerBase
         return true;
     }
 
-    public override void CancelCommand(int id) { }
+    /// <summary> As a manager does: the pushed command ends cancelled. </summary>
+    public override void CancelCommand(int id)
+    {
+        var command = Snapshot().FirstOrDefault(c => c.Id == id);
+        if (command == null) return;
+        command.SetState(command.Progress, "", CommandResult.Cancelled);
+        command.Complete();
+    }
 
     public override bool CanExecute(IObjectCommand command) => true;
 

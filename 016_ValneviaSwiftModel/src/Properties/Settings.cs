@@ -16,6 +16,9 @@ namespace Valnevia.Swift.Model.Properties
 
         public string HopeToDeviceCodeXml { get; set; } = "HopeToDevice.xml";
 
+        /// <summary>Texts of the status and hardware failure register bits, in <see cref="DictionariesFolder"/>.</summary>
+        public string DeviceStateXml { get; set; } = "DeviceState.xml";
+
         public string ThresholdsDefaultsXml { get; set; } = Path.Combine("Dictionaries", "ThresholdsDefaults.xml");
 
         public string ThresholdActionsXml { get; set; } = Path.Combine("Dictionaries", "ThresholdActions.xml");

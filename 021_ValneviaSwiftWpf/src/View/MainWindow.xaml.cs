@@ -8,11 +8,11 @@ using System.Windows.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using Valnevia.Swift.LogViewer.Messages;
 using Valnevia.Swift.Model;
-using Valnevia.Swift.Model.Features.I18n;
 using Valnevia.Swift.Strings.Properties;
 using Valnevia.Swift.ViewModel;
 using Valnevia.Swift.Wpf.Helpers;
 using NLog;
+using TaskExtensions = Valnevia.Swift.Utils.Extensions.TaskExtensions;
 
 namespace Valnevia.Swift.Wpf.View;
 
@@ -38,7 +38,6 @@ public partial class MainWindow
         // Other components are told to close first; the base handler runs after them and can still
         // cancel.
         StrongReferenceMessenger.Default.Send(CloseAppMessage.Default);
-        _logger.Trace("Непереведённые строки из справочника: " + string.Join("\n", Translater.Untranslated));
         base.OnClosing(e);
     }
 

@@ -1,5 +1,6 @@
 using Valnevia.Controls;
 using NLog;
+using Valnevia.Swift.Wpf.ViewModel;
 using System;
 using System.Globalization;
 using System.Windows;
@@ -27,7 +28,12 @@ namespace Valnevia.Swift.Wpf.View
                 // The window only closes once the start-screen control is collapsed; being hidden
                 // alone does not close it.
                 if (v.Visibility == Visibility.Collapsed)
+                {
+                    // Loading has ended: the main window opens on the loaded model (nothing opens
+                    // after a failure) and the start view closes.
+                    (DataContext as StartViewModel)?.ShowMainViewCommand.Execute(null);
                     Close();
+                }
             }
             catch (Exception ex)
             {

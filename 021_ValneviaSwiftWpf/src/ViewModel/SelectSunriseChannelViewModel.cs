@@ -15,10 +15,7 @@ namespace Valnevia.Swift.Wpf.ViewModel
 	using Common.Strings.Properties;
 	using Dialogs;
 	using Grid;
-	using Grid.AddressSpace;
-	using Grid.Model;
 	using NLog;
-	using OPCBase;
 	using System.Windows.Interop;
 
 	/// <summary>
@@ -177,11 +174,7 @@ namespace Valnevia.Swift.Wpf.ViewModel
 				string swiftPath;
 				StartViewModel.GetPath(out exchangeSchemaPath, out dictionaryPath, out swiftPath);
 
-				var loadedDictionary = new Grid.Dictionary
-				{
-					ConnectionString = Utils.CreateConnectionString(dictionaryPath)
-				};
-				loadedDictionary.Load();
+				var loadedDictionary = DictionaryDatabase.Load(dictionaryPath);
 
 				// Object -2 holds the dictionary version on both sides. If GetObjectByID returns
 				// null, the Get call throws and the failure is shown as a connection error.
@@ -200,7 +193,7 @@ namespace Valnevia.Swift.Wpf.ViewModel
 
 				State = Strings.Properties.Resources.ReadingChannelsList;
 
-				var channels = _space.Root(ObjectConsts.LocalDictionaries).ChildrenOfType(ObjectType.Object);
+				var channels = _space.Root(ObjectConsts.CommunicationsRoot).Children();
 
 				SetChannelsList(channels.Select(c => new SunriseChannelViewModel(c)));
 			}

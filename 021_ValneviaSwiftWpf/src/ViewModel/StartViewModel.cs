@@ -16,7 +16,6 @@ using Dialogs;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Grid;
-using Grid.Commands;
 using Valnevia.Swift.Model;
 using Valnevia.Swift.Model.Core;
 using Valnevia.Swift.Strings.Properties;
@@ -26,7 +25,11 @@ using Valnevia.Swift.Wpf.Properties;
 using Valnevia.Swift.Wpf.View;
 using NLog;
 using RightLogic;
-using AddressSpace = Grid.AddressSpace;
+using Microsoft.Extensions.Logging.Abstractions;
+using Valnevia.Services.Space.Extensions;
+using Valnevia.Services.Space.StorageLite;
+using AddressSpace = Valnevia.Services.Space.AddressSpace;
+using NullLogger = Microsoft.Extensions.Logging.Abstractions.NullLogger;
 using MadgetSettings = Valnevia.Swift.Model.Settings;
 using WpfSettings = Valnevia.Swift.Wpf.Properties.Settings;
 
@@ -209,21 +212,16 @@ namespace Valnevia.Swift.Wpf.ViewModel
 
 				// Справочник
 				StatusText = Common.Strings.Properties.Resources.LoadingDictionary;
-				var d = new Dictionary();
-
 				// The dictionary must be loaded before the address space is built, because the
 				// object factory is created from it.
-				d.ConnectionString = OPCBase.Utils.CreateConnectionString(dictionaryBase);
-
-				d.Load();
+				var d = DictionaryDatabase.Load(dictionaryBase);
 				// Пространство
 
 				StatusText = Valnevia.Swift.Strings.Properties.Resources.PreparingModel;
 
-				_storage = AddressSpaceStorage.Xml.StorageFactory.GetStorageInstance(_addressSpaceXmlPath);
+				_storage = new LiteStorage(_addressSpaceXmlPath, NullLogger.Instance);
 
-				var space = new Grid.AddressSpace(d, new ObjectFactory(d), new PropertyFactory(), _storage,
-					new InstantStoreStrategy(_storage));
+				var space = new AddressSpace(_storage, d, NullLogger<AddressSpace>.Instance);
 
 				// добавление корневых узлов для корректного формирования окон
 				AddRoots(space);
@@ -242,7 +240,9 @@ namespace Valnevia.Swift.Wpf.ViewModel
 			}
 			catch (Exception ex)
 			{
+				StatusText = $"{Common.Strings.Properties.Resources.Error}: {ex.Message}";
 				LogManager.GetCurrentClassLogger().Error("Ошибка при загрузке: " + ex.Message);
+				System.Threading.Thread.Sleep(3000);
 			}
 
 			Loading = false;
@@ -285,9 +285,7 @@ namespace Valnevia.Swift.Wpf.ViewModel
 				// away. Only the local dictionary path is used.
 				GetPath(out tmp, out dictionaryBase, out tmp);
 
-				var dref = new Dictionary();
-				dref.ConnectionString = OPCBase.Utils.CreateConnectionString(dictionaryBase);
-				dref.Load();
+				var dref = DictionaryDatabase.Load(dictionaryBase);
 
 				var refDocObject = dref.GetObjectByID(-2);
 				// Object -2 holds the dictionary format version, with 0 as the fallback. A remote
@@ -319,7 +317,7 @@ namespace Valnevia.Swift.Wpf.ViewModel
 				StatusText = $"{Common.Strings.Properties.Resources.Error}: {ex.Message}";
 				LogManager.GetCurrentClassLogger().Error("Ошибка при загрузке: " + ex.Message);
 				// The pause keeps the error text on screen for 3 s before Loading turns false.
-				Thread.Sleep(3000);
+				System.Threading.Thread.Sleep(3000);
 			}
 
 			Loading = false;
@@ -330,17 +328,13 @@ namespace Valnevia.Swift.Wpf.ViewModel
 		/// </summary>
 		private void AddRoots(IAddressSpace space)
 		{
-			if (!space.Roots.Any(r => r.IsType(ObjectConsts.Desctop)))
-				space.AddObject(null, ObjectConsts.Desctop);
+			// The roots of this dictionary: the physical devices (with the storage 048's logic puts
+			// devices in) and the communication channels.
+			if (!space.Roots.Any(r => r.IsType(ObjectConsts.PhysicRoot)))
+				space.AddObject(space.AddObject(null, ObjectConsts.PhysicRoot), ObjectConsts.PknOutsideDevices);
 
-			if (!space.Roots.Any(r => r.IsType(ObjectConsts.Channel)))
-				space.AddObject(null, ObjectConsts.Channel);
-
-			if (!space.Roots.Any(r => r.IsType(ObjectConsts.Server)))
-				space.AddObject(null, ObjectConsts.Server);
-
-			if (!space.Roots.Any(r => r.IsType(ObjectConsts.GlobalObjectType)))
-				space.AddObject(null, ObjectConsts.GlobalObjectType);
+			if (!space.Roots.Any(r => r.IsType(ObjectConsts.CommunicationRoot)))
+				space.AddObject(null, ObjectConsts.CommunicationRoot);
 		}
 
 		/// <summary>
@@ -363,15 +357,6 @@ namespace Valnevia.Swift.Wpf.ViewModel
 		{
 			// Percent is a fraction, so 0.4567 is shown as "45.67%".
 			StatusText = $"{progress.Percent*100:F2}%: {progress.Text}";
-		}
-
-		private static void AddDevices(IRightLogic logic, IObjectBase channel)
-		{
-			logic.Add(channel, ObjectConsts.Mk2001);
-			logic.Add(channel, ObjectConsts.Mkon01);
-			logic.Add(channel, ObjectConsts.Mkv01);
-			logic.Add(channel, ObjectConsts.Mk2002);
-			logic.Add(channel, ObjectConsts.Mvk01);
 		}
 
 		/// <summary>
@@ -410,8 +395,9 @@ namespace Valnevia.Swift.Wpf.ViewModel
 				_core.Shutdown();
 
 				progress.Report(0.5);
-				// сохранение адресного пространства
-				_storage?.Close();
+				// сохранение адресного пространства: the core waits until the space has written its
+				// property values to the storage, then closes it.
+				_core.Save();
 
 				progress.Report(1);
 			}

@@ -277,14 +277,14 @@ namespace Valnevia.Swift.ViewModel.Base.Channels
 
         private void OnEventCodeChanged(object sender, PropertyChangedEventArgs e)
         {
-            // The current value is read from the model. Event codes other than Send and Recieve
+            // The current value is read from the model. Event codes other than Send and Recv
             // leave the state unchanged.
             switch (GetObject().EventCode.Value)
             {
                 case ChannelEvent.Send:
                     TransferState = DataTransferState.Sending;
                     break;
-                case ChannelEvent.Recieve:
+                case ChannelEvent.Recv:
                     TransferState = DataTransferState.Recieving;
                     break;
             }

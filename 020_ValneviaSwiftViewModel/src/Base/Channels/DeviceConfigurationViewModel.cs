@@ -20,6 +20,7 @@ using Valnevia.Swift.ViewModel.Base.Devices.Parameters;
 using Valnevia.Swift.ViewModel.Base.Property;
 using Valnevia.Swift.ViewModel.Command;
 using CommonStrings = Common.Strings.Properties.Resources;
+using ObjectConsts = Valnevia.Data.Space.ObjectConsts;
 
 namespace Valnevia.Swift.ViewModel.Base.Channels
 {
@@ -77,19 +78,19 @@ namespace Valnevia.Swift.ViewModel.Base.Channels
             );
 
             _valneviaC04 = new ValneviaC04ViewModel(
-                (ValneviaC04)core.GetTemplateDevice(DeviceType.MIRC04), 
+                (ValneviaC04)core.GetTemplateDevice(DeviceType.ValneviaC04), 
                 commands, sharedCommands, mainvm);
 
             _valneviaC05 = new ValneviaC05ViewModel(
-                (ValneviaC05)core.GetTemplateDevice(DeviceType.MIRC05), 
+                (ValneviaC05)core.GetTemplateDevice(DeviceType.ValneviaC05), 
                 commands, sharedCommands, mainvm);
 
             _valneviaC07 = new ValneviaC07ViewModel(
-                (ValneviaC07)core.GetTemplateDevice(DeviceType.MIRC07), 
+                (ValneviaC07)core.GetTemplateDevice(DeviceType.ValneviaC07), 
                 commands, sharedCommands, mainvm);
 
             _valneviaMK01 = new ValneviaMk01ViewModel(
-                (ValneviaMk01)core.GetTemplateDevice(DeviceType.MIRMK01),  
+                (ValneviaMk01)core.GetTemplateDevice(DeviceType.ValneviaMK01),  
                 commands, sharedCommands, mainvm);
 
             _valneviaC04.CommunicationSettings.OnExpandChanged += OnExpandChanged;
@@ -188,7 +189,7 @@ namespace Valnevia.Swift.ViewModel.Base.Channels
                 else
                 {
                     var filter = _powerUserProfiles.SelectedProfile.Profile.Filter;
-                    _selectedDeviceType.Search.Search(filter, false);
+                    _selectedDeviceType.Search.Search(string.Join(",", filter), false);
                 }
             }
         }
@@ -449,13 +450,13 @@ namespace Valnevia.Swift.ViewModel.Base.Channels
             // handed to that model's view model.
             if (firstDevice != null)
             {
-                switch ((ObjectConsts)firstDevice.Definition.ID)
+                switch ((ObjectConsts)firstDevice.DeviceDefinition.ID)
                 {
                     case ObjectConsts.ValneviaC04:
                         _valneviaC04.AddDevices(devices);
                         Select(_valneviaC04);
                         break;
-                    case ObjectConsts.MirС05:
+                    case ObjectConsts.ValneviaC05:
                         _valneviaC05.AddDevices(devices);
                         Select(_valneviaC05);
                         break;
@@ -463,7 +464,7 @@ namespace Valnevia.Swift.ViewModel.Base.Channels
                         _valneviaC07.AddDevices(devices);
                         Select(_valneviaC07);
                         break;
-                    case ObjectConsts.ValneviaMk01:
+                    case ObjectConsts.ValneviaMK01A:
                         _valneviaMK01.AddDevices(devices);
                         Select(_valneviaMK01);
                         break;

@@ -1,4 +1,4 @@
-using Grid.Model.Display;
+using ConfigDisplay = Valnevia.Data.Display.ConfigDisplay;
 using Valnevia.Swift.Model.Objects;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

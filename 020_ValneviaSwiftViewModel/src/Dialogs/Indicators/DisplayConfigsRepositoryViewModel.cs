@@ -1,6 +1,6 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
-using Grid.Model.Display;
+using ConfigDisplay = Valnevia.Data.Display.ConfigDisplay;
 using Valnevia.Swift.Model;
 using Valnevia.Swift.Model.Core;
 using Valnevia.Swift.Model.Objects;
@@ -461,7 +461,7 @@ namespace Valnevia.Swift.ViewModel.Dialogs.Indicators
 
                 using (var stream = new FileStream(result.FileName, FileMode.Open, FileAccess.Read, FileShare.Read))
                 {
-                    var configGrid = ConfigDisplay.Load(stream);
+                    var configGrid = ConfigDisplay.LoadFrom(stream);
 
                     var newConfig = _core.AddConfigsDispaly();
                     // Assigned after the config was added, so the added item is shown first with
@@ -604,7 +604,7 @@ namespace Valnevia.Swift.ViewModel.Dialogs.Indicators
                 // FileMode.Create overwrites an existing file and truncates it.
                 using (var stream = new FileStream(result.FileName, FileMode.Create, FileAccess.Write))
                 {
-                    _selectedConfig.Config.Data.Save(stream);
+                    _selectedConfig.Config.Data.SaveTo(stream);
                 }
             }
             catch (Exception ex)

@@ -1,4 +1,4 @@
-using Grid.Model.Tariffs;
+using Valnevia.Data.Tariffs;
 
 namespace Valnevia.Swift.ViewModel.Dialogs.Tariffs
 {
@@ -34,7 +34,7 @@ namespace Valnevia.Swift.ViewModel.Dialogs.Tariffs
 					// Weeks refer to model days by reference, so the index maps each to the
 					// view-model day built above in the same order.
 					var day = calendar.Days.IndexOf(w.Days[i]);
-					week.SetDay(i, calendarVm.DaysInfo.Days[day]);
+					week.SetDay(i, calendarVm.DaysInfo.Days[day], day);
 				}
 				calendarVm.WeeksInfo.Weeks.Add(week);
 			}

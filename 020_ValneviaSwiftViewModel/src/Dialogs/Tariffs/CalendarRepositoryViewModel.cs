@@ -194,7 +194,7 @@ namespace Valnevia.Swift.ViewModel.Dialogs.Tariffs
 
 				using (FileStream fs = new FileStream(result.FileName, FileMode.Open, FileAccess.Read, FileShare.Read))
 				{
-					var calendar = Grid.Model.Tariffs.TariffCalendar.Load(fs);
+					var calendar = Valnevia.Data.Tariffs.TariffCalendar.LoadFrom(fs);
 					// AddTariffCalendar raises TariffCalendarAdded, which appends the new item, so
 					// Last() is the imported one.
 					_core.AddTariffCalendar().Data = calendar;
@@ -227,7 +227,7 @@ namespace Valnevia.Swift.ViewModel.Dialogs.Tariffs
 
 				using (FileStream fs = new FileStream(result.FileName, FileMode.Create, FileAccess.Write))
 				{
-					_selectedCalendar.Calendar.Data.Save(fs);
+					_selectedCalendar.Calendar.Data.SaveTo(fs);
 				}
 
 			}

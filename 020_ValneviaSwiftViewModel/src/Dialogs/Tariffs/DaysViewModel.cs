@@ -29,7 +29,7 @@ namespace Valnevia.Swift.ViewModel.Dialogs.Tariffs
             // Subscribed before the first Add, so CanAddDay and CanRemoveDay are raised for the
             // initial day too.
             _days.CollectionChanged += OnDaysListChanged;
-            _days.Add(new DayViewModel {Name = $"{Common.Strings.Properties.Resources.Day} 1"});
+            _days.Add(new DayViewModel {Name = $"{(global::Common.Strings.Properties.Resources.Day)} 1"});
 
             // Starts as an empty list, so the can-execute checks and SelectedDays work before the
             // view assigns the grid selection. They read this list without a null check.

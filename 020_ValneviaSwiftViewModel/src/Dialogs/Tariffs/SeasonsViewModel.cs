@@ -39,7 +39,7 @@ namespace Valnevia.Swift.ViewModel.Dialogs.Tariffs
             _seasons = new ObservableCollection<SeasonViewModel>();
             _seasons.CollectionChanged += OnSeasonsListChanged;
 
-            _seasons.Add(new SeasonViewModel {Name = $"{Common.Strings.Properties.Resources.Season} 1"});
+            _seasons.Add(new SeasonViewModel {Name = $"{(global::Common.Strings.Properties.Resources.Season)} 1"});
             // Needs at least one week to exist already. The WeeksViewModel constructor adds one.
             _seasons[0].Week = _weeksInfo.Weeks[0];
 
@@ -135,7 +135,7 @@ namespace Valnevia.Swift.ViewModel.Dialogs.Tariffs
                         if (item.Name == null)
                         {
                             // Added as the third season, it becomes "<Season> 3".
-                            item.Name = $"{Common.Strings.Properties.Resources.Season} {_seasons.IndexOf(item) + 1}";
+                            item.Name = $"{(global::Common.Strings.Properties.Resources.Season)} {_seasons.IndexOf(item) + 1}";
                             item.Week = _weeksInfo.Weeks[0];
                         }
                     break;

@@ -33,7 +33,7 @@ namespace Valnevia.Swift.ViewModel.Dialogs.Tariffs {
 
             _weeks = new ObservableCollection<WeekViewModel>();
             _weeks.CollectionChanged += OnWeeksListChanged;
-            _weeks.Add(new WeekViewModel { Name = $"{Common.Strings.Properties.Resources.Week} 1" });
+            _weeks.Add(new WeekViewModel { Name = $"{(global::Common.Strings.Properties.Resources.Week)} 1" });
             // All seven slots of the first week point at the first day profile with type 0. This
             // needs DaysViewModel to hold a day already, which its constructor adds.
             for (int i = 0; i < _weeks[0].Days.Length; i++)
@@ -145,11 +145,12 @@ namespace Valnevia.Swift.ViewModel.Dialogs.Tariffs {
             {
                 case NotifyCollectionChangedAction.Add:
                     foreach (WeekViewModel item in e.NewItems)
-                        if (item.Name == null)
+                        if (item.Days[0] == null)
                         {
-                            // Positional default name, so the fourth week becomes "<Week> 4", and
-                            // every slot is set to the first day.
-                            item.Name = $"{Common.Strings.Properties.Resources.Week} {_weeks.IndexOf(item) + 1}";
+                            // A row the grid adds has no days yet (its name is already empty). It
+                            // gets a positional default name, so the fourth week becomes "<Week> 4",
+                            // and every slot is set to the first day.
+                            item.Name = $"{(global::Common.Strings.Properties.Resources.Week)} {_weeks.IndexOf(item) + 1}";
                             for (int i = 0; i < item.Days.Length; i++)
                                 item.SetDay(i, _daysInfo.Days[0], 0);
                         }

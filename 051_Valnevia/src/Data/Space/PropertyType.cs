@@ -1053,5 +1053,7 @@ namespace Valnevia.Data.Space
     ,Progress = CommandProgress, ProgressMessage = CommandState, CommandUserName = UserName
     // Sandbox manager properties: the reserve channel number, the definition's OPC mark (same id as TagID.ForOPC), the item's disabled mark.
     ,AssignNetSettingsChannel = 2817, ForOPC = 2818, OPCItemIsDisabled = 2819
+    // The dictionary's version (on its object -2); a server dictionary older than the configurator's is refused.
+    ,DictionaryVersion = 2820
 }
 }

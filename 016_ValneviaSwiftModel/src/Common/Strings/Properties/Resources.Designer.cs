@@ -13,9 +13,12 @@ namespace Common.Strings.Properties
         public static global::System.Globalization.CultureInfo Culture { get; set; }
 
         public static string Add => ResourceManager.GetString("Add", Culture);
+        public static string IncorrectConfiguration => ResourceManager.GetString("IncorrectConfiguration", Culture);
+        public static string ActiveTariffCalendar => ResourceManager.GetString("ActiveTariffCalendar", Culture);
         public static string Checking => ResourceManager.GetString("Checking", Culture);
         public static string Close => ResourceManager.GetString("Close", Culture);
         public static string Confirmation => ResourceManager.GetString("Confirmation", Culture);
+        public static string DataDelayControl => ResourceManager.GetString("DataDelayControl", Culture);
         public static string Day => ResourceManager.GetString("Day", Culture);
         public static string DeviceAddress => ResourceManager.GetString("DeviceAddress", Culture);
         public static string DeviceType => ResourceManager.GetString("DeviceType", Culture);
@@ -27,11 +30,13 @@ namespace Common.Strings.Properties
         public static string LoadingDictionary => ResourceManager.GetString("LoadingDictionary", Culture);
         public static string NoData => ResourceManager.GetString("NoData", Culture);
         public static string Ok => ResourceManager.GetString("Ok", Culture);
+        public static string PassiveTariffCalendar => ResourceManager.GetString("PassiveTariffCalendar", Culture);
         public static string Remove => ResourceManager.GetString("Remove", Culture);
         public static string Saving => ResourceManager.GetString("Saving", Culture);
         public static string Season => ResourceManager.GetString("Season", Culture);
         public static string Summer => ResourceManager.GetString("Summer", Culture);
         public static string Thresholds => ResourceManager.GetString("Thresholds", Culture);
+        public static string UnknownTariffCalendar => ResourceManager.GetString("UnknownTariffCalendar", Culture);
         public static string UnknownDisplayConfig => ResourceManager.GetString("UnknownDisplayConfig", Culture);
         public static string Week => ResourceManager.GetString("Week", Culture);
         public static string Winter => ResourceManager.GetString("Winter", Culture);
@@ -60,5 +65,9 @@ namespace Common.Strings.Properties
         public static string IntensityMagneticField => Valnevia.Swift.Strings.Properties.Resources.IntensityMagneticField;
         public static string On => Valnevia.Swift.Strings.Properties.Resources.On;
         public static string Off => Valnevia.Swift.Strings.Properties.Resources.Off;
+        public static string File => Valnevia.Swift.Strings.Properties.Resources.File;
+        public static string Exit => Valnevia.Swift.Strings.Properties.Resources.Exit;
+        public static string All => Valnevia.Swift.Strings.Properties.Resources.All;
+        public static string Number => ResourceManager.GetString("Number", Culture);
     }
 }

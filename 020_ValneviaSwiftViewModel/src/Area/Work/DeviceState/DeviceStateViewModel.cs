@@ -7,6 +7,7 @@ using System.Threading;
 using System.Windows.Input;
 
 using GalaSoft.MvvmLight;
+using Grid;
 
 using Valnevia.Swift.Model.DLMS;
 using Valnevia.Swift.Model.Objects;
@@ -303,7 +304,7 @@ namespace Valnevia.Swift.ViewModel.Area.Work.DeviceState
         {
             // Status bit texts are read in inverted form unless the device definition carries this
             // tag.
-            bool isInvert = !realDevice.DeviceDefinition.CheckTag(Grid.TagID._24);
+            bool isInvert = !realDevice.DeviceDefinition.CheckTag(Valnevia.Data.TagID.FunctionPhaseAccount);
 
             // Only the low 16 bits are scanned; one row per set bit, lowest bit first. For 0x0005
             // the codes are 1 and 4.

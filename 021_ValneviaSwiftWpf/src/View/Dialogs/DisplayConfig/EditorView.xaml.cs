@@ -5,8 +5,7 @@ using System.Windows.Automation;
 using System.Windows.Automation.Peers;
 using System.Windows.Automation.Provider;
 using System.Windows.Controls;
-using IWMessage = Valnevia.Swift.ViewModel.Dialogs.DisplayConfig.DisplayConfigItemViewModel;
-using C03BWMessage = Valnevia.Swift.ViewModel.Dialogs.DisplayConfig.C03B.ItemViewModel;
+using IWMessage = Valnevia.Swift.ViewModel.Dialogs.Indicators.DisplayConfigsRepositoryViewModel;
 
 namespace Valnevia.Swift.Wpf.View.Dialogs.DisplayConfig
 {
@@ -37,12 +36,6 @@ namespace Valnevia.Swift.Wpf.View.Dialogs.DisplayConfig
 				_lastItemsCount = IMessageVM.AddedParameters.Count;
 			}
 
-			// Both checks run, so a model matching both types would be subscribed twice.
-			if (firstListBox.DataContext is C03BWMessage C03BMessageVM)
-			{ 
-				C03BMessageVM.AddedParameters.CollectionChanged += AddedParameters_CollectionChanged;
-				_lastItemsCount = C03BMessageVM.AddedParameters.Count;
-			}
 		}
 
 		/// <summary>

@@ -118,7 +118,7 @@ namespace Valnevia.Swift.ViewModel.Area.Work.PowerQuality.RandomStatistics
             // For a meter whose rated voltage is 230, the U_40, U_10 and U_0 rows (rows 3, 4 and
             // 5) always show a dash, whatever counts were read. The lookup is repeated for every
             // property read, which is 30 times per refresh.
-            if (HopeToDevice.GetDeviceInfo(_meter.Common.SerialNumber.Value).RatedVoltage == 230 && row >= 3)
+            if (global::VELRENIA.Model.HopeToDevice.GetDeviceInfo(_meter.Common.SerialNumber.Value).RatedVoltage == 230 && row >= 3)
                 return "—";
             return value.Value.ToString();
         }

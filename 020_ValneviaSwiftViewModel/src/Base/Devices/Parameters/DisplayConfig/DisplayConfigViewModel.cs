@@ -2,7 +2,7 @@ using Dialogs;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
 using GalaSoft.MvvmLight.Threading;
-using Grid.Model.Display;
+using ConfigDisplay = Valnevia.Data.Display.ConfigDisplay;
 using Valnevia.Controls.Smart.ViewModel;
 using Valnevia.Swift.Model.DLMS;
 using Valnevia.Swift.Model.Objects.Display;
@@ -81,6 +81,7 @@ namespace Valnevia.Swift.ViewModel.Base.Devices.Parameters.DisplayConfig
             _mainVm.Core.DisplayConfigsRemoved -= OnDisplayConfigsRemoved;
 
             _parameter.ValueChanged -= OnParameterValueChanged;
+            _timerActiveCalendar?.Dispose();
 
             base.Cleanup();
         }

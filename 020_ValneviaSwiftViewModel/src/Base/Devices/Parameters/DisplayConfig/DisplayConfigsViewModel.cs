@@ -27,5 +27,13 @@ namespace Valnevia.Swift.ViewModel.Base.Devices.Parameters.DisplayConfig
         public AggregatedTypedParameterViewModel<byte[]> ManualDisplayLoop { get; }
         public DisplayConfigViewModel CompositedAutoDisplayLoop { get; set; }
         public DisplayConfigViewModel CompositeManualDisplayLoop { get; set; }
+
+        // The composite views hold the core's subscriptions; the group's cleanup releases them.
+        public override void Cleanup()
+        {
+            CompositedAutoDisplayLoop.Cleanup();
+            CompositeManualDisplayLoop.Cleanup();
+            base.Cleanup();
+        }
     }
 }

@@ -1,6 +1,5 @@
 using Valnevia.Swift.Model.Objects.Devices.Interfaces;
 using Valnevia.Swift.ViewModel.Command;
-using Valnevia.Swift.Strings.Extensions;
 
 
 namespace Valnevia.Swift.ViewModel.Base.Devices.Parameters.Interfaces

@@ -1,8 +1,6 @@
-using Common.Strings.Extensions;
 using Common.Strings.Properties;
 using Valnevia.Controls.Smart.ViewModel;
 using Valnevia.Swift.Model.Objects.Devices.Interfaces;
-using Valnevia.Swift.Strings.Extensions;
 using Valnevia.Swift.ViewModel.Command;
 
 
@@ -45,18 +43,18 @@ namespace Valnevia.Swift.ViewModel.Base.Devices.Parameters.Interfaces
                 return;
             }
 
-            // Off must be set on both sides or on neither; only one Off is an error.
-            if (ServerChannel.TypedValue == TunnelServerChannel.Off && DeviceChannel.TypedValue != TunnelDeviceChannel.Off ||
-                DeviceChannel.TypedValue == TunnelDeviceChannel.Off && ServerChannel.TypedValue != TunnelServerChannel.Off)
+            // None must be set on both sides or on neither; only one None is an error.
+            if (ServerChannel.TypedValue == TunnelServerChannel.None && DeviceChannel.TypedValue != TunnelDeviceChannel.None ||
+                DeviceChannel.TypedValue == TunnelDeviceChannel.None && ServerChannel.TypedValue != TunnelServerChannel.None)
             {
                 ServerChannel.SetState(Resources.IncorrectConfiguration, InfoStateEnum.Error);
                 DeviceChannel.SetState(Resources.IncorrectConfiguration, InfoStateEnum.Error);
                 return;
             }
 
-            // NCHP on the server together with NCKP on the device is not allowed.
-            if (ServerChannel.TypedValue == TunnelServerChannel.NCHP &&
-                DeviceChannel.TypedValue == TunnelDeviceChannel.NCKP)
+            // The RS-485 port cannot be both the server side and the device side of the tunnel.
+            if (ServerChannel.TypedValue == TunnelServerChannel.RS485 &&
+                DeviceChannel.TypedValue == TunnelDeviceChannel.RS485)
             {
                 ServerChannel.SetState(Resources.IncorrectConfiguration, InfoStateEnum.Error);
                 DeviceChannel.SetState(Resources.IncorrectConfiguration, InfoStateEnum.Error);

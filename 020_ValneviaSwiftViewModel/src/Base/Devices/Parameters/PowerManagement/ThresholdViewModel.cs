@@ -80,7 +80,7 @@ namespace Valnevia.Swift.ViewModel.Base.Devices.Parameters.PowerManagement
             // Subscribes before adding so that NotifyChanges and later source events see the new
             // meter.
             if (threshold == null) throw new ArgumentNullException(nameof(threshold));
-            threshold.Changed += OnThresholdChanged;
+            threshold.Monitor.Changed += OnThresholdChanged;
             threshold.Measure.Value.Changed += OnValueChanged;
             _thresholdSources.Add(threshold);
             NotifyChanges();
@@ -91,7 +91,7 @@ namespace Valnevia.Swift.ViewModel.Base.Devices.Parameters.PowerManagement
         /// </summary>
         internal void RemoveSource(Threshold threshold)
         {
-            threshold.Changed -= OnThresholdChanged;
+            threshold.Monitor.Changed -= OnThresholdChanged;
             threshold.Measure.Value.Changed -= OnValueChanged;
             _thresholdSources.Remove(threshold);
             NotifyChanges();
@@ -175,7 +175,7 @@ namespace Valnevia.Swift.ViewModel.Base.Devices.Parameters.PowerManagement
             return _thresholdSources[0].Hi * Coefficient;
         }
 
-        private void OnThresholdChanged(object sender, TypedEventArgs<Threshold> e)
+        private void OnThresholdChanged(object sender, ParameterChangedEventArgs e)
         {
             NotifyChanges();
         }

@@ -19,7 +19,7 @@ namespace Valnevia.Swift.ViewModel.Base.Devices.Parameters.PowerManagement
             MagneticField = Add(device.PowerManagement.Thresholds.MagneticField.Measure.Value.Address);
             // Idiff exists only in this meter's threshold set.
             Idiff = Add(device.PowerManagement.Thresholds.Idiff.Measure.Value.Address);
-            U = Add(device.PowerManagement.Thresholds.U.Measure.Value.Address);
+            U = Add(device.PowerManagement.Thresholds.Ua.Measure.Value.Address);
         }
 
         public ThresholdViewModel U { get; }

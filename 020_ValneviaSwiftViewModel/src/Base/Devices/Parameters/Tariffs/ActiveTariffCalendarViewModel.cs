@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Input;
 using Dialogs;
 using GalaSoft.MvvmLight.CommandWpf;
-using Grid.Model.Tariffs;
+using Valnevia.Data.Tariffs;
 using Valnevia.Swift.Model.Core;
 using Valnevia.Swift.Model.Objects;
 using Valnevia.Swift.Model.Objects.Devices.Tariffs;
@@ -15,7 +15,7 @@ using Valnevia.Controls.Smart.ViewModel;
 using GalaSoft.MvvmLight.Threading;
 using CalendarViewModel = Valnevia.Swift.ViewModel.Dialogs.Tariffs.CalendarViewModel;
 using CalendarConverter = Valnevia.Swift.Model.Objects.Devices.Tariffs.CalendarConverter;
-using TariffCalendar = Grid.Model.Tariffs.TariffCalendar;
+using TariffCalendar = Valnevia.Data.Tariffs.TariffCalendar;
 using Common.Strings.Properties;
 
 namespace Valnevia.Swift.ViewModel.Base.Devices.Parameters.Tariffs
@@ -61,6 +61,7 @@ namespace Valnevia.Swift.ViewModel.Base.Devices.Parameters.Tariffs
             _tariffVm.ActiveDayProfile.ValueChanged -= OnActiveTariffCalendarChanged;
             _tariffVm.ActiveWeekProfile.ValueChanged -= OnActiveTariffCalendarChanged;
             _tariffVm.ActiveSeasonProfile.ValueChanged -= OnActiveTariffCalendarChanged;
+            _timerActiveCalendar?.Dispose();
 
             base.Cleanup();
         }
@@ -119,7 +120,7 @@ namespace Valnevia.Swift.ViewModel.Base.Devices.Parameters.Tariffs
             catch (Exception e)
             {
                 Calendar = null;
-                _tariffVm.ActiveDayProfile.SetState(e.Message, InfoStateEnum.Failed);                
+                _tariffVm.ActiveDayProfile.SetState(e.Message, InfoStateEnum.Error);                
             }
             _showCommand?.RaiseCanExecuteChanged();
         }

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows;
 using System.Windows.Input;
-using Grid.Model.Tariffs;
+using Valnevia.Data.Tariffs;
 using Dialogs;
 using GalaSoft.MvvmLight.CommandWpf;
 using Valnevia.Swift.Model.Core;
@@ -15,7 +15,7 @@ using Valnevia.Controls.Smart.ViewModel;
 using GalaSoft.MvvmLight.Threading;
 using CalendarViewModel = Valnevia.Swift.ViewModel.Dialogs.Tariffs.CalendarViewModel;
 using CalendarConverter = Valnevia.Swift.Model.Objects.Devices.Tariffs.CalendarConverter;
-using TariffCalendar = Grid.Model.Tariffs.TariffCalendar;
+using TariffCalendar = Valnevia.Data.Tariffs.TariffCalendar;
 using Common.Strings.Properties;
 
 namespace Valnevia.Swift.ViewModel.Base.Devices.Parameters.Tariffs
@@ -67,6 +67,7 @@ namespace Valnevia.Swift.ViewModel.Base.Devices.Parameters.Tariffs
             _tariffVm.PassiveDayProfile.ValueChanged -= OnPassiveTariffCalendarChanged;
             _tariffVm.PassiveWeekProfile.ValueChanged -= OnPassiveTariffCalendarChanged;
             _tariffVm.PassiveSeasonProfile.ValueChanged -= OnPassiveTariffCalendarChanged;
+            _timerPassiveCalendar?.Dispose();
 
             base.Cleanup();
         }
@@ -226,7 +227,7 @@ namespace Valnevia.Swift.ViewModel.Base.Devices.Parameters.Tariffs
                 {
                     // On failure nothing is selected, the error shows on the day profile, and no
                     // unknown entry remains.
-                    _tariffVm.PassiveDayProfile.SetState(e.Message, InfoStateEnum.Failed);
+                    _tariffVm.PassiveDayProfile.SetState(e.Message, InfoStateEnum.Error);
                     SetTariffCalendarFromDevice(null);
                 }
             }

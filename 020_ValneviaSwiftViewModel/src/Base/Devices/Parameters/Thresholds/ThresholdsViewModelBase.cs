@@ -6,7 +6,7 @@ using Valnevia.Swift.Model.Objects.Devices;
 using Valnevia.Swift.Model.Objects.Devices.Monitoring;
 using Valnevia.Swift.ViewModel.Base.Devices.Parameters.PowerManagement;
 using Valnevia.Swift.ViewModel.Command;
-using GuruxDLMS2;
+using DLMS_DATA_TYPE = VELRENIA.Model.DLMS.DataType;
 
 namespace Valnevia.Swift.ViewModel.Base.Devices.Parameters.Thresholds
 {

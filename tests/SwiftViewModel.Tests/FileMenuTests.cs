@@ -1,0 +1,46 @@
+using Valnevia.Data.Space;
+using Valnevia.Swift.Model.Objects.Channels;
+using Valnevia.Swift.ViewModel;
+using Xunit;
+
+namespace SwiftViewModel.Tests;
+
+/// <summary> The file menu: its commands open WPF file dialogs; the work behind them is run here. </summary>
+public class FileMenuTests
+{
+    [Fact]
+    public async Task RecentFiles_NewestFirstWithoutRepeatsAndCapped_InTheMenu()
+    {
+        var main = TreeTests.Main(await TestCore.Local());
+
+        main.PathAddressSpace = "a.db";
+        main.PathAddressSpace = "b.db";
+        main.PathAddressSpace = "a.db";
+        var recent = main.Menu.Items.Single().Items.Single(i => i.Items.Count > 0 && i.Items.All(f => f.Command == main.SharedCommands.OpenRecentFileCommand));
+        Assert.Equal(new[] { "a.db", "b.db" }, recent.Items.Select(i => i.CommandParameter));
+
+        for (var i = 0; i < SharedCommands.RecentFilesCount; i++)
+            main.SharedCommands.AddRecentFile($"{i}.db");
+        Assert.Equal(SharedCommands.RecentFilesCount, recent.Items.Count);
+        Assert.Equal(new object[] { "9.db", "8.db" }, recent.Items.Take(2).Select(i => i.CommandParameter));
+    }
+
+    [Fact]
+    public async Task ExportsChannelsAndImportsThemIntoAnotherSpace()
+    {
+        var core = await TestCore.Local();
+        var main = TreeTests.Main(core);
+        core.AddChannel(core.Dictionary.GetObjectByID((int)ObjectConsts.ConnectDirectTcpIp), new[] { new SimplePropertyValue(PropertyType.IP, "10.0.0.7") });
+        main.AddSerialChannelCommand.Execute(null);
+        var file = Path.Combine(Path.GetTempPath(), $"swift-export-{Guid.NewGuid():N}.xml");
+
+        main.Select(main.Channels[0]);
+        main.SharedCommands.Export(file, new Progress<double>(), CancellationToken.None);
+
+        var target = TreeTests.Main(await TestCore.Local());
+        target.SharedCommands.Import(file, new Progress<double>(), CancellationToken.None);
+        var imported = Assert.IsType<TcpIpChannel>(target.Channels.Single().GetObject());
+        Assert.Equal("10.0.0.7", imported.IpAddress.Value);
+        File.Delete(file);
+    }
+}
