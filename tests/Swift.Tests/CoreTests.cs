@@ -103,6 +103,8 @@ public class CoreTests
         Assert.Equal(21, device.Common.DeviceAddress.Value);
         var reloaded = (await Reload(space)).Channels.Single().Devices.Single();
         Assert.Equal(("42935923010001", 21), (reloaded.Common.SerialNumber.Value, reloaded.Common.DeviceAddress.Value));
+        // The address entered is the agent's device address the tree shows.
+        Assert.Equal(21, reloaded.Address.Value);
 
         core.RemoveDevice(device);
         Assert.Empty(channel.Devices);

@@ -15,6 +15,7 @@ namespace Valnevia.Swift.Wpf.ViewModel
 	using Common.Strings.Properties;
 	using Dialogs;
 	using Grid;
+	using Valnevia.Space.Dictionary;
 	using NLog;
 	using System.Windows.Interop;
 

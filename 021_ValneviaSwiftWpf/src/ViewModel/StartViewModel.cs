@@ -16,6 +16,7 @@ using Dialogs;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Grid;
+using Valnevia.Space.Dictionary;
 using Valnevia.Swift.Model;
 using Valnevia.Swift.Model.Core;
 using Valnevia.Swift.Strings.Properties;

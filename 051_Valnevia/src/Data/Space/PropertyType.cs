@@ -1041,7 +1041,7 @@ namespace Valnevia.Data.Space
     ,UserId = 2702
     ,Cim_Control_Command = 2703
     // Swift configurator names: the same properties under the configurator's names, then its own.
-    ,AnswerTimeout = AnswerTimeOut, DataFiledSize = DataFieldSize, DebugMode = Debug, DebugLowLevel = DebugChannel, DeviceAccessLevel = AccessLevel, DeviceAddressRaw = LogicalDeviceAddress, DevicePassword = PasswordFirstLevel, DevicePolling = PollDevice, DeviceSerialNo = SerialNumber, DeviceSwitchTimeout = TimeSwitching, DisconnectTimeout = DisconnectOnIdleTimeOut, Enable = Activity, IP = IPAddress, PORT = TcpPort, PortNumber = SerialPortNumber, RS485 = RS485Mode, InitString = InitializationString, ModemFlag = UsingModem, Note = Comment, LChannelEventCode = EventCode, RepeatCount = CommandRepeatCount, ParamProfile = Data, prDataProfile = Data, ScheduleYear = Value
+    ,AnswerTimeout = AnswerTimeOut, DataFiledSize = DataFieldSize, DebugMode = Debug, DebugLowLevel = DebugChannel, DeviceAccessLevel = AccessLevel, DeviceAddressRaw = DeviceAddress, DevicePassword = PasswordFirstLevel, DevicePolling = PollDevice, DeviceSerialNo = SerialNumber, DeviceSwitchTimeout = TimeSwitching, DisconnectTimeout = DisconnectOnIdleTimeOut, Enable = Activity, IP = IPAddress, PORT = TcpPort, PortNumber = SerialPortNumber, RS485 = RS485Mode, InitString = InitializationString, ModemFlag = UsingModem, Note = Comment, LChannelEventCode = EventCode, RepeatCount = CommandRepeatCount, ParamProfile = Data, prDataProfile = Data, ScheduleYear = Value
     ,DLMSSpecs = 2750
     // Space services names: the same properties under the rules' names, then their own.
     ,OperationalAttributeNumber = ObjectNumber, NUMBER = ObjectNumber, DeviceSerialNumber = SerialNumber, Ip = IPAddress, UniqueID = GUID
