@@ -68,6 +68,9 @@ namespace Valnevia.Swift.ViewModel
             SharedCommands = new SharedCommands(core, this);
             Menu = new MenuItemViewModel(string.Empty);
             Menu.Add(new FileMenuViewModel(SharedCommands));
+            // The repositories of tariff calendars and display configs the device parameters choose from.
+            Menu.Add(Valnevia.Swift.Strings.Properties.Resources.TariffCalendar, SharedCommands.ShowTariffCalendarsCommand);
+            Menu.Add(Valnevia.Swift.Strings.Properties.Resources.IndicatorsList, SharedCommands.ShowDisplayConfigsCommand);
 
             Channels = new ObservableCollection<ChannelViewModel>(core.Channels.Select(CreateChannel));
             Core.ChannelAdded += OnChannelAdded;

@@ -12,14 +12,11 @@ namespace DASClient
     {
         public BufferedStorageStrategy(AddressSpaceStorage2Client storage, AddressSpaceManagerClient manager)
         {
-            Client = storage ?? throw new ArgumentNullException(nameof(storage));
             Manager = manager ?? throw new ArgumentNullException(nameof(manager));
             var proxy = DispatchProxy.Create<ISpaceStorage, RemoteStorage>();
-            ((RemoteStorage)(object)proxy).Client = storage;
+            ((RemoteStorage)(object)proxy).Client = storage ?? throw new ArgumentNullException(nameof(storage));
             Storage = proxy;
         }
-
-        public AddressSpaceStorage2Client Client { get; }
 
         public AddressSpaceManagerClient Manager { get; }
 

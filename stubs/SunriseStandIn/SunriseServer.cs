@@ -36,6 +36,7 @@ public sealed class SunriseServer : IDisposable
     private readonly string _dictionaryPath;
     private readonly object _guard = new object();
     private readonly ConcurrentDictionary<int, ConcurrentDictionary<string, string>> _meters = new ConcurrentDictionary<int, ConcurrentDictionary<string, string>>();
+    private readonly ConcurrentDictionary<TcpClient, bool> _clients = new ConcurrentDictionary<TcpClient, bool>();
 
     /// <summary>Opens the space in <paramref name="spaceFile"/>, adds the channels it lacks and starts serving.</summary>
     public SunriseServer(string host, int port, string spaceFile, IEnumerable<string> channels, int? dictionaryVersion = null)
@@ -60,6 +61,9 @@ public sealed class SunriseServer : IDisposable
     public void Dispose()
     {
         _listener.Stop();
+        // The connections still open end too, so no worker waits on a client that stays.
+        foreach (var client in _clients.Keys)
+            client.Dispose();
         SqliteConnection.ClearAllPools();
         File.Delete(_dictionaryPath);
     }
@@ -125,6 +129,7 @@ public sealed class SunriseServer : IDisposable
     /// <summary>Answers the calls of one client until it disconnects.</summary>
     private void Serve(TcpClient client)
     {
+        _clients[client] = true;
         using (client)
         {
             var stream = client.GetStream();
@@ -158,11 +163,12 @@ public sealed class SunriseServer : IDisposable
                     });
                 }
             }
-            catch (IOException)
+            catch (Exception ex) when (ex is IOException || ex is ObjectDisposedException)
             {
-                // the client went away
+                // the client went away, or the server stopped
             }
         }
+        _clients.TryRemove(client, out _);
     }
 
     private byte[] Answer(string service, string method, byte[] body)

@@ -16,7 +16,7 @@ public class FileMenuTests
         main.PathAddressSpace = "a.db";
         main.PathAddressSpace = "b.db";
         main.PathAddressSpace = "a.db";
-        var recent = main.Menu.Items.Single().Items.Single(i => i.Items.Count > 0 && i.Items.All(f => f.Command == main.SharedCommands.OpenRecentFileCommand));
+        var recent = main.Menu.Items.OfType<Valnevia.Swift.ViewModel.Area.Top.Menu.FileMenuViewModel>().Single().Items.Single(i => i.Items.Count > 0 && i.Items.All(f => f.Command == main.SharedCommands.OpenRecentFileCommand));
         Assert.Equal(new[] { "a.db", "b.db" }, recent.Items.Select(i => i.CommandParameter));
 
         for (var i = 0; i < SharedCommands.RecentFilesCount; i++)

@@ -41,9 +41,6 @@ namespace Valnevia.Swift.ViewModel.Command
 
         public ObservableCollection<CommandViewModel> Commands { get; }
 
-        /// <summary>Commands queued or running.</summary>
-        public int RunningCount => Commands.Count(c => c.IsRunning);
-
         /// <summary>The mean progress of the commands running.</summary>
         public double Progress
         {
@@ -146,7 +143,6 @@ namespace Valnevia.Swift.ViewModel.Command
 
         private void OnCommandStateChanged(object sender, EventArgs e)
         {
-            RaisePropertyChanged(nameof(RunningCount));
             RaisePropertyChanged(nameof(Progress));
         }
 

@@ -11,7 +11,5 @@ public static class DataGridPreviewMode
     public static readonly DependencyProperty PreviewMode_Property = DependencyProperty.RegisterAttached("PreviewMode_", typeof(bool),
         typeof(DataGridPreviewMode), new PropertyMetadata(false, (d, e) => ((DataGrid)d).IsReadOnly = (bool)e.NewValue));
 
-    public static bool GetPreviewMode_(DataGrid grid) => (bool)grid.GetValue(PreviewMode_Property);
-
     public static void SetPreviewMode_(DataGrid grid, bool value) => grid.SetValue(PreviewMode_Property, value);
 }

@@ -16,7 +16,6 @@ namespace DASClient.CommandService
             Id = command.Id;
             ObjectId = command.ObjectId;
             Type = command.Type;
-            Period = command.Period;
             var properties = command.CommandData?.Properties?.ToArray() ?? Array.Empty<ObjectCommandProperty>();
             PropertyTypes = properties.Select(p => p.Definition.Type).ToArray();
             Values = properties.Select(p => p.Value).ToArray();
@@ -25,7 +24,6 @@ namespace DASClient.CommandService
         [DataMember] public int Id { get; set; }
         [DataMember] public int ObjectId { get; set; }
         [DataMember] public CommandType Type { get; set; }
-        [DataMember] public int Period { get; set; }
         [DataMember] public int[] PropertyTypes { get; set; }
         [DataMember] public object[] Values { get; set; }
     }

@@ -133,6 +133,9 @@ namespace DASClient.SunriseSet
     /// </summary>
     public abstract class ServiceClient
     {
+        /// <summary>How long a connection, a request or an answer may take (ms).</summary>
+        private const int Timeout = 60000;
+
         private readonly object _guard = new object();
         private TcpClient _tcp;
         private string _host;
@@ -169,7 +172,7 @@ namespace DASClient.SunriseSet
 
         /// <summary>
         /// Calls the method on the server and returns its result; the server's error is thrown as a
-        /// <see cref="SunriseException"/>, a broken connection as the socket's error.
+        /// <see cref="SunriseException"/>, a broken connection or a timeout as the socket's error.
         /// </summary>
         protected object Call(string method, object[] args, Type[] knownTypes)
         {
@@ -181,8 +184,8 @@ namespace DASClient.SunriseSet
                 {
                     if (_tcp == null)
                     {
-                        _tcp = new TcpClient();
-                        _tcp.Connect(_host, _port);
+                        _tcp = new TcpClient { SendTimeout = Timeout, ReceiveTimeout = Timeout };
+                        _tcp.ConnectAsync(_host, _port).WaitAsync(TimeSpan.FromMilliseconds(Timeout)).GetAwaiter().GetResult();
                     }
                     var stream = _tcp.GetStream();
                     ServiceLink.WriteFrame(stream, w =>

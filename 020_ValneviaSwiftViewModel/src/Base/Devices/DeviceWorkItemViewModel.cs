@@ -21,20 +21,11 @@ namespace Valnevia.Swift.ViewModel.Base.Devices
         protected DeviceWorkItemViewModel(Device template, CommandsViewModel commands, SharedCommands sharedCommands, MainViewModel mainvm)
         {
             Template = template ?? throw new ArgumentNullException(nameof(template));
-            Commands = commands ?? throw new ArgumentNullException(nameof(commands));
-            SharedCommands = sharedCommands;
-            MainViewModel = mainvm ?? throw new ArgumentNullException(nameof(mainvm));
             CommunicationSettings = new DevicePropertyViewModel(template.ShortTypeName);
             Search = new SearchViewModel();
         }
 
         protected Device Template { get; }
-
-        protected CommandsViewModel Commands { get; }
-
-        protected SharedCommands SharedCommands { get; }
-
-        protected MainViewModel MainViewModel { get; }
 
         /// <summary>
         /// Connection settings of the selected device.

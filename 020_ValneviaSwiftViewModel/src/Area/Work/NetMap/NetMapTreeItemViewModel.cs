@@ -32,8 +32,6 @@ namespace Valnevia.Swift.ViewModel.Area.Work.NetMap
 
         public ConnectQuality ConnectQuality => Record.ConnectQuality;
 
-        public string ConnectQualityString => Record.ConnectQuality.ToLocString();
-
         /// <summary>
         /// The subscriber's address listed for this meter, or null when no subscriber names it.
         /// </summary>

@@ -333,8 +333,8 @@ namespace Valnevia.Swift.ViewModel.Base.Devices.Parameters
         // The definition describes the encoded value; the decoded one is checked by the encoder.
         protected override bool Validate(object value, out string error)
         {
-            error = null;
-            return value is TDecoded;
+            error = value is TDecoded ? null : ValidateService.GetDescriptionByValidationResult(ValidationResult.Invalid);
+            return error == null;
         }
 
         protected override void SetValue(Parameter parameter, object value) => ((EncodedParameter<TEncoded, TDecoded>)parameter).Value = (TDecoded)value;

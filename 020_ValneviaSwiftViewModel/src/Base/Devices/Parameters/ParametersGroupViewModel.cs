@@ -25,8 +25,6 @@ namespace Valnevia.Swift.ViewModel.Base.Devices.Parameters
 
         internal ParametersGroupViewModel(CommandsViewModel commands, MainViewModel mainvm)
         {
-            Commands = commands ?? throw new ArgumentNullException(nameof(commands));
-            MainVm = mainvm;
         }
 
         public override void Cleanup()
@@ -38,10 +36,6 @@ namespace Valnevia.Swift.ViewModel.Base.Devices.Parameters
             }
             base.Cleanup();
         }
-
-        protected CommandsViewModel Commands { get; }
-
-        protected MainViewModel MainVm { get; }
 
         public string Name
         {

@@ -1,6 +1,5 @@
 using System;
 using Valnevia.Swift.Model.Objects.Devices.Relay;
-using VELRENIA.Model.DLMS;
 
 namespace Valnevia.Swift.ViewModel.Dialogs.Schedule.Relay
 {
@@ -20,18 +19,6 @@ namespace Valnevia.Swift.ViewModel.Dialogs.Schedule.Relay
 
 		public bool IsEnabled => _record.IsEnabled;
 
-		public bool IsEveryDay => _record.IsEveryDay;
-
-		public ScriptSelectorTypes ScriptSelector => _record.ScriptSelector;
-
 		public DateTime SwitchTime => _record.SwitchTime;
-
-		public int ValidityWindow => _record.ValidityWindow;
-
-		public byte ExecWeekDays => _record.ExecWeekDays;
-
-		public DateTime BeginDate => _record.BeginDate;
-
-		public DateTime EndDate => _record.EndDate;
 	}
 }
