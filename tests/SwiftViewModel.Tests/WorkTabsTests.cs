@@ -174,6 +174,8 @@ public class WorkTabsTests
         Assert.Equal(new[] { "50000023010001", "50000023010002" }, roots.Select(r => r.SerialNumber));
         var c05 = roots[0].Children.Single();
         Assert.Equal("42635223010003", c05.Children.Single().SerialNumber);
+        // The quality of the link as the tree shows it, in the user's words.
+        Assert.Equal("Отличная", c05.ConnectQuality);
 
         tab.SearchText = "4263522";
         Assert.True(c05.Children.Single().IsMatch && c05.IsExpanded && !c05.IsMatch);

@@ -30,7 +30,7 @@ namespace Valnevia.Swift.ViewModel.Area.Work.NetMap
 
         public string TypeName { get; }
 
-        public ConnectQuality ConnectQuality => Record.ConnectQuality;
+        public string ConnectQuality => Record.ConnectQuality.ToLocString();
 
         /// <summary>
         /// The subscriber's address listed for this meter, or null when no subscriber names it.
