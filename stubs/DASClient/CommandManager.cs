@@ -60,7 +60,8 @@ namespace DASClient
             }
             catch (Exception ex)
             {
-                answer = new CommandAnswer { Result = CommandResult.Failed, State = ex.Message };
+                // Error is the result the configurator's commands and sequences stop on as failed.
+                answer = new CommandAnswer { Result = CommandResult.Error, State = ex.Message };
             }
             if (_commands.TryRemove(command.Id, out _))
                 answer.ApplyTo(command);

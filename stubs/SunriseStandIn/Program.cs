@@ -6,6 +6,9 @@
 // served dictionary another version. Prints the port it listens on once it serves, then runs until stopped (Ctrl+C).
 using SunriseStandIn;
 
+// The configurator's command documents are windows-1251.
+System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
+
 if (args.Length < 3 || !int.TryParse(args[1], out var port))
 {
     Console.Error.WriteLine("usage: SunriseStandIn <host> <port> <space file> [--dictionary-version N] [channel name ...]");

@@ -55,8 +55,8 @@ public sealed class SunriseServer : IDisposable
 
     public int Port { get; }
 
-    /// <summary>The server's space; <see cref="AddressSpaceBase{O,P,L}.ClearCache"/> shows what clients wrote since.</summary>
-    public AddressSpace Space { get; }
+    /// <summary>The server's space.</summary>
+    private AddressSpace Space { get; }
 
     public void Dispose()
     {
