@@ -47,16 +47,15 @@ namespace Valnevia.Swift.ViewModel
         private bool _inDialog;
         private string _pathAddressSpace;
         private string _searchText;
-        private IEnumerable<string> _searchTips;
         private ChannelWorkItemViewModel _channelConfiguration;
-        private BaseObject _hoveredObject;
         private string _newDeviceSerialNumber;
         private int _newDeviceAddress = Device.AnyAddress;
         private string _addDeviceError;
         private TabViewModel[] _tabs;
         private ICommand _saveSearchCommand;
 
-        public MainViewModel(ISwiftCore core, Queue<string> searchHistory)
+        /// <param name="recentFiles">The files opened last, kept in the user settings as the search history is.</param>
+        public MainViewModel(ISwiftCore core, Queue<string> searchHistory, ObservableCollection<string> recentFiles = null)
         {
             Core = core ?? throw new ArgumentNullException(nameof(core));
             _searchHistory = searchHistory ?? new Queue<string>();
@@ -65,7 +64,7 @@ namespace Valnevia.Swift.ViewModel
 
             State = new StateViewModel();
             Commands = new CommandsViewModel(core, State);
-            SharedCommands = new SharedCommands(core, this);
+            SharedCommands = new SharedCommands(core, this, recentFiles);
             Menu = new MenuItemViewModel(string.Empty);
             Menu.Add(new FileMenuViewModel(SharedCommands));
             // The repositories of tariff calendars and display configs the device parameters choose from.
@@ -170,15 +169,6 @@ namespace Valnevia.Swift.ViewModel
         /// Folder of the program.
         /// </summary>
         public string PathExeFile { get; set; }
-
-        /// <summary>
-        /// Object under the mouse cursor in the tree.
-        /// </summary>
-        public BaseObject HoveredObject
-        {
-            get => _hoveredObject;
-            private set => Set(ref _hoveredObject, value);
-        }
 
         /// <summary>
         /// The window has loaded: the first channel is selected.
@@ -319,9 +309,8 @@ namespace Valnevia.Swift.ViewModel
                 Core.RemoveChannel(channel.GetObject());
         }
 
-        private ChannelViewModel CreateChannel(Channel channel) => new ChannelViewModel(channel, OnObjectHovered);
-
-        private void OnObjectHovered(BaseObject obj, bool isEnter) => HoveredObject = isEnter ? obj : null;
+        // Nothing in the window shows the object under the mouse cursor.
+        private ChannelViewModel CreateChannel(Channel channel) => new ChannelViewModel(channel, (obj, isEnter) => { });
 
         private void OnChannelAdded(object sender, ChannelEventArgs e) => OnUI(() =>
         {
@@ -389,19 +378,10 @@ namespace Valnevia.Swift.ViewModel
             {
                 if (!Set(ref _searchText, value))
                     return;
-                SearchTips = _search.Search(value, true);
+                _search.Search(value, true);
                 foreach (var channel in Channels)
                     channel.IsExpandedBySearch = !string.IsNullOrWhiteSpace(value) && channel.Items.Any(d => d.IsVisible);
             }
-        }
-
-        /// <summary>
-        /// Completions of the search text.
-        /// </summary>
-        public IEnumerable<string> SearchTips
-        {
-            get => _searchTips;
-            private set => Set(ref _searchTips, value);
         }
 
         /// <summary>
@@ -434,7 +414,6 @@ namespace Valnevia.Swift.ViewModel
             var devices = items.ToArray();
             _search.Init(DeviceKey, devices.Select(d => new SearchField(d, d.SerialNumber ?? string.Empty))
                 .Concat(devices.Where(d => !string.IsNullOrEmpty(d.Name)).Select(d => new SearchField(d, d.Name, SearchPosition.Contains))), true);
-            _searchTips = _search.SearchStrings;
         }
 
         #endregion

@@ -30,10 +30,11 @@ namespace Valnevia.Swift.ViewModel
         private readonly ISwiftCore _core;
         private readonly MainViewModel _main;
 
-        internal SharedCommands(ISwiftCore core, MainViewModel main)
+        internal SharedCommands(ISwiftCore core, MainViewModel main, ObservableCollection<string> recentFiles)
         {
             _core = core ?? throw new ArgumentNullException(nameof(core));
             _main = main ?? throw new ArgumentNullException(nameof(main));
+            RecentFiles = recentFiles ?? new ObservableCollection<string>();
 
             OpenAddressSpaceCommand = new RelayCommand(OpenAddressSpace, () => !_core.RemoteConnection);
             OpenRecentFileCommand = new RelayCommand<string>(Open, path => !_core.RemoteConnection && path != _main.PathAddressSpace);
@@ -49,7 +50,7 @@ namespace Valnevia.Swift.ViewModel
         /// <summary>
         /// Files opened last, newest first.
         /// </summary>
-        public ObservableCollection<string> RecentFiles { get; } = new ObservableCollection<string>();
+        public ObservableCollection<string> RecentFiles { get; }
 
         public ICommand OpenAddressSpaceCommand { get; }
 

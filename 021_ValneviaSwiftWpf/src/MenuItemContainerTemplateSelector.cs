@@ -15,7 +15,7 @@ internal class MenuItemContainerTemplateSelector : ItemContainerTemplateSelector
         // Without an item or parent there is nothing to choose from, so the default selection
         // applies.
         if (item == null || parentItemsControl == null) return base.SelectTemplate(item, parentItemsControl);
-        return item is MenuItemViewModel { IsSeparator: true }
+        return item is SeparatorViewModel
             ? Application.Current.FindResource("MenuSeparatorTemplate") as DataTemplate
             : Application.Current.FindResource("MenuItemTemplate") as DataTemplate;
     }

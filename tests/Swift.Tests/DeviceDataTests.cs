@@ -3,6 +3,7 @@ using Valnevia.Swift.Model.Core.Commands.Results;
 using Valnevia.Swift.Model.Core;
 using Valnevia.Swift.Model.Objects.Devices;
 using Valnevia.Swift.Model.Objects.Devices.NetMap;
+using Valnevia.Swift.Model.Objects.Devices.Uspd;
 using VELRENIA.Model.DLMS;
 using Xunit;
 
@@ -92,26 +93,53 @@ public class DeviceDataTests
         var bill = month.Records().Single();
         Assert.Equal((1.0, 4.0, 6.0, 11.0, 12.0), (bill.APlus, bill.APlus3, bill.AMinus, bill.RPlus, bill.RMinus));
     }
-    [Fact]
-    public async Task UspdMonthLog_DecodedFromTheReadTable()
+    /// <summary> An MK01 communicator on a new TCP/IP channel. </summary>
+    private static async Task<ValneviaMk01> Mk01()
     {
         var space = SwiftSpace.Create(out var storage);
         var core = await CoreTests.Open(space, storage);
-        var mk01 = (ValneviaMk01)core.AddDevice(core.AddChannel(space.Dictionary.GetObjectByID((int)ObjectConsts.ConnectDirectTcpIp), Array.Empty<SimplePropertyValue>()),
+        return (ValneviaMk01)core.AddDevice(core.AddChannel(space.Dictionary.GetObjectByID((int)ObjectConsts.ConnectDirectTcpIp), Array.Empty<SimplePropertyValue>()),
             space.Dictionary.GetObjectByID((int)ObjectConsts.ValneviaMK01A), new[] { new SimplePropertyValue(PropertyType.SerialNumber, "50000023010001") });
+    }
 
-        // Index, meter address, serial, time, then twelve energies as structures in Wh.
-        var log = mk01.Uspd.MonthLogs;
-        var table = new Table(new ValueDefinition(7, "1.0.98.1.0.255", 2), Enumerable.Range(0, 16).Select(_ => new ValueDefinition()));
-        var row = table.AddRow();
-        (row[0], row[1], row[2], row[3]) = ("5", "22", "43864723010002", "2026-12-01 00:00:00+03:00");
-        for (var i = 4; i < 16; i++) row[i] = $"<Structure><Item><Value>{i * 1000}</Value></Item></Structure>";
-        log.AllParameters.Single().SetSelectiveGetResult(new ParameterSelectiveGetResult(table, log.Address, DateTime.UtcNow));
+    /// <summary> A USPD log as a read leaves it: index, meter address, serial, time, then twelve energies as structures in Wh. </summary>
+    private static void ReadLog(DateUspdLogs log, string logicalName, DateTime at, params (string Index, string Address, string Serial, string Time)[] rows)
+    {
+        var table = new Table(new ValueDefinition(7, logicalName, 2), Enumerable.Range(0, 16).Select(_ => new ValueDefinition()));
+        foreach (var (index, address, serial, time) in rows)
+        {
+            var row = table.AddRow();
+            (row[0], row[1], row[2], row[3]) = (index, address, serial, time);
+            for (var i = 4; i < 16; i++) row[i] = $"<Structure><Item><Value>{i * 1000}</Value></Item></Structure>";
+        }
+        log.AllParameters.Single().SetSelectiveGetResult(new ParameterSelectiveGetResult(table, log.Address, at));
+    }
+
+    [Fact]
+    public async Task UspdMonthLog_DecodedFromTheReadTable()
+    {
+        var log = (await Mk01()).Uspd.MonthLogs;
+        ReadLog(log, "1.0.98.1.0.255", DateTime.UtcNow, ("5", "22", "43864723010002", "2026-12-01 00:00:00+03:00"));
 
         var record = log.Events().Single();
         Assert.Equal((5, 22, "43864723010002", new DateTimeOffset(2026, 12, 1, 0, 0, 0, TimeSpan.FromHours(3))),
             (record.Index, record.DeviceAddress, record.SerialNumber, record.Date));
         Assert.Equal((4.0, 9.0, 15.0), (record.ActiveDirectPlusTariffSumm, record.ActiveDirectMinusTariffSumm, record.ReactiveDirectMinus));
+    }
+
+    [Fact]
+    public async Task UspdStats_CountAndAgeTheMetersOfTheDayLog()
+    {
+        var mk01 = await Mk01();
+        // The day log read at 10:00: the C05 logged that day, the C04 three days before.
+        ReadLog(mk01.Uspd.DayLogs, "1.0.98.2.0.255", new DateTime(2026, 12, 13, 10, 0, 0, DateTimeKind.Utc),
+            ("1", "22", "43864723010002", "2026-12-13 09:00:00+00:00"), ("2", "21", "42935923010001", "2026-12-10 09:00:00+00:00"));
+
+        // All meters, then one of each type.
+        var counts = await UspdStatsCalculator.GetCountStats(await UspdStatsCalculator.GetRecords(new[] { mk01 }));
+        Assert.Equal(new[] { 2, 1, 1 }, counts.Counts.Select(c => c.Value));
+        var delays = await UspdStatsCalculator.GetDataDelayStats(new[] { mk01 }, counts.Devices);
+        Assert.Equal(("43864723010002", "42935923010001"), (delays.Actual.Single().SerialNumber, delays.TwoAndMoreDaysDelay.Single().SerialNumber));
     }
     [Fact]
     public async Task PowerQualityStatistics_DecodedFromTheReadTable()

@@ -73,7 +73,7 @@ public class DeviceConfigurationTests
     }
 
     [Fact]
-    public async Task Tunnel_OneSideOffOrRS485OnBothSidesIsRefusedForWriting_AValidPairClearsIt()
+    public async Task Tunnel_OneSideOffIsRefusedForWriting_AValidPairClearsIt()
     {
         var (core, mk01) = await CoreWith(new PushedCommands(), (local, channel) => local.AddDevice(channel, local.Dictionary.GetObjectByID((int)ObjectConsts.ValneviaMK01A),
             new[] { new SimplePropertyValue(PropertyType.SerialNumber, "50000023010001") }));
@@ -85,12 +85,9 @@ public class DeviceConfigurationTests
         tunnel.IsSelectedGroup = true;
 
         tunnel.ServerChannel.Value = TunnelServerChannel.RS485;
-        tunnel.DeviceChannel.Value = TunnelDeviceChannel.None;
+        tunnel.DeviceChannel.Value = TunnelDeviceChannel.Off;
         Assert.Equal((InfoStateEnum.Error, InfoStateEnum.Error), (tunnel.ServerChannel.State, tunnel.DeviceChannel.State));
         Assert.False(configuration.CanWriteParametersAction());
-
-        tunnel.DeviceChannel.Value = TunnelDeviceChannel.RS485;
-        Assert.Equal(InfoStateEnum.Error, tunnel.ServerChannel.State);
 
         tunnel.DeviceChannel.Value = TunnelDeviceChannel.Plc;
         Assert.Equal((InfoStateEnum.Edited, InfoStateEnum.Edited), (tunnel.ServerChannel.State, tunnel.DeviceChannel.State));

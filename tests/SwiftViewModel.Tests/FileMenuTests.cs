@@ -1,5 +1,4 @@
 using Valnevia.Data.Space;
-using Valnevia.Swift.Model.Objects.Channels;
 using Valnevia.Swift.ViewModel;
 using Xunit;
 
@@ -26,21 +25,22 @@ public class FileMenuTests
     }
 
     [Fact]
-    public async Task ExportsChannelsAndImportsThemIntoAnotherSpace()
+    public async Task Export_WritesTheSelectedChannelsOrAllWhenNoneIsSelected()
     {
         var core = await TestCore.Local();
         var main = TreeTests.Main(core);
-        core.AddChannel(core.Dictionary.GetObjectByID((int)ObjectConsts.ConnectDirectTcpIp), new[] { new SimplePropertyValue(PropertyType.IP, "10.0.0.7") });
-        main.AddSerialChannelCommand.Execute(null);
+        foreach (var ip in new[] { "10.0.0.7", "10.0.0.8" })
+            core.AddChannel(core.Dictionary.GetObjectByID((int)ObjectConsts.ConnectDirectTcpIp), new[] { new SimplePropertyValue(PropertyType.IP, ip) });
         var file = Path.Combine(Path.GetTempPath(), $"swift-export-{Guid.NewGuid():N}.xml");
 
-        main.Select(main.Channels[0]);
+        // The file's round trip is the core's (its own tests): here, which channels go into it.
+        main.Select(main.Channels[1]);
         main.SharedCommands.Export(file, new Progress<double>(), CancellationToken.None);
+        Assert.Equal((false, true), (File.ReadAllText(file).Contains("10.0.0.7"), File.ReadAllText(file).Contains("10.0.0.8")));
 
-        var target = TreeTests.Main(await TestCore.Local());
-        target.SharedCommands.Import(file, new Progress<double>(), CancellationToken.None);
-        var imported = Assert.IsType<TcpIpChannel>(target.Channels.Single().GetObject());
-        Assert.Equal("10.0.0.7", imported.IpAddress.Value);
+        main.Select(null);
+        main.SharedCommands.Export(file, new Progress<double>(), CancellationToken.None);
+        Assert.Equal((true, true), (File.ReadAllText(file).Contains("10.0.0.7"), File.ReadAllText(file).Contains("10.0.0.8")));
         File.Delete(file);
     }
 }

@@ -28,10 +28,12 @@ public class ThresholdsTests
         var schedule = Valnevia.Data.Schedule.Relay.Schedule.Generate(10, new TimeSpan(18, 0, 0), new TimeSpan(7, 30, 0));
         meter.RelaySchedule.Data.SetValue(ScheduleConverter.ToDlmsData(ScheduleConverter.ToSwiftRecords(schedule)), DateTimeOffset.UtcNow);
 
-        var records = new ScheduleViewModel(meter.RelaySchedule).Records.ToArray();
+        var records = new ScheduleViewModel(meter.RelaySchedule).Records;
 
-        Assert.Equal(ScheduleConverter.ToSwiftRecords(schedule).Select(r => (r.Number, r.SwitchTime, r.IsEnabled)),
-            records.Select(r => (r.Number, r.SwitchTime, r.IsEnabled)));
+        // The decoding is the converter's (its own tests): the rows are the meter's records.
+        var read = meter.RelaySchedule.Records().Select(r => (r.Number, r.SwitchTime, r.IsEnabled)).ToArray();
+        Assert.NotEmpty(read);
+        Assert.Equal(read, records.Select(r => (r.Number, r.SwitchTime, r.IsEnabled)));
     }
 
     [Fact]

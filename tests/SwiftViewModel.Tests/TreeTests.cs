@@ -67,8 +67,9 @@ public class TreeTests
         main.NewDeviceAddress = 21;
         UpToDispatcher(() => main.AddDeviceCommand.Execute(null));
         Assert.Null(main.AddDeviceError);
-        // The type comes from the serial; the core stores the address as entered once the device is in the tree.
-        Assert.Equal("42935923010001", Assert.IsType<ValneviaC04>(channel.Devices.Single()).SerialNumber.Value);
+        // The type comes from the serial, the address is the one entered.
+        var c04 = Assert.IsType<ValneviaC04>(channel.Devices.Single());
+        Assert.Equal(("42935923010001", 21), (c04.SerialNumber.Value, c04.Address.Value));
 
         UpToDispatcher(() => core.AddDevice(channel, core.Dictionary.GetObjectByID((int)ObjectConsts.ValneviaMK01A),
             new[] { new SimplePropertyValue(PropertyType.SerialNumber, "50000023010001") }));
@@ -98,7 +99,6 @@ public class TreeTests
 
         main.SearchText = "#4293";
         Assert.Equal((true, false), (c04.IsVisible, c05.IsVisible));
-        Assert.Equal(new[] { "#42935923010001" }, main.SearchTips);
 
         main.SearchText = "#off";
         Assert.Equal((false, true), (c04.IsVisible, c05.IsVisible));

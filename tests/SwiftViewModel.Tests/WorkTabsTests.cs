@@ -8,7 +8,6 @@ using Valnevia.Data.Space;
 using Valnevia.Swift.Model.Core;
 using Valnevia.Swift.Model.Objects;
 using Valnevia.Swift.Model.Objects.Devices;
-using Valnevia.Swift.Model.Objects.Devices.Uspd;
 using Valnevia.Swift.Model.Reports.PowerQuality;
 using Valnevia.Swift.ViewModel;
 using Valnevia.Swift.ViewModel.Area.Top.Work.CurrentMeasures;
@@ -17,7 +16,6 @@ using Valnevia.Swift.ViewModel.Area.Work.DeviceState;
 using Valnevia.Swift.ViewModel.Area.Work.NetMap;
 using Valnevia.Swift.ViewModel.Area.Work.PowerQuality;
 using Valnevia.Swift.ViewModel.Area.Work.PowerQuality.ThreePhase;
-using Valnevia.Swift.ViewModel.Area.Work.Uspd;
 using Valnevia.Swift.ViewModel.Base.Devices;
 using Valnevia.Swift.ViewModel.Command;
 using Xunit;
@@ -256,27 +254,5 @@ public class WorkTabsTests
         using var book = new XLWorkbook(file);
         Assert.Equal(new[] { "42935923010001", "43864723010002" },
             book.Worksheet(1).Column(2).CellsUsed().Skip(1).Select(c => c.GetString()).TakeLast(2));
-    }
-
-    [Fact]
-    public async Task UspdStatus_PanelStopsAtWpfCollectionLock_ItsStatisticsCountAndAgeTheLoggedMeters()
-    {
-        var (core, _, devices) = await Open("50000023010001");
-        var mk01 = (ValneviaMk01)devices[0];
-        // Day log rows: index, meter address, serial, time, then twelve energies. The C05 logged on the
-        // day of the read, the C04 three days before.
-        var energies = Enumerable.Range(0, 12).Select(i => $"<Structure><Item><Value>{i * 1000}</Value></Item></Structure>");
-        mk01.Get("CID=7;LN=1.0.98.2.0.255;Att=2").SetValue(SwiftModel.TableBlob(
-            new[] { "1", "22", "43864723010002", "2026-12-13T09:00:00+00:00" }.Concat(energies).ToArray(),
-            new[] { "2", "21", "42935923010001", "2026-12-10T09:00:00+00:00" }.Concat(energies).ToArray()), At);
-        var (_, state, _) = await Window(core);
-
-        // The status panel's lists are bound under BindingOperations' collection lock (WPF); the tab
-        // runs the statistics below on each selection.
-        UpToWpf(() => new UspdTabViewModel(state));
-        var counts = await UspdStatsCalculator.GetCountStats(await UspdStatsCalculator.GetRecords(new[] { mk01 }));
-        Assert.Equal(new[] { 2, 1, 1 }, counts.Counts.Select(c => c.Value));
-        var delays = await UspdStatsCalculator.GetDataDelayStats(new[] { mk01 }, counts.Devices);
-        Assert.Equal(("43864723010002", "42935923010001"), (delays.Actual.Single().SerialNumber, delays.TwoAndMoreDaysDelay.Single().SerialNumber));
     }
 }

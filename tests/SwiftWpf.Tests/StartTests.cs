@@ -2,6 +2,7 @@ using System.Reflection;
 using Valnevia.Data.Space;
 using Valnevia.Swift.Model.Core;
 using Valnevia.Swift.Model.Objects.Channels;
+using Valnevia.Swift.ViewModel;
 using Valnevia.Swift.Wpf.ViewModel;
 using Swift.Tests;
 using Xunit;
@@ -78,6 +79,25 @@ public class StartTests
 
         Assert.Null(WaitLoaded(vm));
         Assert.StartsWith(Common.Strings.Properties.Resources.Error + ": ", vm.StatusText);
+    }
+
+    [Fact]
+    public async Task RecentFiles_TheFileOpenedIsInTheUserSettingsTheNextRunReads()
+    {
+        var space = SwiftSpace.Create(out var storage);
+        using var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(60));
+        var core = await SwiftCoreFactory.CreateCore(space, storage, new Progress<Grid.ProgressStep>(), timeout.Token);
+        var path = Path.Combine(Path.GetTempPath(), $"swiftwpf-{Guid.NewGuid():N}.sqlite");
+
+        // As the start opens the main window on a file (the window's timers need WPF: stopped).
+        var main = new MainViewModel(core, ModelSettings.SearchHistory, ModelSettings.RecentFiles);
+        main.DeviceConfiguration.Cleanup();
+        main.PathAddressSpace = path;
+
+        // The next run's settings, read anew from the user's config file.
+        var next = (System.Configuration.SettingsBase)Activator.CreateInstance(typeof(ModelSettings).GetNestedType("Store", BindingFlags.NonPublic)!, true)!;
+        Assert.Equal(path, ((string[])next["RecentFiles"])[0]);
+        ModelSettings.RecentFiles.Remove(path);
     }
 
     /// <summary> A space file with a TCP/IP channel and a meter on it, made by the configurator's model and closed. </summary>

@@ -24,8 +24,6 @@ namespace Valnevia.Swift.ViewModel.Base
 
         public object CommandParameter { get; protected set; }
 
-        public bool IsSeparator { get; private set; }
-
         public bool IsCheckable { get; internal set; }
 
         public bool IsChecked
@@ -45,6 +43,6 @@ namespace Valnevia.Swift.ViewModel.Base
         public MenuItemViewModel Add(string header, ICommand command, object parameter = null) =>
             Add(new MenuItemViewModel(header, command) { CommandParameter = parameter });
 
-        public void AddSeparator() => Items.Add(new MenuItemViewModel(null) { IsSeparator = true });
+        public void AddSeparator() => Items.Add(new SeparatorViewModel());
     }
 }

@@ -109,7 +109,7 @@ namespace Valnevia.Swift.Wpf.ViewModel
 						return;
 					MainWindow win = new MainWindow();
 					
-					_mainvm = new MainViewModel(_core, MadgetSettings.SearchHistory);
+					_mainvm = new MainViewModel(_core, MadgetSettings.SearchHistory, MadgetSettings.RecentFiles);
 					_mainvm.PathAddressSpace = _addressSpaceXmlPath;
 					_mainvm.PathExeFile = _exePath;
 

@@ -3,7 +3,7 @@ using Valnevia.Swift.Model.Objects;
 namespace Valnevia.Swift.ViewModel.Base.Property
 {
     /// <summary>
-    /// Connection settings of the selected device: address, password, serial number, polling.
+    /// Connection settings of the selected device: address and password.
     /// </summary>
     public class DevicePropertyViewModel : PropertyGroupViewModel
     {
@@ -26,8 +26,6 @@ namespace Valnevia.Swift.ViewModel.Base.Property
                 _device = value;
                 Address = value == null ? null : new PropertyViewModel<int>(value.Address);
                 Password = value == null ? null : new PropertyViewModel<string>(value.Password);
-                SerialNumber = value == null ? null : new PropertyViewModel<string>(value.SerialNumber);
-                Enabled = value == null ? null : new PropertyViewModel<bool>(value.Enabled);
                 RaisePropertyChanged(string.Empty);
             }
         }
@@ -35,9 +33,5 @@ namespace Valnevia.Swift.ViewModel.Base.Property
         public PropertyViewModel<int> Address { get; private set; }
 
         public PropertyViewModel<string> Password { get; private set; }
-
-        public PropertyViewModel<string> SerialNumber { get; private set; }
-
-        public PropertyViewModel<bool> Enabled { get; private set; }
     }
 }

@@ -145,11 +145,10 @@ namespace Valnevia.Swift.ViewModel.Dialogs.Tariffs {
             {
                 case NotifyCollectionChangedAction.Add:
                     foreach (WeekViewModel item in e.NewItems)
-                        if (item.Days[0] == null)
+                        if (item.Name == null)
                         {
-                            // A row the grid adds has no days yet (its name is already empty). It
-                            // gets a positional default name, so the fourth week becomes "<Week> 4",
-                            // and every slot is set to the first day.
+                            // Positional default name, so the fourth week becomes "<Week> 4", and
+                            // every slot is set to the first day.
                             item.Name = $"{(global::Common.Strings.Properties.Resources.Week)} {_weeks.IndexOf(item) + 1}";
                             for (int i = 0; i < item.Days.Length; i++)
                                 item.SetDay(i, _daysInfo.Days[0], 0);

@@ -10,6 +10,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Interfaces
 		/// and in TunnelServerChannel.
 		/// </summary>
 		None = 0x00,
+		Off = None,
 		RS485 = 0x03,
 		Plc = 0x04,
 		ZigBee = 0x05,
@@ -21,6 +22,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Interfaces
 	public enum TunnelServerChannel
 	{
 		None = 0x00,
+		Off = None,
 		RS485 = 0x03,
 		/// <summary>
 		/// Going by the values, the low nibble groups the kind (1 for GSM, 6 for Ethernet) and the

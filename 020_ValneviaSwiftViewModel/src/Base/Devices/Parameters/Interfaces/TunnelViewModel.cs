@@ -43,18 +43,9 @@ namespace Valnevia.Swift.ViewModel.Base.Devices.Parameters.Interfaces
                 return;
             }
 
-            // None must be set on both sides or on neither; only one None is an error.
-            if (ServerChannel.TypedValue == TunnelServerChannel.None && DeviceChannel.TypedValue != TunnelDeviceChannel.None ||
-                DeviceChannel.TypedValue == TunnelDeviceChannel.None && ServerChannel.TypedValue != TunnelServerChannel.None)
-            {
-                ServerChannel.SetState(Resources.IncorrectConfiguration, InfoStateEnum.Error);
-                DeviceChannel.SetState(Resources.IncorrectConfiguration, InfoStateEnum.Error);
-                return;
-            }
-
-            // The RS-485 port cannot be both the server side and the device side of the tunnel.
-            if (ServerChannel.TypedValue == TunnelServerChannel.RS485 &&
-                DeviceChannel.TypedValue == TunnelDeviceChannel.RS485)
+            // Off must be set on both sides or on neither; only one Off is an error.
+            if (ServerChannel.TypedValue == TunnelServerChannel.Off && DeviceChannel.TypedValue != TunnelDeviceChannel.Off ||
+                DeviceChannel.TypedValue == TunnelDeviceChannel.Off && ServerChannel.TypedValue != TunnelServerChannel.Off)
             {
                 ServerChannel.SetState(Resources.IncorrectConfiguration, InfoStateEnum.Error);
                 DeviceChannel.SetState(Resources.IncorrectConfiguration, InfoStateEnum.Error);
