@@ -1428,11 +1428,14 @@ INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelT
 INSERT INTO DicObject (ID, Name, ParentID, UserID, MinNum, MaxNum, PrintName, UseNumber) VALUES (16001, 'Устройство', 13, -1, 1, 1000, 'Устройство', TRUE);
 INSERT INTO RelObjects (OwnerID, ParentID) VALUES (2, 16001);
 UPDATE CfgDicObject SET DicObject = 16001 WHERE ID IN (1041004, 1041005, 1041007, 1041001);
-UPDATE CfgRelObjects SET ForOPC = TRUE WHERE ID IN (16101, 16106, 16109, 16112);
+UPDATE CfgRelObjects SET ForOPC = TRUE, GroupID = 1 WHERE ID IN (16101, 16106, 16109, 16112);
 INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) VALUES (16060, 1041004, 2818, '1', NULL, 'Для OPC', 0, 0, NULL, NULL, 13, NULL, NULL);
 INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) VALUES (16061, 1041005, 2818, '1', NULL, 'Для OPC', 0, 0, NULL, NULL, 13, NULL, NULL);
 INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) VALUES (16062, 1041007, 2818, '1', NULL, 'Для OPC', 0, 0, NULL, NULL, 13, NULL, NULL);
 INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) VALUES (16063, 1041001, 2818, '1', NULL, 'Для OPC', 0, 0, NULL, NULL, 13, NULL, NULL);
+-- The agents of one channel are numbered in one sequence (group 1 of their relations) and keep the number (ObjectNumber):
+-- the sandbox tells the channel's devices apart by it.
+INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) SELECT ID + 4, IDObject, 775, '1', NULL, 'Номер', 0, 0, NULL, NULL, 14, NULL, NULL FROM CfgRelPropertyObject WHERE ID BETWEEN 16060 AND 16063;
 
 -- The serial (COM, 1050001) and MB02 (1050009) channel kinds, kept as the TCP/IP one: under the communication
 -- root and in the sandboxes as the OPC channel (2), with the standard space, the common channel properties,

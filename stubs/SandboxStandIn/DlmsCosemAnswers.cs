@@ -1,6 +1,6 @@
 // Part of the stand-ins for the meters behind a configurator's device (agent) object, shared by the
-// sandbox stand-in and the Sunrise server stand-in: a configurator command's DlmsCosem request done
-// on the values kept for one meter.
+// sandbox stand-in and the Sunrise server stand-in (device stand-ins, not a meter's firmware): a
+// configurator command's DlmsCosem request done on the values kept for one meter.
 using System.Collections.Concurrent;
 using System.Globalization;
 using System.IO.Compression;
@@ -10,6 +10,10 @@ internal static class DlmsCosemAnswers
 {
     // The meter's answer to an address it has no object for (the configurator's ObjectNotExistsError).
     private const int ObjectNotExists = 4;
+    // The meter's clock (class 8 time attribute), which a time correction sets.
+    private const string Clock = "CID=8;LN=0.0.1.0.0.255;Att=2";
+    // The disconnect control (class 70): methods 1 (remote disconnect) and 2 (remote reconnect).
+    private const string DisconnectControl = "70";
 
     /// <summary>
     /// The meters' side of a configurator command: the request comes back with each item done, as
@@ -23,9 +27,21 @@ internal static class DlmsCosemAnswers
         var stamp = DateTime.UtcNow.ToString(CultureInfo.InvariantCulture);
         foreach (var command in document.DocumentElement!.ChildNodes.OfType<XmlElement>())
         {
-            // Firmware images, time correction and profile reads are not kept by these meters.
-            if (command.Name is not ("GET" or "SET" or "ACTION"))
-                Refuse(command, $"{command.Name} is not supported");
+            switch (command.Name)
+            {
+                case "CORRECT_TIME":
+                    // The clock is set to this machine's time; the answer is the shift in seconds.
+                    command.InnerText = CorrectTime(kept).ToString(CultureInfo.InvariantCulture);
+                    break;
+                case "IMAGE":
+                    // The image is taken (kept by module) and the update is done.
+                    kept[$"IMAGE;Module={command.GetAttribute("Module")}"] = command.InnerText;
+                    command.IsEmpty = true;
+                    break;
+                case not ("GET" or "SET" or "ACTION" or "SELECTIVE_GET"):
+                    Refuse(command, $"{command.Name} is not supported");
+                    break;
+            }
             foreach (var item in command.SelectNodes("Item")!.OfType<XmlElement>())
             {
                 var address = $"CID={item.GetAttribute("CID")};LN={item.GetAttribute("LN")};Att={item.GetAttribute("Att")}";
@@ -33,11 +49,20 @@ internal static class DlmsCosemAnswers
                     kept[address] = item.InnerText;
                 else if (command.Name == "GET" && kept.TryGetValue(address, out var value))
                     item.InnerText = value;
-                else if (command.Name != "ACTION")
+                else if (command.Name == "ACTION" && item.GetAttribute("CID") == DisconnectControl && item.GetAttribute("Att") is "1" or "2")
+                {
+                    // Output state (attribute 2) and control state (3: 0 disconnected, 1 connected).
+                    var connected = item.GetAttribute("Att") == "2" ? "1" : "0";
+                    kept[$"CID={DisconnectControl};LN={item.GetAttribute("LN")};Att=2"] = connected;
+                    kept[$"CID={DisconnectControl};LN={item.GetAttribute("LN")};Att=3"] = connected;
+                }
+                else if (command.Name == "GET")
                 {
                     Refuse(item, $"No object {address}");
                     continue;
                 }
+                // A selective read answers the rows kept in the range asked: these meters record
+                // no profile or log rows, so each buffer reads back empty (columns and rows left out).
                 item.SetAttribute("TimeStamp", stamp);
             }
             log($"{command.Name} id={id} items={command.SelectNodes("Item")!.Count}");
@@ -47,6 +72,35 @@ internal static class DlmsCosemAnswers
         using (var gzip = new GZipStream(answer, CompressionMode.Compress, true))
             document.Save(gzip);
         return BitConverter.GetBytes((int)id).Concat(answer.ToArray()).ToArray();
+    }
+
+    /// <summary>
+    /// Sets the clock to this machine's local time and returns how far it moved, in seconds (0 for
+    /// a meter that kept no clock). The clock is the tagged COSEM date-time (octet-string of 12).
+    /// </summary>
+    private static int CorrectTime(ConcurrentDictionary<string, string> kept)
+    {
+        var now = DateTimeOffset.Now;
+        var shift = 0;
+        if (kept.TryGetValue(Clock, out var text))
+        {
+            var b = Convert.FromHexString(new string(text.Where(Uri.IsHexDigit).ToArray()))[^12..];
+            var deviation = (short)((b[9] << 8) | b[10]);
+            var offset = deviation == short.MinValue ? now.Offset : TimeSpan.FromMinutes(-deviation);
+            var clock = new DateTimeOffset((b[0] << 8) | b[1], b[2], b[3], b[5], b[6], b[7], b[8] * 10, offset);
+            shift = (int)Math.Round((now - clock).TotalSeconds);
+        }
+
+        var minutes = (short)-now.Offset.TotalMinutes;
+        var dayOfWeek = now.DayOfWeek == DayOfWeek.Sunday ? 7 : (int)now.DayOfWeek;
+        var status = TimeZoneInfo.Local.IsDaylightSavingTime(now) ? 0x80 : 0;
+        kept[Clock] = BitConverter.ToString(new byte[]
+        {
+            0x09, 12, (byte)(now.Year >> 8), (byte)now.Year, (byte)now.Month, (byte)now.Day, (byte)dayOfWeek,
+            (byte)now.Hour, (byte)now.Minute, (byte)now.Second, (byte)(now.Millisecond / 10),
+            (byte)(minutes >> 8), (byte)minutes, (byte)status
+        }).Replace("-", " ");
+        return shift;
     }
 
     private static void Refuse(XmlElement element, string message)

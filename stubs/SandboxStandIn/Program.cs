@@ -12,8 +12,11 @@
 // (700030) carries gzipped DlmsCosem XML and is answered with the command id (4 bytes, little-endian)
 // followed by the gzipped answer document, in which each GET item holds the value kept for that
 // object at its address (CID/LN/Att), each SET item's value is kept so that it reads back, each
-// ACTION is done, and every item is stamped; an address with no value kept gets the meter's
-// "object does not exist" error (4). The meters start with no values. Kill ends the process at once,
+// ACTION is done (a relay's disconnect or reconnect sets its disconnect control's states), and every
+// item is stamped; an address with no value kept gets the meter's "object does not exist" error (4).
+// A time correction sets the meter's clock to this machine's time and answers the shift, a firmware
+// image is taken, a selective read answers the rows kept (none: these meters record no profiles or
+// logs). The meters start with no values (DlmsCosemAnswers.cs). Kill ends the process at once,
 // Shutdown or the loss of the manager's connection ends it in order.
 using System.Collections.Concurrent;
 using MireRio;

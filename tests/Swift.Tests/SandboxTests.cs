@@ -8,6 +8,8 @@ using Valnevia.Data.Space;
 using Valnevia.Swift.Model.Core;
 using Valnevia.Swift.Model.Objects;
 using Valnevia.Swift.Model.Objects.Channels;
+using Valnevia.Swift.Model.Objects.Devices;
+using Valnevia.Swift.Model.Objects.Devices.Relay;
 using Xunit;
 
 namespace Swift.Tests;
@@ -61,6 +63,10 @@ public sealed class SandboxTests : IDisposable
 
     private static bool WaitFor(Func<bool> condition) => SpinWait.SpinUntil(condition, TimeSpan.FromSeconds(30));
 
+    /// <summary> The core's own manager, looked at only to know when a sandbox runs. </summary>
+    private Grid.SandboxConnections Manager() =>
+        (Grid.SandboxConnections)typeof(SwiftCore).GetField("_sandboxConnections", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(_core)!;
+
     /// <summary> The stand-in processes this test run started. </summary>
     private static int[] StandIns() => Process.GetProcessesByName("dotnet").Select(p => p.Id).Where(pid =>
     {
@@ -100,6 +106,51 @@ public sealed class SandboxTests : IDisposable
     }
 
     [Fact]
+    public async Task ChannelWithTwoMetersAddedWhileRunning_EachMetersValueReadsBack()
+    {
+        var space = SwiftSpace.Create(out var storage);
+        _core = await CoreTests.Open(space, storage);
+        using var started = new ManualResetEventSlim();
+        Manager().OnSandboxStart += (_, _) => started.Set();
+
+        var channel = _core.AddChannel(space.Dictionary.GetObjectByID((int)ObjectConsts.ConnectDirectTcpIp), Array.Empty<SimplePropertyValue>());
+        var meters = new[] { _core.AddDevice(channel, "42935923017777", 31), _core.AddDevice(channel, "43864723018888", 32) };
+        Assert.True(started.Wait(TimeSpan.FromSeconds(30)));
+
+        WriteAndWait(meters[0], meters[0].Common.DeviceAddress, 41);
+        WriteAndWait(meters[1], meters[1].Common.DeviceAddress, 42);
+        // Forget the values here: what comes back is what each meter keeps.
+        foreach (var parameter in meters.Select(m => m.Common.DeviceAddress))
+        {
+            parameter.SetValue(0, DateTimeOffset.UtcNow, Quality.Uncertain);
+            var read = _core.ReadParameters(parameter.Device, new[] { parameter.Address }, _ => { });
+            Assert.True(WaitFor(() => read.State == CommandResult.Ready && !parameter.IsUncertainValue), $"{read.State} {read.Status}");
+        }
+        Assert.Equal(new[] { 41, 42 }, meters.Select(m => m.Common.DeviceAddress.Value));
+    }
+
+    [Fact]
+    public async Task SynchronizeTimeEndsReady()
+    {
+        var device = await OpenWithMeter();
+
+        var sync = _core.SynchronizeTime(device, _ => { });
+
+        Assert.True(WaitFor(() => sync.State == CommandResult.Ready), $"{sync.State} {sync.Status}");
+    }
+
+    [Fact]
+    public async Task RelayReconnectedReadsBackConnected()
+    {
+        var relay = ((MeterDevice)await OpenWithMeter()).PowerManagement.Relays.MasterRelay;
+
+        var reconnect = _core.ReconnectRelay(relay, false, _ => { });
+
+        Assert.True(WaitFor(() => reconnect.State == CommandResult.Ready), $"{reconnect.State} {reconnect.Status}");
+        Assert.Equal((true, RelayObjectState.Connected), (relay.IsConnected.Value, relay.ObjectState.Value));
+    }
+
+    [Fact]
     public async Task ReadOfAnAddressTheMeterDoesNotHoldEndsInError()
     {
         var device = await OpenWithMeter();
@@ -117,10 +168,8 @@ public sealed class SandboxTests : IDisposable
     {
         var device = await OpenWithMeter();
         var killed = Assert.Single(StandIns());
-        // The core's own manager, looked at only to know when the sandbox runs again.
-        var manager = (Grid.SandboxConnections)typeof(SwiftCore).GetField("_sandboxConnections", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(_core)!;
         using var restarted = new ManualResetEventSlim();
-        manager.OnSandboxStart += (_, _) => restarted.Set();
+        Manager().OnSandboxStart += (_, _) => restarted.Set();
 
         Process.GetProcessById(killed).Kill();
 

@@ -64,6 +64,7 @@ namespace MireRio.Manager.Connections
         private readonly Dictionary<int, IObjectCommand>  _commands = new Dictionary<int, IObjectCommand>(); //!< Список команд, выполняемых в песочнице
 
         private readonly object                           _runCancelLock = new object();     //!< Блокировка Run и Cancel
+        private readonly object                           _createObjectLock = new object();  //!< Создание объектов после первого прохода Run
 
         private readonly int                              _sandboxId;
         private readonly bool                             _throwExceptionsOnCreateObjects;
@@ -972,15 +973,20 @@ namespace MireRio.Manager.Connections
         }
 
         /// <summary>
-        /// Objects added after Run finishes are created and subscribed one at a time. Failures are
-        /// only logged, even when throwing on creation is enabled.
+        /// Objects added after the first pass of Run are created and subscribed one at a time, each
+        /// once. Failures are only logged, even when throwing on creation is enabled.
         /// </summary>
         private void _pluginsAddressSpace_ObjectCreated(object sender, ObjectCreatedArgs e)
         {
             try
             {
-                CreateObject(e.Object);
-                Subscribe(e.Object);
+                lock (_createObjectLock)
+                {
+                    if (e.Object.SandboxObject != null)
+                        return;
+                    CreateObject(e.Object);
+                    Subscribe(e.Object);
+                }
             }
             catch (Exception ex)
             {
@@ -1446,6 +1452,10 @@ namespace MireRio.Manager.Connections
             // New objects are tracked only after the initial pass, so CreateObjects does not
             // create them a second time.
             _pluginsAddressSpace.ObjectCreated += this._pluginsAddressSpace_ObjectCreated;
+
+            // Objects added while the sandbox started, after the first pass, are created now.
+            foreach (var obj in ObjectTreeEnumerator(_pluginsAddressSpace.Root).Where(o => o.SandboxObject == null).ToArray())
+                _pluginsAddressSpace_ObjectCreated(this, new ObjectCreatedArgs(obj.Parent, obj));
         }
 
         /// <inheritdoc />

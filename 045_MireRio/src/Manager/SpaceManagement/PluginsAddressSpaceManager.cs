@@ -241,7 +241,15 @@ public sealed class PluginsAddressSpaceManager : IDisposable
                 //если было создано новое песочное адресное пространство создаем новую песочницу для канала
                 if (addedNewAddressSpace && _connectionsManager is not null)
                 {
-                    await _connectionsManager.CreateSandboxConnectionAsync(chAddressSpace, sandboxId, cancel);
+                    try
+                    {
+                        await _connectionsManager.CreateSandboxConnectionAsync(chAddressSpace, sandboxId, cancel);
+                    }
+                    catch (Exception ex)
+                    {
+                        // Raised from an event handler, where nothing above can take it.
+                        _logger.LogError(ex, "Сбой при запуске песочницы для канала Id={Id} Name={Name}", @object.Id, @object.Name);
+                    }
                 }
             }
             else
@@ -375,8 +383,10 @@ public sealed class PluginsAddressSpaceManager : IDisposable
             }
 
             //пропускаем объект, если родитель не группа, не добавлен в песочницы и не является группой объектов
+            // The communication root passes too: LoadAsync takes its channels from it.
             if (link.From.Definition.Type != ObjectType.Group
-                && !IsAlreadyCreatedInPuginsSpace(link.From.Id) && !link.From.Is(ObjectConsts.ObjectGroup))
+                && !IsAlreadyCreatedInPuginsSpace(link.From.Id) && !link.From.Is(ObjectConsts.ObjectGroup)
+                && !link.From.Is(_communicationRootTypeId))
             {
                 return;
             }
