@@ -15,8 +15,9 @@
 // ACTION is done (a relay's disconnect or reconnect sets its disconnect control's states), and every
 // item is stamped; an address with no value kept gets the meter's "object does not exist" error (4).
 // A time correction sets the meter's clock to this machine's time and answers the shift, a firmware
-// image is taken, a selective read answers the rows kept (none: these meters record no profiles or
-// logs). The meters start with no values (DlmsCosemAnswers.cs). Kill ends the process at once,
+// image is taken, a selective read answers the buffer's columns and rows kept, in the range asked.
+// The meters start from the values of the file that VALNEVIA_METER_VALUES names, or with none
+// (DlmsCosemAnswers.cs). Kill ends the process at once,
 // Shutdown or the loss of the manager's connection ends it in order.
 using System.Collections.Concurrent;
 using MireRio;
@@ -25,6 +26,7 @@ var port = args.Length > 0 && int.TryParse(args[0], out var p) ? p : 0;
 var logDir = args.Length > 2 ? SandboxServant.FromWinePath(args[2]) : Path.GetTempPath();
 // The configurator's command documents are windows-1251.
 System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
+DlmsCosemAnswers.Load();
 var empty = Array.Empty<string>();
 using var communicator = Ice.Util.initialize(ref empty);
 communicator.getProperties().setProperty("Ice.MessageSizeMax", "20480");
@@ -63,7 +65,7 @@ internal sealed class SandboxServant : SandboxDisp_
         public readonly ConcurrentDictionary<long, Variant> Tags = new ConcurrentDictionary<long, Variant>();
         public readonly ConcurrentDictionary<long, long> Qualities = new ConcurrentDictionary<long, long>();
         // The values of the meter behind the object, by DLMS address "CID=..;LN=..;Att=..".
-        public readonly ConcurrentDictionary<string, string> Dlms = new ConcurrentDictionary<string, string>();
+        public readonly ConcurrentDictionary<string, string> Dlms = DlmsCosemAnswers.Meter();
     }
 
     private readonly Ice.Communicator _communicator;

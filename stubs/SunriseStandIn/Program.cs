@@ -8,6 +8,8 @@ using SunriseStandIn;
 
 // The configurator's command documents are windows-1251.
 System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
+// The values the meters start from (the file VALNEVIA_METER_VALUES names), as in the sandbox stand-in.
+DlmsCosemAnswers.Load();
 
 if (args.Length < 3 || !int.TryParse(args[1], out var port))
 {

@@ -207,7 +207,7 @@ public sealed class SunriseServer : IDisposable
         if (command.Type == CommandType.SwiftCommand)
         {
             var request = Array.IndexOf(command.PropertyTypes, (int)PropertyType.Value);
-            var kept = _meters.GetOrAdd(command.ObjectId, _ => new ConcurrentDictionary<string, string>());
+            var kept = _meters.GetOrAdd(command.ObjectId, _ => DlmsCosemAnswers.Meter());
             answer.PropertyTypes = new[] { (int)PropertyType.Value };
             answer.Values = new object[] { DlmsCosemAnswers.Answer(kept, (byte[])command.Values[request], command.Id, Console.Error.WriteLine) };
         }
