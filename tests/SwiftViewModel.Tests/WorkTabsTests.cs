@@ -116,6 +116,29 @@ public class WorkTabsTests
     }
 
     [Fact]
+    public async Task CurrentMeasures_ReadWithTheirScalers_ShownScaledAsTheMeterSays()
+    {
+        var (core, manager, devices) = await Open("42935923010001");
+        var (_, _, commands) = await Window(core);
+        var measures = new C04CurrentMeasuresViewModel((ValneviaC04)devices[0], commands);
+
+        measures.ReadCommand.Execute(null);
+        // The meter's phase A voltage: the value 2305 and its scaler_unit {integer -1, enum volt}.
+        var (read, request) = PushedRequests.Next(manager, 0);
+        var ua = request.SelectNodes("/DlmsCosemCommand/GET/Item[@LN='1.0.32.7.0.255']")!.Cast<XmlElement>().ToArray();
+        Assert.Equal(new[] { "2", "3" }, ua.Select(i => i.GetAttribute("Att")).Order());
+        foreach (var item in ua)
+        {
+            item.InnerText = item.GetAttribute("Att") == "2" ? "2305" : "02 02 0F FF 16 23";
+            item.SetAttribute("TimeStamp", "12/13/2026 10:00:00");
+        }
+        PushedRequests.Answer(read, request);
+
+        var shown = Assert.IsType<MeasureValueViewModel>(measures.Records[0].Values[0]);
+        PushedRequests.Until(() => shown.ScaledValue == 230.5);
+    }
+
+    [Fact]
     public async Task DeviceState_ListsTimesAndSetBits_RebuiltWhenARegisterChanges_ReadAsksForThem()
     {
         var (core, manager, devices) = await Open("42935923010001");

@@ -68,6 +68,7 @@ namespace Valnevia.Swift.Model.Objects.Devices
         internal override void TuneReadingList(HashSet<ParameterAddress> parameters)
         {
             PowerManagement.TuneReadingList(parameters);
+            Measures.TuneReadingList(parameters);
             base.TuneReadingList(parameters);
         }
 

@@ -49,6 +49,13 @@ namespace Valnevia.Swift.Model.Objects.Devices.Measures
 
         public Measure IntensityMagneticField => MagneticField;
 
+        /// <summary>A measure's value is read with the scaler it is shown by.</summary>
+        internal void TuneReadingList(HashSet<ParameterAddress> parameters)
+        {
+            foreach (var measure in _all.Where(m => parameters.Contains(m.Value.Address)))
+                parameters.Add(measure.DotPosition.Address);
+        }
+
         /// <summary>Adds the value, value type and scaler parameters of the register attribute <paramref name="key"/>.</summary>
         protected internal Measure AddMeasure(IReadOnlyDictionary<string, IPropertyBase> properties, string key)
         {

@@ -22,10 +22,10 @@ namespace Valnevia.Swift.ViewModel.Area.Top.Work.CurrentMeasures
             AddRecordCurrentMeasures($"I, {Resources.CurrentUnits}", Phases(m.Ia, m.Ib, m.Ic));
             AddRecordCurrentMeasures($"{Resources.PowerPECurrentFullName}, {Resources.ActivePowerUnits}", Phases(m.PowerPEaInstant, m.PowerPEbInstant, m.PowerPEcInstant));
             AddRecordCurrentMeasures($"{Resources.PowerPEAverFullName}, {Resources.ActivePowerUnits}", Phases(m.PowerPEa, m.PowerPEb, m.PowerPEc));
-            AddRecordCurrentMeasures(m.PowerPEInstant.Value.CreateTypedParameter());
-            AddRecordCurrentMeasures(m.PowerPE.Value.CreateTypedParameter());
-            AddRecordCurrentMeasures(m.T.Value.CreateTypedParameter());
-            AddRecordCurrentMeasures(m.MagneticField.Value.CreateTypedParameter());
+            AddRecordCurrentMeasures(new MeasureValueViewModel(m.PowerPEInstant));
+            AddRecordCurrentMeasures(new MeasureValueViewModel(m.PowerPE));
+            AddRecordCurrentMeasures(new MeasureValueViewModel(m.T));
+            AddRecordCurrentMeasures(new MeasureValueViewModel(m.MagneticField));
         }
 
         public bool IsVectorDiagramVisible
@@ -38,7 +38,7 @@ namespace Valnevia.Swift.ViewModel.Area.Top.Work.CurrentMeasures
         {
             var values = new TypedParameterViewModel<double>[measures.Length];
             for (int i = 0; i < measures.Length; i++)
-                values[i] = measures[i]?.Value.CreateTypedParameter();
+                values[i] = measures[i] == null ? null : new MeasureValueViewModel(measures[i]);
             return values;
         }
     }

@@ -1,6 +1,5 @@
 using Valnevia.Swift.Model.Objects.Devices;
 using Valnevia.Swift.Model.Objects.Devices.Measures;
-using Valnevia.Swift.ViewModel.Base.Devices.Parameters;
 using Valnevia.Swift.ViewModel.Command;
 
 namespace Valnevia.Swift.ViewModel.Area.Top.Work.CurrentMeasures
@@ -20,7 +19,7 @@ namespace Valnevia.Swift.ViewModel.Area.Top.Work.CurrentMeasures
                          measures.PowerPEInstant, measures.PowerPE, measures.T, measures.MagneticField,
                      })
             {
-                AddRecordCurrentMeasures(measure.Value.CreateTypedParameter());
+                AddRecordCurrentMeasures(new MeasureValueViewModel(measure));
             }
         }
     }
