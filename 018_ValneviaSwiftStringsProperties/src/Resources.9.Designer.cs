@@ -1,5 +1,5 @@
 namespace Valnevia.Swift.Strings.Properties {
-    // Keys of the work tabs (020): device state, USPD status, power quality.
+    // Keys of the work tabs (020): device state, USPD status, power quality, the net maps' subscribers.
     public partial class Resources {
         public static string NoErrors {
             get {
@@ -40,6 +40,24 @@ namespace Valnevia.Swift.Strings.Properties {
         public static string ExportEventLogs {
             get {
                 return ResourceManager.GetString("ExportEventLogs", resourceCulture);
+            }
+        }
+
+        public static string Subscribers {
+            get {
+                return ResourceManager.GetString("Subscribers", resourceCulture);
+            }
+        }
+
+        public static string ZigBeeKey {
+            get {
+                return ResourceManager.GetString("ZigBeeKey", resourceCulture);
+            }
+        }
+
+        public static string ZigBeeChannel {
+            get {
+                return ResourceManager.GetString("ZigBeeChannel", resourceCulture);
             }
         }
     }

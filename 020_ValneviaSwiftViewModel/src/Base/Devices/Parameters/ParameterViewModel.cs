@@ -80,6 +80,7 @@ namespace Valnevia.Swift.ViewModel.Base.Devices.Parameters
             RaisePropertyChanged(nameof(TimeStamp));
             RaisePropertyChanged(nameof(State));
             RaisePropertyChanged(nameof(Message));
+            RaisePropertyChanged(nameof(ToolTip));
             ValueChanged?.Invoke(this, EventArgs.Empty);
         }
     }
