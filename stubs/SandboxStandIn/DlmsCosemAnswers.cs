@@ -120,7 +120,7 @@ internal static class DlmsCosemAnswers
         var shift = 0;
         if (kept.TryGetValue(Clock, out var text))
         {
-            var b = Convert.FromHexString(new string(text.Where(Uri.IsHexDigit).ToArray()))[^12..];
+            var b = DateTimeOctets(text);
             var deviation = (short)((b[9] << 8) | b[10]);
             var offset = deviation == short.MinValue ? now.Offset : TimeSpan.FromMinutes(-deviation);
             var clock = new DateTimeOffset((b[0] << 8) | b[1], b[2], b[3], b[5], b[6], b[7], b[8] * 10, offset);
@@ -178,14 +178,17 @@ internal static class DlmsCosemAnswers
     /// <summary>A cell's time: a COSEM date-time as hex pairs (its last 12 bytes), or a date and time text.</summary>
     private static DateTime ClockTime(string text)
     {
-        var hex = new string(text.Where(c => !char.IsWhiteSpace(c)).ToArray());
+        var hex = text.Where(c => !char.IsWhiteSpace(c)).ToArray();
         if (hex.Length >= 24 && hex.All(Uri.IsHexDigit))
         {
-            var b = Convert.FromHexString(hex)[^12..];
+            var b = DateTimeOctets(text);
             return new DateTime((b[0] << 8) | b[1], b[2], b[3], b[5], b[6], b[7]);
         }
         return DateTime.Parse(text, CultureInfo.InvariantCulture);
     }
+
+    /// <summary>The 12 octets of a COSEM date-time written as hex pairs (a leading type tag and length left out).</summary>
+    private static byte[] DateTimeOctets(string text) => Convert.FromHexString(new string(text.Where(Uri.IsHexDigit).ToArray()))[^12..];
 
     private static void Refuse(XmlElement element, string message)
     {
