@@ -73,6 +73,9 @@ INSERT INTO CfgDicTags (ID, Name, Description) VALUES (31001, 'SwiftObject', 'О
 INSERT INTO CfgRelTagsObject (IDFunction, IDObject) VALUES (31001, 1050002);
 INSERT INTO CfgRelTagsObject (IDFunction, IDObject) VALUES (31001, 1040004);
 INSERT INTO CfgRelTagsObject (IDFunction, IDObject) VALUES (31001, 1041004);
+-- Tag FunctionPhaseAccount (24): a three-phase meter (the C04 and the C07), whose phases the model reads apart.
+INSERT INTO CfgDicTags (ID, Name, Description) VALUES (24, 'FunctionPhaseAccount', 'Пофазный учёт');
+INSERT INTO CfgRelTagsObject (IDFunction, IDObject) VALUES (24, 1040004);
 -- Agent properties: address, activity, polling, data field size, password, access level, connection, debug, note, serial, logical address, plugin mode.
 INSERT INTO CfgDicTypeProperty (ID, Name) VALUES (1738, 'PollDevice');
 INSERT INTO CfgDicProperty (ID, TypePropertyID, Type) VALUES (1738, 1738, 5);
@@ -1380,6 +1383,7 @@ INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelT
 INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16111, 1040101, 1040007, 0, 1000, NULL, 0, FALSE, 0);
 INSERT INTO CfgRelTagsObject (IDFunction, IDObject) VALUES (31001, 1040007);
 INSERT INTO CfgRelTagsObject (IDFunction, IDObject) VALUES (31001, 1041007);
+INSERT INTO CfgRelTagsObject (IDFunction, IDObject) VALUES (24, 1040007);
 INSERT INTO CfgRelPropertyObject (ID, IDObject, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific) SELECT ID + 3000, CASE IDObject WHEN 1041004 THEN 1041007 ELSE 1040007 END, IDProperty, DefaultValue, RangeValue, Description, EnumID, AccessRight, MeasureUnits, ConstraintValue, SortGroup, DicProperty, ProtocolSpecific FROM CfgRelPropertyObject WHERE IDObject IN (1041004, 1040004) AND ID >= 16201;
 INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16209, 1041007, 700030, 0, 0, NULL, 4, FALSE, 0);
 INSERT INTO CfgRelObjects (ID, OwnerID, ParentID, MinNum, MaxNum, RangeNum, RelType, ForOPC, GroupID) VALUES (16210, 1041007, 700032, 0, 0, NULL, 4, FALSE, 0);

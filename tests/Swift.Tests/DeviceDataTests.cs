@@ -3,6 +3,7 @@ using Valnevia.Swift.Model.Core.Commands.Results;
 using Valnevia.Swift.Model.Core;
 using Valnevia.Swift.Model.Objects.Devices;
 using Valnevia.Swift.Model.Objects.Devices.NetMap;
+using Valnevia.Swift.Model.Objects.Devices.Profile;
 using Valnevia.Swift.Model.Objects.Devices.Uspd;
 using VELRENIA.Model.DLMS;
 using Xunit;
@@ -74,25 +75,46 @@ public class DeviceDataTests
         var meter = (ValneviaC04)core.AddDevice(core.AddChannel(space.Dictionary.GetObjectByID((int)ObjectConsts.ConnectDirectTcpIp), Array.Empty<SimplePropertyValue>()),
             "42935923010001", 21);
 
-        // Load profile: time, status, A+, A-, R+, R-, Ua.
-        var load = meter.Profiles.IntervalProfile;
-        var table = new Table(new ValueDefinition(7, "1.0.99.1.0.255", 2), Enumerable.Range(0, 7).Select(_ => new ValueDefinition()));
-        var row = table.AddRow();
-        (row[0], row[1], row[2], row[3], row[4], row[5], row[6]) = ("2026-12-13 10:30:00+03:00", "0", "1.5", "0", "0.25", "0", "229.5");
-        load.AllParameters.Single().SetSelectiveGetResult(new ParameterSelectiveGetResult(table, load.Address, DateTime.UtcNow));
-        var record = load.Records().Single();
+        // Load profile: time, status, A+, A-, R+, R-, Ua, Ub, Uc.
+        var record = ReadLoadProfile(meter, "229.5", "230.1", "228.7");
         Assert.Equal((new DateTimeOffset(2026, 12, 13, 10, 30, 0, TimeSpan.FromHours(3)), 1.5, 0.25, 229.5), (record.Timestamp, record.APlus, record.RPlus, record.Ua));
 
         // Billing profile: time, A+ with its four tariffs, A- with its four, R+, R-.
         var month = meter.Profiles.MonthProfile;
-        table = new Table(new ValueDefinition(7, "1.0.98.1.0.255", 2), Enumerable.Range(0, 13).Select(_ => new ValueDefinition()));
-        row = table.AddRow();
+        var table = new Table(new ValueDefinition(7, "1.0.98.1.0.255", 2), Enumerable.Range(0, 13).Select(_ => new ValueDefinition()));
+        var row = table.AddRow();
         row[0] = "2026-12-01 00:00:00+03:00";
         for (var i = 1; i < 13; i++) row[i] = i.ToString();
         month.AllParameters.Single().SetSelectiveGetResult(new ParameterSelectiveGetResult(table, month.Address, DateTime.UtcNow));
         var bill = month.Records().Single();
         Assert.Equal((1.0, 4.0, 6.0, 11.0, 12.0), (bill.APlus, bill.APlus3, bill.AMinus, bill.RPlus, bill.RMinus));
     }
+    [Fact]
+    public async Task IntervalProfile_PhaseVoltagesOfThreePhaseMetersOnly()
+    {
+        var space = SwiftSpace.Create(out var storage);
+        var core = await CoreTests.Open(space, storage);
+        var channel = core.AddChannel(space.Dictionary.GetObjectByID((int)ObjectConsts.ConnectDirectTcpIp), Array.Empty<SimplePropertyValue>());
+
+        // The C04 is tagged with phase accounting: Ub and Uc come from the buffer; the C05 is not and reads only Ua.
+        var c04 = ReadLoadProfile((MeterDevice)core.AddDevice(channel, "42935923010001", 21), "226.1", "228.0", "227.7");
+        Assert.Equal((226.1, 228.0, 227.7), (c04.Ua, c04.Ub, c04.Uc));
+        var c05 = ReadLoadProfile((MeterDevice)core.AddDevice(channel, "43864723010002", 22), "226.1");
+        Assert.Equal((226.1, 0.0, 0.0), (c05.Ua, c05.Ub, c05.Uc));
+    }
+
+    /// <summary> One interval-profile row as a read leaves it: time, status, A+, A-, R+, R-, then the given voltages. </summary>
+    private static ProfileRecord ReadLoadProfile(MeterDevice meter, params string[] voltages)
+    {
+        var load = meter.Profiles.IntervalProfile;
+        var cells = new[] { "2026-12-13 10:30:00+03:00", "0", "1.5", "0", "0.25", "0" }.Concat(voltages).ToArray();
+        var table = new Table(new ValueDefinition(7, "1.0.99.1.0.255", 2), cells.Select(_ => new ValueDefinition()));
+        var row = table.AddRow();
+        for (var i = 0; i < cells.Length; i++) row[i] = cells[i];
+        load.AllParameters.Single().SetSelectiveGetResult(new ParameterSelectiveGetResult(table, load.Address, DateTime.UtcNow));
+        return load.Records().Single();
+    }
+
     /// <summary> An MK01 communicator on a new TCP/IP channel. </summary>
     private static async Task<ValneviaMk01> Mk01()
     {
