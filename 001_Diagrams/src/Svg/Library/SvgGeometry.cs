@@ -75,12 +75,12 @@ namespace Diagrams.Svg.Library
 
         public SvgGeometry Horizontal(float x, bool absolute = false)
         {
-            return AddLineSegment('h', x.ToString(), absolute);
+            return AddLineSegment('h', FormattableString.Invariant($"{x}"), absolute);
         }
 
         public SvgGeometry Vertical(float y, bool absolute = false)
         {
-            return AddLineSegment('v', y.ToString(), absolute);
+            return AddLineSegment('v', FormattableString.Invariant($"{y}"), absolute);
         }
 
         // curve segment ---------------------------------
@@ -107,7 +107,7 @@ namespace Diagrams.Svg.Library
         // arc segment ---------------------------------
         public SvgGeometry EllipticalArc(Vector2 position, Vector2 ellipseSize, float axisRot, bool largeArc = false, bool sweepSign = false, bool absolute = false)
         {
-            return AddLineSegment('a', $"{PrintVector(ellipseSize)} {axisRot} {PrintBool(largeArc)}{PrintBool(sweepSign)} {PrintVector(position)}", absolute);
+            return AddLineSegment('a', FormattableString.Invariant($"{PrintVector(ellipseSize)} {axisRot} {PrintBool(largeArc)}{PrintBool(sweepSign)} {PrintVector(position)}"), absolute);
         }
 
         public SvgGeometry CircularArc(Vector2 position, float radius, bool largeArc = false, bool sweepSign = false, bool absolute = false)
@@ -144,7 +144,7 @@ namespace Diagrams.Svg.Library
 
             // In relative mode the arc target is given as an offset from the start point.
             if (absolute)
-                endPosition = origin - endPosition;
+                endPosition = origin + endPosition;
             else
                 endPosition -= startPosition;
             // The origin is added only after the relative offset is computed, so the offset does
@@ -153,7 +153,7 @@ namespace Diagrams.Svg.Library
 
             return new SvgGeometry()
                 .Move(startPosition)
-                .CircularArc(endPosition, radius, largeArc, sweepSign);
+                .CircularArc(endPosition, radius, largeArc, sweepSign, absolute);
         }
 
         public SvgGeometry InitArcFromCircle(float radius, out (float start, float end) angles, float start = 0.0f, float end = 1.0f, int digits = 0, bool absolute = false)
@@ -182,9 +182,9 @@ namespace Diagrams.Svg.Library
         SvgGeometry AddLineSegment(char command, string value, bool absolute)
         {
             string currentCommand = absolute ? command.ToString().ToUpper() : command.ToString();
-            // A repeated command, or a line segment right after a move, is written as a
-            // space-separated continuation because SVG treats the extra pairs as implicit lines.
-            if  ( currentCommand == _prevCommand || (_prevCommand == "m" && currentCommand == "l") || (_prevCommand == "M" && currentCommand =="L"))
+            // A repeated command other than a move, or a line segment right after a move, is written
+            // as a space-separated continuation because SVG treats the extra pairs as implicit lines.
+            if  ( (currentCommand == _prevCommand && command != 'm') || (_prevCommand == "m" && currentCommand == "l") || (_prevCommand == "M" && currentCommand =="L"))
             {
                 _prevCommand = currentCommand;
                 currentCommand = " ";
@@ -232,7 +232,7 @@ namespace Diagrams.Svg.Library
 
         string PrintVector(Vector2? vector2)
         {
-            return vector2 is Vector2 v2 ? $"{v2.X},{v2.Y}" : "";
+            return vector2 is Vector2 v2 ? FormattableString.Invariant($"{v2.X},{v2.Y}") : "";
         }
 
         string PrintBool(bool flag)
