@@ -53,6 +53,7 @@ namespace VELRENIA.RCD.ViewModel
                             return;
 
                         History.DeleteItem((SerialsBundle)item);
+                        CreateTitleOfSendButton(History.Items.Count);
                     }
                 ));
 
@@ -97,6 +98,7 @@ namespace VELRENIA.RCD.ViewModel
 
             // The whole list is rewritten after every addition.
             Loader.Save(History.Items);
+            CreateTitleOfSendButton(History.Items.Count);
         }
 
         public void ClearStorage()
