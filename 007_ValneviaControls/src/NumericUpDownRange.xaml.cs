@@ -66,22 +66,22 @@ namespace Valnevia.Controls {
         /// <summary>
         /// A value inside a range is kept. Otherwise it wraps to the nearest range edge in the
         /// direction of travel. With ranges 1–5 and 10–15: 16 gives 1, 0 gives 15, 7 reached from 8
-        /// gives 5, and 6 reached from 5 gives 10. Ranges must be ascending. An empty list throws
+        /// gives 5, and 6 reached from 5 gives 10. Ranges are sorted first. An empty list throws
         /// on Last().
         /// </summary>
         private int IsCurrentValueValidAndCorrectItIfNeed(int nextCurrentValue) {
             // A null Ranges means any value is accepted.
-            if (Ranges == null)
+            if (_sortedRanges == null)
                 return nextCurrentValue;
-            if (!(Ranges.Any((r) => r.IsBelongRange(nextCurrentValue)))) {
-                if (nextCurrentValue > Ranges.Last().To)
-                    nextCurrentValue = Ranges.First().From;
-                else if (nextCurrentValue < Ranges.First().From)
-                    nextCurrentValue = Ranges.Last().To;
+            if (!(_sortedRanges.Any((r) => r.IsBelongRange(nextCurrentValue)))) {
+                if (nextCurrentValue > _sortedRanges.Last().To)
+                    nextCurrentValue = _sortedRanges.First().From;
+                else if (nextCurrentValue < _sortedRanges.First().From)
+                    nextCurrentValue = _sortedRanges.Last().To;
                 else if (nextCurrentValue < this.CurrentValue)
-                    nextCurrentValue = Ranges.TakeWhile(x => nextCurrentValue > x.From).Last().To;
+                    nextCurrentValue = _sortedRanges.TakeWhile(x => nextCurrentValue > x.From).Last().To;
                 else
-                    nextCurrentValue = Ranges.SkipWhile(x => nextCurrentValue > x.To).First().From;
+                    nextCurrentValue = _sortedRanges.SkipWhile(x => nextCurrentValue > x.To).First().From;
             }
             return nextCurrentValue;
         }
@@ -100,13 +100,15 @@ namespace Valnevia.Controls {
             (d as NumericUpDownRange).SetTextBox();
         }
 
+        private List<ValueRange> _sortedRanges;
+
         private void SortAscRanges() {
-            this.Ranges.OrderBy(x => x.To);
+            _sortedRanges = this.Ranges?.OrderBy(x => x.To).ToList();
         }
 
         private void UnionAllStringFromValueDictionaries() {
             // A number labelled in two ranges makes ToDictionary throw.
-            _valueDictionary = this.Ranges.Select(x => x.StringValueFromNumber).SelectMany(dict => dict).ToDictionary(pair => pair.Key, pair => pair.Value);
+            _valueDictionary = this.Ranges?.Select(x => x.StringValueFromNumber).SelectMany(dict => dict).ToDictionary(pair => pair.Key, pair => pair.Value) ?? new Dictionary<Int32, String>();
         }
 
         /// <summary>
