@@ -32,11 +32,11 @@ namespace Valnevia.Swift.RCD.BLE.Model.Bluetooth
         {
             get
             {
-                // Always false for MB03, whatever MB03 itself reports.
+                // Reports what the enumerator of the current modem type reports.
                 return _modemType switch
                 {
                     ModemType.WinRt => _winRt.IsAvailable,
-                    ModemType.Mb03 => false,
+                    ModemType.Mb03 => _mb03.IsAvailable,
                     _ => false
                 };
             }
