@@ -25,8 +25,7 @@ public class Mb03Device :
         _waitingToConnection = new();
 
     /// <summary>
-    /// Only accessed under _locker, except the Add when a connection-opened frame arrives on the
-    /// read loop.
+    /// Only accessed under _locker.
     /// </summary>
     private readonly List<Connection> _openedConnections = new();
     private readonly SerialPort _port;
@@ -98,16 +97,17 @@ public class Mb03Device :
     public Task<IConnection> OpenConnection(RemoteHostIdentity remoteHostIdentity,
         CancellationToken cancellation)
     {
-        // A second open for the same address while one is pending is refused rather than sharing
-        // the pending task.
-        if (_waitingToConnection.TryGetValue(remoteHostIdentity.Address, out _))
-        {
-            throw new InvalidOperationException(
-                "Эта сессия в процессе открытия. Дождитесь реакции сторой таски...");
-        }
-
+        TaskCompletionSource<IConnection> tcs;
         lock (_locker)
         {
+            // A second open for the same address while one is pending is refused rather than sharing
+            // the pending task.
+            if (_waitingToConnection.TryGetValue(remoteHostIdentity.Address, out _))
+            {
+                throw new InvalidOperationException(
+                    "Эта сессия в процессе открытия. Дождитесь реакции сторой таски...");
+            }
+
             var opened =
                 _openedConnections.Find(x => x.Info.Address == remoteHostIdentity.Address);
             if (opened != null)
@@ -119,23 +119,27 @@ public class Mb03Device :
 
                 _openedConnections.Remove(opened);
             }
+
+            // Continuations run asynchronously so that SetResult on the read loop does not run caller
+            // code inline and stall reading.
+            tcs = new TaskCompletionSource<IConnection>(
+                TaskCreationOptions.RunContinuationsAsynchronously);
+
+            // Registered before sending so the opened-info reply cannot arrive before the entry
+            // exists.
+            _waitingToConnection[remoteHostIdentity.Address] = tcs;
         }
 
-        // Continuations run asynchronously so that SetResult on the read loop does not run caller
-        // code inline and stall reading.
-        var tcs = new TaskCompletionSource<IConnection>(
-            TaskCreationOptions.RunContinuationsAsynchronously);
         cancellation.Register(() =>
         {
-            // Only the caller that actually cancels the task removes the entry, so a completed
-            // open is not removed twice.
-            if (tcs.TrySetCanceled())
-                _waitingToConnection.Remove(remoteHostIdentity.Address);
+            lock (_locker)
+            {
+                // Only the caller that actually cancels the task removes the entry, so a completed
+                // open is not removed twice.
+                if (tcs.TrySetCanceled())
+                    _waitingToConnection.Remove(remoteHostIdentity.Address);
+            }
         });
-
-        // Registered before sending so the opened-info reply cannot arrive before the entry
-        // exists.
-        _waitingToConnection[remoteHostIdentity.Address] = tcs;
         var payload = new ConnectionOpenData(
             remoteHostIdentity.Address,
             remoteHostIdentity.AddressType,
@@ -271,25 +275,28 @@ public class Mb03Device :
         else if (frame.CommandCode == CommandCode.BluetoothConnectionOpenedInfo_0x2D)
         {
             var payload = new BluetoothConnectionOpenedInfoData(frame.Data);
-            if (!_waitingToConnection.TryGetValue(payload.Address,
-                    out var taskCompletionSource))
+            lock (_locker)
             {
-                _logger.Error(
-                    $"Либо МБ-03 косячит и отправил нам фрейм об открытии соединения, которые мы не запрашивали, либо косяк в нашем коде");
-                return;
+                if (!_waitingToConnection.TryGetValue(payload.Address,
+                        out var taskCompletionSource))
+                {
+                    _logger.Error(
+                        $"Либо МБ-03 косячит и отправил нам фрейм об открытии соединения, которые мы не запрашивали, либо косяк в нашем коде");
+                    return;
+                }
+
+                // The pending entry is removed before the task completes so a retry from a
+                // continuation is not refused as still pending.
+                var connection = new Connection(payload);
+                _waitingToConnection.Remove(payload.Address);
+                _openedConnections.Add(connection);
+
+                connection.NeedSendData += Session_NeedSendData;
+                connection.NeedCloseConnection += Session_NeedCloseConnection;
+                // Handlers are attached before the task completes so that the caller can send data as
+                // soon as it receives the connection.
+                taskCompletionSource.SetResult(connection);
             }
-
-            // The pending entry is removed before the task completes so a retry from a
-            // continuation is not refused as still pending.
-            var connection = new Connection(payload);
-            _waitingToConnection.Remove(payload.Address);
-            _openedConnections.Add(connection);
-
-            connection.NeedSendData += Session_NeedSendData;
-            connection.NeedCloseConnection += Session_NeedCloseConnection;
-            // Handlers are attached before the task completes so that the caller can send data as
-            // soon as it receives the connection.
-            taskCompletionSource.SetResult(connection);
         }
         else if (frame.CommandCode == CommandCode.BluetoothFrameToRemoteNodeSend_0x23)
         {
