@@ -17,11 +17,11 @@ namespace Valnevia.Swift.RCD.BLE.Model.Bluetooth.Mb03.Mb03.Protocol.CommandData
             ConnectionDescriptor = span[0];
             Address = new BleAddress(span, 1);
             BindingDescriptor = span[7];
-            // MaxFrameSize reads bytes 8-9, and ChannelType reads byte 9 again, so the two fields
-            // overlap on that byte. The timeout is bytes 10-13 and byte 14 is not read.
+            // MaxFrameSize reads bytes 8-9, ChannelType reads byte 10.
+            // The timeout is bytes 11-14.
             MaxFrameSize = BitConverter.ToUInt16(span.Slice(8, 2));
-            ChannelType = (ChannelTypeId)span[9];
-            RestIdleTimeoutSec = BitConverter.ToUInt32(span.Slice(10, 4));
+            ChannelType = (ChannelTypeId)span[10];
+            RestIdleTimeoutSec = BitConverter.ToUInt32(span.Slice(11, 4));
         }
 
         public byte ConnectionDescriptor { get; }
