@@ -6,7 +6,7 @@ namespace Valnevia.Swift.RCD.BLE.Model.Bluetooth.Mb03.Mb03.Protocol.CommandData.
         
         /// <summary>
         /// Offsets: error code 0-1, hardware revision 2, ZigBee app version 3-4, ZigBee stack from
-        /// 5, BLE app version 12-13, BLE stack from 14, and patch release at 31-32.
+        /// 5, BLE app version 12-13, BLE stack from 14, and patch release at 32-33.
         /// </summary>
         public VersionGetResponseVer2(Span<byte> bytes)
         {
@@ -20,7 +20,7 @@ namespace Valnevia.Swift.RCD.BLE.Model.Bluetooth.Mb03.Mb03.Protocol.CommandData.
             // The BLE stack parser requires 18 bytes from offset 14, that is 32 bytes in total,
             // which the 34-byte check already covers.
             BleStackVer = new BleSdkStackVersion(bytes.Slice(14));
-            PatchReleaseNumber = BitConverter.ToUInt16(bytes.Slice(31));
+            PatchReleaseNumber = BitConverter.ToUInt16(bytes.Slice(32));
         }
 
         public ushort ErrorCode { get; }
@@ -50,11 +50,11 @@ namespace Valnevia.Swift.RCD.BLE.Model.Bluetooth.Mb03.Mb03.Protocol.CommandData.
             MinorReleaseVersion = BitConverter.ToUInt16(bytes.Slice(2));
             PathReleaseVersion = BitConverter.ToUInt16(bytes.Slice(4));
             BuildNumber = BitConverter.ToUInt16(bytes.Slice(6));
-            // BootloaderVersion and VersionHash are uint properties, but each is read from only 2
-            // bytes. Bytes 10-11 and 16-17 are not read.
+            // BootloaderVersion is a uint property, but is read from only 2
+            // bytes. Bytes 10-11 are not read.
             BootloaderVersion = BitConverter.ToUInt16(bytes.Slice(8));
             HardwareType = BitConverter.ToUInt16(bytes.Slice(12));
-            VersionHash = BitConverter.ToUInt16(bytes.Slice(14));
+            VersionHash = BitConverter.ToUInt32(bytes.Slice(14));
         }
 
         public ushort MajorReleaseVersion { get; }
