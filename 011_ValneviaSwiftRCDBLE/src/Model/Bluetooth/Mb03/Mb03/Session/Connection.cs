@@ -65,6 +65,10 @@ namespace Valnevia.Swift.RCD.BLE.Model.Bluetooth.Mb03.Mb03.Session
                     _received.RemoveAt(0);
                     return Task.FromResult(buffer);
                 }
+                if (State != SessionState.Connected)
+                {
+                    throw new SessionException(_disconnectionReason, "Соединение разорвано/не установлено");
+                }
                 _logger.Trace("Хотят получить payload, создаём tcs и отдаём таску");
                 // Continuations run asynchronously so that a caller awaiting this task does not
                 // run inline inside AcceptFrameFromRemoteNode while _locker is held.
