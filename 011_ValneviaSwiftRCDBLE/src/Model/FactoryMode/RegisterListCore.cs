@@ -57,7 +57,7 @@ public class RegisterListCore
     private void ProcessByDevice(DeviceIdenity deviceIdentity)
     {
         var toProcess = ListManager.GetAllIncompleted()
-            .Where(x => x.State != State.Error)
+            .Where(x => x.State == State.Added)
             .FirstOrDefault(record => IsAccording(record, deviceIdentity));
         if (toProcess == null)
         {
