@@ -51,21 +51,11 @@ public class StoredProcExecuter : IStoredProcExecuter
         }
 
         using var reader = await command.ExecuteReaderAsync();
-        // Parameters were added in array order, so index i in the command matches index i in the
-        // array.
-        for (var i = 0; i < parameters.Length; i++)
-        {
-            var parameter = parameters[i];
-            if (!parameter.IsInput)
-            {
-                // Output values are read while the reader is still open, so they may not be
-                // populated yet at this point.
-                parameter.Value = command.Parameters[i].Value;
-            }
-        }
 
         if (reader.HasRows is false)
         {
+            reader.Close();
+            CopyOutputParameters(command, parameters);
             return Array.Empty<KeyValuePair<string, object>>();
         }
 
@@ -78,9 +68,27 @@ public class StoredProcExecuter : IStoredProcExecuter
             keyValues.Add(new KeyValuePair<string, object>(name, value));
         }
 
+        reader.Close();
+        CopyOutputParameters(command, parameters);
+
         _logger.Trace(() => $"Результат вызова: {ToString(keyValues)}  Параметры: ({ToString(parameters.Where(x => !x.IsInput))})");
 
         return keyValues;
+    }
+
+    private static void CopyOutputParameters(SqlCommand command, StoredParameter[] parameters)
+    {
+        // Parameters were added in array order, so index i in the command matches index i in the
+        // array.
+        for (var i = 0; i < parameters.Length; i++)
+        {
+            var parameter = parameters[i];
+            if (!parameter.IsInput)
+            {
+                // Output values are read after the reader is closed, when they are populated.
+                parameter.Value = command.Parameters[i].Value;
+            }
+        }
     }
 
     private static string ToString(IEnumerable<StoredParameter> parameters)
