@@ -54,6 +54,7 @@ namespace Valnevia.Swift.RCD.BLE.Model.HopeSql
                      -1 – задан неправильный серийный номер счётчика
                      -2 – нет БМ с PIN для указанного серийного номера
                  */
+                reader.Close();
                 var result = (int) command.Parameters[1].Value;
                 _logger.Trace($"Результат: ошибка {result}");
                 switch (result)
@@ -116,6 +117,7 @@ namespace Valnevia.Swift.RCD.BLE.Model.HopeSql
             {
                 // Only checked when no rows come back; a procedure that returns rows is taken as
                 // success without reading @retval.
+                reader.Close();
                 var result = (int) command.Parameters[3].Value;
                 if (result != 0)
                     _logger.Trace($"Результат: ошибка {result}");
