@@ -27,9 +27,9 @@ namespace Valnevia.Swift.RCD.BLE.ViewModel
             Commands = new RightCommandsViewModel(_core);
             WorkArea = new WorkAreaViewModel(_core, Tree);
             TopMenu = new TopMenuViewModel(Tree);
-            // The initial value only checks that the stored modem type is a defined enum value.
+            // The initial value comes from BleEnumerator.
             // Later values come from core events and BleEnumerator.
-            IsBLEAdapterPresent = Enum.IsDefined(MySettings.Instance.SelectedModemType);
+            IsBLEAdapterPresent = _core.BleEnumerator.IsAdapterAvailable;
             ModemType = MySettings.Instance.SelectedModemType;
 
             _core.BleAvailableChanged += _core_BleAvailableChanged;
