@@ -103,12 +103,12 @@ namespace Valnevia.Services.CommandStorage.Repositories.Commands
             base.Find(expression);
             var commands = FindInternal(expression);
             var commandArguments = DbDataContext.GetTable<CommandArgument>();
-            // The inner join drops commands that have no arguments, so such commands are never
-            // returned.
+            // The left join keeps commands that have no arguments; such commands are returned
+            // with an empty argument list.
             var result = commands.
                 Join(
                     commandArguments,
-                    SqlJoinType.Inner,
+                    SqlJoinType.Left,
                     (c, a) => c.CommandId == a.CommandId,
                     (c, a) => new { c, a }).
                  ToArray().
@@ -124,7 +124,7 @@ namespace Valnevia.Services.CommandStorage.Repositories.Commands
                              first.c.ObjectId,
                              first.c.Type,
                              first.c.CreationTime,
-                             g.Select(row => new CommandArgument(
+                             g.Where(row => row.a != null).Select(row => new CommandArgument(
                                  row.a.Id,
                                  row.a.Type,
                                  row.a.Value,
