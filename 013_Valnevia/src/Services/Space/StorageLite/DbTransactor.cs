@@ -170,8 +170,18 @@ namespace Valnevia.Services.Space.StorageLite
             // Only the outermost Begin opens the connection and transaction; nested calls return
             // above after raising the depth.
             _connectionForGlobalTransaction?.Close();
-            _connectionForGlobalTransaction = _connectionCreator.Create();
-            _globalTransaction = _connectionForGlobalTransaction.BeginTransaction();
+            try
+            {
+               _connectionForGlobalTransaction = _connectionCreator.Create();
+               _globalTransaction = _connectionForGlobalTransaction.BeginTransaction();
+            }
+            catch
+            {
+               _connectionForGlobalTransaction?.Dispose();
+               _connectionForGlobalTransaction = null;
+               _recursiveLevelOfGlobalTransaction--;
+               throw;
+            }
             _useGlobalTransaction = true;
          }
       }
@@ -198,12 +208,18 @@ namespace Valnevia.Services.Space.StorageLite
             if (_globalTransaction == null)
                throw new InvalidOperationException("Не создана глобальная транзакция для её commit'a");
 
-            _globalTransaction.Commit();
-            _globalTransaction.Dispose();
-            _globalTransaction = null;
-            _connectionForGlobalTransaction?.Dispose();
-            _connectionForGlobalTransaction = null;
-            _useGlobalTransaction = false;
+            try
+            {
+               _globalTransaction.Commit();
+            }
+            finally
+            {
+               _globalTransaction.Dispose();
+               _globalTransaction = null;
+               _connectionForGlobalTransaction?.Dispose();
+               _connectionForGlobalTransaction = null;
+               _useGlobalTransaction = false;
+            }
          }
       }
 
