@@ -57,8 +57,8 @@ namespace Valnevia.Services.Space.StorageLite.Model
       public static void ApplyInsertParams(SqliteCommand command, DbObject obj)
       {
          command.Parameters[0].Value = obj.DefinitionId;
-         // Unlike CreateInsertCommand, a null name is not replaced by an empty string here.
-         command.Parameters[1].Value = obj.Name;
+         // As in CreateInsertCommand, a null name is replaced by an empty string here.
+         command.Parameters[1].Value = obj.Name ?? string.Empty;
          command.Parameters[2].Value = obj.Guid.ToString();
       }
 
