@@ -77,7 +77,7 @@ namespace Valnevia.Services.Space.StorageLite.Model
          // We use custom packing algo, not native EF Sqlite packing stuff - please to remember
          var type = data.Value?.GetType();
          var valueType = PropertyTypeHelper.GetPropertyType(type);
-         command.Parameters[2].Value = PropertyTypeHelper.PackValue(data.Value, valueType);
+         command.Parameters[2].Value = PropertyTypeHelper.PackValue(data.Value, valueType) ?? DBNull.Value;
 
          // Milliseconds are kept, with no time zone; the same format is used by
          // ApplyTimeStampParam.
@@ -196,7 +196,7 @@ namespace Valnevia.Services.Space.StorageLite.Model
          // We use custom packing algo, not native EF Sqlite packing stuff - please to remember
          var valueParamType = PropertyTypeHelper.CanPresentAsString(valueType) ? SqliteType.Text : SqliteType.Blob;
          var valueParam = command.Parameters.Add(ValueParam, valueParamType);
-         valueParam.Value = PropertyTypeHelper.PackValue(prop.Value, valueType);
+         valueParam.Value = PropertyTypeHelper.PackValue(prop.Value, valueType) ?? DBNull.Value;
       }
    }
 }
