@@ -132,7 +132,7 @@ public static class PropertyTypeHelper
              PropertyType.UInt16 => value.ToString(),
              PropertyType.Int32 => value.ToString(),
              PropertyType.UInt32 => value.ToString(),
-             PropertyType.Int64 => value.ToString(),
+             PropertyType.Int64 => value is Enum ? Convert.ToInt64(value).ToString() : value.ToString(),
              PropertyType.UInt64 => value.ToString(),
              PropertyType.DateTime => PackDateTime((DateTime)value),
              PropertyType.DateTimeOffset => PackDateTimeOffset((DateTimeOffset)value),
@@ -269,9 +269,9 @@ public static class PropertyTypeHelper
 
   private static string PackDateTimeOffset(DateTimeOffset value)
   {
-    // "zz" writes only hours of the offset, e.g. +05 for +05:30, so the minutes of the offset are
-    // lost when restored.
-    return value.ToString("yyyy-MM-ddTHH:mm:ss.fffffffzz");
+    // "zzz" writes hours and minutes of the offset, e.g. +05:30, so the offset is kept when
+    // restored.
+    return value.ToString("yyyy-MM-ddTHH:mm:ss.fffffffzzz");
   }
 
   private static string PackTimeSpan(TimeSpan value)
