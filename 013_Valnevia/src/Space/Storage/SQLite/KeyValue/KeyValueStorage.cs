@@ -67,9 +67,9 @@ public class KeyValueStorage : IKeyValueStorage
                 command.Parameters.AddWithValue("@key", key);
                 command.Parameters.AddWithValue("@value", value);
 
-                // The returned task is not awaited, so errors from this statement are not seen by
+                // The statement runs synchronously, so errors from it are seen by
                 // the surrounding catch.
-                command.ExecuteNonQueryAsync();
+                command.ExecuteNonQuery();
             });
         }
         catch (Exception e)
