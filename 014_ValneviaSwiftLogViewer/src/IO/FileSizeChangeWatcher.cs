@@ -16,6 +16,7 @@ namespace Valnevia.Swift.LogViewer.IO
         private long _fileSize;
         
         private volatile bool _isStop = false;
+        private volatile int _runId = 0;
 
         public event EventHandler<long>? FileSizeChanged;
         public event EventHandler<string>? ErrorOccurred;
@@ -25,7 +26,7 @@ namespace Valnevia.Swift.LogViewer.IO
         /// <summary>
         /// Counts as off when the loop task was never started or is no longer running.
         /// </summary>
-        public bool IsOff => _task == null || _task?.Status != TaskStatus.Running;
+        public bool IsOff => _task == null || _task.IsCompleted;
 
         public FileSizeChangeWatcher(string filePath, TimeSpan minInterval)
         {
@@ -50,19 +51,22 @@ namespace Valnevia.Swift.LogViewer.IO
         public void Run()
         {
 
-            // Reset before the check so a restart after Dispose keeps polling.
-            _isStop = false;
-
-            if (_task?.Status == TaskStatus.Running)
+            // A loop stopped by Dispose may still be in its delay; it exits on its own once a new run starts.
+            if (!_isStop && _task != null && !_task.IsCompleted)
                 throw new Exception("Сначала останови, а потом запускай заново");
+
+            _isStop = false;
+            int runId = ++_runId;
 
             // The async lambda makes the loop run until _isStop is set. The size is read only
             // after each delay, so the first event comes no sooner than one interval.
-            _task = new Task(async () =>
+            _task = Task.Run(async () =>
             {
-                while (!_isStop)
+                while (!_isStop && runId == _runId)
                 {
                     await Task.Delay(_interval);
+                    if (_isStop || runId != _runId)
+                        break;
                     try
                     {
                         if (IsFileSizeChanged())
@@ -79,8 +83,6 @@ namespace Valnevia.Swift.LogViewer.IO
                 }
 
             });
-
-            _task.Start();
 
         }
 
