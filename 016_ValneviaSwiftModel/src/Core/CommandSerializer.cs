@@ -174,6 +174,14 @@ namespace Valnevia.Swift.Model.Core
             SetObis(parameter, item);
 
 			var resultValue = PropertyExtensions.EncodedValue(parameter.Definition, value);
+			if (string.Compare("true", resultValue, true) == 0)
+			{
+				resultValue = "1";
+			}
+			else if (string.Compare("false", resultValue, true) == 0)
+			{
+				resultValue = "0";
+			}
 			item.InnerText = resultValue;
 	
 			command.AppendChild(item);
@@ -527,6 +535,16 @@ namespace Valnevia.Swift.Model.Core
 					}
 				}
 			}
+			else if (errors.Count > 0)
+			{
+				// A root error without its own code still counts as a failure.
+				errorCode = ExtractErrorCode(xmlNav.SelectSingleNode("/" + DlmsCosemCommandNode));
+				if (errorCode == 0)
+				{
+					errorCode = NoIndex;
+				}
+				errorMessage = errors[0];
+			}
 		}
 
 		public static void ReadImage(byte[] xmlData, out int errorCode, out string errorMessage)
@@ -556,6 +574,16 @@ namespace Valnevia.Swift.Model.Core
 					errorCode = ExtractErrorCode(resultNav);
 					errorMessage = resultNav.GetAttribute(ItemErrMsgAttr, string.Empty);
 				}
+			}
+			else if (errors.Count > 0)
+			{
+				// A root error without its own code still counts as a failure.
+				errorCode = ExtractErrorCode(xmlNav.SelectSingleNode("/" + DlmsCosemCommandNode));
+				if (errorCode == 0)
+				{
+					errorCode = NoIndex;
+				}
+				errorMessage = errors[0];
 			}
 		}
 
