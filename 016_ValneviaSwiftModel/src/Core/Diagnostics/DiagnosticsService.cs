@@ -204,11 +204,14 @@ namespace Valnevia.Swift.Model.Core.Diagnostics
 					}
 				}
 			}
-			catch (Exception)
+			catch (InvalidOperationException)
 			{
-				// Any failure, for example a collection changing during the loop, triggers a retry
-				// with no limit on the number of attempts.
+				// A collection changing during the loop triggers a retry.
 				PushForScan(@object);
+			}
+			catch (Exception e)
+			{
+				_logger.Warn(e, "Сбой при постановке объекта в очередь сканирования");
 			}
 		}
 
