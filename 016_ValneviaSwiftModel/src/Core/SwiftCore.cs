@@ -331,21 +331,21 @@ namespace Valnevia.Swift.Model.Core
 			XmlSerializer channelSerializer = new XmlSerializer(typeof(Serialization.Channel[]));
 			XmlSerializer deviceSerializer = new XmlSerializer(typeof(Serialization.Device[]));
 
-			// The stream is opened here and not closed by this method, so the file stays open
-			// until the stream is finalised.
-			var stream = new FileStream(pathImport, FileMode.Open, FileAccess.Read);
-
-			// true imports channels with their devices; false imports devices into the given
-			// channel.
-			if (importChannel == import)
+			// The stream is opened here and closed when this method leaves.
+			using (var stream = new FileStream(pathImport, FileMode.Open, FileAccess.Read))
 			{
-				var channels = (Serialization.Channel[])channelSerializer.Deserialize(stream);
-				ImportChannels(channels, progress, token);
-				return;
-			}
+				// true imports channels with their devices; false imports devices into the given
+				// channel.
+				if (importChannel == import)
+				{
+					var channels = (Serialization.Channel[])channelSerializer.Deserialize(stream);
+					ImportChannels(channels, progress, token);
+					return;
+				}
 
-			var devices = (Serialization.Device[])deviceSerializer.Deserialize(stream);
-			ImportDevices(devices, channel, progress, token);
+				var devices = (Serialization.Device[])deviceSerializer.Deserialize(stream);
+				ImportDevices(devices, channel, progress, token);
+			}
 
 		}
 
@@ -566,6 +566,7 @@ namespace Valnevia.Swift.Model.Core
 
 			// Removing a channel fails part way if any device still has queued commands; devices
 			// removed before that one stay removed.
+			lock (_channels)
 			lock (channel)
 			{
 				foreach (var device in channel.Devices.ToArray())
@@ -577,8 +578,8 @@ namespace Valnevia.Swift.Model.Core
 					RemoveDevice(device);
 				}
 
-				// The channel lock is held while the _channels lock is taken, the reverse of the
-				// order used in OnRemoteLinkRemoved and DeactivateAll.
+				// The _channels lock is taken before the channel lock, the same order used in
+				// OnRemoteLinkRemoved and DeactivateAll.
 				lock (_channels)
 				{
 					_channels.Remove(channel);
