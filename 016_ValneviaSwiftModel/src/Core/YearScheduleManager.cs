@@ -141,10 +141,21 @@ namespace Valnevia.Swift.Model.Core
         }
 
         /// <summary>
-        /// Hands out the live list with no lock, so enumerating it while Add or Remove runs can
-        /// throw.
+        /// Hands out a copy of the list taken under the read lock, so enumerating it while Add or
+        /// Remove runs is safe.
         /// </summary>
-        public IEnumerable<ScheduleObject> Schedules => _schedules;
+        public IEnumerable<ScheduleObject> Schedules
+        {
+            get
+            {
+                _sync.BeginRead();
+                try
+                {
+                    return _schedules.ToList();
+                }
+                finally { _sync.EndRead(); }
+            }
+        }
 
         public event EventHandler<TypedEventArgs<ScheduleObject>> ScheduleAdded;
         public event EventHandler<TypedEventArgs<ScheduleObject>> ScheduleRemoved;
