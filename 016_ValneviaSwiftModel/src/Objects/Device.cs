@@ -235,8 +235,8 @@ namespace Valnevia.Swift.Model.Objects
         internal virtual void TuneWritingList(HashSet<ParameterAddress> parameters)
         {
             Interfaces.Plc.TuneWritingList(parameters);
-            // The ZigBee part uses its reading list adjustment here.
-            Interfaces.ZigBee.TuneReadingList(parameters);
+            // The ZigBee part uses its writing list adjustment here.
+            Interfaces.ZigBee.TuneWritingList(parameters);
             Clock.TuneWritingList(parameters);
         }
 
