@@ -89,7 +89,10 @@ namespace Valnevia.Swift.Model.Objects.Devices.Interfaces.GSM.Clients
                 {
                     fp.Value = fp.Value;
                 }
-                _client.Deserialize(_data.Value,0);
+                if (_data.Value != null)
+                {
+                    _client.Deserialize(_data.Value,0);
+                }
                 _client.IPAddress = IPAddress.Value;
                 _client.TCPPort = (ushort)TCPPort.Value;
                 _client.PhoneNumber = PhoneNumber.Value;
