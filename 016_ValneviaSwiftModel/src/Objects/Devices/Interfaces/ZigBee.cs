@@ -141,8 +141,8 @@ namespace Valnevia.Swift.Model.Objects.Devices.Interfaces
         }
 
         /// <summary>
-        /// Unlike Plc, failures here are only logged. Data keeps its old value and the caller sees
-        /// no error.
+        /// Failures here are logged. Data keeps its old value and the settings are reread from it,
+        /// so they do not show a value that was not written.
         /// </summary>
         private void OnFakeParameterChanged(object sender, ParameterChangedEventArgs e)
         {
@@ -181,6 +181,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Interfaces
             catch (Exception ex)
             {
                 LogManager.GetCurrentClassLogger().Error(ex);
+                ParseData();
             }
             finally
             {
