@@ -167,7 +167,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Relay
         {
             var switchOffTime = NullDate.Add(schedule.NightMode1.SwitchOffTime);
             var switchOnTime = NullDate.Add(schedule.NightMode1.SwitchOnTime);
-            var window = switchOnTime - switchOffTime;
+            var window = GetDuration(schedule.NightMode1.SwitchOffTime, schedule.NightMode1.SwitchOnTime);
             var offWindow = (int)window.TotalMinutes - 1;
 
             int index = 1;
