@@ -51,8 +51,8 @@ namespace Valnevia.Swift.Model.Objects.Display
                 using (var ms = new System.IO.MemoryStream())
                 {
                     _data.SaveTo(ms);
-                    // GetBuffer can include unused trailing bytes beyond the saved length.
-                    SourceObject.Set(ms.GetBuffer());
+                    // ToArray copies only the saved length, without unused trailing bytes.
+                    SourceObject.Set(ms.ToArray());
                     SourceObject.Name = _data.Name;
                 }
                 // The address list is rebuilt after saving so that Config matches the new data
