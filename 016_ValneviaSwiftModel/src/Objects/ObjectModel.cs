@@ -49,9 +49,9 @@ namespace Valnevia.Swift.Model.Objects
 				using (var ms = new MemoryStream())
 				{
 					_data.SaveTo(ms);
-					// GetBuffer returns the whole internal buffer, which can be longer than the
-					// written data; ToArray would return exactly the written bytes.
-					SourceObject.Set(ms.GetBuffer());
+					// ToArray returns exactly the written bytes, not the whole internal buffer,
+					// which can be longer than the written data.
+					SourceObject.Set(ms.ToArray());
 					SourceObject.Name = _data.Name;
 				}
 				if (Changed != null)
@@ -109,9 +109,8 @@ namespace Valnevia.Swift.Model.Objects
 			get { return _value; }
 			set
 			{
-				// Skips writing when the value is equal; throws NullReferenceException if the
-				// cached value is null for a reference type.
-				if (!_value.Equals(value))
+				// Skips writing when the value is equal; a null cached value compares safely.
+				if (!object.Equals(_value, value))
 					base.Value = value;
 			}
 		}
