@@ -185,9 +185,8 @@ namespace Valnevia.Swift.Model.Objects
                     return Measures.WhApparent;
                 case "CID=3;LN=1.0.4.8.0.255;Att=2":
                     return Measures.Wr;
-                // The reverse mapping has no case for this address, so a round trip through
-                // ToParameterAddress gives null for IntensityMagneticField. The mapping is also
-                // one-way for every other pair unless both switches are edited together.
+                // The reverse mapping in ToParameterAddress has a matching case for this address.
+                // Every pair stays two-way only if both switches are edited together.
                 case "CID=3;LN=0.0.128.9.15.255;Att=2":
                     return Measures.IntensityMagneticField;
                 default:
@@ -348,6 +347,8 @@ namespace Valnevia.Swift.Model.Objects
                     return ParameterFactory.Create("CID=1;LN=1.0.128.61.1.255;Att=2");
                 case Measures.Temp5:
                     return ParameterFactory.Create("CID=1;LN=1.0.128.63.1.255;Att=2");
+                case Measures.IntensityMagneticField:
+                    return ParameterFactory.Create("CID=3;LN=0.0.128.9.15.255;Att=2");
                 default:
                     // Any measurement without a known address gives null, so callers must check
                     // the result before using it.
