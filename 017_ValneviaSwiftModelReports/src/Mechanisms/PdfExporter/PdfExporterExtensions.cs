@@ -60,7 +60,8 @@ public static class PdfExporterExtensions
             .Height(svg.Picture?.CullRect.Height ?? 100)
             .Canvas((canvas, space) =>
             {
-                canvas.DrawPicture(svg.Picture);
+                if (svg.Picture != null)
+                    canvas.DrawPicture(svg.Picture);
             });
     }
 
@@ -120,7 +121,7 @@ public static class PdfExporterExtensions
                 container.Text(s);
                 break;
 
-            case double or float or int or char:
+            case double or float or int or char or long or decimal:
                 container.Text($"{content}");
                 break;
 
