@@ -97,8 +97,9 @@ namespace Valnevia.Swift.Model.Reports.Profiles
             using (BaseReport.LoadTemplate(isOnePhase ? TemplateName : ThreePhaseTemplateName, out workbook))
             {
                 ITemplateMarkersProcessor processor = workbook.CreateTemplateMarkersProcessor();
-                // Interval records, monthly diffs and daily diffs are gathered but not registered
-                // here, so any markers for them stay as plain text in the output.
+                processor.AddVariable(IntervalProfileVariableName, intervalProfiles);
+                processor.AddVariable(MonthDiffProfileVariableName, monthlDiffProfiles);
+                processor.AddVariable(DayDiffProfileVariableName, dayDiffProfiles);
                 processor.AddVariable(MonthProfileVariableName, monthProfiles);
                 processor.AddVariable(DayProfileVariableName, dayProfiles);
                 processor.AddVariable(IntervalDiffProfileVariableName, intervalDiffProfiles);
