@@ -522,9 +522,9 @@ internal static class AdjustmentReportLayoutGenerator
                         Resources.VoltageInterruption,
                         Resources.ExcessLoadTangent);
 
-                    // The values follow the header order one for one. Umax lands under the dip
-                    // header and Umin under the overvoltage header.
-                    table.Cells(data.Umax, data.Umin, data.Ubreak, data.TgFiOverload);
+                    // The values follow the header order one for one. Umin lands under the dip
+                    // header and Umax under the overvoltage header.
+                    table.Cells(data.Umin, data.Umax, data.Ubreak, data.TgFiOverload);
                 });
             }, c => c.Text("Пороги не заданы"));
         });
