@@ -134,9 +134,9 @@ namespace Valnevia.Swift.Model.Reports.Protocols.Adjustment
 
         public void RemoveAll()
         {
-            for (var i = 0; i < _sections.Count; i++)
+            foreach (var section in _sections.Where(s => s.IsRemovable).ToList())
             {
-                RemoveSection(_sections.First());
+                RemoveSection(section);
             }
         }
 
