@@ -92,8 +92,8 @@ public class TariffSpecialDayData
 public class TariffWeeksReportData
 {
     /// <summary>
-    /// Copies the week's day ids; the names always read "Day 1" to "Day 7" by position, not by
-    /// those ids.
+    /// Copies the week's day ids; each name reads "Day" followed by the number of the day
+    /// assigned to that weekday.
     /// </summary>
     public TariffWeeksReportData( Week week )
     {
@@ -104,8 +104,9 @@ public class TariffWeeksReportData
 
         for( int i = 0; i < DaysInWeek; i++ )
         {
-            // e.g. position 0 gives the resource text followed by " 1".
-            _dayNames[i] = $"{Resources.Day} {i + 1}";
+            // Day ids are zero-based, as the days are named from 1: e.g. an id of 0 gives the
+            // resource text followed by " 1"; a missing id falls back to the position.
+            _dayNames[i] = $"{Resources.Day} {( i < DaysIndexes.Count ? DaysIndexes[i] : i ) + 1}";
         }
     }
 
