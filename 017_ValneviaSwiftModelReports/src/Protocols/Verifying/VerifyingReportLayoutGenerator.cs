@@ -57,9 +57,9 @@ namespace Valnevia.Swift.Model.Reports.Protocols.Verifying
             container.Column(col =>
             {
                 // The first entry decides whether the whole table is headed as removed or
-                // installed, so an empty list throws here and a mixed list gets one heading for
-                // all rows.
-                bool installed = meters[0] is not FilmedCounterData;
+                // installed, so an empty list is headed as removed and a mixed list gets one
+                // heading for all rows.
+                bool installed = meters.Count > 0 && meters[0] is not FilmedCounterData;
                 col.Item().ComposeHeading("Информация о " + (installed ? "установленном" : "снятом") + " счётчике");
                 col.Item().Table(table =>
                 {
