@@ -69,8 +69,11 @@ namespace Valnevia.Swift.ViewModel.Utils
                 }
             }
 
-            // On an unrecognised platform AppName stays empty here, unlike BrowseToFile, which
-            // logs and returns instead of starting a process.
+            // On an unrecognised platform AppName stays empty and the method returns silently,
+            // unlike BrowseToFile, which logs before returning.
+            if (string.IsNullOrEmpty(AppName))
+                return;
+
             Process.Start(AppName, Arguments);
         }
 
