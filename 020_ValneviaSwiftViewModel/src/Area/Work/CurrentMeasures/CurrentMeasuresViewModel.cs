@@ -64,8 +64,9 @@ namespace Valnevia.Swift.ViewModel.Area.Work.CurrentMeasures
             foreach (var device in _devices)
             {
                 // Sends every address the meter's view model registered, as one read request per
-                // meter.
-                _commands.ReadParameters(device, _cashItems[device].GetParameterAddress());
+                // meter that has a view model.
+                if (_cashItems.TryGetValue(device, out var cachedItem))
+                    _commands.ReadParameters(device, cachedItem.GetParameterAddress());
             }
         }
 
@@ -110,10 +111,13 @@ namespace Valnevia.Swift.ViewModel.Area.Work.CurrentMeasures
         {
             _processingTimer?.Dispose();
             _processingTimer = null;
-            // A call that arrives while another is still running returns at once, and its changes
-            // are not retried.
+            // A call that arrives while another is still running is scheduled again, so its changes
+            // are applied after that pass.
             if (_processing)
+            {
+                DelayProcessing();
                 return;
+            }
             _processing = true;
 
             try
