@@ -211,8 +211,14 @@ namespace Valnevia.Swift.ViewModel.Area.Work.NetMap
             _needUpdateSubscribers = true;
             foreach (var communicator in _communicators)
             {
-                _hasChangesInPlc.Add(communicator);
-                _hasChangesInZigBee.Add(communicator);
+                lock (_hasChangesInPlc)
+                {
+                    _hasChangesInPlc.Add(communicator);
+                }
+                lock (_hasChangesInZigBee)
+                {
+                    _hasChangesInZigBee.Add(communicator);
+                }
             }
             DelayProcessing();
             UpdateSubscribers(_communicators);
@@ -359,7 +365,7 @@ namespace Valnevia.Swift.ViewModel.Area.Work.NetMap
         }
 
         /// <summary>
-        /// Runs on a thread-pool thread when the one-shot timer fires. The _processing flag drops a
+        /// Runs on a thread-pool thread when the one-shot timer fires. The _processing flag defers a
         /// call that arrives while a previous pass is still awaiting its statistics, so two passes
         /// never rebuild the trees at once.
         /// </summary>
@@ -370,7 +376,10 @@ namespace Valnevia.Swift.ViewModel.Area.Work.NetMap
             _processingTimer = null;
 
             if (_processing)
+            {
+                DelayProcessing();
                 return;
+            }
 
             _processing = true;
             try
