@@ -97,7 +97,7 @@ namespace Valnevia.Swift.ViewModel.Area.Work.PowerQuality.CurrentData
             {
                 // Record lookup uses Device equality; a device with no record leaves item null.
                 var item = _items.FirstOrDefault(i => i.Device.Equals(device));
-                item.Cleanup();
+                item?.Cleanup();
                 // The collection is bound to the view, so removal and addition are marshalled to
                 // the UI thread.
                 DispatcherHelper.UIDispatcher.Invoke(() => _items.Remove(item));
