@@ -208,8 +208,8 @@ namespace Valnevia.Swift.ViewModel.Area.Work.PowerQuality.Events
                 for (var i = _items.Count - 1; i >= 0; i--)
                 {
                     var item = _items[i];
-                    // Address is compared by reference, so only rows created with the same address
-                    // object match.
+                    // Address is compared by its text, so rows of the same log match whichever
+                    // address object created them.
                     if (item.Device == meter && item.Address == address)
                     {
                         _items.RemoveAt(i);
