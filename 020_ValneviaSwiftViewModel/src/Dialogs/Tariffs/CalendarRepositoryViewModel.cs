@@ -317,8 +317,11 @@ namespace Valnevia.Swift.ViewModel.Dialogs.Tariffs
 					MessageBoxResult.No) == MessageBoxResult.No)
 				return;
 
+			if (_selectedCalendar == null)
+				return;
+
 			var calendar = new CalendarViewModel();
-			// Throws when nothing is selected; there is no catch here, unlike in Save.
+			// Nothing is restored when no calendar is selected; there is no catch here, unlike in Save.
 			CalendarConverter.ToViewModel(_selectedCalendar.Calendar.Data, calendar);
 			Calendar = calendar;
 		}
