@@ -108,6 +108,9 @@ namespace Valnevia.Swift.Wpf.Converters
         /// </summary>
         private void OnConvertersCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            if (e.Action == NotifyCollectionChangedAction.Reset)
+                _targetTypes.Clear();
+
             // Reset carries no NewItems, so the whole current collection is scanned again.
             var collection = e.Action == NotifyCollectionChangedAction.Reset
                              ? Converters // нужно пройти по всем конвертерам
@@ -127,7 +130,7 @@ namespace Valnevia.Swift.Wpf.Converters
 
                         if (attr is not null)
                         {
-                            _targetTypes.Add(converter, attr);
+                            _targetTypes[converter] = attr;
                         }
                     }
                 }
@@ -137,7 +140,8 @@ namespace Valnevia.Swift.Wpf.Converters
             {
                 foreach (IValueConverter converterr in e.OldItems)
                 {
-                    _targetTypes.Remove(converterr);
+                    if (!Converters.Contains(converterr))
+                        _targetTypes.Remove(converterr);
                 }
             }
         }
