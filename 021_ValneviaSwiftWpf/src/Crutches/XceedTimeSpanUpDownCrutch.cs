@@ -50,15 +50,15 @@ namespace Valnevia.Swift.Wpf.Crutches
         }
 
         /// <summary>
-        /// Sets only the selected segment to "00" and keeps the text in hh:mm or hh:mm:ss form. It
-        /// expects at least one ':' in Text.
+        /// Sets only the selected segment to "00" and keeps the text in hh:mm or hh:mm:ss form. A
+        /// missing hours or minutes segment counts as "00".
         /// </summary>
         private static void ClearSegmentOfControl(TimeSpanUpDown control)
         {
             var splittedTextTime = control.Text.Split(':');
 
-            var hours = splittedTextTime[0];
-            var minutes = splittedTextTime[1];
+            var hours = string.IsNullOrEmpty(splittedTextTime[0]) ? Zeros : splittedTextTime[0];
+            var minutes = splittedTextTime.Length >= 2 ? splittedTextTime[1] : Zeros;
             var seconds = string.Empty;
             if (splittedTextTime.Length >= 3)
             {
@@ -102,8 +102,8 @@ namespace Valnevia.Swift.Wpf.Crutches
 
             var key = KeyToDigit(e.Key);
             var splittedTextTime = timeAsText.Split(':');
-            var hours = splittedTextTime[0];
-            var minutes = splittedTextTime[1];
+            var hours = string.IsNullOrEmpty(splittedTextTime[0]) ? Zeros : splittedTextTime[0];
+            var minutes = splittedTextTime.Length >= 2 ? splittedTextTime[1] : Zeros;
             var seconds = string.Empty;
             if (splittedTextTime.Length >= 3)
             {
@@ -195,13 +195,13 @@ namespace Valnevia.Swift.Wpf.Crutches
                 var minimums = GetMinumums(minimum);
                 var maximums = GetMaximums(maximum);
 
-                // Each component is clamped on its own, not the whole time. With Maximum 10:30:00,
-                // the text 09:45 becomes 09:30.
-                hoursNumber = RestrictNumber(hoursNumber, minimums.Hours, maximums.Hours);
-                minutesNumber = RestrictNumber(minutesNumber, minimums.Minutes, maximums.Minutes);
-                secondsNumber = RestrictNumber(secondsNumber, minimums.Seconds, maximums.Seconds);
+                // The whole time is clamped, not each component. With Maximum 10:30:00,
+                // the text 09:45 stays 09:45.
+                var totalSeconds = RestrictNumber(hoursNumber * 3600 + minutesNumber * 60 + secondsNumber,
+                    minimums.Hours * 3600 + minimums.Minutes * 60 + minimums.Seconds,
+                    maximums.Hours * 3600 + maximums.Minutes * 60 + maximums.Seconds);
 
-                return new TimeSpan(hoursNumber, minutesNumber, secondsNumber);
+                return TimeSpan.FromSeconds(totalSeconds);
             }
             catch
             {
