@@ -9,9 +9,9 @@ public partial class PreviewPasswordBox
 {
 	public static readonly DependencyProperty PasswordTextProperty = DependencyProperty.Register("PasswordText", typeof(string), typeof(PreviewPasswordBox), new FrameworkPropertyMetadata(null));
 	/// <summary>
-	/// Default metadata value is null, so the getter treats a non-bool as false.
+	/// Default metadata value is false; the getter treats any non-bool as false.
 	/// </summary>
-	public static readonly DependencyProperty IsPreviewEnabledProperty = DependencyProperty.Register("IsPreviewEnabled", typeof(bool), typeof(PreviewPasswordBox), new FrameworkPropertyMetadata(null));
+	public static readonly DependencyProperty IsPreviewEnabledProperty = DependencyProperty.Register("IsPreviewEnabled", typeof(bool), typeof(PreviewPasswordBox), new FrameworkPropertyMetadata(false));
 	
 	/// <summary>
 	/// Last saved password, restored on Escape; starts as the box content at construction.
