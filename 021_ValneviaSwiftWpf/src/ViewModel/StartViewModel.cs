@@ -262,16 +262,16 @@ namespace Valnevia.Swift.Wpf.ViewModel
 				StatusText = string.Format(Valnevia.Swift.Strings.Properties.Resources.ConnectingToSunrise, _sunrise.Host, _sunrise.Port);
 
 				var storageClient = new DASClient.AddressSpaceStorage2Client();
-				// The clients connect to the host and port in the saved settings, while the status
-				// text shows _sunrise. The two are only in agreement if they hold the same values.
-				storageClient.SetTcpServiceAddress(MadgetSettings.Sunrise.Host, MadgetSettings.Sunrise.Port);
+				// The clients connect to the host and port held in _sunrise, the same values the
+				// status text shows.
+				storageClient.SetTcpServiceAddress(_sunrise.Host, _sunrise.Port);
 
 				var managerClient = new DASClient.AddressSpaceManagerClient();
-				managerClient.SetTcpServiceAddress(MadgetSettings.Sunrise.Host, MadgetSettings.Sunrise.Port);
+				managerClient.SetTcpServiceAddress(_sunrise.Host, _sunrise.Port);
 
 
 				var remote = new DASClient.Space.AddressSpace(new BufferedStorageStrategy(storageClient, managerClient),
-					MadgetSettings.Sunrise.Host, MadgetSettings.Sunrise.Port);
+					_sunrise.Host, _sunrise.Port);
 
 
 				// Установка соединения
