@@ -135,11 +135,11 @@ namespace Valnevia.Data.Helpers
       try
       {
         var regularSubscribders = _includedSubscriptions
-          .Select(item => Subscriber.CreateRegularSubscriber(item.Key, item.Value));
+          .Select(item => Subscriber.CreateRegularSubscriber(item.Key, new HashSet<TObjectId>(item.Value, item.Value.Comparer)));
         var superSubscribers = _superSubscribers
           .Select(subscriber => !_excludedSubscriptions.ContainsKey(subscriber)
             ? Subscriber.CreateSuperSubscriber(subscriber)
-            : Subscriber.CreateSuperSubscriber(subscriber, _excludedSubscriptions[subscriber]));
+            : Subscriber.CreateSuperSubscriber(subscriber, new HashSet<TObjectId>(_excludedSubscriptions[subscriber], _excludedSubscriptions[subscriber].Comparer)));
 
         return regularSubscribders.Union(superSubscribers).ToList();
       }
