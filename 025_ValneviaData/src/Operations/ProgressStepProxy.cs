@@ -9,7 +9,7 @@ public class ProgressStepProxy : IProgress<OperationProgress>
 {
     private readonly IProgress<OperationProgress> _totalProgress;
 
-    private readonly double _completedProgress;
+    private double _completedProgress;
 
 
     public ProgressStepProxy(int stepNumber, int stepsCount, IProgress<OperationProgress> totalProgress)
@@ -37,6 +37,7 @@ public class ProgressStepProxy : IProgress<OperationProgress>
             return;
 
         StepNumber++;
+        _completedProgress = 1.0 * (StepNumber - 1) / StepsCount;
     }
 
     public void Report(OperationProgress value)
