@@ -16,6 +16,7 @@ public static class WorkUtils
     public static async IAsyncEnumerable<OperationProgress> DoWorkAsync(Action action, ChannelReader<OperationProgress> stateReader, [EnumeratorCancellation] CancellationToken cancellation)
     {
         Task workTask = Task.Run(action);
+        OperationProgress? last = null;
 
         // && binds tighter than ||. The loop runs while work is pending and not cancelled, or once
         // the work has faulted.
@@ -39,16 +40,22 @@ public static class WorkUtils
             }
 
             // Yields a state only if the read finished in this pass.
-            if (tasks[1].IsCompleted)
-                yield return ((Task<OperationProgress>)tasks[1]).Result;
+            if (tasks[1].IsCompletedSuccessfully)
+            {
+                last = ((Task<OperationProgress>)tasks[1]).Result;
+                yield return last.Value;
+            }
         }
 
         OperationProgress state;
         // Drains the states still queued after the work ends.
         while (stateReader.TryRead(out state))
+        {
+            last = state;
             yield return state;
+        }
 
-        if (!workTask.IsFaulted && state.Progress < 1)
+        if (!workTask.IsFaulted && (last == null || last.Value.Progress < 1))
             yield return new OperationProgress(string.Empty, 1);
     }
 }
