@@ -55,7 +55,8 @@ namespace Valnevia.Data.Schedule.Relay
 		{
 			return first.Contains(second.Begin) ||
 				first.Contains(second.End) ||
-				first.Contains(second.GetMiddle());
+				first.Contains(second.GetMiddle()) ||
+				second.Contains(first.Begin);
 		}
 
 		public override bool Equals(object obj)
