@@ -134,8 +134,8 @@ namespace Valnevia.Data.Schedule.Relay
 				var nightmode = schedule.NightModes[nightModelIndex];
 				if (nightmode.IsEnabled == false)
 				{
-					// Stops at the first disabled mode, so modes listed after it are not checked.
-					break;
+					// Disabled modes are skipped; modes listed after it are still checked.
+					continue;
 				}
 				var records = schedule.Records.Where(rec =>
 				{
