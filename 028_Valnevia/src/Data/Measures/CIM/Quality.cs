@@ -373,6 +373,8 @@ namespace Valnevia.Data.Measures.CIM
             
             if (isSet)
             {
+                var addOnly = qualityInternal == QualityInternal.Aggregated;
+
                 // Aggregated survives every replace. Once set, it can only be removed by clearing
                 // it explicitly.
                 if (HasAnyFlag(_quality, QualityInternal.Aggregated))
@@ -380,7 +382,7 @@ namespace Valnevia.Data.Measures.CIM
 
                 // Setting Aggregated alone is added on top of the current flags, while any other
                 // flag replaces the whole set, so for example setting Suspect drops Failure.
-                if (qualityInternal == QualityInternal.Aggregated)
+                if (addOnly)
                     _quality |= (int) qualityInternal;
                 else _quality = (int) qualityInternal;
                 
