@@ -65,7 +65,7 @@ namespace Valnevia.Data.Queues
 
         /// <summary>
         /// Returns the queue length including the item just added. A worker task is started only if
-        /// none is running.
+        /// none is running or the running one has been stopped.
         /// </summary>
         public int Push(T item)
         {
@@ -76,7 +76,7 @@ namespace Valnevia.Data.Queues
                 _options.EmptyEvent?.Reset();
                 _queue.Enqueue(item);
                 int answer = _queue.Count;
-                if (_processTask != null) return answer;
+                if (_processTask != null && !_cancellation.IsCancellationRequested) return answer;
                 _cancellation = new CancellationTokenSource();
                 _processTask = CreateProcessingTask();
                 return answer;
@@ -95,7 +95,7 @@ namespace Valnevia.Data.Queues
                 {
                     _queue.Enqueue(item);
                 }
-                if (_processTask != null) return;
+                if (_processTask != null && !_cancellation.IsCancellationRequested) return;
                 _cancellation = new CancellationTokenSource();
                 _processTask = CreateProcessingTask();
             }
@@ -138,10 +138,11 @@ namespace Valnevia.Data.Queues
         {
             // A synchronous handler blocks its thread, so it gets a dedicated long-running thread.
             // An async handler runs on the thread pool.
+            CancellationToken token = _cancellation.Token;
             if (_processItemsHandler != null)
-                return Task.Factory.StartNew(() => ProcessQueueAsync(_cancellation.Token), TaskCreationOptions.LongRunning);
+                return Task.Factory.StartNew(() => ProcessQueueAsync(token), TaskCreationOptions.LongRunning);
             else
-                return Task.Run(() => ProcessQueueAsync(_cancellation.Token));
+                return Task.Run(() => ProcessQueueAsync(token));
         }
 
         private async Task ProcessQueueAsync(CancellationToken token)
@@ -166,8 +167,11 @@ namespace Valnevia.Data.Queues
                             // This is cleared under the same lock that Push uses to test it. An
                             // item pushed after this point therefore always starts a new task, and
                             // no item is left without a worker.
-                            _processTask = null;
-                            _options.EmptyEvent?.Set();
+                            if (_cancellation.Token == token)
+                            {
+                                _processTask = null;
+                                _options.EmptyEvent?.Set();
+                            }
                             break;
                         }
                         // A short batch gets one extra pass when WaitIfNotFullBatch is set. The
@@ -205,11 +209,15 @@ namespace Valnevia.Data.Queues
                     {
                         case QueueItemAction.Drop:
                             tryNumber = 0;
-                            Dequeue(itemsToProcess.Length);
+                            lock (_guard)
+                                if (!token.IsCancellationRequested)
+                                    Dequeue(itemsToProcess.Length);
                             break;
                         case QueueItemAction.MoveToEnd:
                             tryNumber = 0;
-                            MoveToEnd(itemsToProcess.Length);
+                            lock (_guard)
+                                if (!token.IsCancellationRequested)
+                                    MoveToEnd(itemsToProcess.Length);
                             break;
                         // Retry leaves the queue and tryNumber unchanged. The same head items are
                         // taken again with tryNumber increased by one.
@@ -238,10 +246,16 @@ namespace Valnevia.Data.Queues
             }
             catch (OperationCanceledException)
             {
-                // The task reference is cleared and EmptyEvent is set, so a later Push can start a
-                // new worker.
-                _processTask = null;
-                _options.EmptyEvent?.Set();
+                // Unless a newer worker has been started, the task reference is cleared and
+                // EmptyEvent is set, so a later Push can start a new worker.
+                lock (_guard)
+                {
+                    if (_cancellation.Token == token)
+                    {
+                        _processTask = null;
+                        _options.EmptyEvent?.Set();
+                    }
+                }
             }
         }
 
