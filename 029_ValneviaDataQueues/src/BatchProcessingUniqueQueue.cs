@@ -78,9 +78,9 @@ public class BatchProcessingUniqueQueue<Data, Id>
             // noticing the new item.
             _options.EmptyEvent?.Reset();
             _queue.Add(item);
-            // At most one worker runs; it is cleared only under the same lock once the queue is
+            // At most one live worker runs; it is cleared only under the same lock once the queue is
             // seen empty, so an item added here is always picked up.
-            if (_processTask != null) return;
+            if (_processTask != null && !_cancellation.IsCancellationRequested) return;
             _cancellation = new CancellationTokenSource();
             _processTask = CreateProcessingTask();
         }
@@ -92,7 +92,7 @@ public class BatchProcessingUniqueQueue<Data, Id>
         {
             _options.EmptyEvent?.Reset();
             _queue.Add(items);
-            if (_processTask != null) return;
+            if (_processTask != null && !_cancellation.IsCancellationRequested) return;
             _cancellation = new CancellationTokenSource();
             _processTask = CreateProcessingTask();
         }
@@ -114,14 +114,15 @@ public class BatchProcessingUniqueQueue<Data, Id>
     {
         // A synchronous handler may block its thread for long, so it gets a dedicated thread; an
         // async handler runs on the pool.
+        var token = _cancellation.Token;
         if (_processItems != null)
         {
-            return Task.Factory.StartNew(() => ProcessQueueAsync(_cancellation.Token),
+            return Task.Factory.StartNew(() => ProcessQueueAsync(token),
                 TaskCreationOptions.LongRunning);
         }
         else
         {
-            return Task.Run(() => ProcessQueueAsync(_cancellation.Token));
+            return Task.Run(() => ProcessQueueAsync(token));
         }
     }
 
@@ -150,8 +151,11 @@ public class BatchProcessingUniqueQueue<Data, Id>
                         // with the check in Push.
                         if (_queue.Count == 0 || token.IsCancellationRequested)
                         {
-                            _processTask = null;
-                            _options.EmptyEvent?.Set();
+                            if (_cancellation.Token == token)
+                            {
+                                _processTask = null;
+                                _options.EmptyEvent?.Set();
+                            }
                             return;
                         }
 
@@ -196,8 +200,9 @@ public class BatchProcessingUniqueQueue<Data, Id>
                         {
                             // Re-adding goes through the unique queue, so an item whose key was
                             // pushed again meanwhile is replaced by the newer value rather than
-                            // duplicated.
-                            _queue.Add(items);
+                            // duplicated. Items of a stopped worker are not put back.
+                            if (!token.IsCancellationRequested)
+                                _queue.Add(items);
                         }
                         items = null;
                         break;
@@ -235,8 +240,14 @@ public class BatchProcessingUniqueQueue<Data, Id>
         {
             // Cancellation thrown by a delay or the async handler ends the worker the same way an
             // empty queue does.
-            _processTask = null;
-            _options.EmptyEvent?.Set();
+            lock (_guard)
+            {
+                if (_cancellation.Token == token)
+                {
+                    _processTask = null;
+                    _options.EmptyEvent?.Set();
+                }
+            }
         }
     }
 }
