@@ -62,6 +62,12 @@ namespace Valnevia.Data.Queues
                     if (_queue.Count == 0 || token.IsCancellationRequested)
                     {
                         _processTask = null;
+                        if (_queue.Count != 0)
+                        {
+                            // Items pushed after Stop while this worker was still registered.
+                            _cancellation = new CancellationTokenSource();
+                            _processTask = Task.Factory.StartNew(() => { ProcessQueue(_cancellation.Token); }, TaskCreationOptions.LongRunning);
+                        }
                         break;
                     }
 
@@ -72,7 +78,20 @@ namespace Valnevia.Data.Queues
                 }
                 
                 retryAttemp++;
-                switch (ProcessItem.Invoke(item, retryAttemp))
+                QueueItemAction action;
+                try
+                {
+                    action = ProcessItem.Invoke(item, retryAttemp);
+                }
+                catch
+                {
+                    lock (_guard)
+                    {
+                        _processTask = null;
+                    }
+                    throw;
+                }
+                switch (action)
                 {
                     case QueueItemAction.Drop: break;
                     // Unknown actions are treated like Retry and keep the same item at the head.
@@ -82,7 +101,10 @@ namespace Valnevia.Data.Queues
                 }
                 retryAttemp = 0;
                 
-                Dequeue();
+                lock (_guard)
+                {
+                    if (!token.IsCancellationRequested) Dequeue();
+                }
             }
         }
         
