@@ -25,7 +25,8 @@ public sealed record class AggregatedMeasureReadResult(
     DateTimeOffset TimeBegin,
     DateTimeOffset TimeEnd,
     DateTimeOffset ReadTimestamp,
-    ReadParamResultCode ReadResult = ReadParamResultCode.Success);
+    ReadParamResultCode ReadResult = ReadParamResultCode.Success)
+    : ResultBase(CommResult);
 
 /// <summary>
 /// ReadResult defaults to Success when omitted.
