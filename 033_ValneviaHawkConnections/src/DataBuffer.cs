@@ -8,6 +8,8 @@ public class DataBuffer : IDisposable
 
     public int Length;
 
+    private bool _rented;
+
     /// <summary>
     /// The rented array may be longer than requested, so Length, not Data.Length, marks the valid
     /// bytes.
@@ -15,11 +17,12 @@ public class DataBuffer : IDisposable
     public DataBuffer(int length)
     {
         Data = ArrayPool<byte>.Shared.Rent(length);
+        _rented = true;
         Length = length;
     }
 
     /// <summary>
-    /// Whatever array is passed here is still handed to the shared pool on Dispose.
+    /// The array passed here stays with the caller and is not handed to the shared pool on Dispose.
     /// </summary>
     public DataBuffer(byte[] data, int length)
     {
@@ -30,8 +33,9 @@ public class DataBuffer : IDisposable
     public void Dispose()
     {
         GC.SuppressFinalize(this);
-        if (Data != null)
+        if (_rented && Data != null)
         {
+            _rented = false;
             ArrayPool<byte>.Shared.Return(Data, false);
         }
     }
