@@ -584,6 +584,8 @@ namespace Valnevia.Hawk.Connections.MB03
                                     recvTimestamp,
                                     sendTimestamp);
                             }
+                            else if (res == ConnectionResult.Complete)
+                                res = ConnectionResult.ProtocolViolated;
                         }
                     }
 
