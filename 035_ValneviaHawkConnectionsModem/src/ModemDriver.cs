@@ -190,6 +190,7 @@ internal sealed class ModemDriver
             // used; a word reply means the modem is already in command mode and ATH is enough.
             if (answer.result == ConnectionResult.Timeout)
             {
+                _isConnected = true;
                 _ = await CloseCallAsync(cancellation).ConfigureAwait(false);
             }
             else
@@ -455,10 +456,9 @@ internal sealed class ModemDriver
                     break;
             }
 
-            // None here means the regex found no complete line yet the loop returns at once as
-            // Timeout instead of reading more bytes.
+            // None here means the regex found no complete line yet; keep reading more bytes.
             if (answer == ModemAnswerCode.None)
-                return (ConnectionResult.Timeout, ModemAnswerCode.None);
+                continue;
 
             if (answer != ModemAnswerCode.Unknown)
                 return (ConnectionResult.Ok, answer);
