@@ -115,9 +115,6 @@ public sealed class SerialPortConnection : ConnectionBase, ISerialConnection
             if (readResult.Result != ConnectionResult.Timeout)
                 return new SendAndReceiveResult(readResult.Result, readResult.Reply, readResult.Timestamp, sendResult.Timestamp);
 
-            if (Notifications != null)
-                await Notifications.NotAnsweredAsync(_counter, tryNumber, requestName, readResult.Timestamp).ConfigureAwait(false);
-
             if (cancellation.IsCancellationRequested)
                 return new SendAndReceiveResult(ConnectionResult.Canceled, ReadOnlyMemory<byte>.Empty, readResult.Timestamp, sendResult.Timestamp);
         }
