@@ -14,8 +14,8 @@ namespace Valnevia.Hawk.Connections.SerialPort
     public sealed class SerialStream : ISerialStream, IDisposable
     {
         /// <summary>
-        /// One background read result: either Count valid bytes at the start of Array, or an
-        /// IOException in Exception.
+        /// One background read result: either Count valid bytes at the start of Array, or the
+        /// read failure in Exception.
         /// </summary>
         private sealed class ReadedData
         {
@@ -55,6 +55,7 @@ namespace Valnevia.Hawk.Connections.SerialPort
                 _disposed = true;
                 Close();
                 _port.Dispose();
+                _channel.Writer.TryComplete();
             }
         }
 
@@ -230,20 +231,28 @@ namespace Valnevia.Hawk.Connections.SerialPort
             while (true)
             {
                 // Reads in 1024-byte pieces; each completed piece becomes one channel item.
-                var task = ReadPart(1024, _readerTaskToken!.Token);
+                ReadedData data;
                 try
                 {
-                    // Only cancellation ends the loop; an IOException comes back as a data item
-                    // instead of stopping the reader.
+                    var task = ReadPart(1024, _readerTaskToken!.Token);
+                    // Cancellation ends the loop; a read failure comes back as a data item and
+                    // then stops the reader.
                     task.Wait(token);
+                    data = task.Result;
                 }
                 catch (OperationCanceledException)
                 {
                     break;
                 }
+                catch (Exception e)
+                {
+                    if (token.IsCancellationRequested) break;
+                    data = new ReadedData { Exception = e };
+                }
                 // The channel is unbounded, so this write does not fail for capacity and data
                 // piles up if nobody reads.
-                _channel.Writer.TryWrite(task.Result);
+                _channel.Writer.TryWrite(data);
+                if (data.Exception != null) break;
             }
         }
 
