@@ -491,7 +491,7 @@ namespace Valnevia.Hawk.Drivers.Spodes
 
                 var readRequestName = $"Чтение масштабных коэффициентов для таблицы {profileId}";
                 await foreach ( var result in ReadSpodesParamsAsync( readRequestName, requestFieldsIDs, progress, cancellation ).ConfigureAwait( false ) ) {
-                    if ( result.CommResult is not CommunicationResult.Success || result.CommResult is not CommunicationResult.Success ) {
+                    if ( result.CommResult is not CommunicationResult.Success || result.ReadResult is not ReadParamResultCode.Success ) {
                         return new PrepareResult( result.ReadResult, result.CommResult );
                     }
                 }
@@ -712,6 +712,9 @@ namespace Valnevia.Hawk.Drivers.Spodes
             SendAndReceiveResult? result = null;
             await foreach ( var receiveResult in ReadDataBlockEnumerableAsync( requestName, query, readBuffer, reply, cancellation ).ConfigureAwait( false ) ) {
                 result = receiveResult;
+                if ( receiveResult.Result != ConnectionResult.Success ) {
+                    break;
+                }
             }
             return result;
         }
