@@ -369,6 +369,10 @@ public sealed class SpodesProtocol : ISpodesProtocol
 			_logger.LogDebug("Получено значение параметра {Pid}: {Value}", pid, value);
 		}
 		value = InternalValueToValue(pid, reply, value, targetType);
+		if (value is ReadParamResult errorResult)
+		{
+			return errorResult;
+		}
 		return new ReadParamResult(pid, value, ReadParamResultCode.Ok);
 	}
 
@@ -1095,7 +1099,7 @@ public sealed class SpodesProtocol : ISpodesProtocol
 				if (value is not GXDateTime)
 				{
 					// This returns a ReadParamResult as the value, not a converted time. The
-					// caller places it inside an Ok result.
+					// caller returns it as the read result.
 					return ReadParamResult.Error(pid, ReadParamResultCode.IncorrectType);
 				}
 				value = ((GXDateTime)value).ToSpodesTime();
