@@ -101,19 +101,20 @@ namespace Valnevia.Measures
                 return true;
             }
 
-            // MinMaxIntervals are not compared. Validity matches when both counts are equal (both
-            // null counts as equal) or when every state here appears in the other list.
+            // MinMaxIntervals are not compared. Validity matches when both lists hold the same
+            // states the same number of times, in any order (both null counts as equal).
             return MinValue == other.MinValue
                 && MaxValue == other.MaxValue
                 && IsInValidity == other.IsInValidity
-                && (Validity?.Count() == other.Validity?.Count() || Validity?.All(v => other.Validity?.Contains(v) == true)==true);
+                && Validity?.Count() == other.Validity?.Count()
+                && (Validity?.All(v => Validity.Count(x => object.Equals(x, v)) == other.Validity.Count(x => object.Equals(x, v))) ?? true);
         }
 
         public override int GetHashCode()
         {
             // Min and max are truncated to int, and null becomes 0. For example, MinValue 2.7
             // contributes 2, and null and 0.0 hash alike.
-            return (((((int)MinValue.GetValueOrDefault()) * 397) ^ (int)MaxValue.GetValueOrDefault()) * 397 ^ (IsInValidity ? 1 : 0)) * 397 ^ (Validity?.GetHashCode() ?? 0);
+            return (((((int)MinValue.GetValueOrDefault()) * 397) ^ (int)MaxValue.GetValueOrDefault()) * 397 ^ (IsInValidity ? 1 : 0)) * 397 ^ (Validity?.GetSumOfHashCodes() ?? 0);
         }
 
         public override bool Equals(object other)
