@@ -1,3 +1,4 @@
+using Valnevia.Data.DateTimes;
 using Valnevia.Measures.Properties;
 using System;
 using System.Collections.Generic;
@@ -30,10 +31,9 @@ namespace Valnevia.Measures
 
             var channel = v3.Identity.Channel.ToVersion4();
             var measureIdentity = new Data.Measures.MeasureChannelIdentity(objectId, channel);
-            // The offset each DateTimeOffset gets depends on the DateTime Kind: Utc gives zero,
-            // Local or Unspecified gives the local offset at that instant. If Begin and End end up
-            // with different offsets, the Hole constructor throws.
-            return new Hole(new DateTimeOffset(v3.Begin), new DateTimeOffset(v3.End), measureIdentity);
+            // Both bounds get a zero offset: Utc and Unspecified values are taken as UTC,
+            // Local values are converted to UTC first.
+            return new Hole(v3.Begin.ToDateTimeOffsetUtc(), v3.End.ToDateTimeOffsetUtc(), measureIdentity);
         }
     }
 }
