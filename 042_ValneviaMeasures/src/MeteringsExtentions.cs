@@ -118,11 +118,13 @@ namespace Valnevia.Measures
 
         /// <summary>
         /// Reads the Description attribute of the enum member; a value that is not a named member
-        /// has no field, so GetField returns null here.
+        /// has no field, so the value's own text is returned.
         /// </summary>
         private static string DescriptionAttr<T>(T source)
         {
             var fi = source.GetType().GetField(source.ToString());
+            if (fi == null)
+                return source.ToString();
             var attributes = (DescriptionAttribute[]) fi.GetCustomAttributes(
                 typeof (DescriptionAttribute), false);
 
@@ -166,15 +168,16 @@ namespace Valnevia.Measures
             }
 
             var aggregateIdSum = 1;
+            var foundIds = new HashSet<int>();
             var aggregator = new QualityAggregator(QualityInternal.Ok);
             foreach (var metering in meterings)
             {
                 if (objecIds.Contains(metering.IdObject))
                 {
                     aggregator.AddToAggregation(metering.Quality);
-                    // Several readings for one object add its id more than once, which also breaks
-                    // the match.
-                    aggregateIdSum += metering.IdObject;
+                    // Each object's id is added once, however many readings it has.
+                    if (foundIds.Add(metering.IdObject))
+                        aggregateIdSum += metering.IdObject;
                 }
             }
 
