@@ -75,7 +75,16 @@ namespace Valnevia.Measures
 
         public override int GetHashCode()
         {
-            return -301143667 + EqualityComparer<IReadOnlyDictionary<Guid, IReadOnlyList<Hole>>>.Default.GetHashCode(Data);
+            unchecked
+            {
+                int hash = -301143667;
+                foreach (var pair in Data)
+                {
+                    hash = hash * -1521134295 + pair.Key.GetHashCode();
+                    hash = hash * -1521134295 + pair.Value.Count;
+                }
+                return hash;
+            }
         }
 
         public IReadOnlyDictionary<Guid, IReadOnlyList<Hole>> Data { get; }
