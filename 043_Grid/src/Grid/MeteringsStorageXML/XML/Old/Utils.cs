@@ -8,7 +8,7 @@ namespace Grid.MeteringsStorageXML.XML.Old
         /// Tried in order by TryParseExact with the invariant culture; the first matching format
         /// wins.
         /// </summary>
-        private static readonly string[] DateTimeFormats = new string[] { "dd.MM.yy", "dd.MM.yyyy", "dd.MM.yyyy HH:mm:ss", "dd.MM.yyyy HH:mm:ss:fff", "dd.MM.yyyy HH:mm:ss:fffff", @"yyyyMMdd'T'HH':'mm':'ssfff", @"yyyyMMdd'T'HH':'mm':'ss':'fffff", "yyyyMMdd" };
+        private static readonly string[] DateTimeFormats = new string[] { "dd.MM.yy", "dd.MM.yyyy", "dd.MM.yyyy HH:mm:ss", "dd.MM.yyyy HH:mm:ss:fff", "dd.MM.yyyy HH:mm:ss:fffff", @"yyyyMMdd'T'HH':'mm':'ssfff", @"yyyyMMdd'T'HH':'mm':'ss':'fff", @"yyyyMMdd'T'HH':'mm':'ss':'fffff", "yyyyMMdd" };
 
         public static DateTime ParseDateTime(string value)
         {
