@@ -50,6 +50,8 @@ namespace Ice
         public static Communicator initialize(ref string[] args, InitializationData initData = null) =>
             new Communicator(initData?.properties ?? new Properties());
 
+        public static Properties createProperties() => new Properties();
+
         /// <summary>"name" or "category/name".</summary>
         public static Identity stringToIdentity(string s)
         {

@@ -36,9 +36,10 @@ namespace MireRio.Manager.Connections
             _logger = logger;
             var array = Array.Empty<string>();
             var initData = new Ice.InitializationData();
+            // The message size limit is set before the communicator is created.
+            initData.properties = Ice.Util.createProperties();
+            initData.properties.setProperty("Ice.MessageSizeMax", "20480");
             _communicator = Ice.Util.initialize(ref array, initData);
-            // The message size limit is set after the communicator has been created.
-            _communicator.getProperties().setProperty("Ice.MessageSizeMax", "20480");
         }
 
         #region ISandboxConnectionProxy
