@@ -108,7 +108,7 @@ public static class VariantExtensions
     /// </summary>
     public static bool TryGetValue<T>(this Variant variant, out T? value)
     {
-        var variantValue = variant.GetValue();
+        object? variantValue = variant.Type == VariantValueType.None ? null : variant.GetValue();
 
         if (variantValue is null)
         {
