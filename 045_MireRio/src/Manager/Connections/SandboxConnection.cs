@@ -135,12 +135,11 @@ namespace MireRio.Manager.Connections
                 {
                     // Поиск объекта
                     var obj = _pluginsAddressSpace.ObjectByID((int)handles[ndx]);
-                    // An unknown object handle ends processing of the whole remaining batch, while
-                    // an unknown property only skips its own entry.
+                    // An unknown object handle or an unknown property only skips its own entry.
                     if (obj == null)
                     {
                         // Не удалось найти объект
-                        return;
+                        continue;
                     }
 
                     var prop = obj.PropertyByID((int)ids[ndx]);
