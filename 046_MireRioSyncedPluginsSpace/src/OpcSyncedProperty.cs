@@ -121,7 +121,8 @@ public sealed class OpcSyncedProperty : OpcProperty
             }
 
             // Calls the base setter directly so the initial copy is not written back to the space.
-            base.SetValue(_spaceProperty.GetValueAsObject(), true, true);
+            var spaceValue = _spaceProperty.GetValueAsObject();
+            base.SetValue(value.Definition.LinkedWithEnum() ? ValueToOpcEnumValue(value.Definition, spaceValue) : spaceValue, true, true);
         }
     }
 
@@ -139,7 +140,9 @@ public sealed class OpcSyncedProperty : OpcProperty
         {
             // Goes to base.Set, not the override, so the value is not sent straight back to the
             // space.
-            base.Set(sender, e.Property.GetValueAsObject(), e.Property.Timestamp.UtcDateTime, e.Property.Quality, true, true);
+            var spaceValue = e.Property.GetValueAsObject();
+            var opcValue = SpaceProperty.Definition.LinkedWithEnum() ? ValueToOpcEnumValue(SpaceProperty.Definition, spaceValue) : spaceValue;
+            base.Set(sender, opcValue, e.Property.Timestamp.UtcDateTime, e.Property.Quality, true, true);
         }
         finally
         {
@@ -148,4 +151,6 @@ public sealed class OpcSyncedProperty : OpcProperty
     }
 
     private object OpcEnumValueToValue(IPropertyDefinition propertyDefinition, int opcEnumValue) => propertyDefinition.ValueEnum.Values.FirstOrDefault(ev => ev.OPCValue == opcEnumValue)?.Value;
+
+    private object ValueToOpcEnumValue(IPropertyDefinition propertyDefinition, object value) => propertyDefinition.ValueEnum.Values.FirstOrDefault(ev => Equals(ev.Value.NormalizeValue(propertyDefinition), value))?.OPCValue;
 }
