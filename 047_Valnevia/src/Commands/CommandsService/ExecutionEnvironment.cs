@@ -117,33 +117,42 @@ namespace Valnevia.Commands.CommandsService
                 _environments.Add(id, null!);
             }
 
-            await SaveCommandsAsync(id, commands);
+            try {
+                await SaveCommandsAsync(id, commands);
 
-            Guid[] policiesIds = new Guid[commands.Length];
-            for (int i = 0; i < commands.Length; i++) {
-                policiesIds[i] = commands[i].ExecutionPolicyId;
+                Guid[] policiesIds = new Guid[commands.Length];
+                for (int i = 0; i < commands.Length; i++) {
+                    policiesIds[i] = commands[i].ExecutionPolicyId;
+                }
+                CommandPolicy[] policies = await GetPolicies(policiesIds);
+
+                CancellationTokenSource cancellationTokenSource = new CancellationTokenSource();
+                CommandStateResolver[] stateResolvers = new CommandStateResolver[commands.Length];
+                Task[] tasks = new Task[commands.Length];
+                for (int i = 0; i < commands.Length; i++) {
+                    stateResolvers[i] = new CommandStateResolver(commands[i].Id, id);
+                    stateResolvers[i].OnStateChanged = OnCommandStateChanged;
+                    tasks[i] = _executorService.Run(commands[i], policies[i], stateResolvers[i], cancellationTokenSource.Token);
+                }
+
+                // An empty array reaches tasks[0] here and throws.
+                Task task = tasks.Length > 1 ? Task.WhenAll(tasks) : tasks[0];
+
+                PacketExecEnvironment packetExecEnvironment = new PacketExecEnvironment(id, stateResolvers, cancellationTokenSource, task);
+                environments = _environments;
+                lock (environments) {
+                    _environments[id] = packetExecEnvironment;
+                }
+
+                return packetExecEnvironment;
             }
-            CommandPolicy[] policies = await GetPolicies(policiesIds);
-
-            CancellationTokenSource cancellationTokenSource = new CancellationTokenSource();
-            CommandStateResolver[] stateResolvers = new CommandStateResolver[commands.Length];
-            Task[] tasks = new Task[commands.Length];
-            for (int i = 0; i < commands.Length; i++) {
-                stateResolvers[i] = new CommandStateResolver(commands[i].Id, id);
-                stateResolvers[i].OnStateChanged = OnCommandStateChanged;
-                tasks[i] = _executorService.Run(commands[i], policies[i], stateResolvers[i], cancellationTokenSource.Token);
+            catch {
+                lock (_environments) {
+                    if (_environments.TryGetValue(id, out IPacketExecEnvironment reserved) && reserved == null)
+                        _environments.Remove(id);
+                }
+                throw;
             }
-
-            // An empty array reaches tasks[0] here and throws.
-            Task task = tasks.Length > 1 ? Task.WhenAll(tasks) : tasks[0];
-
-            PacketExecEnvironment packetExecEnvironment = new PacketExecEnvironment(id, stateResolvers, cancellationTokenSource, task);
-            environments = _environments;
-            lock (environments) {
-                _environments[id] = packetExecEnvironment;
-            }
-
-            return packetExecEnvironment;
         }
 
         public bool TryGetEnvironment(Guid id, out IPacketExecEnvironment environment)
@@ -210,7 +219,7 @@ namespace Valnevia.Commands.CommandsService
                 if (commands[i].Completed) {
                     CommandResult resultCode = default;
                     // States are sorted newest first, so index 0 holds the latest recorded state.
-                    if (executionStates[i] != null && executionStates[i].Length > 1)
+                    if (executionStates[i] != null && executionStates[i].Length > 0)
                         resultCode = (CommandResult)executionStates[i][0].State;
 
                     stateResolvers[n] = CreateCompletedResolver(commands[i], resultCode);
