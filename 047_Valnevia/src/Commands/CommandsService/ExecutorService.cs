@@ -81,9 +81,17 @@ public class ExecutorService
             // waiting time also counts against MaxDuration.
             policyCts.CancelAfter(policy.MaxDuration * TimeoutMultiplier);
 
-            var awaitable = _resourсeScheduler.Take(command.CommandQueueId, policy.Priority, cancellation);
+            var awaitable = _resourсeScheduler.Take(command.CommandQueueId, policy.Priority, policyCts.Token);
             wHandle = awaitable.Result;
-            await awaitable;
+            try
+            {
+                await awaitable;
+            }
+            catch (OperationCanceledException) when (policyCts.IsCancellationRequested && !cancellation.IsCancellationRequested)
+            {
+                // MaxDuration ran out while waiting for the slot.
+                throw new TimeoutException("Превышено максимальное время выполнения команды");
+            }
                 
             // The loop makes at most MaxTryCount attempts and stops at the first Success. If
             // MaxTryCount is 0, no attempt is pushed.
@@ -93,7 +101,12 @@ public class ExecutorService
                 {
                     // Each retry waits RetryDelay seconds and resets the command to Retry with
                     // zero progress before pushing it again.
-                    await Task.Delay(policy.RetryDelay * TimeoutMultiplier, cancellation);
+                    await Task.Delay(policy.RetryDelay * TimeoutMultiplier, policyCts.Token).ContinueWith(_ => { }, TaskScheduler.Default);
+                    cancellation.ThrowIfCancellationRequested();
+                    if (policyCts.Token.IsCancellationRequested)
+                    {
+                        throw new TimeoutException("Превышено максимальное время выполнения команды");
+                    }
                     RefreshCommand(objectCommand);
                     commandStateResolver.NotifyStateChanged();
                 }
