@@ -4,7 +4,7 @@ namespace Valnevia.ResourceScheduler;
 
 public class Awaitable<TResult> : INotifyCompletion
 {
-    private bool _isCompleted;
+    private volatile bool _isCompleted;
     private Action? _continuation;
     private CancellationToken _cancellationToken;
 
@@ -27,10 +27,10 @@ public class Awaitable<TResult> : INotifyCompletion
     /// </summary>
     public void OnCompleted(Action continuation)
     {
-        _continuation = continuation;
+        Interlocked.Exchange(ref _continuation, continuation);
         if (_isCompleted)
         {
-            _continuation();
+            Interlocked.Exchange(ref _continuation, null)?.Invoke();
         }
     }
 
@@ -49,7 +49,7 @@ public class Awaitable<TResult> : INotifyCompletion
     public virtual void Complete()
     {
         _isCompleted = true;
-        _continuation?.Invoke();
+        Interlocked.Exchange(ref _continuation, null)?.Invoke();
     }
     
     public Awaitable<TResult> GetAwaiter()
