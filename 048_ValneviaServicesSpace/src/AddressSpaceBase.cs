@@ -637,8 +637,13 @@ namespace Valnevia.Services.Space
             }
             // GetRoots first makes sure the list is loaded. A copy with the new root appended is
             // then built.
-            var newRoots = GetRoots().AddItemToArray(root);
-            Interlocked.CompareExchange(ref _roots, newRoots, _roots);
+            O[] current, newRoots;
+            do
+            {
+                current = (O[])GetRoots();
+                newRoots = current.AddItemToArray(root);
+            }
+            while (Interlocked.CompareExchange(ref _roots, newRoots, current) != current);
         }
 
         protected void DeleteRootInstance(O root)
@@ -654,8 +659,13 @@ namespace Valnevia.Services.Space
             }
             // Objects are compared by reference, so only the exact instance held in the list is
             // removed.
-            var newRoots = GetRoots().Where(r => r != root).ToArray();
-            Interlocked.CompareExchange(ref _roots, newRoots, _roots);
+            O[] current, newRoots;
+            do
+            {
+                current = (O[])GetRoots();
+                newRoots = current.Where(r => r != root).ToArray();
+            }
+            while (Interlocked.CompareExchange(ref _roots, newRoots, current) != current);
         }
 
         internal static TimeIntervalWithK ToTimeInterval(LinkObjectFullInfo arg)
