@@ -361,8 +361,10 @@ namespace Valnevia.Services.Space
                 if (copy.Name != link.To.Name)
                     throw new InvalidOperationException(Properties.Resources.WrongItemsOrder);
 
-                // A name match alone is not enough, so the type is compared as well.
-                if (copy.Definition.ID != link.To.Definition.ID)
+                // A name match alone is not enough, so the type is compared as well. An agent's copy
+                // may carry its device's definition.
+                if (copy.Definition.ID != link.To.Definition.ID
+                    && !(link.To.Definition.IsAgent() && copy.Definition.ID == link.To.GetDevice()?.Definition.ID))
                     throw new InvalidOperationException(Properties.Resources.WrongItemsOrder);
                 
                 i++;
@@ -434,6 +436,8 @@ namespace Valnevia.Services.Space
             IReadOnlyList<(SpaceObject, IReadOnlyList<Link>)> targets)
         {
             var result = new List<SpaceObject>();
+            var reusedObjects = new List<SpaceObject>();
+            var reusedTargets = new List<(SpaceObject, IReadOnlyList<Link>)>();
 
             foreach (var (parent, links) in targets)
             {
@@ -455,6 +459,8 @@ namespace Valnevia.Services.Space
                             space.Rename(space, new[] { (exist, source.Name) });
 
                             result.Add(exist);
+                            reusedObjects.Add(exist);
+                            reusedTargets.Add((parent, new[] { link }));
 
                             continue;
                         }
@@ -475,10 +481,11 @@ namespace Valnevia.Services.Space
             }
 
 
-            // Both history copies walk result against targets by position. They assume exactly one
-            // result per link.
+            // Both history copies walk objects against targets by position. They assume exactly one
+            // object per link. Property history is added here only for reused objects, since new
+            // copies already received it at creation.
             CopyIncomingLinksHistory(space, result, targets);
-            CopyPropertiesHistory(space, result, targets);
+            CopyPropertiesHistory(space, reusedObjects, reusedTargets);
 
 
             return result;
