@@ -30,10 +30,10 @@ namespace Valnevia.Services.Space
         /// </summary>
         public static System.Data.IDbConnection? CreateConnection(string connectionString)
         {
-            // Any string containing ".db" anywhere goes to SQLite before the other parsers run.
+            // A string that parses as SQLite with ".db" in its data source goes to SQLite before the other parsers run.
             // Npgsql is tried before SqlClient, so a string both builders accept opens as
             // PostgreSQL.
-            if (connectionString.Contains(".db"))
+            if (TryParseConnectionString(connectionString, out Microsoft.Data.Sqlite.SqliteConnectionStringBuilder sqlite) && sqlite.DataSource.Contains(".db"))
             {
                 return new Microsoft.Data.Sqlite.SqliteConnection(connectionString);
             }
@@ -304,7 +304,7 @@ namespace Valnevia.Services.Space
         {
             using (var command = connection.CreateCommand())
             {
-                command.CommandText = "DROP DATABASE '" + EscapeSqlLiteral(dbName) + "'";
+                command.CommandText = "DROP DATABASE " + QuoteSqlIdentifier(dbName);
                 command.ExecuteNonQuery();
             }
         }
