@@ -135,7 +135,7 @@ public class SpaceHistoricalReplacesLogic : ISpaceHistoricalReplacesLogic
     /// </summary>
     private void MakeSimpleReplace(SpaceObject parent, SpaceObject child, DateTimeOffset timestamp, List<ReplaceInfo> existHistory)
     {
-        var link = existHistory.FirstOrDefault(h => h.Target == child)?.Link;
+        var link = existHistory.FirstOrDefault(h => h.Link.From == parent && h.Link.To == child)?.Link;
         var aliveFor = existHistory.FirstOrDefault(h => h.IsAliveFor(timestamp));
         var upLimit = GetHistoryAfter(timestamp, existHistory)?.Interval.From ?? DateTimeOffset.MaxValue;
 
