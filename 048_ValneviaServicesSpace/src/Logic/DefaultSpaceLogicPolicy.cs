@@ -142,8 +142,8 @@ public class DefaultSpaceLogicPolicy<O, P, L> : ISpaceLogicPolicy<O, P, L>
     /// <param name="number">Номер объекта в словаре</param>
     public string NameObject(IObjectDefinition parent, IObjectDefinition def, int number)
     {
-        // Types without PrintOPCID may drop the number when the parent's relation says so.
-        if (def.GetProperty(PropertyType.PrintOPCID) == null)
+        // Types with PrintOPCID may drop the number when the parent's relation says so.
+        if (def.GetProperty(PropertyType.PrintOPCID) != null)
         {
             return BaseNameObject(parent, def, number);
         }
