@@ -147,7 +147,8 @@ namespace Valnevia.Services.Space.Logic
                 properties = properties.Where(p => p.Value != null).ToList();
             }
 
-            if (!definition.IsDevice())
+            if (!definition.IsDevice() &&
+                definition.Type != ObjectType.CommonSet)
             {
                 if (Policy.IsIsueLogic() && definition.CheckAnyTags(TagID.IsueTransport, TagID.IsTransponder))
                 {
@@ -332,7 +333,7 @@ namespace Valnevia.Services.Space.Logic
                 {
                     // One more than the template's current value, capped at the property's
                     // MaxValue. Example: current 7, Max 8 gives 8; current 8 also gives 8.
-                    var cnt = templates.Get<int>(PropertyType.ForGenieObjectsConjux) + 1;
+                    var cnt = obj.Get<int>(PropertyType.ForGenieObjectsConjux) + 1;
                     var prop = def.GetProperty(PropertyType.ForGenieObjectsConjux);
                     if (prop != null &&
                         cnt > prop.MaxValue)
