@@ -104,18 +104,18 @@ public class SpaceMigration
         {
             var ID = rel.Object.ID;
             var oldRel = Array.Find(oldRequiredRelations, r => r.Object.ID == ID);
-            // Only the increase in required count is enforced; with old 1 and new 3, count is 2,
-            // and an item already holding one such child gets 2 - 1 = 1 more. A decrease gives a
-            // negative count, and nothing is removed.
+            // Only relations whose required count rose are enforced; with old 1 and new 3, an item
+            // already holding one such child gets 3 - 1 = 2 more. A decrease gives a negative
+            // count, and nothing is removed.
             var count = rel.RequiredCount - (oldRel?.RequiredCount ?? 0);
-            if (count == 0)
+            if (count <= 0)
             {
                 continue;
             }
 
             foreach (var item in EnumerateItems())
             {
-                var nc = count - GetChilds()[item.Id].Count(r => r.Definition.ID == ID);
+                var nc = rel.RequiredCount - GetChilds()[item.Id].Count(r => r.Definition.ID == ID);
                 if (nc <= 0)
                 {
                     continue;
