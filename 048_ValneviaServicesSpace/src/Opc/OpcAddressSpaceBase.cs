@@ -375,11 +375,12 @@ namespace Valnevia.Services.Space.Opc
         }
 
         /// <summary>
-        /// Unlike the other overloads this one does not check _connection. In memory-only mode it
-        /// starts a task that dereferences a null _backgroundConnection and fails.
+        /// Like the other overloads this one does nothing in memory-only mode.
         /// </summary>
         public virtual void SaveChanges(int id, byte[] data)
         {
+            if (_connection == null)
+                return;
             lock (_guard)
             {
                 if (_objectDataUpdates.Add(new ObjectData { Id = id, Data = data }) && _processingTask == null)
@@ -398,9 +399,9 @@ namespace Valnevia.Services.Space.Opc
         public int ReadObjectData(int id, out byte[] data)
         {
             data = null;
-            // Reads use the foreground connection under their own lock, not _transactionGuard, so
-            // they can run alongside a foreground transaction on that same connection.
-            lock (_readObjectDataGuard)
+            // Reads use the foreground connection under _transactionGuard, so they never run
+            // alongside a foreground transaction on that same connection.
+            lock (_transactionGuard)
             {
                 if (!CheckConnection(_connection))
                     return 1;
@@ -1744,12 +1745,12 @@ namespace Valnevia.Services.Space.Opc
                     using (var command = connection.CreateCommand())
                     {
                         SetupUpdateObjectCommand(command, transaction);
-                        foreach (var obj in objectIDs)
-                        {
-                            SaveObject(obj, command);
-                        }
                         try
                         {
+                            foreach (var obj in objectIDs)
+                            {
+                                SaveObject(obj, command);
+                            }
                             transaction.Commit();
                         }
                         catch (Exception e)
