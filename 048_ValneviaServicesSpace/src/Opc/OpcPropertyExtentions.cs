@@ -249,8 +249,8 @@ namespace Valnevia.Services.Space.Opc
                         int point = metval.LastIndexOf(".", StringComparison.Ordinal);
                         int pos = metval.LastIndexOf(" ", StringComparison.Ordinal);
                         // A fractional part after the time is split off by hand: "01.02.2020
-                        // 10:00:00.250" parses the rest and adds 250 ms. Digits are read as whole
-                        // milliseconds, so ".5" adds 5 ms, not 500.
+                        // 10:00:00.250" parses the rest and adds 250 ms. Digits are read as a
+                        // decimal fraction of a second, so ".5" adds 500 ms.
                         if (pos > 0 && point > 0 && pos < point)
                         {
                             sMilisec = metval.Substring(point + 1);
@@ -258,7 +258,7 @@ namespace Valnevia.Services.Space.Opc
                         }
 
                         // The date part uses the current culture's rules.
-                        return DateTime.Parse(metval).AddMilliseconds(int.Parse(sMilisec));
+                        return DateTime.Parse(metval).AddTicks((long)Math.Round(double.Parse("0." + sMilisec, CultureInfo.InvariantCulture) * TimeSpan.TicksPerSecond));
                     case PropertyValueType.Decimal:
                         return string.IsNullOrWhiteSpace(metval) ? decimal.Zero : Convert.ToDecimal(metval, CultureInfo.InvariantCulture);
                     default:
