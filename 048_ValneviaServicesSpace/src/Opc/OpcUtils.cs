@@ -37,9 +37,9 @@ namespace Valnevia.Services.Space.Opc
                 return oldName;
             }
             string format = $"D{metval.Length}";
-            // Replace hits every occurrence of "_<suffix>", not just the last one, so "A_01_01"
-            // changes in both places.
-            return oldName.Replace($"_{metval}", $"_{newNumber.ToString(format)}");
+            // Only the suffix after the last underscore changes, so in "A_01_01" the earlier
+            // "_01" stays as it is.
+            return oldName.Substring(0, pos + 1) + newNumber.ToString(format);
         }
     }
 }
