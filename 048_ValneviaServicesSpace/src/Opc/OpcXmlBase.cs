@@ -217,16 +217,17 @@ namespace Valnevia.Services.Space.Opc
             {
                 XPathNavigator propertiesCopy = objectItem.Clone();
                 string descriptionType = Convert.ToInt32(OpcPropertyType.Description).ToString();
-                // MoveToChild lands on the first Property, but the loop calls MoveToNext before
-                // checking, so the first property is never examined.
-                propertiesCopy.MoveToChild(OpcXmlBase<O, P, UP, D>.PropertyNodeName, string.Empty);
-                while (propertiesCopy.MoveToNext())
+                // MoveToChild lands on the first Property, and each following Property is examined
+                // in turn.
+                bool onProperty = propertiesCopy.MoveToChild(OpcXmlBase<O, P, UP, D>.PropertyNodeName, string.Empty);
+                while (onProperty)
                 {
                     if (propertiesCopy.GetAttribute(PropertyTypeAttr, string.Empty).Equals(descriptionType))
                     {
                         description = propertiesCopy.GetAttribute(PropertyValueAttr, string.Empty);
                         break;
                     }
+                    onProperty = propertiesCopy.MoveToNext(OpcXmlBase<O, P, UP, D>.PropertyNodeName, string.Empty);
                 }
             }
 
