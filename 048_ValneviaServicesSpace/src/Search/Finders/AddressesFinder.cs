@@ -33,8 +33,8 @@ public class AddressesFinder : ObjectsFinderBase
 			{
 				if (cancellationToken.IsCancellationRequested) break;
 
-				// An object whose code matches and whose name also matches is added twice, once
-				// here and once below.
+				// An object whose code matches is added here once, and the name check below is
+				// skipped for it.
 				if (obj.IsType(ObjectConsts.AddressUnitaryCommunicationEquipment))
 				{
 					if (obj.Get(PropertyType.value_of_country_code, string.Empty).IndexOf(request) >= 0 ||
@@ -42,6 +42,7 @@ public class AddressesFinder : ObjectsFinderBase
 						obj.Get(PropertyType.value_of_city_code, string.Empty).IndexOf(request) >= 0)
 					{
 						res.Add(obj);
+						continue;
 					}
 				}
 
@@ -105,6 +106,7 @@ public class AddressesFinder : ObjectsFinderBase
 						obj.Get(PropertyType.value_of_city_code, string.Empty).IndexOf(request) >= 0)
 					{
 						res.Add(obj);
+						continue;
 					}
 				}
 
