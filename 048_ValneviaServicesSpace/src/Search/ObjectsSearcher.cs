@@ -16,6 +16,7 @@ public class ObjectsSearcher {
 
   private List<SpaceObject> _result;
   private HashSet<SpaceObject> _visitedObjects;
+  private Dictionary<SpaceObject, uint> _hopsLeftByObject = new Dictionary<SpaceObject, uint>();
   private uint _skippedCount = 0;
 
   private ObjectsSearcher(ISpace space, SearchObjectsArg searchArgs, CancellationToken cancellation) {
@@ -57,15 +58,19 @@ public class ObjectsSearcher {
   private void ProcessObject(SpaceObject obj, uint hopCountLeft) {
     if (_cancellation.IsCancellationRequested)
       return;
-    // The visited set ensures that each object is evaluated at most once, even across start
-    // points. This stops cycles when links are walked in both directions.
-    if (_visitedObjects.Contains(obj))
+    // The visited set ensures that each object is counted at most once, even across start
+    // points; an object is expanded again only when reached with more hops left. This stops
+    // cycles when links are walked in both directions.
+    bool revisit = !_visitedObjects.Add(obj);
+    if (revisit && hopCountLeft <= _hopsLeftByObject[obj])
       return;
-    _visitedObjects.Add(obj);
+    _hopsLeftByObject[obj] = hopCountLeft;
     if (CheckObjectContraintsAndQuery(obj)) {
       // Matches are counted toward Skip before any are kept. With Skip 2 and Take 3, the first two
       // matches are dropped and the next three are returned.
-      if (_searchArgs.Pagination.Skip > _skippedCount) {
+      if (revisit) {
+        // Already counted or kept on the first visit.
+      } else if (_searchArgs.Pagination.Skip > _skippedCount) {
         _skippedCount++;
       } else {
         _result.Add(obj);
