@@ -40,10 +40,14 @@ namespace Valnevia.Services.Space.Search
 			var parsed = expression.Split(':');
 			var tag = parsed[0].Trim();
 
-			// Lookup is outside the lock, so this read can race with RegisterFinder on another
+			// Lookup is done under the lock, so it does not race with RegisterFinder on another
 			// thread.
-			if (!_finders.TryGetValue(tag, out var finder))
-				return Empty;
+			IFinder<TResult> finder;
+			lock (_findersGuard)
+			{
+				if (!_finders.TryGetValue(tag, out finder))
+					return Empty;
+			}
 
 			try
 			{
