@@ -280,7 +280,7 @@ public class SpaceObject : IObject
     {
         for (int i = 1; i < times.Length; i++)
         {
-            // The check passes only when each From is not less than the one before it, i.e. the
+            // The check passes only when each From is not greater than the one before it, i.e. the
             // intervals run from latest to earliest; for example From values 5, 3, 3 pass, and 3,
             // 5 fail.
             if (times[i - 1].From < times[i].From)
