@@ -134,7 +134,7 @@ namespace Valnevia.Services.Space
         private static bool IsSupportedMask(ulong bitMask, IEnumerable<IEnumValue> enumValues, IEnumerable<IValueRange> ranges)
         {
             // When ranges are given, each single bit must also fall inside one of them.
-            if (ranges != null && !ranges.Any(range => range.Min <= bitMask && bitMask <= range.Max))
+            if (ranges != null && ranges.Any() && !ranges.Any(range => range.Min <= bitMask && bitMask <= range.Max))
                 return false;
 
             return enumValues.Any(enumDef => Convert.ToUInt64(enumDef.Value) == bitMask);
@@ -159,7 +159,7 @@ namespace Valnevia.Services.Space
                     // The step is measured from zero, not from range.Min. For example, with a step
                     // of 0.5, the value 2.5 gives 5.0 and passes, while 2.3 gives 4.6 and fails.
                     double check = (double)dval / (double)range.Step;
-                    return ((check - Math.Floor(check)) <= 5e-05);   // Check step consistence.
+                    return (Math.Abs(check - Math.Round(check)) <= 5e-05);   // Check step consistence.
                 }) ? ValidationResult.Valid : ValidationResult.OutOfRange; 
             }
             catch (Exception)
