@@ -104,7 +104,7 @@ internal class SpaceWriter<O, P, L> : ISpaceWriter<O, P, L>
                 args.Add(propertyChangedArgs);
             }
         }
-        _propertyWriter.WriteProperties(source, updates);
+        _propertyWriter.WriteProperties(source, localUpdates.Where(u => u.property != null).ToArray());
         _spaceEvents.RaisePropertiesChanged(source, new PropertiesChangedEventArgs<P>(args));
     }
 
