@@ -5,8 +5,8 @@ namespace Valnevia.Space
         public static string AsRegular(string regexpr) => regexpr;
 
         /// <summary>
-        /// Appends "\b" for whole-word matching and "/iu" when case is ignored. For example,
-        /// ("pump", false, true) gives "pump\b/iu"; with matchCase true and matchWholeWord false
+        /// Wraps the term in "\b" for whole-word matching and appends "/iu" when case is ignored. For example,
+        /// ("pump", false, true) gives "\bpump\b/iu"; with matchCase true and matchWholeWord false
         /// the term comes back unchanged. The term is not escaped, so any regex metacharacters in
         /// it keep their meaning.
         /// </summary>
@@ -26,7 +26,7 @@ namespace Valnevia.Space
 
             if (matchWholeWord)
             {
-                rm += "\\b"; //Этот метасимвол соответствует позиции между
+                rm = "\\b" + rm + "\\b"; //Этот метасимвол соответствует позиции между
                 //символом \w (буквенно-цифровым символом) и любым символом, не являющимся словом, таким как \W, в том числе и "граница строки".
             }
 
