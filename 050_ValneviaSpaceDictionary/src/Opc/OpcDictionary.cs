@@ -221,7 +221,8 @@ namespace Valnevia.Space.Dictionary.Opc
             _totalRows = DbUtils.GetTotalRowCount(connection, out _);
 
             // The order is required: properties look up their value list in _enum and objects look
-            // up their properties in _properties, so a reversed order throws KeyNotFoundException.
+            // up their properties in _properties, so a reversed order leaves properties without
+            // value lists and throws KeyNotFoundException for objects.
             LoadEnums(connection);
             LoadProperties(connection);
             LoadObjectsAndRelations(connection);
@@ -465,8 +466,8 @@ namespace Valnevia.Space.Dictionary.Opc
 
             var accessRight = (PropertyAccessRight)record.SafeGetInt(DicPropertyAccessRightIndex);
 
-            // A NULL EnumID becomes 0, so a value list with ID 0 must exist, or _enum throws
-            // KeyNotFoundException below.
+            // A NULL EnumID becomes 0; a property whose value list is not found gets no value
+            // list.
             int enumId = record.SafeGetInt(DicPropertyEnumIdIndex);
 
             bool useMax = record.GetBoolean(DicPropertyUseMaxIndex);
@@ -481,7 +482,7 @@ namespace Valnevia.Space.Dictionary.Opc
             var visibility = (PropertyVisibility)record.SafeGetInt(DicPropertyInvisibleIndex);
 
             var def =
-                new OpcPropertyDefinition(id, name, description, defaultValue, _enum[enumId], accessRight, type,
+                new OpcPropertyDefinition(id, name, description, defaultValue, _enum.TryGetValue(enumId, out var enumDef) ? enumDef : null, accessRight, type,
                     editable, required, maxValue, useMax, minValue, useMin, visibility, isnProtect);
 
             // A repeated property ID replaces the earlier definition.
