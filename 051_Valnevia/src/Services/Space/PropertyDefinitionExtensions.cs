@@ -17,7 +17,7 @@ namespace Valnevia.Services.Space
     public static class PropertyDefinitionExtensions
     {
         /// <summary>
-        /// Tried in order by exact parsing only after the culture-dependent parse fails; "FFF"
+        /// Tried in order by exact parsing, before or after the culture-dependent parse; "FFF"
         /// allows the fractional seconds to be left out.
         /// </summary>
         public static readonly string[] DateFormats = new string[] { "yyyy-MM-dd HH:mm:ss.FFF", "MM/dd/yyyy HH:mm:ss.FFF" };
@@ -26,13 +26,13 @@ namespace Valnevia.Services.Space
 
         /// <summary>
         /// Either a RegExpr(...) followed by a comma and another constraint call, captured in group
-        /// 1, or a RegExpr(...) on its own, captured in group 3. Because ".+" is greedy,
-        /// "RegExpr(a),MaxLength(5)" gives group 1 "RegExpr(a)" only when the lookahead still finds
-        /// a later "name(...)".
+        /// 1, or a RegExpr(...) on its own, captured in group 3. Because ".+?" in group 1 is lazy,
+        /// "RegExpr(a),MaxLength(5)" gives group 1 "RegExpr(a)" as the shortest match the
+        /// lookahead accepts.
         /// </summary>
-        private const string RegExprPattern = @"(RegExpr\(.+\))(?=(\,.+\(.*\))).*|(RegExpr\(.+\))";
-        private const string MinLengthPattern = @"(MinLength\(.+\))(?=(\,.+\(.*\))).*|(MinLength\(.+\))";
-        private const string MaxLengthPattern = @"(MaxLength\(.+\))(?=(\,.+\(.*\))).*|(MaxLength\(.+\))";
+        private const string RegExprPattern = @"(RegExpr\(.+?\))(?=(\,.+\(.*\))).*|(RegExpr\(.+\))";
+        private const string MinLengthPattern = @"(MinLength\(.+?\))(?=(\,.+\(.*\))).*|(MinLength\(.+\))";
+        private const string MaxLengthPattern = @"(MaxLength\(.+?\))(?=(\,.+\(.*\))).*|(MaxLength\(.+\))";
         /// <summary>
         /// Compiled once and shared; Regex instances are safe for concurrent matching.
         /// </summary>
@@ -545,13 +545,13 @@ namespace Valnevia.Services.Space
 
                         // Unlike NormalizeValue, the Time category is not applied here; the full
                         // parsed date is returned.
-                        if (DateTime.TryParse(value, out var dtres))
-                        {
-                            return dtres;
-                        }
-                        else if (DateTime.TryParseExact(value, DateFormats, CultureInfo.InvariantCulture, DateTimeStyles.NoCurrentDateDefault, out var odtres))
+                        if (DateTime.TryParseExact(value, DateFormats, CultureInfo.InvariantCulture, DateTimeStyles.NoCurrentDateDefault, out var odtres))
                         {
                             return odtres;
+                        }
+                        else if (DateTime.TryParse(value, out var dtres))
+                        {
+                            return dtres;
                         }
                         else
                         {
