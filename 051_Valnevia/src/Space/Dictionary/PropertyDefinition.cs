@@ -120,7 +120,7 @@ namespace Valnevia.Space.Dictionary
                 && (Description == OtherProperty.Description)
                 && (Type == OtherProperty.Type)
                 && (ValueType == OtherProperty.ValueType)
-                && (DefaultValue.Equals(OtherProperty.DefaultValue))
+                && (Equals(DefaultValue, OtherProperty.DefaultValue))
                 && (ValueCategory == OtherProperty.ValueCategory)
                 && (Unit == OtherProperty.Unit)
                 && (ValueEnum == OtherProperty.ValueEnum)
@@ -133,7 +133,7 @@ namespace Valnevia.Space.Dictionary
                         (MaxValue.Equals(OtherProperty.MaxValue))
                         && (ConstraintSet == OtherProperty.ConstraintSet)
                         && (AccessRight == OtherProperty.AccessRight)
-                        && (OpcProperty.ID == OtherProperty.OpcProperty.ID)
+                        && (OpcProperty?.ID == OtherProperty.OpcProperty?.ID)
                         && (SortGroup == OtherProperty.SortGroup)
                     )
                     {
