@@ -608,9 +608,9 @@ public class DbAddressSpaceStorage : ISpaceStorage, IReadOnlySpaceStorage
     /// <param name="properties"></param>
     public void UpdateProperties(IEnumerable<UpdatePropertyArgs> properties)
     {
-        // Properties are split by casting the type id to PropertyType. Blob values go through "as
-        // byte[]", so a non-byte[] value reaches the dal as null. No transaction wraps the two
-        // updates.
+        // Properties are split by casting the type id to PropertyType. A string blob value is
+        // stored as UTF-8, and any other non-byte[] value reaches the dal as null. No transaction
+        // wraps the two updates.
         var grouped = properties.Partition(p => ((PropertyType)p.PropertyTypeId).IsBlob());
         var blobs = grouped[true].AsReadOnlyList();
         var props = grouped[false].AsReadOnlyList();
@@ -618,7 +618,8 @@ public class DbAddressSpaceStorage : ISpaceStorage, IReadOnlySpaceStorage
         if (blobs.Any())
         {
             var updates = blobs
-                          .Select(b => new PropertyBlobUpdate(b.ObjectId, b.PropertyTypeId, b.Value as byte[],
+                          .Select(b => new PropertyBlobUpdate(b.ObjectId, b.PropertyTypeId,
+                              b.Value is string s ? Encoding.UTF8.GetBytes(s) : b.Value as byte[],
                               b.Timestamp, (int)b.Quality, false))
                           .ToList();
             dal.UpdateBlobProperties(updates);
@@ -1022,7 +1023,7 @@ public class DbAddressSpaceStorage : ISpaceStorage, IReadOnlySpaceStorage
         if (links.Count > 0)
         {
             var ids2 = LinkObjectsInternal(links.ToArray(), dal);
-            foreach (var originalObject in objects)
+            foreach (var originalObject in objects.Where(o => !o.IsRootObject))
             {
                 originalObject.OutLinkId = ids2[i];
                 i++;
