@@ -20,10 +20,27 @@ namespace Valnevia.Space.Storage.BLL
     private readonly ILogger<SqlDalFactory> _logger;
     private readonly string _dbSchema;
     /// <summary>
-    /// Keyed by ManagedThreadId and guarded by locking the dictionary itself. Nothing here removes
-    /// an entry.
+    /// Keyed by ManagedThreadId and guarded by locking the dictionary itself. Entries of threads
+    /// that have ended are removed and their connections closed.
     /// </summary>
     readonly Dictionary<int, IOrmWrapper> _orms = new Dictionary<int, IOrmWrapper>();
+    readonly Dictionary<int, (Thread Owner, IDbConnection? Connection)> _owners = new Dictionary<int, (Thread Owner, IDbConnection? Connection)>();
+
+    // Must be called while holding the lock on _orms.
+    private void RemoveRetired()
+    {
+      List<int>? dead = null;
+      foreach (var pair in _owners)
+        if (!pair.Value.Owner.IsAlive)
+          (dead ??= new List<int>()).Add(pair.Key);
+      if (dead == null) return;
+      foreach (var id in dead)
+      {
+        _owners[id].Connection?.Dispose();
+        _owners.Remove(id);
+        _orms.Remove(id);
+      }
+    }
 
     public SqlDalFactory(string connectionString, ILogger<SqlDalFactory> logger)
     {
@@ -72,13 +89,20 @@ namespace Valnevia.Space.Storage.BLL
     public IOrmWrapper GetOrm()
     {
       lock(_orms)
+      {
+        RemoveRetired();
         if (_orms.TryGetValue(Thread.CurrentThread.ManagedThreadId, out var orm))
           return orm;
+      }
       // Created outside the lock so a slow open does not hold up other threads. Only the current
       // thread writes its own key, so this gap never yields two wrappers for one thread.
-      var ormWrapper = new DapperWrapper(GetConnection(),_logger);
+      var con = GetConnection();
+      var ormWrapper = new DapperWrapper(con,_logger);
       lock(_orms)
+      {
         _orms[Thread.CurrentThread.ManagedThreadId] = ormWrapper;
+        _owners[Thread.CurrentThread.ManagedThreadId] = (Thread.CurrentThread, con);
+      }
       return ormWrapper;
     }
 
