@@ -30,15 +30,17 @@ class BufferedQuery
 
     public void Flush()
     {
-        if (_query.Length > 0)
+        if (_query.Length > _beginOfNewQuery.Length)
             _flushAction.Invoke(_query.ToString());
 
         _query.Clear();
+        _query.Append(_beginOfNewQuery);
     }
         
     public void Clear()
     {
         _query.Clear();
+        _query.Append(_beginOfNewQuery);
     }
 
     private readonly int _maxSize;
