@@ -785,8 +785,7 @@ public class Dal : IDal, IDalObjects, IDalLinks, IDalMeterings, IDalProperties, 
 			return 0;
 		}
 			
-		// Failures are logged and swallowed, and the method returns 0 whether or not the update
-		// succeeded.
+		// Failures are logged and rethrown; the method returns 0 when the update succeeded.
 		try
 		{
 			var sw = Stopwatch.StartNew();
@@ -803,7 +802,7 @@ public class Dal : IDal, IDalObjects, IDalLinks, IDalMeterings, IDalProperties, 
 		catch (Exception e)
 		{
 			_log.LogError(e, "Сбой при обновлении блобов");
-			return 0;
+			throw;
 		}
 	}
 
