@@ -210,7 +210,7 @@ public class DalInMemory : IDal
 
     public IEnumerable<DbObjects.TblObjects> GetDeletedObjects(IEnumerable<int> ids)
     {
-        return _dalContext.Objects.Where(o => o.TimeDelete is not null);
+        return _dalContext.Objects.Where(o => o.TimeDelete is not null && ids.Contains(o.IdObjects));
     }
 
     public DbObjects.TblLinkObjects GetLinkByIdLink(int linkId)
@@ -254,7 +254,7 @@ public class DalInMemory : IDal
             // A null or empty relations list keeps every link of the given objects regardless of
             // link type.
             if (relations?.Any() ?? false)
-                return relations.Contains(l.IdtypeObjectLink.Value);
+                return l.IdtypeObjectLink.HasValue && relations.Contains(l.IdtypeObjectLink.Value);
             return true;
         });
     }
