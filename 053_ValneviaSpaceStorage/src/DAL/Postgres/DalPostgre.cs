@@ -630,7 +630,7 @@ namespace Valnevia.Space.Storage.DAL.Postgres
                     id = idBlob,
                     value = valueInfo.encodedValue,
                     valueType = (int)valueInfo.dbType,
-                    timestamp
+                    timestamp = timestamp.AsUtc()
                 });
             }
             else
@@ -749,7 +749,7 @@ namespace Valnevia.Space.Storage.DAL.Postgres
                 value = val.encodedValue,
                 valueType = (int)val.dbType,
                 quality,
-                timestamp
+                timestamp = timestamp.AsUtc()
             });
         }
 
@@ -767,8 +767,8 @@ namespace Valnevia.Space.Storage.DAL.Postgres
                 value = val.encodedValue,
                 valueType = val.dbType, 
                 quality = newQuality,
-                timestamp,
-                newTimestamp
+                timestamp = timestamp.UtcDateTime,
+                newTimestamp = newTimestamp.UtcDateTime
             });
         }
         #endregion
@@ -1148,7 +1148,7 @@ namespace Valnevia.Space.Storage.DAL.Postgres
                 new {
                     ids = ToChannels(filters),
                     from = filters.Begin.AsUtc(),
-                    to = filters.End.AsUtc()
+                    to = filters.End == DateTime.MinValue ? DateTime.MaxValue.AsUtc() : filters.End.AsUtc()
                 })
                 .Select(ToMeasureHole);
         }
