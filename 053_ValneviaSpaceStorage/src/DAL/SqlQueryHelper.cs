@@ -10,13 +10,13 @@ namespace Valnevia.Space.Storage.DAL
 {
     public class SqlQueryHelper
     {
-        private static readonly Dictionary<Type, string> _insertQueryForCommandCache = [];
+        private readonly Dictionary<Type, string> _insertQueryForCommandCache = [];
         
         private const string SqlNullValue = "NULL";
         
         // 0123456789ABCDEF
         private static readonly char[] chars = ['0', '1', '2', '3', '4', '5', '6', '7', '8', '9', 'A', 'B', 'C', 'D', 'E', 'F'];
-        private static readonly Dictionary<Type, string> _updateQueryForCommandCache = [];
+        private readonly Dictionary<Type, string> _updateQueryForCommandCache = [];
         private readonly string _dbSchema;
         private static readonly Dictionary<PropertyInfo, MyColumnAttribute> _columnsAttributeCache = [];
 
@@ -33,15 +33,22 @@ namespace Valnevia.Space.Storage.DAL
             var type = typeof(T);
             lock (_tablesAttributeCache)
             {
-                if (_tablesAttributeCache.TryGetValue(type, out var attribute)) return attribute;
-                var attribute1 = AttributeExtensions.GetTableAttribute<T>();
+                if (!_tablesAttributeCache.TryGetValue(type, out var attribute))
+                {
+                    var attribute1 = AttributeExtensions.GetTableAttribute<T>();
+                    attribute = new MyTableAttribute
+                    {
+                        TableName = attribute1.TableName,
+                        IdentColumn = attribute1.IdentColumn
+                    };
+                    _tablesAttributeCache.Add(type, attribute);
+                }
 
                 var tableAttribute = new MyTableAttribute
                 {
-                    TableName = GetTableName(attribute1.TableName),
-                    IdentColumn = attribute1.IdentColumn
+                    TableName = GetTableName(attribute.TableName),
+                    IdentColumn = attribute.IdentColumn
                 };
-                _tablesAttributeCache.Add(type, tableAttribute);
                 return tableAttribute;
             }
         }
@@ -64,7 +71,7 @@ namespace Valnevia.Space.Storage.DAL
             if (isIdentColumnAutogenerate)
             {
                 columns = columns.Where(p => p != tableAttributes.IdentColumn);
-                props = props.Skip(1);
+                props = props.Where(p => GetMyColumnAttribute(p).Name != tableAttributes.IdentColumn);
             }
 
             var query = $@"insert into {tableName} ({string.Join(", ", columns)}) output inserted.{tableAttributes.IdentColumn}";
