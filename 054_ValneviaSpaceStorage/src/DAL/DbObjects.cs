@@ -69,7 +69,7 @@ ORDER BY ObjectId,
             sb.AppendFormat("({0})", channels);
 			// The time range is applied only when both bounds are set away from their extremes; if
 			// either one is left at MinValue or MaxValue, no time filter is added.
-			if(Begin != DateTime.MinValue && End != DateTime.MaxValue)
+			if(Begin != DateTime.MinValue && End != DateTime.MinValue && End != DateTime.MaxValue)
 			{
 				// Both bounds are exclusive and act on TIME_END. Only rows inside the range are
 				// searched, so the gap before the first reading in the range is not found.
