@@ -34,7 +34,7 @@ namespace Valnevia.Data.Space.Opc
 
         public static short GetUserId(int definitionId)
         {
-            return (short)(definitionId & 0xEFFF);
+            return (short)(definitionId & 0xFFFF);
         }
     }
 }
