@@ -145,7 +145,7 @@ namespace Valnevia.Utils.Caching
                 {
                     // One failing entry is reported and the pass continues with the next entry
                     // instead of ending the timer callback.
-                    Trace.Fail($"Сбой при обновлении элемента кэша Key='{item.Key}'.", e.Message);
+                    Trace.TraceError($"Сбой при обновлении элемента кэша Key='{item.Key}'. {e.Message}");
                 }
             }
         }
