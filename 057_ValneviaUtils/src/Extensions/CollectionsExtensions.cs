@@ -57,7 +57,7 @@ public static class CollectionsExtensions
 
 	public static bool HasIndex<T>(this T[] a, int i)
 	{
-		return i < a.Length;
+		return i >= 0 && i < a.Length;
 	}
 
 	/// <summary>
