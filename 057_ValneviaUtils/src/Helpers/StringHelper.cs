@@ -90,7 +90,9 @@ public static class StringHelper
 		};
 		if (numstr.Length <= 0) return null;
 
-		return Convert.ToDouble(numstr.ToString(), provider);
+		if (!double.TryParse(numstr.ToString(), NumberStyles.Float | NumberStyles.AllowThousands, provider, out double num))
+			return null;
+		return num;
 	}
 
 	public static string ShortenString(string source, int newLength)
