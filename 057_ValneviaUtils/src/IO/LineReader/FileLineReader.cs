@@ -176,7 +176,7 @@ namespace Valnevia.Utils.IO.LineReader
 
                 var fileSize = _stream.Length;
                 // Negative means the frame already begins at offset 0.
-                var offsetEnd = _frame.GetHeadOfFirstLine() - 1;
+                var offsetEnd = Math.Min(_frame.GetHeadOfFirstLine() - 1, fileSize - 1);
                 if (offsetEnd < 0)
                 {
                     return new LineItem[0];
@@ -244,17 +244,29 @@ namespace Valnevia.Utils.IO.LineReader
         }
 
         /// <summary>
-        /// Byte offsets are also used as char indexes. That holds only while every char decodes
-        /// from one byte; Encoding.Default is UTF-8 on .NET 8. The reader is not disposed, because
-        /// disposing it would close _stream.
+        /// Byte offsets are also used as char indexes: each byte is read as one char, and lines are
+        /// decoded with Encoding.Default when they are cut.
         /// </summary>
         private char[] ReadSegment(long offsetStart, int count)
         {
             char[] text = new char[count];
             var seek = _stream.Seek(offsetStart, SeekOrigin.Begin);
 
-            TextReader textReader = new StreamReader(_stream, Encoding.Default);
-            textReader.Read(text, 0, count);
+            var bytes = new byte[count];
+            var read = 0;
+            while (read < count)
+            {
+                var n = _stream.Read(bytes, read, count - read);
+                if (n == 0)
+                {
+                    break;
+                }
+                read += n;
+            }
+            for (var i = 0; i < read; i++)
+            {
+                text[i] = (char)bytes[i];
+            }
             return text;
         }
     }
@@ -500,7 +512,7 @@ namespace Valnevia.Utils.IO.LineReader
             {
                 var coordinatesWithoutOffset = lineCoord.WithoutOffset();
                 var quantityChars = (int)(coordinatesWithoutOffset.Tile - coordinatesWithoutOffset.Head + 1);
-                var line = new string(text, (int)coordinatesWithoutOffset.Head, quantityChars);
+                var line = Encoding.Default.GetString(Encoding.Latin1.GetBytes(text, (int)coordinatesWithoutOffset.Head, quantityChars));
                 result.Add(new LineItem(line, lineCoord.Tile));
             }
 
