@@ -791,6 +791,8 @@ internal sealed partial class MB03ZigBeeDriver
                                 await notifications.ReceivedAsync(requestId, packetIdCurr, requestName, data, answered).ConfigureAwait(false);
                             return new(ConnectionResult.Ok, data, DateTimeOffset.Now, requested);
                         }
+                        else if (result == ConnectionResult.Ok)
+                            result = ConnectionResult.ProtocolViolated;
                     }
                 }
             }
