@@ -4,6 +4,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
+using System.Threading.Channels;
 using Microsoft.Extensions.Logging.Abstractions;
 using MeterStandIn;
 using Valnevia.Hawk;
@@ -147,4 +148,37 @@ public sealed class ConnectionTests
         Assert.Equal(meter.SerialNumber, await ReadSerialOverAsync(modem));
         Assert.Equal(ConnectionResult.Ok, await modem.DisconnectAsync(Link.Timeout()));
     });
+
+    /// <summary>A modem that answers each AT command with OK, and a dial with CONNECT in two reads.</summary>
+    private sealed class SplitReplyModem : ISerialStream
+    {
+        private readonly Channel<byte[]> _replies = Channel.CreateUnbounded<byte[]>();
+        public void ApplyOptions(SerialPortOptions options) { }
+        public async ValueTask<int> ReadAsync(Memory<byte> buffer, CancellationToken cancellationToken)
+        {
+            var part = await _replies.Reader.ReadAsync(cancellationToken);
+            part.CopyTo(buffer);
+            return part.Length;
+        }
+        public ValueTask<int> WriteAsync(ReadOnlyMemory<byte> buffer, CancellationToken cancellation)
+        {
+            var command = Encoding.ASCII.GetString(buffer.Span);
+            string[] parts = command.StartsWith("ATD") ? ["\r\nCONNECT", " 9600\r\n"] : command.StartsWith("AT") ? ["\r\nOK\r\n"] : [];
+            foreach (var part in parts) _replies.Writer.TryWrite(Encoding.ASCII.GetBytes(part));
+            return ValueTask.FromResult(buffer.Length);
+        }
+        public bool IsOpen => true;
+        public bool IsDsrOn => false;
+        public bool IsDtrEnable => false;
+    }
+
+    [Fact]
+    public async Task ModemTakesAConnectReplyThatArrivesInParts()
+    {
+        var driverType = typeof(ModemConnection).Assembly.GetType("Valnevia.Hawk.Connections.Modem.ModemDriver")!;
+        var dialler = Activator.CreateInstance(driverType, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null,
+            ["modem", new SplitReplyModem(), new ModemSettings(null, null, TimeSpan.FromSeconds(5)), NullLogger.Instance], null);
+        var dial = (Task<ConnectionResult>)driverType.GetMethod("OpenCallAsync", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(dialler, ["5551234", Link.Timeout()])!;
+        Assert.Equal(ConnectionResult.Ok, await dial);
+    }
 }

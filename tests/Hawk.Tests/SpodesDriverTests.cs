@@ -33,6 +33,15 @@ public sealed class SpodesDriverTests
     }
 
     [Fact]
+    public async Task ReportsALostLinkAsAResultNotAnException()
+    {
+        await using var link = await Link.OpenAsync();
+        link.Socket.Shutdown(System.Net.Sockets.SocketShutdown.Both);
+        var serial = await link.Driver.ReadSerialNumberAsync(Link.Timeout());
+        Assert.NotEqual(CommunicationResult.Success, serial.CommResult);
+    }
+
+    [Fact]
     public async Task ReadsClockInfoAndTime()
     {
         await using var link = await Link.OpenAsync();
