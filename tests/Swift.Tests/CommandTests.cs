@@ -77,4 +77,18 @@ public class CommandTests
         Assert.True(SpinWait.SpinUntil(() => device.Common.DeviceAddress.Value == 35, TimeSpan.FromSeconds(10)));
         Assert.Equal(CommandResult.Ready, swiftCommand.State);
     }
+
+    [Fact]
+    public void CommandSerializer_RootErrorOfAnActionOrImageAnswerIsAFailure()
+    {
+        // The device side refused the whole command: the error sits on the root element.
+        var answer = System.Text.Encoding.UTF8.GetBytes("<DlmsCosemCommand ID=\"7\" ErrMsg=\"no link\"><ACTION /></DlmsCosemCommand>");
+
+        CommandSerializer.ReadAction(answer, out int actionCode, out string actionMessage);
+        CommandSerializer.ReadImage(answer, out int imageCode, out string imageMessage);
+
+        Assert.NotEqual(0, actionCode);
+        Assert.NotEqual(0, imageCode);
+        Assert.Equal(("no link", "no link"), (actionMessage, imageMessage));
+    }
 }

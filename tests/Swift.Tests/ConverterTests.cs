@@ -62,4 +62,15 @@ public class ConverterTests
         Assert.Equal((new TimeSpan(2, 0, 0), new TimeSpan(4, 0, 0), true, false),
             (back.NightMode1.SwitchOffTime, back.NightMode1.SwitchOnTime, back.NightMode1.SwitchOffPhaseA, back.NightMode1.SwitchOffPhaseB));
     }
+
+    [Fact]
+    public void YearRelaySchedule_NightModeOverMidnightKeepsItsSwitchOffWindow()
+    {
+        var schedule = Schedule.Generate(10, new TimeSpan(18, 0, 0), new TimeSpan(7, 30, 0));
+        schedule.NightMode1.SwitchOffTime = new TimeSpan(23, 0, 0);
+        schedule.NightMode1.SwitchOnTime = new TimeSpan(5, 0, 0);
+
+        // Off at 23:00 and on again at 05:00 the next day: six hours, less the last minute.
+        Assert.Equal(359, ScheduleConverter.ToSwiftRecords(schedule).First().ValidityWindow);
+    }
 }
