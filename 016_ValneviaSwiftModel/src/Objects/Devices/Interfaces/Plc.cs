@@ -160,9 +160,8 @@ namespace Valnevia.Swift.Model.Objects.Devices.Interfaces
                     p.Value = p.Value;
 
                 var plc = new PLC();
-                // Throws if Data has not been read yet; there is no catch here, so the exception
-                // reaches the caller.
-                plc.Deserialize(Data.Value, 0);
+                if (Data.Value != null)
+                    plc.Deserialize(Data.Value, 0);
                 plc.ModemControl = (byte) (Enabled.Value ? 1 : 0);
                 plc.Key.Bytes = NetKey.Value;
                 plc.NetSize = (ushort) NetSize.Value;

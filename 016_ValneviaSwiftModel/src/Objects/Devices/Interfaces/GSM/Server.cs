@@ -113,7 +113,10 @@ namespace Valnevia.Swift.Model.Objects.Devices.Interfaces.GSM
                 {
                     fp.Value = fp.Value;
                 }
-                _server.Deserialize(_data.Value,0);
+                if (_data.Value != null)
+                {
+                    _server.Deserialize(_data.Value,0);
+                }
                 _server.PhoneNumber = PhoneNumber.Value;
                 _server.PhoneNumber2 = PhoneNumber2.Value;
                 _server.PhoneNumber3 = PhoneNumber3.Value;

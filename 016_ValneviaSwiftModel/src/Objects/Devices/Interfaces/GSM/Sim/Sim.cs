@@ -88,7 +88,10 @@ namespace Valnevia.Swift.Model.Objects.Devices.Interfaces.GSM.Sim
                 {
                     fp.Value = fp.Value;
                 }
-                _sim.Deserialize(_data.Value,0);
+                if (_data.Value != null)
+                {
+                    _sim.Deserialize(_data.Value,0);
+                }
                 _sim.APN = APN.Value;
                 _sim.Password = Password.Value;
                 _sim.UserName = User.Value;
