@@ -18,7 +18,7 @@ namespace Diagrams.Svg.Library
         public SvgTransform Rotate(float angle, Vector2? origin = null)
         {
             // With no origin this yields "rotate(a)"; with an origin it yields "rotate(a,x,y)".
-            return AddTransform("rotate", angle + (origin.HasValue ? "," : "") + PrintVector(origin));
+            return AddTransform("rotate", FormattableString.Invariant($"{angle}") + (origin.HasValue ? "," : "") + PrintVector(origin));
         }
 
         public SvgTransform Translate(Vector2 offset)
@@ -38,7 +38,7 @@ namespace Diagrams.Svg.Library
 
         string PrintVector(Vector2? vector2)
         {
-            return vector2 is Vector2 v2 ? $"{v2.X},{v2.Y}" : "";
+            return vector2 is Vector2 v2 ? FormattableString.Invariant($"{v2.X},{v2.Y}") : "";
         }
 
         // -------------------------

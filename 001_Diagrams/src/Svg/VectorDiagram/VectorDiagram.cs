@@ -68,7 +68,7 @@ namespace Diagrams.Svg.VectorDiagram
 
 			//use decimal point instead comma
 			var cachedCultureInfo = CultureInfo.CurrentCulture;
-			// Path data and attributes are built with default ToString, so the invariant culture
+			// Attributes such as sizes are built with default ToString, so the invariant culture
 			// keeps "1.5" from becoming "1,5".
 			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 
