@@ -236,8 +236,9 @@ public sealed partial class Mb03Modem : IDisposable
         info[0] = descriptor;
         display.Address.CopyTo(info, 1);
         info[8] = 0xF4;  // max frame size 500, low byte
-        info[9] = 0x01;  // its high byte, read also as channel type 1 (DP-01)
-        info[10] = 20;   // idle timeout, seconds
+        info[9] = 0x01;  // its high byte
+        info[10] = 1;    // channel type 1 (DP-01)
+        info[11] = 20;   // idle timeout, seconds
         Send(0x2D, Indicator, 0, Ble, info);
         FromDisplay(descriptor, Dp01Display.SessionOpened);
     }
