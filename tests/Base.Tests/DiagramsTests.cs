@@ -1,7 +1,9 @@
 using System.ComponentModel;
 using System.Globalization;
+using System.Numerics;
 using System.Xml.Linq;
 using Diagrams;
+using Diagrams.Svg.Library;
 using Diagrams.Svg.VectorDiagram;
 using Xunit;
 
@@ -38,6 +40,13 @@ public class DiagramsTests
     {
         using var ms = VectorDiagram.DrawDiagramm(0, 120, 240, 1, 1, 1, 0, 120, 240, 1, 1, 1, 0, wo: false);
         Assert.DoesNotContain(XDocument.Load(ms).Root!.Elements("path"), p => (string)p.Attribute("style") == "stroke:#f0f");
+    }
+
+    [Fact]
+    public void SvgGeometry_AbsoluteArcEndsAtOriginPlusPoint_AndASecondMoveStaysAMove()
+    {
+        Assert.Equal("M100,90A10,10 0 01 110,100", new SvgGeometry().InitArcFromCircle(new Vector2(100, 100), 10, out _, 0, 90, absolute: true).ToString());
+        Assert.Equal("M1,2M5,0", new SvgGeometry().Move(new Vector2(1, 2)).MoveH(5).ToString());
     }
 
     static Measure M(MeasureType t, double v) => new(t) { Value = v };

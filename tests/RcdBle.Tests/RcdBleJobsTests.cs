@@ -150,6 +150,28 @@ public class RcdBleJobsTests
     }
 
     [Fact]
+    public void Factory_list_does_not_process_a_record_again_when_its_display_reappears_midway()
+    {
+        using var rig = new ModemRig();
+        var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".litedb");
+        var hope = new HopeDb { Pins = { [ModemRig.MeterSerial] = (9, 111) } };
+        var list = new RegisterListCore(new LiteDbStorage(file), rig.Enumerator, new DpConfigurer(ModemType.Mb03, rig.Wrapper), hope);
+        var device = rig.Discover();
+        var states = new List<State>();
+        list.ListManager.Changed += (_, r) =>
+        {
+            states.Add(r.State);
+            if (r.State == State.PinCodeObtained) rig.Enumerator.Raise(DeviceChangedArgs.Added(device));
+        };
+
+        list.ListManager.AddRecord(0x5566, "12345624000001", ModemRig.MeterSerial);
+        ModemRig.Wait(() => states.Contains(State.Success), "success state", 20);
+
+        Assert.Equal([State.PinCodeObtained, State.PinCodeWritten, State.Success], states);
+        File.Delete(file);
+    }
+
+    [Fact]
     public void Device_tree_search_and_parameter_edit_undo_validation()
     {
         ModemRig.Init();
