@@ -32,4 +32,21 @@ public class DictionaryTests
 
         Assert.Equal(new[] { "9600", "19200" }, opc.EnumsDefinition[1].Values.Select(v => v.ValueDescription));
     }
+
+    [Fact]
+    public void Job1_OpcPropertyWithoutValueListLoads()
+    {
+        var path = Path.Combine(Path.GetTempPath(), $"space-dic-{Guid.NewGuid():N}.db");
+        File.Copy(SpaceFixture.DictionaryPath, path);
+        using (var connection = new Microsoft.Data.Sqlite.SqliteConnection($"Data Source={path};Pooling=False"))
+        {
+            connection.Open();
+            using var command = connection.CreateCommand();
+            command.CommandText = "DELETE FROM DicEnums WHERE ID = 0; UPDATE DicProperty SET EnumID = NULL WHERE ID = 1;";
+            command.ExecuteNonQuery();
+        }
+
+        using var dicConnection = DbUtils.CreateConnection(DbUtils.CreateConnectionString(path));
+        Assert.Null(new OpcDictionary(dicConnection).GetPropertyByID(1).ValueEnum);
+    }
 }

@@ -1,6 +1,7 @@
 using System.Text;
 using Microsoft.Extensions.Logging.Abstractions;
 using Npgsql;
+using Valnevia.Data.Space;
 using Valnevia.Space.Storage;
 using Valnevia.Space.Storage.BLL;
 using Valnevia.Space.Storage.DAL;
@@ -61,6 +62,21 @@ public sealed class PostgresStorageTests : IDisposable
         var holes = dal.GetMeteringHoles(new DalMeteringHolesFilters { Channels = new ChannelInfoBase[] { channel }, ObjectIds = new[] { 7 }, Begin = t0, End = t0.AddHours(5) });
         Assert.Equal(new[] { (t0.AddHours(2), t0.AddHours(3)) },
             holes.Select(h => (h.HoleBegin.ToUniversalTime(), h.HoleEnd.ToUniversalTime())));
+    }
+
+    [Fact]
+    public void Job4_OneBatchAddsARootAndAChild()
+    {
+        var storage = CreateStorage();
+        AddObjectArgs Args(int parentId, ObjectConsts definition, string name)
+            => new(parentId, (int)definition, name, [], Relation.Contains, 1, DateTimeOffset.UtcNow, DateTimeOffset.MaxValue, Guid.Empty);
+        var root = Args(AddObjectArgs.RootId, ObjectConsts.PhysicRoot, "Root");
+        storage.AddObjects(new[] { root });
+
+        var group = Args(root.OutId, ObjectConsts.Group, "Group");
+        storage.AddObjects(new[] { Args(AddObjectArgs.RootId, ObjectConsts.PhysicRoot, "Root 2"), group });
+
+        Assert.Equal(group.OutLinkId, storage.GetLinks(root.OutId).Single(l => l.ToId == group.OutId).LinkId);
     }
 
     [Fact]

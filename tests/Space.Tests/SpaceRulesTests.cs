@@ -55,6 +55,18 @@ public class SpaceRulesTests
     }
 
     [Fact]
+    public void TextIsValidatedAgainstEveryConstraint()
+    {
+        var name = new PropertyDefinition(1, 1, "Name", "", PropertyType.Comment, typeof(string), PropertyValueType.String, "",
+            default, null, null, @"MinLength(2),MaxLength(5),RegExpr(^\w+$)", Valnevia.Data.AccessRight.ReadWrite, null, [], 0);
+
+        Assert.Equal(ValidationResult.Valid, name.ValidateValue("abc"));
+        Assert.Equal(ValidationResult.TooShort, name.ValidateValue("a"));
+        Assert.Equal(ValidationResult.TooLong, name.ValidateValue("abcdef"));
+        Assert.Equal(ValidationResult.Invalid, name.ValidateValue("a b"));
+    }
+
+    [Fact]
     public void ConnectionKindFollowsTheConnectionString()
     {
         Assert.IsType<SqliteConnection>(DbUtils.CreateConnection("Data Source=dictionary.db"));
