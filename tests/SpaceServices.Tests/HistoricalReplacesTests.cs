@@ -34,4 +34,21 @@ public class HistoricalReplacesTests
         Assert.Equal(new[] { first, created }, replaces.GetReplaces(group, spec).OrderBy(r => r.Interval.From).Select(r => r.Target));
         Assert.Equal(at.AddDays(2), replaces.GetReplaces(group, spec).Single(r => r.Target == first).Interval.To);
     }
+
+    [Fact]
+    public void MovingAMeterBackToItsGroupReusesTheLink()
+    {
+        var (space, root, first, _) = Fixture.Tree();
+        var meter = new SpaceLogic(space).AddObject(first, Fixture.Def(ObjectConsts.SpodesDevice));
+        var second = space.AddObject(root, Fixture.Def(ObjectConsts.Group));
+        var replaces = new SpaceHistoricalReplacesLogic(space, new SpaceLogic(space));
+        var spec = ReplaceSpecification.OneToOne(ObjectConsts.SpodesDevice, ObjectConsts.Group, Valnevia.Space.LinkDirection.Up);
+        var at = new DateTimeOffset(2026, 1, 1, 0, 0, 0, TimeSpan.Zero);
+
+        replaces.MakeReplace(meter, second, at, spec);
+        replaces.MakeReplace(meter, first, at.AddDays(1), spec);
+
+        Assert.Equal(new[] { first, second, first }, replaces.GetReplaces(meter, spec).OrderBy(r => r.Interval.From).Select(r => r.Target));
+        Assert.Equal(2, meter.AllIncomingLinks.Count(l => l.From.Is(ObjectConsts.Group)));
+    }
 }

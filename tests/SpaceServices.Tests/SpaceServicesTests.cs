@@ -33,6 +33,21 @@ public class SpaceServicesTests
     }
 
     [Fact]
+    public void CopyKeepsEachHistoryValueOnce()
+    {
+        var (space, root, group, _) = Fixture.Tree();
+        var logic = new SpaceLogic(space);
+        var meter = logic.AddObject(group, Fixture.Def(ObjectConsts.SpodesDevice));
+        var now = DateTimeOffset.UtcNow;
+        space.UpdateProperty(space, meter[PropertyType.Value], 5d, Quality.Good, now);
+        space.UpdateProperty(space, meter[PropertyType.Value], 3d, Quality.Good, now.AddHours(-1));
+
+        var copy = CopyObjects.CopyObject(logic, space, root, group, CancellationToken.None, "Copy", CopyObjects.CopyContains);
+
+        Assert.Equal(new object[] { 3d }, copy.Children().Single()[PropertyType.Value].Values.Skip(1).Select(v => v.Value));
+    }
+
+    [Fact]
     public void FindsObjectsByText()
     {
         var (space, root, group, channel) = Fixture.Tree();
@@ -66,5 +81,19 @@ public class SpaceServicesTests
         var reopened = Fixture.CreateSpace(storage, newer);
         Assert.Equal("none", reopened.GetObjectById(group.Id)[PropertyType.SerialNumber].Value);
         Assert.Equal(0, new SpaceMigration(reopened, storage, Fixture.Dictionary, newer, NullLogger.Instance).Migrate());
+    }
+
+    [Fact]
+    public void MigrationFillsARaisedRequiredCount()
+    {
+        var storage = new AddressSpaceStorageStub();
+        var (space, _, _, channel) = Fixture.Tree(storage);
+        space.AddObject(channel, Fixture.Def((ObjectConsts)700010));
+        var older = Fixture.LoadDictionary("UPDATE CfgRelObjects SET MinNum = 1 WHERE ID = 700201;");
+        var newer = Fixture.LoadDictionary("UPDATE CfgRelObjects SET MinNum = 3, MaxNum = 3 WHERE ID = 700201;");
+
+        new SpaceMigration(space, storage, older, newer, NullLogger.Instance).Migrate();
+
+        Assert.Equal(3, channel.Children().Count(c => c.Definition.ID == 700010));
     }
 }
