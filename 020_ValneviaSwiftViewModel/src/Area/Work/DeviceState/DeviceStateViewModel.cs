@@ -188,6 +188,7 @@ namespace Valnevia.Swift.ViewModel.Area.Work.DeviceState
 
             if (_processing)
             {
+                DelayProcessing();
                 return;
             }
             _processing = true;
