@@ -66,6 +66,15 @@ public class MeasureUnitsTests
         onlyMissing.AddToAggregation(new Quality(QualityInternal.Damaged, SourceScada.Process));
         Assert.Equal(QualityInternal.NoData, onlyMissing.GetResultAsQualityInternal());
     }
+
+    [Fact]
+    public void An_aggregated_failed_quality_set_back_to_ok_is_ok_and_stays_aggregated()
+    {
+        var q = new Quality(QualityInternal.Aggregated | QualityInternal.Failure, SourceScada.Process);
+        q.InternalQuality = QualityInternal.Ok;
+        Assert.Equal(QualityInternal.Aggregated, q.InternalQuality);
+        Assert.True(q.Ok);
+    }
 }
 
 public class XmlMeasuresTests

@@ -93,6 +93,16 @@ public class LogViewerTests : IDisposable
     }
 
     [Fact]
+    public void FileLineReader_reads_a_utf8_file_back_from_its_end()
+    {
+        var path = WriteLines("e.log", new UTF8Encoding(false), 10);
+        using var reader = new FileLineReader(path, 3);
+        reader.SetPosition(reader.GetFileSize());
+        Assert.Equal(Expected(9, 2), reader.GetPreviousLines(2).Select(l => l.Line.TrimEnd('\n')));
+        Assert.Equal(Expected(7, 2), reader.GetPreviousLines(2).Select(l => l.Line.TrimEnd('\n')));
+    }
+
+    [Fact]
     public async Task FileSizeChangeWatcher_reports_growth()
     {
         var path = WriteLines("d.log", Encoding.ASCII, 1, "line");

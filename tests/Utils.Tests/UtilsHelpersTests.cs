@@ -27,6 +27,21 @@ public class UtilsHelpersTests
     }
 
     [Fact]
+    public async Task Refreshable_cache_goes_on_refreshing_after_an_entry_fails()
+    {
+        var failed = 0;
+        var refreshedAfter = new TaskCompletionSource<string>();
+        using var cache = new RefreshableCache<string, int>(TimeSpan.FromMilliseconds(20), (k, v) =>
+        {
+            if (v == 1) { Interlocked.Exchange(ref failed, 1); throw new InvalidOperationException(); }
+            if (Volatile.Read(ref failed) == 1) refreshedAfter.TrySetResult(k);
+        });
+        cache.GetOrAdd("bad", _ => 1);
+        cache.GetOrAdd("good", _ => 2);
+        Assert.Equal("good", await refreshedAfter.Task.WaitAsync(TimeSpan.FromSeconds(5)));
+    }
+
+    [Fact]
     public void Weak_reference_cache_keeps_live_values_and_reports_removal()
     {
         var removed = new List<string>();
