@@ -1,3 +1,4 @@
+using Valnevia.Data.DateTimes;
 using Valnevia.Data.Measures;
 using System;
 using System.Collections.Generic;
@@ -42,7 +43,7 @@ namespace Valnevia.Measures
 
             var channelDescriptions = v3.Channels.Select(x => x.ToVersion4());
 
-            return new GetHolesArgs(v3.Begin, v3.End, objectIds, channelDescriptions);
+            return new GetHolesArgs(v3.Begin.ToDateTimeOffsetUtc(), v3.End.ToDateTimeOffsetUtc(), objectIds, channelDescriptions);
         }
     }
 }

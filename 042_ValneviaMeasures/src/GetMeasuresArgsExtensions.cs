@@ -1,3 +1,4 @@
+using Valnevia.Data.DateTimes;
 using Valnevia.Data.Measures;
 using System;
 using System.Collections.Generic;
@@ -34,7 +35,7 @@ namespace Valnevia.Measures
 
             var channels = v3.Channels.Select(ToVersion4).ToArray();
 
-            return new GetMeasuresArgs(points, channels, v3.Begin, v3.End, v3.PeriodProcessing);
+            return new GetMeasuresArgs(points, channels, v3.Begin.ToDateTimeOffsetUtc(), v3.End.ToDateTimeOffsetUtc(), v3.PeriodProcessing);
         }
 
         public static MeasureChannelDescription ToVersion4(this ChannelDescription value)
