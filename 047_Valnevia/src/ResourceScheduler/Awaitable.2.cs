@@ -7,16 +7,16 @@ namespace Valnevia.ResourceScheduler;
 /// </summary>
 public class Awaitable : INotifyCompletion
 {
-    private bool _isCompleted;
+    private volatile bool _isCompleted;
     private Action? _continuation;
     private Exception? _exception;
 
     public void OnCompleted(Action continuation)
     {
-        _continuation = continuation;
+        Interlocked.Exchange(ref _continuation, continuation);
         if (_isCompleted)
         {
-            _continuation();
+            Interlocked.Exchange(ref _continuation, null)?.Invoke();
         }
     }
 
@@ -32,7 +32,7 @@ public class Awaitable : INotifyCompletion
     public virtual void Complete()
     {
         _isCompleted = true;
-        _continuation?.Invoke();
+        Interlocked.Exchange(ref _continuation, null)?.Invoke();
     }
     
     /// <summary>
