@@ -167,6 +167,24 @@ public class ExecutionTests
     }
 
     [Fact]
+    public async Task A_command_waiting_for_its_queue_times_out_at_its_maximum_duration()
+    {
+        var (space, agent) = CommandsFixture.SpaceWithAgent();
+        var executor = new ExecutorService(space, new ScriptedCommandManager(CommandResult.Executing));
+        var queue = Guid.NewGuid();
+        using var stop = new CancellationTokenSource();
+        var holder = executor.Run(CommandsFixture.Query(Guid.Empty, agent.GlobalId, queue), new CommandPolicy(60, 1, 0, ExecutionPriority.Normal), new CommandStateResolver(Guid.NewGuid()), stop.Token);
+        var resolver = new CommandStateResolver(Guid.NewGuid());
+        var waiting = executor.Run(CommandsFixture.Query(Guid.Empty, agent.GlobalId, queue), new CommandPolicy(1, 1, 0, ExecutionPriority.Normal), resolver, CancellationToken.None);
+
+        await CommandsFixture.Within(Task.WhenAny(waiting), 10);
+        await Assert.ThrowsAsync<TimeoutException>(() => waiting);
+        Assert.Equal(CommandResult.Error, resolver.GetState().State);
+        stop.Cancel();
+        await Assert.ThrowsAnyAsync<OperationCanceledException>(() => holder);
+    }
+
+    [Fact]
     public async Task Commands_of_one_queue_take_its_slot_by_priority()
     {
         var (space, agent) = CommandsFixture.SpaceWithAgent();
@@ -229,6 +247,22 @@ public class ExecutionTests
         Assert.Equal(CommandResult.Timeout, envs.Single(e => e.Id == spent).StateResolvers[0].GetState().State);
         Assert.Equal(CommandResult.Success, envs.Single(e => e.Id == resumed).StateResolvers[0].GetState().State);
         Assert.Equal(2, manager.Pushed.Count);
+    }
+
+    [Fact]
+    public async Task A_finished_command_with_a_single_stored_state_is_restored_with_that_state()
+    {
+        var (space, agent) = CommandsFixture.SpaceWithAgent();
+        var store = CommandsFixture.Store();
+        var id = Guid.NewGuid();
+        await store.AddCommandsAsync(new[] { new AddCommandArgs(id, id, Guid.NewGuid(), CommandType.QueryByInterval, agent.GlobalId, DateTimeOffset.Now, Guid.Empty, Guid.Empty) });
+        await store.AddCommandsStatesAsync(new[] { new AddExecutionStateArgs(id, DateTimeOffset.Now, (CommandResultEx)CommandResult.Error, CommandStateReason.None) });
+        await store.CompleteCommandsAsync(new[] { id });
+
+        var restored = new ExecutionEnvironment(new ExecutorService(space, new ScriptedCommandManager(CommandResult.Success)), store, store);
+        await restored.RestoreCommandsAsync();
+
+        Assert.Equal(CommandResult.Error, Assert.Single(restored.GetEnvironments()).StateResolvers[0].GetState().State);
     }
 
     [Fact]

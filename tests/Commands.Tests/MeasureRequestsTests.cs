@@ -78,4 +78,15 @@ public class MeasureRequestsTests
         var ex = Assert.Throws<InvalidOperationException>(() => m.ToVersion4(new Dictionary<int, Guid>()));
         Assert.Contains("7", ex.Message);
     }
+
+    [Fact]
+    public void Quality_of_requested_objects_stays_ok_when_an_object_has_readings_on_several_channels()
+    {
+        var t = new DateTime(2024, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+        Metering Reading(int id, MeasureChannelDescription channel) => new(id, channel.ToVersion3(), t, t.AddDays(1), new Quality(), Source.Operator, 1.0);
+        var readings = new[] { Reading(1, Energy), Reading(1, Voltage), Reading(2, Energy) };
+
+        Assert.True(readings.AggregateQuality(new[] { 1, 2 }).Ok);
+        Assert.False(readings.AggregateQuality(new[] { 1, 2, 3 }).Ok);
+    }
 }

@@ -125,6 +125,14 @@ public class XmlMeasuresTests
     }
 
     [Fact]
+    public void Row_times_with_three_fractional_digits_as_in_the_old_schema_sample_load()
+    {
+        var xml = "<Import><Device Name=\"x\"><Channel Type=\"Активная обратная\"><Row End=\"20060101T00:30:00:250\" Value=\"1\"/></Channel></Device></Import>";
+        var row = Assert.Single(Assert.Single(Assert.Single(XmlMeasuresStorage.Load(new MemoryStream(Encoding.UTF8.GetBytes(xml)))).Channels).Data.Rows);
+        Assert.Equal(new DateTime(2006, 1, 1, 0, 30, 0, 250), row.Timestamp);
+    }
+
+    [Fact]
     public void Other_roots_and_unknown_channel_names_are_refused()
     {
         Assert.Throws<NotSupportedException>(() => XmlMeasuresStorage.Load(new MemoryStream(Encoding.UTF8.GetBytes("<Other/>"))));
