@@ -28,8 +28,9 @@ var logDir = args.Length > 2 ? SandboxServant.FromWinePath(args[2]) : Path.GetTe
 System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
 DlmsCosemAnswers.Load();
 var empty = Array.Empty<string>();
-using var communicator = Ice.Util.initialize(ref empty);
-communicator.getProperties().setProperty("Ice.MessageSizeMax", "20480");
+var initData = new Ice.InitializationData { properties = Ice.Util.createProperties() };
+initData.properties.setProperty("Ice.MessageSizeMax", "20480");
+using var communicator = Ice.Util.initialize(ref empty, initData);
 Ice.ObjectAdapter adapter;
 try
 {
