@@ -55,6 +55,50 @@ public class QueuesTests
     }
 
     [Fact]
+    public void ProcessingQueue_HandlesAnItemPushedAfterStopWhileTheHandlerRuns()
+    {
+        var seen = new ConcurrentQueue<string>();
+        var entered = new ManualResetEventSlim();
+        var release = new ManualResetEventSlim();
+        var queue = new ProcessingQueue<string>((item, _) =>
+        {
+            entered.Set();
+            release.Wait(Timeout);
+            seen.Enqueue(item);
+            return QueueItemAction.Drop;
+        });
+        queue.Push("old");
+        Assert.True(entered.Wait(Timeout));
+        queue.Stop();
+        queue.Push("new");
+        release.Set();
+        Assert.True(SpinWait.SpinUntil(() => seen.Count == 2, Timeout));
+        Assert.Equal(new[] { "old", "new" }, seen);
+    }
+
+    [Fact]
+    public void BatchProcessingQueue_HandlesItemsPushedAfterStopWhileTheHandlerRuns()
+    {
+        var batches = new ConcurrentQueue<string>();
+        var entered = new ManualResetEventSlim();
+        var release = new ManualResetEventSlim();
+        var queue = new BatchProcessingQueue<int>((items, _) =>
+        {
+            entered.Set();
+            if (items[0] == 1) release.Wait(Timeout);
+            batches.Enqueue(string.Join(",", items));
+            return QueueItemAction.Drop;
+        }, 10);
+        queue.Push(1);
+        Assert.True(entered.Wait(Timeout));
+        queue.Stop();
+        queue.Push(new[] { 2, 3 });
+        release.Set();
+        Assert.True(SpinWait.SpinUntil(() => batches.Count == 2 && queue.Count == 0, Timeout));
+        Assert.Equal(new[] { "1", "2,3" }, batches.OrderBy(b => b));
+    }
+
+    [Fact]
     public void BatchProcessingQueue_HandsOverBatchesAndRetries()
     {
         var batches = new ConcurrentQueue<(int[], int)>();

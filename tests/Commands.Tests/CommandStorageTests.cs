@@ -57,6 +57,19 @@ public class CommandStorageTests
     }
 
     [Fact]
+    public void A_command_stored_without_arguments_is_found_for_its_object()
+    {
+        var storage = Storage(CommandsFixture.TempDb());
+        using (var context = storage.OpenStorageContext())
+            context.CreateStorage();
+        storage.Add(new StoredCommand(Guid.Empty, 7, CommandType.SetTimeZone, new List<StoredArgument>()));
+
+        var read = Assert.Single(storage.GetCommandsForObjects(new[] { 7 }));
+        Assert.Equal(CommandType.SetTimeZone, read.Type);
+        Assert.Empty(read.Arguments);
+    }
+
+    [Fact]
     public void An_old_database_with_an_integer_value_column_is_recreated_and_a_current_one_is_kept()
     {
         var old = CommandsFixture.TempDb();

@@ -52,6 +52,18 @@ public class LiteStorageTests
     }
 
     [Fact]
+    public void Job7_NullEnumAndHalfHourOffsetValuesAreReadBack()
+    {
+        var storage = Open(NewFile());
+        var at = new DateTimeOffset(2024, 5, 6, 7, 8, 9, TimeSpan.FromMinutes(330));
+        var properties = new[] { new PropertyArgs(PropertyType.Comment, null), new PropertyArgs(PropertyType.Description, Relation.Contains), new PropertyArgs(PropertyType.SerialNumber, at) };
+        storage.AddObjects(new[] { new AddObjectArgs(AddObjectArgs.RootId, (int)ObjectConsts.PhysicRoot, "root", properties,
+            Relation.Contains, 1, DateTimeOffset.UtcNow, DateTimeOffset.MaxValue, Guid.Empty) });
+
+        Assert.Equal(new object[] { null, (long)Relation.Contains, at }, storage.GetAllProperties().OrderBy(p => p.Id).Select(p => p.Value));
+    }
+
+    [Fact]
     public void Job7_Version1FileIsMigrated()
     {
         var path = NewFile();

@@ -53,6 +53,22 @@ public class RelayTariffDisplayTests
     }
 
     [Fact]
+    public void Schedule_checker_checks_night_modes_after_a_disabled_one()
+    {
+        var schedule = Schedule.Generate(5, new TimeSpan(18, 0, 0), new TimeSpan(6, 0, 0));
+        schedule.NightMode2.SwitchOffPhaseA = true;
+        schedule.NightMode2.Range = new DateRange(new DateTime(2000, 5, 1), new DateTime(2000, 5, 31));
+        schedule.NightMode2.SwitchOffTime = new TimeSpan(7, 0, 0);
+        schedule.NightMode2.SwitchOnTime = new TimeSpan(8, 0, 0);
+        schedule.NightMode3.SwitchOffPhaseA = true;
+        schedule.NightMode3.Range = DateRange.WholeYear;
+
+        var errors = Errors(schedule);
+        Assert.Contains("Запись расписания не согласуется с ночным режимом №2", errors);
+        Assert.Contains("Диапазоны ночных режимов 2 и 3 перекрываются", errors);
+    }
+
+    [Fact]
     public void Schedule_generation_rejects_bad_arguments()
     {
         Assert.Throws<ArgumentOutOfRangeException>(() => Schedule.Generate(11, TimeSpan.FromHours(18), TimeSpan.FromHours(6)));
