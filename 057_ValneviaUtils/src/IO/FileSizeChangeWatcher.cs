@@ -13,6 +13,7 @@ namespace Valnevia.Utils.IO
     {
         long _fileSize;
         volatile bool _isStop;
+        volatile int _runId;
         readonly string _filePath;
         TimeSpan _interval;
 
@@ -44,21 +45,25 @@ namespace Valnevia.Utils.IO
         }
 
         /// <summary>
-        /// Calling this while the task is running throws.
+        /// Calling this while the task is running and not stopped throws. A loop stopped by Dispose
+        /// may still be in its sleep; it exits on its own once a new run starts.
         /// </summary>
         public void Run()
         {
-            _isStop = false;
-            if (_task?.Status == TaskStatus.Running)
+            if (!_isStop && _task?.Status == TaskStatus.Running)
             {
                 throw new Exception("Сначала останови, а потом запускай заново");
             }
+            _isStop = false;
+            int runId = ++_runId;
             _task = new Task(() =>
             {
-                while (!_isStop)
+                while (!_isStop && runId == _runId)
                 {
                     // Sleeping first means the first check happens one interval after Run.
                     Thread.Sleep(_interval);
+                    if (runId != _runId)
+                        break;
                     try
                     {
                         if (IsFileSizeChanged())
