@@ -66,6 +66,15 @@ public class MeasureUnitsTests
         onlyMissing.AddToAggregation(new Quality(QualityInternal.Damaged, SourceScada.Process));
         Assert.Equal(QualityInternal.NoData, onlyMissing.GetResultAsQualityInternal());
     }
+
+    [Fact]
+    public void An_aggregated_failed_quality_set_back_to_ok_is_ok_and_stays_aggregated()
+    {
+        var q = new Quality(QualityInternal.Aggregated | QualityInternal.Failure, SourceScada.Process);
+        q.InternalQuality = QualityInternal.Ok;
+        Assert.Equal(QualityInternal.Aggregated, q.InternalQuality);
+        Assert.True(q.Ok);
+    }
 }
 
 public class XmlMeasuresTests
@@ -113,6 +122,14 @@ public class XmlMeasuresTests
         Assert.Equal(2, c.Type);
         Assert.Equal(new DateTime(2013, 2, 1, 3, 30, 0), c.Begin);
         Assert.Equal(new[] { 0.0233, 0.03 }, c.Data.Rows.Select(r => r.Impulses));
+    }
+
+    [Fact]
+    public void Row_times_with_three_fractional_digits_as_in_the_old_schema_sample_load()
+    {
+        var xml = "<Import><Device Name=\"x\"><Channel Type=\"Активная обратная\"><Row End=\"20060101T00:30:00:250\" Value=\"1\"/></Channel></Device></Import>";
+        var row = Assert.Single(Assert.Single(Assert.Single(XmlMeasuresStorage.Load(new MemoryStream(Encoding.UTF8.GetBytes(xml)))).Channels).Data.Rows);
+        Assert.Equal(new DateTime(2006, 1, 1, 0, 30, 0, 250), row.Timestamp);
     }
 
     [Fact]
