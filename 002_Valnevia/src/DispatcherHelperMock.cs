@@ -23,7 +23,7 @@ namespace Valnevia
             // Continuations run asynchronously so completing a job never runs caller code on the
             // loop thread and stalls later jobs.
             TaskCompletionSource tcs = new(TaskCreationOptions.RunContinuationsAsynchronously);
-            Job1 job = new(action, tcs);
+            ActionJob job = new(action, tcs);
             _jobs.Add(job);
             
             // Blocks until the loop finishes the job; calling this from the loop thread itself
@@ -34,7 +34,7 @@ namespace Valnevia
         public Task RunAsync(Action action)
         {
             TaskCompletionSource tcs = new(TaskCreationOptions.RunContinuationsAsynchronously);
-            Job1 job = new(action, tcs);
+            ActionJob job = new(action, tcs);
             _jobs.Add(job);
 
             return tcs.Task;
@@ -51,7 +51,7 @@ namespace Valnevia
             }
 
             TaskCompletionSource tcs = new(TaskCreationOptions.RunContinuationsAsynchronously);
-            Job1 job = new(action, tcs);
+            ActionJob job = new(action, tcs);
             _jobs.Add(job);
 
             return tcs.Task;
@@ -67,7 +67,7 @@ namespace Valnevia
             // The outer task completes once the function returns its task; Unwrap makes the result
             // finish only when that inner task does.
             TaskCompletionSource<Task> tcs = new(TaskCreationOptions.RunContinuationsAsynchronously);
-            Job2 job = new(action, tcs);
+            AsyncJob job = new(action, tcs);
             _jobs.Add(job);
 
             return tcs.Task.Unwrap();
@@ -80,7 +80,7 @@ namespace Valnevia
                 // Blocks while the queue is empty; the thread is a background thread, so this wait
                 // does not keep the process alive.
                 var job = _jobs.Take();
-                if (job is Job1 j1)
+                if (job is ActionJob j1)
                 {
                     try
                     {
@@ -92,7 +92,7 @@ namespace Valnevia
                         j1.Tcs.SetException(ex);
                     }
                 }
-                else if (job is Job2 j2)
+                else if (job is AsyncJob j2)
                 {
                     try
                     {

@@ -3,8 +3,8 @@ using System.Threading.Channels;
 
 namespace Valnevia;
 
-internal record Job1(Action action, TaskCompletionSource Tcs);
+internal record ActionJob(Action action, TaskCompletionSource Tcs);
 /// <summary>
 /// Tcs receives the Task func returns, so callers must await twice.
 /// </summary>
-internal record Job2(Func<Task> func, TaskCompletionSource<Task> Tcs);
+internal record AsyncJob(Func<Task> func, TaskCompletionSource<Task> Tcs);
