@@ -10,7 +10,7 @@ namespace Space.Tests;
 public class DictionaryTests
 {
     [Fact]
-    public void Job1_ShippedDictionaryLoadsThroughDbUtils()
+    public void ShippedDictionaryLoadsThroughDbUtils()
     {
         var dictionary = SpaceFixture.LoadDictionary();
 
@@ -25,7 +25,7 @@ public class DictionaryTests
     }
 
     [Fact]
-    public void Job1_OpcDictionaryReadsValueLists()
+    public void OpcDictionaryReadsValueLists()
     {
         using var connection = DbUtils.CreateConnection(DbUtils.CreateConnectionString(SpaceFixture.DictionaryPath));
         var opc = new OpcDictionary(connection);
@@ -34,7 +34,7 @@ public class DictionaryTests
     }
 
     [Fact]
-    public void Job1_OpcPropertyWithoutValueListLoads()
+    public void OpcPropertyWithoutValueListLoads()
     {
         var path = Path.Combine(Path.GetTempPath(), $"space-dic-{Guid.NewGuid():N}.db");
         File.Copy(SpaceFixture.DictionaryPath, path);

@@ -15,7 +15,7 @@ public class InMemoryStorageTests
     }
 
     [Fact]
-    public void Job5_MeteringRowsInMemory()
+    public void MeteringRowsInMemory()
     {
         var t0 = new DateTime(2026, 1, 1, 0, 0, 0, DateTimeKind.Utc);
         TblMeterings Row(int hour, double value) => new(7, 1, t0.AddHours(hour), t0.AddHours(hour + 1), 0, 1, 0xC0, 0, 0, value, t0);

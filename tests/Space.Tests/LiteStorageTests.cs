@@ -18,14 +18,14 @@ public class LiteStorageTests
         Relation.Contains, 1, DateTimeOffset.UtcNow, DateTimeOffset.MaxValue, Guid.Empty);
 
     [Fact]
-    public void Job7_SpaceOverSqliteFile()
+    public void SpaceOverSqliteFile()
     {
         var path = NewFile();
         SpaceScenario.BuildChangeAndReopen(() => Open(path), keepsHistory: false);
     }
 
     [Fact]
-    public void Job7_KeyValueSignsBackupAndTransactions()
+    public void KeyValueSignsBackupAndTransactions()
     {
         var path = NewFile();
         var storage = Open(path);
@@ -52,7 +52,7 @@ public class LiteStorageTests
     }
 
     [Fact]
-    public void Job7_NullEnumAndHalfHourOffsetValuesAreReadBack()
+    public void NullEnumAndHalfHourOffsetValuesAreReadBack()
     {
         var storage = Open(NewFile());
         var at = new DateTimeOffset(2024, 5, 6, 7, 8, 9, TimeSpan.FromMinutes(330));
@@ -64,7 +64,7 @@ public class LiteStorageTests
     }
 
     [Fact]
-    public void Job7_Version1FileIsMigrated()
+    public void Version1FileIsMigrated()
     {
         var path = NewFile();
         using (var connection = new SqliteConnection($"Data Source={path};Pooling=False"))

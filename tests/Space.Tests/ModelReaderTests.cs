@@ -31,7 +31,7 @@ public class ModelReaderTests
     }
 
     [Fact]
-    public void Job8_SpaceObjectsProjectIntoModels()
+    public void SpaceObjectsProjectIntoModels()
     {
         var space = SpaceFixture.CreateSpace(new AddressSpaceStorageStub());
         var root = space.AddObject(null, SpaceFixture.Def(ObjectConsts.PhysicRoot));

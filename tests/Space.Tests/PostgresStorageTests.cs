@@ -37,7 +37,7 @@ public sealed class PostgresStorageTests : IDisposable
     }
 
     [Fact]
-    public void Job4_SpaceOverPostgreSql()
+    public void SpaceOverPostgreSql()
     {
         CreateStorage();
         SpaceScenario.BuildChangeAndReopen(() => StorageFactory.GetStorageInstance(_factory, SpaceFixture.Dictionary,
@@ -45,7 +45,7 @@ public sealed class PostgresStorageTests : IDisposable
     }
 
     [Fact]
-    public void Job4_MeteringRowsOnPostgreSql()
+    public void MeteringRowsOnPostgreSql()
     {
         CreateStorage();
         var t0 = new DateTime(2026, 1, 1, 0, 0, 0, DateTimeKind.Utc);
@@ -65,7 +65,7 @@ public sealed class PostgresStorageTests : IDisposable
     }
 
     [Fact]
-    public void Job4_OneBatchAddsARootAndAChild()
+    public void OneBatchAddsARootAndAChild()
     {
         var storage = CreateStorage();
         AddObjectArgs Args(int parentId, ObjectConsts definition, string name)
@@ -80,7 +80,7 @@ public sealed class PostgresStorageTests : IDisposable
     }
 
     [Fact]
-    public void Job1_ShippedDictionaryLoadsFromPostgreSql()
+    public void ShippedDictionaryLoadsFromPostgreSql()
     {
         _factory.CreateDatabase();
         using (var connection = new NpgsqlConnection(_connectionString))

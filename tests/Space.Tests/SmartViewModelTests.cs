@@ -8,7 +8,7 @@ namespace Space.Tests;
 public class SmartViewModelTests
 {
     [Fact]
-    public void Job9_ValueIsNormalisedAndValidatedWithErrorEvents()
+    public void ValueIsNormalisedAndValidatedWithErrorEvents()
     {
         var address = SpaceFixture.Def(ObjectConsts.SpodesDevice).GetProperty(PropertyType.DeviceAddress);
         var model = new SmartViewModel(16, address);
