@@ -381,7 +381,7 @@ internal sealed class ModemDriver
         if (!_serialStream.IsOpen)
             return (ConnectionResult.NotOpen, ModemAnswerCode.None);
 
-        using Buffers buffers = new(initialModes: 1);
+        using Buffers buffers = new(requestSize: 1);
 
         using CancellationTokenSource waitTimeoutCts = CancellationTokenSource.CreateLinkedTokenSource(cancellation);
 

@@ -12,13 +12,13 @@ public sealed class Buffers : IDisposable
     private byte[]? _request;
     private byte[]? _reply;
 
-    /// <param name="initialModes">Размер буфера запроса.</param>
+    /// <param name="requestSize">Размер буфера запроса.</param>
     /// <param name="replySize">Размер буфера ответа.</param>
-    public Buffers(int initialModes = DefaultSize, int replySize = DefaultSize)
+    public Buffers(int requestSize = DefaultSize, int replySize = DefaultSize)
     {
-        _request = ArrayPool<byte>.Shared.Rent(initialModes);
+        _request = ArrayPool<byte>.Shared.Rent(requestSize);
         _reply = ArrayPool<byte>.Shared.Rent(replySize);
-        Request = new Memory<byte>(_request, 0, initialModes);
+        Request = new Memory<byte>(_request, 0, requestSize);
         Reply = new Memory<byte>(_reply, 0, replySize);
     }
 
