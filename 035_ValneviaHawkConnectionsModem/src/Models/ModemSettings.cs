@@ -1,7 +1,7 @@
 namespace Valnevia.Hawk.Connections.Modem.Models;
 
 /// <summary>
-/// Настройки для класса <see cref="ModemClient"/>
+/// Настройки для класса <see cref="ModemConnection"/>
 /// </summary>
 public sealed record ModemSettings(string? InitString,
                                    string? InitString2,
