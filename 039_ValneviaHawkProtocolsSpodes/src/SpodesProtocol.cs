@@ -8,7 +8,6 @@ using Gurux.DLMS.Objects;
 using Gurux.DLMS.Secure;
 using Microsoft.Extensions.Logging;
 using Valnevia.Hawk.Extensions;
-using gurux = Gurux.DLMS.Objects;
 using GXDataType = Gurux.DLMS.Enums.DataType;
 
 [assembly: InternalsVisibleTo("Valnevia.Hawk.Protocols.Spodes.Tests")]
