@@ -1,7 +1,7 @@
 using Gurux.DLMS.Enums;
 using Gurux.DLMS.Internal;
 using Gurux.DLMS.Objects.Enums;
-using GXDLMS = Gurux.DLMS.Objects.GXDLMSImageTransfer;
+using Gurux.DLMS.Objects;
 using ValneviaHawkProperties = Valnevia.Hawk.Protocols.Spodes.Properties.Resources;
 
 using Microsoft.Extensions.Logging;
@@ -127,7 +127,7 @@ internal sealed class ImageWriter : IImageWriter
 
         // Every request and answer here addresses this logical name. Without the image transfer
         // object there is nothing to work with.
-        if (_protocol.GetObject(SpodesClass.ImageTransfer, "0.0.44.0.0.255") is not GXDLMS imageTransfer)
+        if (_protocol.GetObject(SpodesClass.ImageTransfer, "0.0.44.0.0.255") is not GXDLMSImageTransfer imageTransfer)
             throw new HawkUnknownParamIdException(5066550318989567UL);
 
         _ctx = new ImageTransferContext(_protocol.Client, imageTransfer, imageContent, imageType);
