@@ -50,21 +50,21 @@ namespace Diagrams.Svg.VectorDiagram
 												 double iaf, double ibf, double icf,
 												 double spa, bool wo, int size = 240)
 		{
-			var a = (float)ua;
-			var b = (float)ub;
-			var c = (float)uc;
+			var uaAngle = (float)ua;
+			var ubAngle = (float)ub;
+			var ucAngle = (float)uc;
 			// Fractions are scaled to a 100-unit full length, so 0.5 becomes a 50-unit arrow,
 			// matching ArrowLength.
-			var d = (float)uaf * 100;
-			var e = (float)ubf * 100;
-			var f = (float)ucf * 100;
-			var g = (float)ia;
-			var h = (float)ib;
-			var i = (float)ic;
-			var j = (float)iaf * 100;
-			var k = (float)ibf * 100;
-			var l = (float)icf * 100;
-			var m = (float)spa;
+			var uaLength = (float)uaf * 100;
+			var ubLength = (float)ubf * 100;
+			var ucLength = (float)ucf * 100;
+			var iaAngle = (float)ia;
+			var ibAngle = (float)ib;
+			var icAngle = (float)ic;
+			var iaLength = (float)iaf * 100;
+			var ibLength = (float)ibf * 100;
+			var icLength = (float)icf * 100;
+			var axisAngle = (float)spa;
 
 			//use decimal point instead comma
 			var cachedCultureInfo = CultureInfo.CurrentCulture;
@@ -73,29 +73,29 @@ namespace Diagrams.Svg.VectorDiagram
 			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 
 			// svg style
-			const string fact = "* { fill:none; stroke:#ccc; stroke-width:1; }\r\ntext, tspan { stroke:none; }\r\ntspan { baseline-shift:sub; fill:inherit; }";
+			const string style = "* { fill:none; stroke:#ccc; stroke-width:1; }\r\ntext, tspan { stroke:none; }\r\ntspan { baseline-shift:sub; fill:inherit; }";
 			// Integer division: a size of 240 gives a viewBox from -120 to 120 centered on the
 			// origin, and an odd size drops the half pixel.
-			var valuebox  = new Vector4(-size / 2, -size / 2, size, size);
+			var viewBox  = new Vector4(-size / 2, -size / 2, size, size);
 
 			//generate svg
-			var svg  = KnownSvgTags.Svg(new Vector2(size / 2, size / 2), valuebox);
+			var svg  = KnownSvgTags.Svg(new Vector2(size / 2, size / 2), viewBox);
 			// Child order is drawing order, so the grid and circles come first and the arrows are
 			// painted over them.
 			var children = new List<SvgTag>(12)
 			{
-					KnownSvgTags.Style(fact),
+					KnownSvgTags.Style(style),
 					KnownSvgTags.Path(SvgPaths.AxisOfVectorDiagram(size / 2 - 5)),
 					KnownSvgTags.Circle(Vector2.Zero, size / 2.4f),
 					KnownSvgTags.Circle(Vector2.Zero, size / 3),
 					KnownSvgTags.Circle(Vector2.Zero, size / 12),
-					LabeledArrow(d, "U", "a", a, VectorDiagram.Red, 13f),
-					LabeledArrow(e, "U", "b", b, VectorDiagram.Green),
-					LabeledArrow(f, "U", "c", c, VectorDiagram.Gold, -13f),
-					LabeledArrow(j, "I", "a", g, VectorDiagram.Red),
-					LabeledArrow(k, "I", "b", h, VectorDiagram.Green),
-					LabeledArrow(l, "I", "c", i, VectorDiagram.Gold),
-					KnownSvgTags.Path(SvgPaths.AxisArrow(80f, ArrowTipAngle, ArrowTipLength)).AddStyle("stroke:#777").AddTransform(new SvgTransform().Rotate(m + 90, null))
+					LabeledArrow(uaLength, "U", "a", uaAngle, VectorDiagram.Red, 13f),
+					LabeledArrow(ubLength, "U", "b", ubAngle, VectorDiagram.Green),
+					LabeledArrow(ucLength, "U", "c", ucAngle, VectorDiagram.Gold, -13f),
+					LabeledArrow(iaLength, "I", "a", iaAngle, VectorDiagram.Red),
+					LabeledArrow(ibLength, "I", "b", ibAngle, VectorDiagram.Green),
+					LabeledArrow(icLength, "I", "c", icAngle, VectorDiagram.Gold),
+					KnownSvgTags.Path(SvgPaths.AxisArrow(80f, ArrowTipAngle, ArrowTipLength)).AddStyle("stroke:#777").AddTransform(new SvgTransform().Rotate(axisAngle + 90, null))
 			};
 			// Everything that formats numbers must run before the culture is restored, so Build()
 			// stays inside this section.
