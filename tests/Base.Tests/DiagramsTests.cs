@@ -18,7 +18,7 @@ public class DiagramsTests
         CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
         try
         {
-            using var ms = VectorDiagram.DrawDiagramm(0, 120, 240, 1, 0.5, 0.75, 30.5, 150, 270, 0.5, 1, 0.8, 10, wo: true);
+            using var ms = VectorDiagram.DrawDiagramm(0, 120, 240, 1, 0.5, 0.75, 30.5, 150, 270, 0.5, 1, 0.8, 10, withArcArrow: true);
             var svg = XDocument.Load(ms).Root!;
             Assert.Equal("svg", svg.Name.LocalName);
             Assert.Equal("-120 -120 240 240", (string)svg.Attribute("viewBox"));
@@ -38,7 +38,7 @@ public class DiagramsTests
     [Fact]
     public void DrawDiagramm_LeavesOutTheArcWithoutWrongOrder()
     {
-        using var ms = VectorDiagram.DrawDiagramm(0, 120, 240, 1, 1, 1, 0, 120, 240, 1, 1, 1, 0, wo: false);
+        using var ms = VectorDiagram.DrawDiagramm(0, 120, 240, 1, 1, 1, 0, 120, 240, 1, 1, 1, 0, withArcArrow: false);
         Assert.DoesNotContain(XDocument.Load(ms).Root!.Elements("path"), p => (string)p.Attribute("style") == "stroke:#f0f");
     }
 

@@ -41,14 +41,14 @@ namespace Diagrams.Svg.VectorDiagram
 		/// <param name="ibf">Relative length of the phase B current arrow (fraction of the full arrow length)</param>
 		/// <param name="icf">Relative length of the phase C current arrow (fraction of the full arrow length)</param>
 		/// <param name="spa">Rotation angle of the gray axis arrow (in degrees)</param>
-		/// <param name="wo">If <c>true</c>, adds an arc arrow to the diagram</param>
+		/// <param name="withArcArrow">If <c>true</c>, adds an arc arrow to the diagram</param>
 		/// <param name="size">Size of the SVG diagram (in pixels)</param>
 		/// <returns>A <see cref="MemoryStream"/> containing the SVG diagram data</returns>
 		public static MemoryStream DrawDiagramm (double ua, double ub, double uc,
 												 double uaf, double ubf, double ucf,
 												 double ia, double ib, double ic,
 												 double iaf, double ibf, double icf,
-												 double spa, bool wo, int size = 240)
+												 double spa, bool withArcArrow, int size = 240)
 		{
 			var uaAngle = (float)ua;
 			var ubAngle = (float)ub;
@@ -100,7 +100,7 @@ namespace Diagrams.Svg.VectorDiagram
 			// Everything that formats numbers must run before the culture is restored, so Build()
 			// stays inside this section.
 			MemoryStream result = svg.AddChildren(children)
-				.AddChildIf (wo, KnownSvgTags.Path(SvgPaths.ArcArrow(120f, 45f, 30, 30, 10)).AddStyle("stroke:#f0f"))
+				.AddChildIf (withArcArrow, KnownSvgTags.Path(SvgPaths.ArcArrow(120f, 45f, 30, 30, 10)).AddStyle("stroke:#f0f"))
 				.Build();
 			// Restored only on normal return; an exception above leaves the thread on the
 			// invariant culture.
