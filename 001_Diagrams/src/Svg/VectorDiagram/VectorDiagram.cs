@@ -55,15 +55,15 @@ namespace Diagrams.Svg.VectorDiagram
 			var ucAngle = (float)uc;
 			// Fractions are scaled to a 100-unit full length, so 0.5 becomes a 50-unit arrow,
 			// matching ArrowLength.
-			var uaLength = (float)uaf * 100;
-			var ubLength = (float)ubf * 100;
-			var ucLength = (float)ucf * 100;
+			var uaLength = (float)uaf * ArrowLength;
+			var ubLength = (float)ubf * ArrowLength;
+			var ucLength = (float)ucf * ArrowLength;
 			var iaAngle = (float)ia;
 			var ibAngle = (float)ib;
 			var icAngle = (float)ic;
-			var iaLength = (float)iaf * 100;
-			var ibLength = (float)ibf * 100;
-			var icLength = (float)icf * 100;
+			var iaLength = (float)iaf * ArrowLength;
+			var ibLength = (float)ibf * ArrowLength;
+			var icLength = (float)icf * ArrowLength;
 			var axisAngle = (float)spa;
 
 			//use decimal point instead comma
