@@ -75,11 +75,11 @@ namespace Valnevia.Swift.RCD.BLE.Model.Bluetooth.Mb03.Mb03.Protocol
             buffer[0] = (byte)CommandCode;
             // Flag bits: type in bits 0-1, protocol version in bits 2-4, wireless protocol in bits
             // 5-6. For example, type 1, version 0 and protocol 1 give 0x21.
-            ushort vvv = (byte)Type;
-            vvv += (ushort)((byte)ProtocolVersion << 2);
-            vvv += (ushort)((byte)WirelessProtocol << 5);
-            buffer[1] = (byte)((vvv & 0x00FF) >> 0);
-            buffer[2] = (byte)((vvv & 0xFF00) >> 8);
+            ushort flags = (byte)Type;
+            flags += (ushort)((byte)ProtocolVersion << 2);
+            flags += (ushort)((byte)WirelessProtocol << 5);
+            buffer[1] = (byte)((flags & 0x00FF) >> 0);
+            buffer[2] = (byte)((flags & 0xFF00) >> 8);
 
             buffer[3] = (byte)((Length & 0x00FF) >> 0);
             buffer[4] = (byte)((Length & 0xFF00) >> 8);
