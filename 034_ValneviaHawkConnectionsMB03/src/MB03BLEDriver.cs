@@ -94,7 +94,7 @@ namespace Valnevia.Hawk.Connections.MB03
             IProgress progress,
             [EnumeratorCancellation] CancellationToken cancellation)
         {
-            using (var bufs = new Buffers(1, 512))
+            using (var bufs = new Buffers(1, MB03Driver.BT_BUFSIZE))
             {
                 var r_start = await _driver.SendCommandAsync(
                                 MB03Command.cmdBluetoothScanerStart,
@@ -289,7 +289,7 @@ namespace Valnevia.Hawk.Connections.MB03
                 {
                     _logger.LogTrace("Установление связи с устройством {DeviceId}...", deviceId);
                 }
-                using (var bufs = new Buffers(Unsafe.SizeOf<OpenConnection>(), 512))
+                using (var bufs = new Buffers(Unsafe.SizeOf<OpenConnection>(), MB03Driver.BT_BUFSIZE))
                 {
                     var open_info = new OpenConnection(deviceId, addressType, phy);
                     bufs.Request.SetValue(ref open_info);
