@@ -1369,7 +1369,7 @@ public sealed class SpodesProtocol : ISpodesProtocol
 			// Byte layout: class id is big-endian in bytes 0 and 1, the logical name is in bytes 2
 			// to 7, and the attribute is byte 8. For example, bytes 00 03, then 1.0.1.8.0.255,
 			// then 02 give "CID=3;LN=1.0.1.8.0.255;Att=2". Any length other than 10 gives "".
-			int cid = ((ushort)(arr[0]) << 8) + arr[1];
+			int cid = (arr[0] << 8) + arr[1];
 			byte att = arr[8];
 			string ln = $"{arr[2]}.{arr[3]}.{arr[4]}.{arr[5]}.{arr[6]}.{arr[7]}";
 			return $"CID={cid};LN={ln};Att={att}";

@@ -31,7 +31,7 @@ internal static class SpodesSettingsExtensions
         }
         else
         {
-            gx.ServerAddress = GXDLMSClient.GetServerAddress(settings.LogicalServerAddress, settings.PhysicalServerAddress, (int)gx.ServerAddressSize);
+            gx.ServerAddress = GXDLMSClient.GetServerAddress(settings.LogicalServerAddress, settings.PhysicalServerAddress, gx.ServerAddressSize);
         }
 
         // These branches may override the Low authentication set above, so the password step must
