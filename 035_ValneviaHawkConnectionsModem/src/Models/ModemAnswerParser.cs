@@ -11,12 +11,12 @@ internal sealed partial class ModemAnswerParser
     public static IEnumerable<(string value, int lastIndex)> Parse(ReadOnlyMemory<byte> buffer)
     {
         var str = Encoding.ASCII.GetString(buffer.Span);
-        MatchCollection matches = MyRegex().Matches(str);
+        MatchCollection matches = AnswerLineRegex().Matches(str);
         foreach (Match match in matches)
         {
-            var str2 = match.Groups[1];
-            var str3 = str2.Value;
-            yield return (str3, str2.Index + str3.Length + 2);
+            var lineGroup = match.Groups[1];
+            var line = lineGroup.Value;
+            yield return (line, lineGroup.Index + line.Length + 2);
         }
     }
 
@@ -25,5 +25,5 @@ internal sealed partial class ModemAnswerParser
     /// matched.
     /// </summary>
     [GeneratedRegex("\r\n(.+)\r\n")]
-    private static partial Regex MyRegex();
+    private static partial Regex AnswerLineRegex();
 }
