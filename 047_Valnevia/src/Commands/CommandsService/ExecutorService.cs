@@ -19,7 +19,7 @@ namespace Valnevia.Commands.CommandsService;
 /// </summary>
 public class ExecutorService
 {
-    private AsyncResourсeScheduler<Guid, ExecutionPriority> _resourсeScheduler;
+    private AsyncResourceScheduler<Guid, ExecutionPriority> _resourceScheduler;
 
     private ICommandManager _commandManager;
 
@@ -38,7 +38,7 @@ public class ExecutorService
 
         // Priorities are ordered by their own CompareTo, so the scheduler decides which waiting
         // command on a queue goes first.
-        _resourсeScheduler = new AsyncResourсeScheduler<Guid, ExecutionPriority>(
+        _resourceScheduler = new AsyncResourceScheduler<Guid, ExecutionPriority>(
         (left, right) => left.CompareTo(right));
     }
 
@@ -81,7 +81,7 @@ public class ExecutorService
             // waiting time also counts against MaxDuration.
             policyCts.CancelAfter(policy.MaxDuration * TimeoutMultiplier);
 
-            var awaitable = _resourсeScheduler.Take(command.CommandQueueId, policy.Priority, policyCts.Token);
+            var awaitable = _resourceScheduler.Take(command.CommandQueueId, policy.Priority, policyCts.Token);
             wHandle = awaitable.Result;
             try
             {
@@ -166,7 +166,7 @@ public class ExecutorService
         {                
             // Every failure fails the queue with the exception before the state is recorded on the
             // command.
-            _resourсeScheduler.FailResourceQueue(command.CommandQueueId, e);
+            _resourceScheduler.FailResourceQueue(command.CommandQueueId, e);
 
             if (objectCommand is not null)
             {
@@ -179,7 +179,7 @@ public class ExecutorService
         }
         catch (InvalidOperationException ex)
         {
-            _resourсeScheduler.FailResourceQueue(command.CommandQueueId, ex);
+            _resourceScheduler.FailResourceQueue(command.CommandQueueId, ex);
 
             // A rejected or failed push is recorded as Failed with zero progress. The other
             // failures are recorded as Error with progress 1.
@@ -189,7 +189,7 @@ public class ExecutorService
         }
         catch (TimeoutException te)
         {
-            _resourсeScheduler.FailResourceQueue(command.CommandQueueId, te);
+            _resourceScheduler.FailResourceQueue(command.CommandQueueId, te);
 
             objectCommand?.SetStateSilent(1, te.Message, CommandResult.Error);
 
@@ -197,7 +197,7 @@ public class ExecutorService
         }
         catch (CommandException ce)
         {
-            _resourсeScheduler.FailResourceQueue(command.CommandQueueId, ce);
+            _resourceScheduler.FailResourceQueue(command.CommandQueueId, ce);
 
             objectCommand?.SetStateSilent(1, ce.Message, CommandResult.Error);
 
@@ -205,7 +205,7 @@ public class ExecutorService
         }
         catch (Exception e)
         {
-            _resourсeScheduler.FailResourceQueue(command.CommandQueueId, e);
+            _resourceScheduler.FailResourceQueue(command.CommandQueueId, e);
 
             objectCommand?.SetStateSilent(1, e.Message, CommandResult.Error);
             throw;
@@ -214,7 +214,7 @@ public class ExecutorService
         {
             // This runs on every path, so the slot is returned and the resolver is marked
             // completed exactly once per Run.
-            _resourсeScheduler.ReturnToPool(command.CommandQueueId, wHandle);
+            _resourceScheduler.ReturnToPool(command.CommandQueueId, wHandle);
             commandStateResolver.IsCompleted = true;
             commandStateResolver.NotifyStateChanged();
         }

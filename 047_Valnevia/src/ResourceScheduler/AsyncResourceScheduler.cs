@@ -6,7 +6,7 @@ namespace Valnevia.ResourceScheduler;
 /// Grants exclusive use of a resource per id. The holder is always the last node of that id's list.
 /// Waiters sit before it, ordered so that the node just before the holder is woken next.
 /// </summary>
-public class AsyncResourсeScheduler<TResourceId, TPriority>
+public class AsyncResourceScheduler<TResourceId, TPriority>
 {
     /// <summary>
     /// Keyed by resource id. A key exists only while someone holds or waits for that resource.
@@ -15,7 +15,7 @@ public class AsyncResourсeScheduler<TResourceId, TPriority>
     private readonly Dictionary<TResourceId, LinkedList<ResourceContext>> _buffer = new();
     private readonly Func<TPriority, TPriority, int> _priorityComparer;
     
-    public AsyncResourсeScheduler(Func<TPriority, TPriority, int> priorityComparer)
+    public AsyncResourceScheduler(Func<TPriority, TPriority, int> priorityComparer)
     {
         _priorityComparer = priorityComparer ?? throw new ArgumentNullException(nameof(priorityComparer));
     }
