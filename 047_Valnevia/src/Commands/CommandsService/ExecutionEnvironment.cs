@@ -434,7 +434,7 @@ namespace Valnevia.Commands.CommandsService
         internal static CompletedCommandStateResolver CreateCompletedResolver(ICommandRecord command, CommandResult state, string? textState = null)
         {
             // A completed resolver always reports progress 1.
-            CommandState commandState = new CommandState(command.CommandId, state, 1, textState);
+            CommandState commandState = new CommandState(command.CommandId, state, CommandState.CompletedPercent, textState);
             return new CompletedCommandStateResolver(command.CommandId, command.CommandPacketId, commandState);
         }
     }

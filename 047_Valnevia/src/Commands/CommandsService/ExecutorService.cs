@@ -191,7 +191,7 @@ public class ExecutorService
         {
             _resourceScheduler.FailResourceQueue(command.CommandQueueId, te);
 
-            objectCommand?.SetStateSilent(1, te.Message, CommandResult.Error);
+            objectCommand?.SetStateSilent(CommandState.CompletedPercent, te.Message, CommandResult.Error);
 
             throw;
         }
@@ -199,7 +199,7 @@ public class ExecutorService
         {
             _resourceScheduler.FailResourceQueue(command.CommandQueueId, ce);
 
-            objectCommand?.SetStateSilent(1, ce.Message, CommandResult.Error);
+            objectCommand?.SetStateSilent(CommandState.CompletedPercent, ce.Message, CommandResult.Error);
 
             throw;
         }
@@ -207,7 +207,7 @@ public class ExecutorService
         {
             _resourceScheduler.FailResourceQueue(command.CommandQueueId, e);
 
-            objectCommand?.SetStateSilent(1, e.Message, CommandResult.Error);
+            objectCommand?.SetStateSilent(CommandState.CompletedPercent, e.Message, CommandResult.Error);
             throw;
         }
         finally

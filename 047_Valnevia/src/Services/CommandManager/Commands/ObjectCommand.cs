@@ -172,7 +172,7 @@ namespace Valnevia.Services.CommandManager.Commands
             // e.g. SetState(0.3, "", Failed) leaves Progress = 1.0.
             if (commandResult == CommandResult.Success || commandResult == CommandResult.Failed || commandResult == CommandResult.Unkown || commandResult == CommandResult.NotSupport)
             {
-                Progress = 1.0;
+                Progress = CommandState.CompletedPercent;
             }
             else
             {
@@ -191,14 +191,13 @@ namespace Valnevia.Services.CommandManager.Commands
     /// </summary>
     public static class ObjectCommandExtentions
     {
-        private const double One = 1.0;
         /// <summary>
         /// Marks the command Failed with the reason as its state string; Progress ends at 1.0 and
         /// StateChanged is raised.
         /// </summary>
         public static void Fail(this IObjectCommand command, string reason)
         {
-            command.SetState(One, reason, CommandResult.Failed);
+            command.SetState(CommandState.CompletedPercent, reason, CommandResult.Failed);
         }
     }
 }

@@ -70,12 +70,12 @@ namespace Valnevia.Services.CommandManager.Commands
             // yield a command already in NotSupport with Progress 1.0.
             if (objectForTest == null)
             {
-                command.SetState(1.0, string.Empty, CommandResult.NotSupport);
+                command.SetState(CommandState.CompletedPercent, string.Empty, CommandResult.NotSupport);
                 return command;
             }
             var isTypeSupportCommand = objectForTest.IsCommandSupport(commandType);
             if (!isTypeSupportCommand)
-                command.SetState(1.0, string.Empty, CommandResult.NotSupport);
+                command.SetState(CommandState.CompletedPercent, string.Empty, CommandResult.NotSupport);
 
             return command;
         }
