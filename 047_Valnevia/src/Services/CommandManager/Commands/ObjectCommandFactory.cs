@@ -139,27 +139,27 @@ namespace Valnevia.Services.CommandManager.Commands
             }
             // The resulting command targets the agent of the linked physical device, not the
             // control-point object.
-            var (destuffCommandType, destuffObj) = GetCommandDefinitionSupportPhysicalDevice(obj, Convert.ToInt32(commandCIMProperty));
-            var objCommand = Create(space.Dictionary, destuffObj.Id, destuffObj.Definition.ID, destuffCommandType, period, priority);
+            var (physicalCommandType, agent) = GetCommandDefinitionSupportPhysicalDevice(obj, Convert.ToInt32(commandCIMProperty));
+            var objCommand = Create(space.Dictionary, agent.Id, agent.Definition.ID, physicalCommandType, period, priority);
             // Reuses the id, data and settings of the built command and adds the control-point
             // object id and type.
             var cimCommand = new CimObjectCommand(obj.Id, cimControlType, objCommand);
             return cimCommand;
         }
 
-        private static (CommandType commandType, IObject destuffedAgent) GetCommandDefinitionSupportPhysicalDevice(IObject obj, int executeCommand)
+        private static (CommandType commandType, IObject agent) GetCommandDefinitionSupportPhysicalDevice(IObject obj, int executeCommand)
         {
             var supportedCommandsOfCimControlTypes = obj.Definition.SupportedCommands().Select(c => c.ID);
             // Only the first Agent link that leads to a PhysicalDevice is used.
-            var destuffedAgent = obj.Links().FirstOrDefault(l => l.Definitition.Type == Relation.Agent && l.To.Definition.Type == ObjectType.Device)?.To;
-            if (destuffedAgent == null)
+            var physicalDevice = obj.Links().FirstOrDefault(l => l.Definitition.Type == Relation.Agent && l.To.Definition.Type == ObjectType.Device)?.To;
+            if (physicalDevice == null)
                 throw new Exception($"Сбой при создании команды. Не найдена привязка Cim_Команда[id={obj.Id}] -> Физ.устройство");
 
-            var agent = destuffedAgent.AgentForDevice();
+            var agent = physicalDevice.AgentForDevice();
             
             
             if (agent == null)
-                throw new Exception($"Сбой при создании команды. Не найден агент для физ.устройства ID = {destuffedAgent.Id}");
+                throw new Exception($"Сбой при создании команды. Не найден агент для физ.устройства ID = {physicalDevice.Id}");
 
             var supportedCommandsOfPhysicalDevTypes = agent.Definition.SupportedCommands().Select(c => c.ID);
             var supportedPhysCommand = GetSupportedPhysicalCommand(supportedCommandsOfCimControlTypes, supportedCommandsOfPhysicalDevTypes, executeCommand);
