@@ -304,8 +304,7 @@ public sealed class SyncedPluginsAddressSpaceStub : IReadOnlyAddressSpace
         var result = FindOPCPath(opcParentType, opcParentSubType, template, parentTemplate, 20);
         if (result == null)
             return null;
-        var pathArr = result.ToArray();
-        return pathArr;
+        return result.ToArray();
     }
 
     /// <summary>

@@ -249,7 +249,7 @@ public class ExecutorService
 
         // Argument types are passed as their int values. The 0 argument is passed in the position
         // that ObjectCommandFactory.CreateEx uses for the period.
-        var commandObject = (ObjectCommand)ObjectCommandFactory.CreateEx(
+        return (ObjectCommand)ObjectCommandFactory.CreateEx(
             _space,
             targetObject.Id,
             targetObject.Definition.ID,
@@ -257,8 +257,6 @@ public class ExecutorService
             command.Arguments.Select(a => ((int)a.ArgumentType, a.Value)),
             0,
             policy.Priority);
-
-        return commandObject;
     }
 
     /// <summary>

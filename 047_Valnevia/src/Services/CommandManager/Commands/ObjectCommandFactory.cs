@@ -143,8 +143,7 @@ namespace Valnevia.Services.CommandManager.Commands
             var objCommand = Create(space.Dictionary, agent.Id, agent.Definition.ID, physicalCommandType, period, priority);
             // Reuses the id, data and settings of the built command and adds the control-point
             // object id and type.
-            var cimCommand = new CimObjectCommand(obj.Id, cimControlType, objCommand);
-            return cimCommand;
+            return new CimObjectCommand(obj.Id, cimControlType, objCommand);
         }
 
         private static (CommandType commandType, IObject agent) GetCommandDefinitionSupportPhysicalDevice(IObject obj, int executeCommand)
