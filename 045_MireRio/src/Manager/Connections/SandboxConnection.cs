@@ -259,7 +259,7 @@ namespace MireRio.Manager.Connections
 
                     // Progress is expected in the range 0..1. A larger value is treated as a
                     // malformed result: the command is dropped from tracking and failed.
-                    if (progress > 1.0)
+                    if (progress > CommandState.CompletedPercent)
                     {
                         // Убираем команду, т.к. значение прогресса больше 1, команда больше не выполняется глубже
                         lock (this._commands)
