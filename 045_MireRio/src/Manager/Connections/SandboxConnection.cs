@@ -1244,7 +1244,7 @@ namespace MireRio.Manager.Connections
             var vars = new MireRio.Variant[properties.Length + 1];
             for (var ndx = 0; ndx < properties.Length; ndx++)
             {
-                args[ndx] = ((Valnevia.Services.CommandManager.Objects.Definition)properties[ndx].Definition).Type;
+                args[ndx] = properties[ndx].Definition.Type;
                 vars[ndx] = properties[ndx].Value.Create(properties[ndx].Definition.ValueType);
             }
 

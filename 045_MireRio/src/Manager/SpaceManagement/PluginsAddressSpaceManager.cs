@@ -265,7 +265,7 @@ public sealed class PluginsAddressSpaceManager : IDisposable
 
         // Objects tagged for the observer go into every sandbox, not just the one of their
         // channel.
-        if (@object.CheckTag((TagID)TagsID.ForRSObserver))
+        if (@object.CheckTag(TagsID.ForRSObserver))
         {
             foreach (var pa in _pluginsAddressSpaces)
             {

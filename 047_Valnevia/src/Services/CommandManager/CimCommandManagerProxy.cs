@@ -167,7 +167,7 @@ public class CimCommandManagerProxy : ICommandManager, IDisposable
         //Получить у объекта входящие ссылки, определить в одной из ссылок...
         return foundO.IncomingLinks().FirstOrDefault(l => l.Definitition.Type == Relation.GENERIC_165 && l.From.Definition.IsTypeRecurce(ObjectConsts.G_170_1_26_СКУ))
             //...взять связанный объект.
-            ?.From as SpaceObject;
+            ?.From;
     }
 
     private readonly ICommandManager _commandManagerInternal;
