@@ -1057,9 +1057,9 @@ namespace Valnevia.Swift.Strings.Properties {
             }
         }
 
-        public static string PollingСurrentMeasurements {
+        public static string PollingCurrentMeasurements {
             get {
-                return ResourceManager.GetString("PollingСurrentMeasurements", resourceCulture);
+                return ResourceManager.GetString("PollingCurrentMeasurements", resourceCulture);
             }
         }
 
