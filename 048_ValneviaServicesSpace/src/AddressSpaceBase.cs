@@ -443,7 +443,7 @@ namespace Valnevia.Services.Space
             var recursiveReader = new RecursiveReader<O, P, L>(Reader, ReadContext);
             // By default the load goes down without a depth limit and up only one level. It
             // includes children, links and properties.
-            return recursiveReader.LoadReсursive(startObjects, mode, loadDownDepth, loadUpDepth);
+            return recursiveReader.LoadRecursive(startObjects, mode, loadDownDepth, loadUpDepth);
         }
 
         public event EventHandler<ObjectsEventArgs<O>> ObjectsCreated;

@@ -91,7 +91,7 @@ namespace Valnevia.Services.Space.Readers
 		/// <summary>
 		///     Догружает связи и свойства по режиму; возвращает число объектов, найденных сверх стартовых.
 		/// </summary>
-		public int LoadReсursive(IEnumerable<O> startObjects, LoadMode mode, int loadDownDepth, int loadUpDepth)
+		public int LoadRecursive(IEnumerable<O> startObjects, LoadMode mode, int loadDownDepth, int loadUpDepth)
 		{
 			var start = startObjects.Distinct().ToArray();
 			var visited = new HashSet<O>(start);
