@@ -532,9 +532,9 @@ namespace Valnevia.Space.Dictionary.Opc
                 var enums = pair.Value.Values.ToArray();
                 if (enums.Length > 1)
                 {
-                    var isСontroller0 = enums.All(v => v.ValueController.Equals("0"));
-                    var isОpc0 = enums.All(v => v.Value.Equals("0"));
-                    if (isСontroller0 || isОpc0)
+                    var isController0 = enums.All(v => v.ValueController.Equals("0"));
+                    var isOpc0 = enums.All(v => v.Value.Equals("0"));
+                    if (isController0 || isOpc0)
                     {
                         // The list is cleared and rebuilt from the copied array because the values
                         // are replaced rather than modified.
@@ -544,8 +544,8 @@ namespace Valnevia.Space.Dictionary.Opc
                             pair.Value.Values.Add(new EnumValue(oldEnum.ID,
                                 oldEnum.OPCValue,
                                 oldEnum.ValueDescription,
-                                isОpc0 ? oldEnum.OPCValue.ToString() : oldEnum.Value,
-                                isСontroller0 ? oldEnum.OPCValue.ToString() : oldEnum.ValueController));
+                                isOpc0 ? oldEnum.OPCValue.ToString() : oldEnum.Value,
+                                isController0 ? oldEnum.OPCValue.ToString() : oldEnum.ValueController));
                         }
                     }
                 }
