@@ -238,17 +238,17 @@ public class SpaceDictionary : ISpaceDictionary
         // Columns follow the SELECT in LoadObjectsRelations: 0 ID, 3 MinNum, 4 MaxNum, 5 RangeNum,
         // 6 RelType, 7 ForOPC, 8 GroupID. The order of that query and these indexes must stay in
         // step.
-        var requiredCount = record.GetInt32(4);
+        var maxCount = record.GetInt32(4);
         int minNum = 1;
         int maxNum = 1;
         var minSkipNum = -1;
         var maxSkipNum = -1;
         int defNum = minNum;
-        // With no range text, the range is 1..requiredCount with a default of 1, and both skip
+        // With no range text, the range is 1..maxCount with a default of 1, and both skip
         // bounds stay at -1.
         if (string.IsNullOrWhiteSpace(rangeString))
         {
-            maxNum = requiredCount;
+            maxNum = maxCount;
         }
         else
         {
@@ -285,7 +285,7 @@ public class SpaceDictionary : ISpaceDictionary
             secondObject,
             (Relation)record.GetInt16(6),
             record.GetInt32(3),
-            requiredCount,
+            maxCount,
             minNum,
             maxNum,
             minSkipNum,
