@@ -477,13 +477,13 @@ namespace Valnevia.Space.Dictionary.Opc
             double minValue = useMin ? record.GetDouble(DicPropertyMinValueIndex) : 0;
 
             bool editable = record.GetBoolean(DicPropertyEditableIndex);
-            bool isnProtect = record.GetBoolean(DicPropertyProtectIndex);
+            bool isProtected = record.GetBoolean(DicPropertyProtectIndex);
             // The Invisible column is cast directly to the visibility enumeration.
             var visibility = (PropertyVisibility)record.SafeGetInt(DicPropertyInvisibleIndex);
 
             var def =
                 new OpcPropertyDefinition(id, name, description, defaultValue, _enum.TryGetValue(enumId, out var enumDef) ? enumDef : null, accessRight, type,
-                    editable, required, maxValue, useMax, minValue, useMin, visibility, isnProtect);
+                    editable, required, maxValue, useMax, minValue, useMin, visibility, isProtected);
 
             // A repeated property ID replaces the earlier definition.
             _properties[id] = def;
