@@ -36,7 +36,7 @@ public class KeyValueStorage : IKeyValueStorage
     /// <summary>
     /// Key validation happens only in IsKeyPresent, reached through AddOrUpdate.
     /// </summary>
-    private void Insert(string sign, byte[] value)
+    private void Insert(string key, byte[] value)
     {
         try
         {
@@ -44,7 +44,7 @@ public class KeyValueStorage : IKeyValueStorage
             {
                 using var command = connection.CreateCommand();
                 command.CommandText = $"insert into _keyvalue (key, value) values (@key, @value)";
-                command.Parameters.AddWithValue($"@key", sign);
+                command.Parameters.AddWithValue($"@key", key);
                 command.Parameters.AddWithValue($"@value", value);
 
                 command.ExecuteNonQuery();
