@@ -125,7 +125,7 @@ namespace Valnevia.Utils.IO.LineReader
 
                 // Starts one past the last character of the frame's last line. At or beyond the
                 // end of the file there is nothing left to read.
-                var offsetStart = _frame.GetTileOfLastLine() + 1;
+                var offsetStart = _frame.GetTailOfLastLine() + 1;
                 var fileSize = _stream.Length;
                 if (offsetStart >= fileSize)
                 {
@@ -315,7 +315,7 @@ namespace Valnevia.Utils.IO.LineReader
         /// With an empty frame it returns position − 1, so a forward read begins exactly at the set
         /// position. It throws if SetPosition was never called.
         /// </summary>
-        public long GetTileOfLastLine()
+        public long GetTailOfLastLine()
         {
             if (_frame.IsEmpty())
             {
@@ -323,7 +323,7 @@ namespace Valnevia.Utils.IO.LineReader
                 return (_newPosition - 1) ?? 
                     throw new Exception("прежде чем читать, нужно проинициализировать");
             }
-            return _frame.Last().Tile;
+            return _frame.Last().Tail;
         }
 
         /// <summary>
@@ -386,33 +386,33 @@ namespace Valnevia.Utils.IO.LineReader
     }
 
     /// <summary>
-    /// Head and Tile are inclusive absolute offsets (local index + offset). WithoutOffset turns
+    /// Head and Tail are inclusive absolute offsets (local index + offset). WithoutOffset turns
     /// them back into indexes in the current buffer.
     /// </summary>
     class TextLineCoord
     {
         long _offset;
 
-        public TextLineCoord(long head, long tile, long offset)
+        public TextLineCoord(long head, long tail, long offset)
         {
             Head = head + offset;
-            Tile = tile + offset;
+            Tail = tail + offset;
             _offset = offset;
         }
 
         public long Head { get; private set; }
-        public long Tile { get; private set; }
+        public long Tail { get; private set; }
 
         void AddOffset(long offset)
         {
             Head += offset;
-            Tile += offset;
+            Tail += offset;
             this._offset = offset;
         }
 
         public TextLineCoord WithoutOffset()
         {
-            return new TextLineCoord(Head - _offset, Tile - _offset, 0);
+            return new TextLineCoord(Head - _offset, Tail - _offset, 0);
         }
     }
 
@@ -435,9 +435,9 @@ namespace Valnevia.Utils.IO.LineReader
             {
                 if (text[i] == '\n')
                 {
-                    var head = linePositions.Count > 0 ? (linePositions.Last().WithoutOffset().Tile + 1) : 0;
-                    var tile = i;
-                    linePositions.Add(new TextLineCoord(head, tile, offset));
+                    var head = linePositions.Count > 0 ? (linePositions.Last().WithoutOffset().Tail + 1) : 0;
+                    var tail = i;
+                    linePositions.Add(new TextLineCoord(head, tail, offset));
                 }
                 if (linePositions.Count == necessaryCount)
                 {
@@ -450,14 +450,14 @@ namespace Valnevia.Utils.IO.LineReader
             {
                 if (linePositions.IsEmpty())
                 {
-                    var tile = text.Length - 1;
-                    linePositions.Add(new TextLineCoord(0, tile, offset));
+                    var tail = text.Length - 1;
+                    linePositions.Add(new TextLineCoord(0, tail, offset));
                 }
-                else if (linePositions.Last().WithoutOffset().Tile != (text.Length - 1))
+                else if (linePositions.Last().WithoutOffset().Tail != (text.Length - 1))
                 {
-                    var head = linePositions.Last().WithoutOffset().Tile + 1;
-                    var tile = text.Length - 1;
-                    linePositions.Add(new TextLineCoord(head, tile, offset));
+                    var head = linePositions.Last().WithoutOffset().Tail + 1;
+                    var tail = text.Length - 1;
+                    linePositions.Add(new TextLineCoord(head, tail, offset));
                 }
             }
 
@@ -477,8 +477,8 @@ namespace Valnevia.Utils.IO.LineReader
                 if (text[i] == '\n')
                 {
                     var head = (i + 1);
-                    var tile = linePositions.Count > 0 ? (linePositions[0].WithoutOffset().Head - 1) : (text.Length - 1);
-                    linePositions.Insert(0, new TextLineCoord(head, tile, offset));
+                    var tail = linePositions.Count > 0 ? (linePositions[0].WithoutOffset().Head - 1) : (text.Length - 1);
+                    linePositions.Insert(0, new TextLineCoord(head, tail, offset));
                     if (linePositions.Count == necessaryCount)
                     {
                         return true;
@@ -491,8 +491,8 @@ namespace Valnevia.Utils.IO.LineReader
             {
                 if (linePositions.IsEmpty())
                 {
-                    var tile = text.Length - 1;
-                    linePositions.Add(new TextLineCoord(0, tile, offset));
+                    var tail = text.Length - 1;
+                    linePositions.Add(new TextLineCoord(0, tail, offset));
                 }
                 else if (linePositions[0].WithoutOffset().Head != 0)
                 {
@@ -511,9 +511,9 @@ namespace Valnevia.Utils.IO.LineReader
             foreach (var lineCoord in linePostitions)
             {
                 var coordinatesWithoutOffset = lineCoord.WithoutOffset();
-                var quantityChars = (int)(coordinatesWithoutOffset.Tile - coordinatesWithoutOffset.Head + 1);
+                var quantityChars = (int)(coordinatesWithoutOffset.Tail - coordinatesWithoutOffset.Head + 1);
                 var line = Encoding.Default.GetString(Encoding.Latin1.GetBytes(text, (int)coordinatesWithoutOffset.Head, quantityChars));
-                result.Add(new LineItem(line, lineCoord.Tile));
+                result.Add(new LineItem(line, lineCoord.Tail));
             }
 
             return result;
