@@ -250,7 +250,7 @@ namespace Valnevia.Utils.IO.LineReader
         private char[] ReadSegment(long offsetStart, int count)
         {
             char[] text = new char[count];
-            var seek = _stream.Seek(offsetStart, SeekOrigin.Begin);
+            _stream.Seek(offsetStart, SeekOrigin.Begin);
 
             var bytes = new byte[count];
             var read = 0;
