@@ -773,14 +773,14 @@ namespace Valnevia.Space.Storage.DAL.Postgres
         }
         #endregion
 
-        #region ИДатаСтратеги
+        #region IDal Members
         public TimeSpan ThreadLocalInProcessingTime { get; }
         public TimeSpan ThreadLocalInSqlTime { get; }
 
         public Valnevia.Space.Storage.EProvider Provider => Valnevia.Space.Storage.EProvider.PostgreSql;
         #endregion
 
-        #region ИДисспоуз
+        #region IDisposable Members
         /// <summary>
         /// Освобождение ресурсов.
         /// </summary>
