@@ -28,9 +28,9 @@ internal class LinksWriter<O, P, L> where O : SpaceObject where P : Property whe
 		// Only target objects that are left with no incoming links after the cache removal are
 		// treated as dead and removed. This step must run after DeleteFromCache, because the
 		// counts are read lazily at that point.
-		ObjectDeletedResult<O, L> objectDeletedResult2 = DeleteDeadObjectsFromCache(from o in what.Select((L l) => l.To).Distinct().Where((SpaceObject o) => o.AllIncomingLinks.Count == 0)
+		ObjectDeletedResult<O, L> deadObjectsResult = DeleteDeadObjectsFromCache(from o in what.Select((L l) => l.To).Distinct().Where((SpaceObject o) => o.AllIncomingLinks.Count == 0)
 			select (O)o);
-		return new ObjectDeletedResult<O, L>(objectDeletedResult2.DeletedObjects.Concat(objectDeletedResult.DeletedObjects), objectDeletedResult2.DeletedLinks.Concat(objectDeletedResult.DeletedLinks));
+		return new ObjectDeletedResult<O, L>(deadObjectsResult.DeletedObjects.Concat(objectDeletedResult.DeletedObjects), deadObjectsResult.DeletedLinks.Concat(objectDeletedResult.DeletedLinks));
 	}
 
 	public void Deactivate(params (L, DateTimeOffset)[] what)
@@ -39,10 +39,10 @@ internal class LinksWriter<O, P, L> where O : SpaceObject where P : Property whe
 		// storage and the cache unchanged.
 		CheckForDeactivation(what);
 		Storage.UninstallLinks(what.Select(((L, DateTimeOffset) w) => new LinkObjectRemoveArgs(((ILink)w.Item1).Id, w.Item2)).ToArray());
-		foreach (var (link, num) in what)
+		foreach (var (link, uninstallTime) in what)
 		{
 			// Only the first time interval has its end moved. Its start and coefficient are kept.
-			link.Times[0] = new TimeIntervalWithK(link.Times[0].From, num, link.Times[0].Coef);
+			link.Times[0] = new TimeIntervalWithK(link.Times[0].From, uninstallTime, link.Times[0].Coef);
 		}
 	}
 
@@ -50,9 +50,9 @@ internal class LinksWriter<O, P, L> where O : SpaceObject where P : Property whe
 	{
 		CheckUpdates(updates);
 		Storage.LinkObjects(updates.Select(ToLinkObjectArgs));
-		foreach (var (link2, num, num2, coef) in updates)
+		foreach (var (link, from, to, coef) in updates)
 		{
-			link2.AddTime(num, num2, coef);
+			link.AddTime(from, to, coef);
 		}
 	}
 
@@ -60,9 +60,9 @@ internal class LinksWriter<O, P, L> where O : SpaceObject where P : Property whe
 	{
 		CheckUpdates(updates);
 		Storage.UpdateLinksHistory(updates.Select(ToLinkObjectUpdateArgs));
-		foreach (var (link2, date, num, date2, date3) in updates)
+		foreach (var (link, time, coef, from, to) in updates)
 		{
-			link2.Update(date, num, date2, date3);
+			link.Update(time, coef, from, to);
 		}
 	}
 
@@ -75,9 +75,9 @@ internal class LinksWriter<O, P, L> where O : SpaceObject where P : Property whe
 		{
 			throw new Exception("Ни одной записи истории связей не удалено!");
 		}
-		foreach (var (link2, date) in times)
+		foreach (var (link, time) in times)
 		{
-			link2.Remove(date);
+			link.Remove(time);
 		}
 	}
 
@@ -141,13 +141,13 @@ internal class LinksWriter<O, P, L> where O : SpaceObject where P : Property whe
 
 	private void CheckTimes(params (L, DateTimeOffset)[] times)
 	{
-		foreach (var (val, dateTimeOffset) in times)
+		foreach (var (link, time) in times)
 		{
 			// Removing the only remaining time record would leave the link with no history, so
 			// this case is rejected.
-			if (val.Times.Length == 1 && val.Times[0].From == dateTimeOffset)
+			if (link.Times.Length == 1 && link.Times[0].From == time)
 			{
-				throw new ObjectLinkInstanceException(string.Format(Valnevia.Services.Space.Properties.Resources.IsLastLinkTime, ((ILink)val).Id, val.From.Name, val.From.Id, val.To.Name, val.To.Id), val);
+				throw new ObjectLinkInstanceException(string.Format(Valnevia.Services.Space.Properties.Resources.IsLastLinkTime, ((ILink)link).Id, link.From.Name, link.From.Id, link.To.Name, link.To.Id), link);
 			}
 		}
 	}
@@ -159,13 +159,13 @@ internal class LinksWriter<O, P, L> where O : SpaceObject where P : Property whe
 
 	private void CheckUpdates((L, DateTimeOffset, double?, DateTimeOffset?, DateTimeOffset?)[] updates)
 	{
-		foreach (var (val, dateTimeOffset, num, dateTimeOffset2, dateTimeOffset3) in updates)
+		foreach (var (link, time, coef, from, to) in updates)
 		{
 			// The check applies only when both new bounds are given. Giving just one of them is
 			// not compared against the link's stored times.
-			if (dateTimeOffset2.HasValue && dateTimeOffset3.HasValue && dateTimeOffset2 >= dateTimeOffset3)
+			if (from.HasValue && to.HasValue && from >= to)
 			{
-				throw new ObjectLinkInstanceException(string.Format(Valnevia.Services.Space.Properties.Resources.LinkDeactivationTimeMustBeGreaterThenCreationTime, dateTimeOffset3, dateTimeOffset2, ((ILink)val).Id, val.From.Name, val.From.Id, val.To.Name, val.To.Id), val);
+				throw new ObjectLinkInstanceException(string.Format(Valnevia.Services.Space.Properties.Resources.LinkDeactivationTimeMustBeGreaterThenCreationTime, to, from, ((ILink)link).Id, link.From.Name, link.From.Id, link.To.Name, link.To.Id), link);
 			}
 		}
 	}
@@ -197,13 +197,13 @@ internal class LinksWriter<O, P, L> where O : SpaceObject where P : Property whe
 
 	private void CheckUpdates(params (L link, DateTimeOffset timeInstall, DateTimeOffset timeUninstall, double k)[] updates)
 	{
-		foreach (var (val, dateTimeOffset, dateTimeOffset2, num) in updates)
+		foreach (var (link, timeInstall, timeUninstall, k) in updates)
 		{
 			// The install time must come strictly before the uninstall time. Equal values are
 			// rejected.
-			if (dateTimeOffset >= dateTimeOffset2)
+			if (timeInstall >= timeUninstall)
 			{
-				throw new ObjectLinkInstanceException(string.Format(Valnevia.Services.Space.Properties.Resources.LinkDeactivationTimeMustBeGreaterThenCreationTime, dateTimeOffset2, dateTimeOffset, ((ILink)val).Id, val.From.Name, val.From.Id, val.To.Name, val.To.Id), val);
+				throw new ObjectLinkInstanceException(string.Format(Valnevia.Services.Space.Properties.Resources.LinkDeactivationTimeMustBeGreaterThenCreationTime, timeUninstall, timeInstall, ((ILink)link).Id, link.From.Name, link.From.Id, link.To.Name, link.To.Id), link);
 			}
 		}
 	}
@@ -230,9 +230,9 @@ internal class LinksWriter<O, P, L> where O : SpaceObject where P : Property whe
 
 	private void CheckForDeactivation(params (L link, DateTimeOffset uninstallTime)[] what)
 	{
-		foreach (var (link2, uninstallTime) in what)
+		foreach (var (link, uninstallTime) in what)
 		{
-			CheckForDeactivation(link2, uninstallTime);
+			CheckForDeactivation(link, uninstallTime);
 		}
 	}
 
