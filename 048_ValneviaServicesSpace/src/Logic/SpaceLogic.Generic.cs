@@ -237,11 +237,10 @@ namespace Valnevia.Services.Space.Logic
             foreach (var rel in ch)
             {
                 var def = rel.Object;
-                var selectObject1 = selectObject;
                 // A relation limited to one instance is left out when the selected object already
                 // has such a child.
                 if (rel.LimitCount == 1 &&
-                    selectObject1.SubObject(o => o.Definition.ID == def.ID) != null)
+                    selectObject.SubObject(o => o.Definition.ID == def.ID) != null)
                 {
                     continue;
                 }
@@ -259,7 +258,7 @@ namespace Valnevia.Services.Space.Logic
                     continue;
                 }
 
-                var num = GetNumberObject(selectObject1, rel, rel.MinNumber, false, true);
+                var num = GetNumberObject(selectObject, rel, rel.MinNumber, false, true);
                 // Values below -1 mean the relation is skipped or has no free number; the
                 // definition is then not offered.
                 if (num < -1) continue; //-1 - номер не нужен, -2 - отсутствие свободных номеров
@@ -281,7 +280,7 @@ namespace Valnevia.Services.Space.Logic
                 if (def.CheckTag(TagID.NotUseInUsoulyShers))
                 {
                     var usedValue = new HashSet<int>();
-                    foreach (var o in FnController.GetDeviceController(selectObject1).Children(
+                    foreach (var o in FnController.GetDeviceController(selectObject).Children(
                                  o => o.Definition.Type == ObjectType.Equipment && o.Definition.SubType.ID == ObjectSubtype.ModuleAtd))
                     {
                         var conj = o.FindProperty(PropertyType.ForGenieObjectsConjux, 1);
@@ -301,7 +300,7 @@ namespace Valnevia.Services.Space.Logic
                 if (def.CheckTag(TagID.SimpleChannelUnique))
                 {
                     var usedValue = new HashSet<int>();
-                    foreach (var o in FnController.GetDeviceController(selectObject1).Children(o =>
+                    foreach (var o in FnController.GetDeviceController(selectObject).Children(o =>
                                  o.Definition.Type == ObjectType.Equipment &&
                                  ((int) o.Definition.SubType.ID == 1041 ||
                                   o.Definition.SubType.ID == ObjectSubtype.ModuleGeneral)))

@@ -44,8 +44,7 @@ internal class ObjectsWriter<O, P, L> where O : SpaceObject where P : Property w
 		                      select d.Args);
 		foreach (var data in args)
 		{
-			UpdateObjectArgs args2 = data.Args;
-			data.Object.SetName(args2.NewName);
+			data.Object.SetName(data.Args.NewName);
 		}
 	}
 
