@@ -143,9 +143,7 @@ namespace Valnevia.Space.Storage.DAL
             }
             Dictionary<string, object> fields = updates.ToDictionary(upd => _helper.GetMyColumnAttribute<T>(upd.Key)?.Name ?? upd.Key, upd => upd.Value);
             string sql = _helper.GetUpdateQuery<T>(fields, restrictions);
-            string sql0 = prepareQuery;
-
-            string fullSql = CombineSql(sql0, sql);
+            string fullSql = CombineSql(prepareQuery, sql);
 
             return _ormWrapper.Exec(fullSql);
         }
@@ -170,9 +168,7 @@ namespace Valnevia.Space.Storage.DAL
 		public int? Insert<T>(T obj, Dictionary<string, string> replaces, string prepareQuery, string idParamName)
         {
 			var sql = _helper.GetInsertDirectQuery(obj, replaces);
-			var sql0 = prepareQuery;
-
-			var fullSql = CombineSql(sql0, sql, $"select {idParamName}");
+			var fullSql = CombineSql(prepareQuery, sql, $"select {idParamName}");
 			return Get<int?>(fullSql)?.FirstOrDefault();
         }
 
