@@ -172,11 +172,11 @@ internal class LinksWriter<O, P, L> where O : SpaceObject where P : Property whe
 
 	private LinkObjectFullAddArgs ToLinkObjectArgs((O from, O to, double coef, DateTimeOffset timeInstall, DateTimeOffset timeUninstall) item)
 	{
-		if ((object)item.from == null)
+		if (item.from == null)
 		{
 			throw new ArgumentNullException("from");
 		}
-		if ((object)item.to == null)
+		if (item.to == null)
 		{
 			throw new ArgumentNullException("to");
 		}
@@ -238,7 +238,7 @@ internal class LinksWriter<O, P, L> where O : SpaceObject where P : Property whe
 
 	private void CheckForDeactivation(L link, DateTimeOffset uninstallTime)
 	{
-		if (!((IReadOnlyLink)link).IsAlive())
+		if (!link.IsAlive())
 		{
 			throw new ObjectLinkInstanceException(string.Format(Valnevia.Services.Space.Properties.Resources.LinkIsDeactivated, ((ILink)link).Id, link.From.Name, link.From.Id, link.To.Name, link.To.Id), link);
 		}

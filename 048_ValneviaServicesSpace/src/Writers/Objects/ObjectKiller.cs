@@ -82,9 +82,9 @@ internal static class ObjectKiller<O, P, L> where O : SpaceObject where P : Prop
 		O from = link.From as O;
 		// Links are matched by reference, so only this exact instance is dropped from the source's
 		// outgoing list.
-		from.Assign(from.AllLinks.Where((Link l) => (object)l != (object)link).ToArray(), true, true);
+		from.Assign(from.AllLinks.Where((Link l) => l != link).ToArray(), true, true);
 		O to = link.To as O;
-		to.Assign(to.AllIncomingLinks.Where((Link l) => (object)l != (object)link).ToArray(), false, true);
+		to.Assign(to.AllIncomingLinks.Where((Link l) => l != link).ToArray(), false, true);
 		return new ObjectDeletedResult<O, L>(null, new L[1] { link });
 	}
 

@@ -99,7 +99,7 @@ internal class ObjectsWriter<O, P, L> where O : SpaceObject where P : Property w
 			// Properties whose owner is not in the cache are written to storage but get no
 			// in-memory instance and are left out of the result.
 			O owner = _writerContext.Cache.GetObject(group.Key);
-			if (owner != (O)null)
+			if (owner != null)
 			{
 				var args = group.Select(p => CreateProperty(owner, p)).ToArray();
 				owner.AddProperties(args);
@@ -207,7 +207,7 @@ internal class ObjectsWriter<O, P, L> where O : SpaceObject where P : Property w
 				CreateAndAssignProperties(arg, objectFromInfo);
 				// A new object starts with an empty, loaded outgoing link list.
 				objectFromInfo.Assign(NoLinks, true, false);
-				if (parent != (O)null)
+				if (parent != null)
 				{
 					linksPerParent.Add(CreateAndAssignIncomingLinkInstance(parent, objectFromInfo, arg));
 				}
