@@ -6,7 +6,7 @@ namespace Valnevia.Services.Space.StorageLite
     {
         public static void Pragma(this SqliteConnection connection, string pragmaText)
         {
-            using var tagsChangesCmd = (SqliteCommand)connection.CreateCommand();
+            using var tagsChangesCmd = connection.CreateCommand();
             tagsChangesCmd.CommandText = $"PRAGMA {pragmaText};";
             tagsChangesCmd.ExecuteNonQuery();
         }

@@ -191,14 +191,13 @@ public static class PropertyTypeHelper
 
   private static object RestoreBase64String(byte[] value)
   {
-    var value1 = (byte[])value;
     // Data that starts with a GZip header is unpacked; if unpacking fails, the bytes are assumed
     // to be plain data that only looks like GZip, and are returned unchanged.
-    if (value1.IsGZip())
+    if (value.IsGZip())
     {
       try
       {
-        return value1.Unpack();
+        return value.Unpack();
       }
       catch (Exception)
       {
@@ -206,7 +205,7 @@ public static class PropertyTypeHelper
       }
     }
 
-    return value1;
+    return value;
   }
 
   /// <summary>
