@@ -37,7 +37,7 @@ namespace Valnevia.Data
             _type = (int)type;
             _value = value;
             _time = null;
-            _quality = (int?)null;
+            _quality = null;
         }
 
         public ObjectPropertyInfo(PropertyType type, object value, DateTime? time, Quality? quality)

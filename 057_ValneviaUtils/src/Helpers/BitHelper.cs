@@ -127,7 +127,7 @@ namespace Valnevia.Utils.Helpers
                 return target | mask;
             }
 
-            var mask2 = (uint)(~(uint)(1 << bitPosition));
+            var mask2 = ~(uint)(1 << bitPosition);
             return target & mask2;
         }
 
