@@ -125,20 +125,20 @@ namespace Valnevia.Swift.ViewModel.Area.Work.CurrentMeasures
                 var selectedDevices = SelectedDevices().ToArray();
                 // Selected meters that are not yet in the current set, so these are the ones to
                 // add to the list.
-                var devicesForDelete = selectedDevices.Where(d => !_devices.Contains(d)).ToArray();
+                var devicesForAdd = selectedDevices.Where(d => !_devices.Contains(d)).ToArray();
                 // Meters in the current set that are no longer selected, so these are the ones to
                 // remove from the list.
-                var devicesForAdd = _devices.Where(d => !selectedDevices.Contains(d)).ToArray();
+                var devicesForDelete = _devices.Where(d => !selectedDevices.Contains(d)).ToArray();
                 _devices = new HashSet<MeterDevice>(selectedDevices);
 
                 // Iterates over a copy, because Items is changed during the loop.
                 foreach (var item in Items.ToList())
                 {
-                    if (devicesForAdd.Contains(item.Device))
+                    if (devicesForDelete.Contains(item.Device))
                         DispatcherHelper.UIDispatcher.Invoke(() => Items.Remove(item));
                 }
 
-                foreach (var device in devicesForDelete)
+                foreach (var device in devicesForAdd)
                 {
                     // Skips meters that already have an item in the list, so no duplicates appear.
                     if (Items.Any(x=>x.Device.Equals(device)))
