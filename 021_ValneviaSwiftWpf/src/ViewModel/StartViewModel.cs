@@ -31,7 +31,7 @@ using Valnevia.Services.Space.Extensions;
 using Valnevia.Services.Space.StorageLite;
 using AddressSpace = Valnevia.Services.Space.AddressSpace;
 using NullLogger = Microsoft.Extensions.Logging.Abstractions.NullLogger;
-using MadgetSettings = Valnevia.Swift.Model.Settings;
+using ModelSettings = Valnevia.Swift.Model.Settings;
 using WpfSettings = Valnevia.Swift.Wpf.Properties.Settings;
 
 namespace Valnevia.Swift.Wpf.ViewModel
@@ -109,7 +109,7 @@ namespace Valnevia.Swift.Wpf.ViewModel
 						return;
 					MainWindow win = new MainWindow();
 					
-					_mainvm = new MainViewModel(_core, MadgetSettings.SearchHistory, MadgetSettings.RecentFiles);
+					_mainvm = new MainViewModel(_core, ModelSettings.SearchHistory, ModelSettings.RecentFiles);
 					_mainvm.PathAddressSpace = _addressSpaceXmlPath;
 					_mainvm.PathExeFile = _exePath;
 
@@ -179,9 +179,9 @@ namespace Valnevia.Swift.Wpf.ViewModel
 			}
 
 			// чтение самого последнего файла
-			if (!string.IsNullOrEmpty(MadgetSettings.LastAddressSpacePath))
+			if (!string.IsNullOrEmpty(ModelSettings.LastAddressSpacePath))
 			{
-				_addressSpaceXmlPath = MadgetSettings.LastAddressSpacePath;
+				_addressSpaceXmlPath = ModelSettings.LastAddressSpacePath;
 				return;
 			}
 
