@@ -146,7 +146,7 @@ namespace Valnevia.Swift.ViewModel.Utils
         /// Для тестирования.
         /// Отключает открытии шелла.
         /// </summary>
-        internal static void TurnOffForUintTesting()
+        internal static void TurnOffForUnitTesting()
         {
             // One-way switch: nothing in this class turns shell launching back on.
             _turnOffForUnitTesting = true;
