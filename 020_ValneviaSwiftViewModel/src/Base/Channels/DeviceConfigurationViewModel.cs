@@ -378,13 +378,13 @@ namespace Valnevia.Swift.ViewModel.Base.Channels
                 {
                     foreach (var v in values)
                     {
-                        var device1 = device.Get(v.GetParameterAddress());
-                        if (device1 != null)
+                        var parameter = device.Get(v.GetParameterAddress());
+                        if (parameter != null)
                         {
                             // Each parameter gets its own current value back before the write, so
                             // values the user never edited are sent along with edited ones on a
                             // forced rewrite.
-                            device1.Value = device1.Value;
+                            parameter.Value = parameter.Value;
                         }
                     }
 
