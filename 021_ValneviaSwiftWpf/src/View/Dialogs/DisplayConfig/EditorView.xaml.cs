@@ -5,7 +5,7 @@ using System.Windows.Automation;
 using System.Windows.Automation.Peers;
 using System.Windows.Automation.Provider;
 using System.Windows.Controls;
-using IWMessage = Valnevia.Swift.ViewModel.Dialogs.Indicators.DisplayConfigsRepositoryViewModel;
+using Valnevia.Swift.ViewModel.Dialogs.Indicators;
 
 namespace Valnevia.Swift.Wpf.View.Dialogs.DisplayConfig
 {
@@ -30,10 +30,10 @@ namespace Valnevia.Swift.Wpf.View.Dialogs.DisplayConfig
 		private void FirstListBox_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
 		{ 
 			//透過判斷ListBox的DataContext 來把 ViewModel.AddedParameters.CollectionChanged 綁定到 EditorView。
-			if (firstListBox.DataContext is IWMessage IMessageVM) 
+			if (firstListBox.DataContext is DisplayConfigsRepositoryViewModel repository) 
 			{
-				IMessageVM.AddedParameters.CollectionChanged += AddedParameters_CollectionChanged;
-				_lastItemsCount = IMessageVM.AddedParameters.Count;
+				repository.AddedParameters.CollectionChanged += AddedParameters_CollectionChanged;
+				_lastItemsCount = repository.AddedParameters.Count;
 			}
 
 		}
