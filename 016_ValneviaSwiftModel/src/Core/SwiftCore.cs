@@ -1658,22 +1658,22 @@ namespace Valnevia.Swift.Model.Core
 		private IEnumerable<IObjectDefinition> GetAllMeasureParametersC04()
 		{
 			var obj = Dictionary.GetObjectByID((int)ObjectConsts.ObjectDefinitionC04);
-			var tion = GetAllRelationMeasureParameters(obj);
-			return GetAllRelationMeasureObjectDefinition(tion);
+			var relations = GetAllRelationMeasureParameters(obj);
+			return GetAllRelationMeasureObjectDefinition(relations);
 		}
 
 		private IEnumerable<IObjectDefinition> GetAllMeasureParametersC05()
 		{
 			var obj = Dictionary.GetObjectByID((int)ObjectConsts.ObjectDefinitionC05);
-			var tion = GetAllRelationMeasureParameters(obj);
-			return GetAllRelationMeasureObjectDefinition(tion);
+			var relations = GetAllRelationMeasureParameters(obj);
+			return GetAllRelationMeasureObjectDefinition(relations);
 		}
 
 		private IEnumerable<IObjectDefinition> GetAllMeasureParametersC07()
 		{
 			var obj = Dictionary.GetObjectByID((int)ObjectConsts.ObjectDefinitionC07);
-			var tion = GetAllRelationMeasureParameters(obj);
-			return GetAllRelationMeasureObjectDefinition(tion);
+			var relations = GetAllRelationMeasureParameters(obj);
+			return GetAllRelationMeasureObjectDefinition(relations);
 		}
 
 
