@@ -360,22 +360,22 @@ namespace Valnevia.Swift.Model.Core
 			XmlSerializer serializerChanel = new XmlSerializer(typeof(Serialization.Channel[]));
 			XmlSerializer serializerDevice = new XmlSerializer(typeof(Serialization.Device[]));
 
-			var steam = new FileStream(pathExport, FileMode.Create);
+			var stream = new FileStream(pathExport, FileMode.Create);
 
 			// true writes channels with their devices nested; false writes a flat list of devices
 			// from all the given channels.
 			if (exportChannel == import)
 			{
 				addChanels = GetObjectChannels(modelChannels).ToArray();
-				serializerChanel.Serialize(steam, addChanels);
+				serializerChanel.Serialize(stream, addChanels);
 			}
 			else
 			{
 				addDevices = GetObjectDevices(modelChannels).ToArray();
-				serializerDevice.Serialize(steam, addDevices);
+				serializerDevice.Serialize(stream, addDevices);
 			}
 
-			steam.Close();
+			stream.Close();
 
 		}
 
