@@ -1681,14 +1681,14 @@ namespace Valnevia.Swift.Model.Core
 		{
 			// Takes the children of relations whose object carries tags 31987 and 31995, or 31987
 			// and 31994.
-			return obj.Relations.Where(r => r.Object.CheckTags(new[] { (TagID)31987, (TagID)31995 }) || r.Object.CheckTags(new[] { (TagID)31987, (TagID)31994 }))
+			return obj.Relations.Where(r => r.Object.CheckTags(new[] { TagID.VELRENIALevel2, TagID.VELRENIAAux }) || r.Object.CheckTags(new[] { TagID.VELRENIALevel2, TagID.VELRENIAEnergy }))
 				.SelectMany(r => r.Object.Relations);
 		}
 
 		private IEnumerable<IObjectDefinition> GetAllRelationMeasureObjectDefinition(IEnumerable<IObjectRelation> rel)
 		{
 			// Keeps only objects tagged 31964 or 31963 and deduplicates them.
-			return rel.Where(r => r.Object.CheckTags(new[] { (TagID)31964 }) || r.Object.CheckTags(new[] { (TagID)31963 })).Select(r => r.Object).Distinct();
+			return rel.Where(r => r.Object.CheckTags(new[] { TagID.MDCLCDAutoLoop }) || r.Object.CheckTags(new[] { TagID.MDCLCDManualLoop })).Select(r => r.Object).Distinct();
 		}
 
 		private void TuneReadingList(Device device, HashSet<ParameterAddress> parameters)
