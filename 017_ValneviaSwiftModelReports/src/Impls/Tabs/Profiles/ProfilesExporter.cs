@@ -25,14 +25,14 @@ public static class ProfilesExporter
         var intDiffBRecords = new List<ProfileDiffReportRecord>();
         var intDiffCRecords = new List<ProfileDiffReportRecord>();
         var billRecords = new List<BillingProfileReportRecord>();
-        var billARecords = new List<BillingProfileReportRecord>();
-        var billBRecords = new List<BillingProfileReportRecord>();
-        var billCRecords = new List<BillingProfileReportRecord>();
-        var billARecords2 = new List<BillingProfileReportRecord>();
-        var billBRecords2 = new List<BillingProfileReportRecord>();
-        var billCRecords2 = new List<BillingProfileReportRecord>();
-        var billMonthRecords1 = new List<BillingProfileMonthlyMainReportRecord>();
-        var billDayRecords1 = new List<BillingProfileDailyMainReportRecord>();
+        var billMonthARecords = new List<BillingProfileReportRecord>();
+        var billMonthBRecords = new List<BillingProfileReportRecord>();
+        var billMonthCRecords = new List<BillingProfileReportRecord>();
+        var billDayARecords = new List<BillingProfileReportRecord>();
+        var billDayBRecords = new List<BillingProfileReportRecord>();
+        var billDayCRecords = new List<BillingProfileReportRecord>();
+        var billMonthRecords = new List<BillingProfileMonthlyMainReportRecord>();
+        var billDayRecords = new List<BillingProfileDailyMainReportRecord>();
         foreach (var device in devices)
         {
             // Devices without a phase profile service contribute nothing to any sheet.
@@ -66,9 +66,9 @@ public static class ProfilesExporter
             // sheets stay empty.
             if (service is OnePhaseProfiles profiles)
             {
-                billMonthRecords1.AddRange(profiles.MonthProfile.Profile.Records.Reverse()
+                billMonthRecords.AddRange(profiles.MonthProfile.Profile.Records.Reverse()
                     .Select(i => new BillingProfileMonthlyMainReportRecord(comment, i)));
-                billDayRecords1.AddRange(profiles.DayProfile.Profile.Records.Reverse()
+                billDayRecords.AddRange(profiles.DayProfile.Profile.Records.Reverse()
                     .Select(i => new BillingProfileDailyMainReportRecord(comment, i)));
             }
             
@@ -106,26 +106,26 @@ public static class ProfilesExporter
                 
                 intCRecords.AddRange(intCProfileRecord);
         
-                billMonthRecords1.AddRange(three.MonthProfileABC.Profile.Records.Reverse()
+                billMonthRecords.AddRange(three.MonthProfileABC.Profile.Records.Reverse()
                     .Select(i => new BillingProfileMonthlyMainReportRecord(comment, i)));
-                billARecords.AddRange(
+                billMonthARecords.AddRange(
                     three.MonthProfileA.Profile.Records.Reverse().Select(i => new BillingProfileReportRecord(comment, i))
                 );
                 
-                billBRecords.AddRange(
+                billMonthBRecords.AddRange(
                     three.MonthProfileB.Profile.Records.Reverse().Select(i => new BillingProfileReportRecord(comment, i))
                 );
                 
-                billCRecords.AddRange(
+                billMonthCRecords.AddRange(
                     three.MonthProfileC.Profile.Records.Reverse().Select(i => new BillingProfileReportRecord(comment, i))
                 );
-                billDayRecords1.AddRange(three.DayProfileABC.Profile.Records.Reverse()
+                billDayRecords.AddRange(three.DayProfileABC.Profile.Records.Reverse()
                     .Select(i => new BillingProfileDailyMainReportRecord(comment, i)));
 
                 
-                billARecords2.AddRange(three.DayProfileA.Profile.Records.Reverse().Select(i => new BillingProfileReportRecord(comment, i)));
-                billBRecords2.AddRange(three.DayProfileB.Profile.Records.Reverse().Select(i => new BillingProfileReportRecord(comment, i)));
-                billCRecords2.AddRange(three.DayProfileC.Profile.Records.Reverse().Select(i => new BillingProfileReportRecord(comment, i)));
+                billDayARecords.AddRange(three.DayProfileA.Profile.Records.Reverse().Select(i => new BillingProfileReportRecord(comment, i)));
+                billDayBRecords.AddRange(three.DayProfileB.Profile.Records.Reverse().Select(i => new BillingProfileReportRecord(comment, i)));
+                billDayCRecords.AddRange(three.DayProfileC.Profile.Records.Reverse().Select(i => new BillingProfileReportRecord(comment, i)));
             }
         }
 
@@ -143,14 +143,14 @@ public static class ProfilesExporter
             new ProfileDiffSheet(intDiffCRecords, "C"),
             
             new BillingProfileSheet(billRecords),
-            new BillingProfileMonthlyMainSheet(billMonthRecords1),
-            new BillingProfileMonthlySheet(billARecords, "A"),
-            new BillingProfileMonthlySheet(billBRecords, "B"),
-            new BillingProfileMonthlySheet(billCRecords, "C"),
-            new BillingProfileDailyMainSheet(billDayRecords1),
-            new BillingProfileDailySheet(billARecords2, "A"),
-            new BillingProfileDailySheet(billBRecords2, "B"),
-            new BillingProfileDailySheet(billCRecords2, "C")
+            new BillingProfileMonthlyMainSheet(billMonthRecords),
+            new BillingProfileMonthlySheet(billMonthARecords, "A"),
+            new BillingProfileMonthlySheet(billMonthBRecords, "B"),
+            new BillingProfileMonthlySheet(billMonthCRecords, "C"),
+            new BillingProfileDailyMainSheet(billDayRecords),
+            new BillingProfileDailySheet(billDayARecords, "A"),
+            new BillingProfileDailySheet(billDayBRecords, "B"),
+            new BillingProfileDailySheet(billDayCRecords, "C")
         ], fileName, cancelToken, null);
     }
 
