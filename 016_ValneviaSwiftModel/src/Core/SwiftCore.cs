@@ -822,7 +822,7 @@ namespace Valnevia.Swift.Model.Core
 
 			var sequence = new SwiftCommandSequence<int>(communicator, stateHandler, _commandManager);
 
-			sequence.Add(CreateReadParameterCommand((Device)communicator, stateHandler, new[] { communicator.Uspd.IsEnabled.Address }));
+			sequence.Add(CreateReadParameterCommand(communicator, stateHandler, new[] { communicator.Uspd.IsEnabled.Address }));
 			// The current enable flag is saved in the sequence's UserData and the flag is written
 			// as 0. The last step writes the saved value back.
 			sequence.Add((s, prvCommand) =>
@@ -831,25 +831,25 @@ namespace Valnevia.Swift.Model.Core
 				communicator.Uspd.IsEnabled.Value = 0;
 				// First() assumes the address yields at least one command; if the device does not
 				// know it, this throws inside the sequence.
-				return CreateWriteParametersCommands((Device)communicator, stateHandler, new[] { communicator.Uspd.IsEnabled.Address }).First();
+				return CreateWriteParametersCommands(communicator, stateHandler, new[] { communicator.Uspd.IsEnabled.Address }).First();
 			});
 
 			// The flag is read back five times after disabling, which gives the device some time
 			// before the query state is written.
-			sequence.Add(CreateReadParameterCommand((Device)communicator, stateHandler, new[] { communicator.Uspd.IsEnabled.Address }));
+			sequence.Add(CreateReadParameterCommand(communicator, stateHandler, new[] { communicator.Uspd.IsEnabled.Address }));
 
-			sequence.Add(CreateReadParameterCommand((Device)communicator, stateHandler, new[] { communicator.Uspd.IsEnabled.Address }));
+			sequence.Add(CreateReadParameterCommand(communicator, stateHandler, new[] { communicator.Uspd.IsEnabled.Address }));
 
-			sequence.Add(CreateReadParameterCommand((Device)communicator, stateHandler, new[] { communicator.Uspd.IsEnabled.Address }));
+			sequence.Add(CreateReadParameterCommand(communicator, stateHandler, new[] { communicator.Uspd.IsEnabled.Address }));
 
-			sequence.Add(CreateReadParameterCommand((Device)communicator, stateHandler, new[] { communicator.Uspd.IsEnabled.Address }));
+			sequence.Add(CreateReadParameterCommand(communicator, stateHandler, new[] { communicator.Uspd.IsEnabled.Address }));
 
-			sequence.Add(CreateReadParameterCommand((Device)communicator, stateHandler, new[] { communicator.Uspd.IsEnabled.Address }));
+			sequence.Add(CreateReadParameterCommand(communicator, stateHandler, new[] { communicator.Uspd.IsEnabled.Address }));
 
 			// The default is applied when the sequence is built, not when this step runs.
 			communicator.Uspd.QueryState.SetDefaultValue();
 
-			sequence.Add(CreateWriteParametersCommands((Device)communicator, stateHandler, new[] { communicator.Uspd.QueryState.Address }).First());
+			sequence.Add(CreateWriteParametersCommands(communicator, stateHandler, new[] { communicator.Uspd.QueryState.Address }).First());
 
 
 			// Restores the enable flag saved in the second step; this depends on that step having
@@ -857,7 +857,7 @@ namespace Valnevia.Swift.Model.Core
 			sequence.Add((s, prvCommand) =>
 			{
 				communicator.Uspd.IsEnabled.Value = sequence.UserData;
-				return CreateWriteParametersCommands((Device)communicator, stateHandler, new[] { communicator.Uspd.IsEnabled.Address }).First();
+				return CreateWriteParametersCommands(communicator, stateHandler, new[] { communicator.Uspd.IsEnabled.Address }).First();
 			});
 
 			sequence.Run();

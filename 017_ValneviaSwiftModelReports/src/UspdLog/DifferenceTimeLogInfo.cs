@@ -18,7 +18,7 @@ namespace Valnevia.Swift.Model.Reports.UspdLog {
         /// The cast reaches the base record's DeviceAddress, which the derived record type may
         /// hide.
         /// </summary>
-        public int DeviceAddress => ((BaseUspdLogsRecord)_record).DeviceAddress;
+        public int DeviceAddress => _record.DeviceAddress;
         public string DifferenceTime => _record.DifferenceTime.ToString();
 
     }

@@ -30,7 +30,7 @@ namespace Valnevia.Swift.Model.Core.Diagnostics.Detectors
                     {
                         // A state of 0 is treated as disconnected. Only checkable states are
                         // compared.
-                        if ((int)relay.ObjectState.Value == 0)
+                        if (relay.ObjectState.Value == 0)
                         {
                             yield return new ParameterProblem(meter, relay.ObjectState, ProblemType.DisconnectedRelayInPPMode, Severity.Warning);
                         }

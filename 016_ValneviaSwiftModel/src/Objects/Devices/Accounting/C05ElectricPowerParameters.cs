@@ -24,7 +24,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Accounting
 
         private int ChannelEncoder(AccountingChannelConfig config)
         {
-            return ((int) config.Channel == 0 ? 0 : 1) + (config.AutoDetect ? 2 : 0);
+            return (config.Channel == 0 ? 0 : 1) + (config.AutoDetect ? 2 : 0);
         }
 
         private AccountingChannelConfig ChannelDecoder(int value)

@@ -85,7 +85,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Relay
         /// </summary>
         public LogicalName ScriptLogicalName
         {
-            get { return (LogicalName)_record.ScriptLogicalName; }
+            get { return _record.ScriptLogicalName; }
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace Valnevia.Swift.ViewModel.Area.Top.Work.CurrentMeasures
         internal C05CurrentMeasuresViewModel(ValneviaC05 device, CommandsViewModel commands)
             : base(device, commands)
         {
-            var measures = (ValneviaC05Measures)device.Measures;
+            var measures = device.Measures;
             foreach (var measure in new[]
                      {
                          measures.Ua, measures.UAfterRelay, measures.Ia, measures.In, measures.Idiff,

@@ -70,7 +70,7 @@ namespace Valnevia.Swift.ViewModel.Base.Devices.Parameters.Thresholds
         {
             // The measure value's address is the key that matches this threshold to the
             // corresponding threshold on each attached device.
-            var vm = Add(new ThresholdViewModel(((Parameter)threshold.Measure.Value).Address, _onePhaseMeter));
+            var vm = Add(new ThresholdViewModel(threshold.Measure.Value.Address, _onePhaseMeter));
             // Creates aggregated parameters for the measure value, its type, the dot position and
             // the monitor data of this threshold.
             CreateAggregatedTypedParameter<double>(threshold.Measure.Value);
@@ -86,7 +86,7 @@ namespace Valnevia.Swift.ViewModel.Base.Devices.Parameters.Thresholds
         {
             // Returns null when the device has no threshold at that address; callers skip such
             // thresholds.
-            return device.EventThresholds.AllThresholds.FirstOrDefault(t => ((Parameter)t.Measure.Value).Address == measureAddress);
+            return device.EventThresholds.AllThresholds.FirstOrDefault(t => t.Measure.Value.Address == measureAddress);
         }
 
         private void AddDevice(MeterDevice device)
