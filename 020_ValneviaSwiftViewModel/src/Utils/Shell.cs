@@ -20,7 +20,7 @@ namespace Valnevia.Swift.ViewModel.Utils
 			// Quoting keeps paths with spaces as one argument; /select highlights the file in its
 			// folder.
 			var arguments = $"/select, \"{filePath}\"";
-			var p = System.Diagnostics.Process.Start("explorer.exe", arguments);
+			System.Diagnostics.Process.Start("explorer.exe", arguments);
 		}
 
 		/// <summary>
@@ -32,7 +32,7 @@ namespace Valnevia.Swift.ViewModel.Utils
 				return;
 
 			var arguments = $"\"{path}\"";
-			var p = System.Diagnostics.Process.Start("explorer.exe", arguments);
+			System.Diagnostics.Process.Start("explorer.exe", arguments);
 		}
 	}
 }
