@@ -105,7 +105,7 @@ namespace Valnevia.Swift.LogViewer.LineReader
                 if (_isDisposed)
                     return new LineItem[0];
                 // Reading starts at the byte after the last shown line's end.
-                var startCoordinate = _frame.GetTileOfLastLine() + 1;
+                var startCoordinate = _frame.GetTailOfLastLine() + 1;
                 var fileSize = _stream.Length;
                 if (startCoordinate >= fileSize)
                     return new LineItem[0];

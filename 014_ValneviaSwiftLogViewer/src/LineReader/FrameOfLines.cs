@@ -46,7 +46,7 @@ namespace Valnevia.Swift.LogViewer.LineReader
         /// <summary>
         /// 'head' указывает на '\n'
         /// </summary>   
-        public long GetTileOfLastLine()
+        public long GetTailOfLastLine()
         {
             if (_frame.IsEmpty())
             {
@@ -54,7 +54,7 @@ namespace Valnevia.Swift.LogViewer.LineReader
                 // ever set.
                 return _newPosition - 1 ?? throw new System.Exception("прежде чем читать, нужно проинициализировать");
             }
-            return _frame.Last().Tile;
+            return _frame.Last().Tail;
         }
 
         /// <summary>

@@ -1,7 +1,7 @@
 namespace Valnevia.Swift.LogViewer.LineReader
 {
     /// <summary>
-    /// Byte range of one line; Head and Tile are absolute file offsets once offset is added.
+    /// Byte range of one line; Head and Tail are absolute file offsets once offset is added.
     /// </summary>
     class TextLineCoord
     {
@@ -9,19 +9,19 @@ namespace Valnevia.Swift.LogViewer.LineReader
 
         public long Head { get; private set; }
 
-        public long Tile { get; private set; }
+        public long Tail { get; private set; }
 
-        public TextLineCoord(long head, long tile, long offset)
+        public TextLineCoord(long head, long tail, long offset)
         {
             Head = head + offset;
-            Tile = tile + offset;
+            Tail = tail + offset;
             _offset = offset;
         }
 
         private void AddOffset(long offset)
         {
             Head += offset;
-            Tile += offset;
+            Tail += offset;
             _offset = offset;
         }
 
@@ -31,7 +31,7 @@ namespace Valnevia.Swift.LogViewer.LineReader
         public TextLineCoord WithoutOffset()
         {
             // Returns the range relative to the buffer the offset was added to.
-            return new TextLineCoord(Head - _offset, Tile - _offset, 0);
+            return new TextLineCoord(Head - _offset, Tail - _offset, 0);
         }
     }
 }

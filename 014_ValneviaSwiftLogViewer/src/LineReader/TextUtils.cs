@@ -36,12 +36,12 @@ namespace Valnevia.Swift.LogViewer.LineReader
                 {
                     // НАЧАЛО строки
                     long head = linePositions.Count > 0 ?
-                        (linePositions.Last().WithoutOffset()).Tile + 1 // ноль учитывается
+                        (linePositions.Last().WithoutOffset()).Tail + 1 // ноль учитывается
                         : 0; // с самого начало текста
                     // КОНЕЦ строки
-                    long tile = i;
+                    long tail = i;
                     // линия
-                    linePositions.Add(new TextLineCoord(head, tile, offset));
+                    linePositions.Add(new TextLineCoord(head, tail, offset));
                 }
 
                 // ранний выход
@@ -54,19 +54,19 @@ namespace Valnevia.Swift.LogViewer.LineReader
             if (fileSize == offset + text.Count) // достигнут конец файла
             {
                 // With no '\n' at all the whole chunk is one line; on an empty chunk this gives
-                // Tile -1.
+                // Tail -1.
                 if (linePositions.IsEmpty()) // \n небыло обнаружено,
                 {
                     long head2 = 0; // провоцируется ситуация когда
-                    long tile2 = text.Count - 1; // text.Count != 0
-                    linePositions.Add(new TextLineCoord(head2, tile2, offset));
+                    long tail2 = text.Count - 1; // text.Count != 0
+                    linePositions.Add(new TextLineCoord(head2, tail2, offset));
                 }
-                else if (linePositions.Last().WithoutOffset().Tile != text.Count - 1)
+                else if (linePositions.Last().WithoutOffset().Tail != text.Count - 1)
                 {
                     // если в конце файла нет \n
-                    long head2 = linePositions.Last().WithoutOffset().Tile + 1;
-                    long tile2 = text.Count - 1;
-                    linePositions.Add(new TextLineCoord(head2, tile2, offset));
+                    long head2 = linePositions.Last().WithoutOffset().Tail + 1;
+                    long tail2 = text.Count - 1;
+                    linePositions.Add(new TextLineCoord(head2, tail2, offset));
                 }
             }
 
@@ -93,10 +93,10 @@ namespace Valnevia.Swift.LogViewer.LineReader
                     long head = i + 1;
                     // The first line found runs to the chunk's end; each later one ends just
                     // before the head of the line found before it.
-                    long tile = linePositions.Count > 0 ?
+                    long tail = linePositions.Count > 0 ?
                         linePositions[0].WithoutOffset().Head - 1
                         : text.Count - 1;
-                    linePositions.Insert(0, new TextLineCoord(head, tile, offset));
+                    linePositions.Insert(0, new TextLineCoord(head, tail, offset));
                     if (linePositions.Count == necessaryCount)
                     {
                         return true;
@@ -112,15 +112,15 @@ namespace Valnevia.Swift.LogViewer.LineReader
                 if (linePositions.IsEmpty()) // \n небыло обнаружено,
                 {
                     long head2 = 0; // провоцируется ситуация когда
-                    long tile2 = text.Count - 1; // text.Count != 0
-                    linePositions.Add(new TextLineCoord(head2, tile2, offset));
+                    long tail2 = text.Count - 1; // text.Count != 0
+                    linePositions.Add(new TextLineCoord(head2, tail2, offset));
                 }
                 else if (linePositions[0].WithoutOffset().Head != 0)
                 {
                     // если в начале файла нет \n
                     long head2 = 0;
-                    long tile2 = linePositions[0].WithoutOffset().Head - 1;
-                    linePositions.Insert(0, new TextLineCoord(head2, tile2, offset));
+                    long tail2 = linePositions[0].WithoutOffset().Head - 1;
+                    linePositions.Insert(0, new TextLineCoord(head2, tail2, offset));
                 }
             }
 
@@ -128,7 +128,7 @@ namespace Valnevia.Swift.LogViewer.LineReader
         }
 
         /// <summary>
-        /// Turns coordinates into strings; each LineItem keeps item.Tile, the coordinate with
+        /// Turns coordinates into strings; each LineItem keeps item.Tail, the coordinate with
         /// offset, as its position.
         /// </summary>
         public static List<LineItem> CutTheLines(IReadOnlyList<char> text, List<TextLineCoord> linePostitions)
@@ -138,10 +138,10 @@ namespace Valnevia.Swift.LogViewer.LineReader
             foreach (var item in linePostitions)
             {
                 var coord = item.WithoutOffset();
-                // Inclusive range, hence +1: Head 3, Tile 5 gives length 3.
-                int lenght = (int)(coord.Tile - coord.Head + 1);
+                // Inclusive range, hence +1: Head 3, Tail 5 gives length 3.
+                int lenght = (int)(coord.Tail - coord.Head + 1);
                 string line = new(text.Skip((int)coord.Head).Take(lenght).ToArray());
-                lines.Add(new LineItem(line, item.Tile));
+                lines.Add(new LineItem(line, item.Tail));
             }
 
             return lines;
