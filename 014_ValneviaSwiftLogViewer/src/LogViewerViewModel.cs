@@ -312,14 +312,14 @@ namespace Valnevia.Swift.LogViewer
 
         private void OnFileSizeChanged(object sender, long fileSize)
         {
-            // The watcher can call this off the UI thread, so the rebuild goes through the
-            // dispatcher; the range update below does not.
+            // The watcher can call this off the UI thread, so the rebuild and the range update,
+            // which reads Lines, go through the dispatcher.
             if (_isWatchingOn)
             {
                 DispatcherHelper.Instance.Invoke(() => GoToEnd());
             }
             _fileSize = fileSize;
-            ScrollBarMaxLength = fileSize;
+            DispatcherHelper.Instance.Invoke(() => ScrollBarMaxLength = fileSize);
         }
 
         private void OnAppClosing(object sender, CloseAppMessage e)

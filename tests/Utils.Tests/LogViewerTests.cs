@@ -60,6 +60,19 @@ public class LogViewerTests : IDisposable
     }
 
     [Fact]
+    public async Task ViewModel_takes_a_grown_size_on_the_dispatcher_thread_that_owns_its_lines()
+    {
+        var path = WriteLines("g.log", Encoding.ASCII, 10, "line");
+        using var vm = new LogViewerViewModelFactory().CreateInstance(path, NullLogger.Instance, _ => { });
+        vm.FrameSize = 3;
+        vm.UpCommand.Execute(null);
+        var thread = new TaskCompletionSource<string>();
+        vm.PropertyChanged += (_, e) => { if (e.PropertyName == "ScrollBarMaxLength") thread.TrySetResult(Thread.CurrentThread.Name); };
+        File.AppendAllText(path, "line 11\n");
+        Assert.Equal("UI thread mock", await thread.Task.WaitAsync(TimeSpan.FromSeconds(10)));
+    }
+
+    [Fact]
     public void ViewModel_opens_an_empty_file()
     {
         var path = Path.Combine(_dir, "empty.log");
