@@ -98,6 +98,7 @@ public class XmlMeasuresTests
             Assert.Equal(("Счётчик 1", "0042", id, 5), (loaded.Name, loaded.SerialNumber, loaded.Id, loaded.Ki));
             var row = Assert.Single(Assert.Single(loaded.Channels).Data.Rows);
             Assert.Equal((new DateTime(2024, 1, 1, 0, 30, 0), 0.25, 30.5), (row.Timestamp, row.Impulses, row.Indication));
+            Assert.Equal(["TIME", "PERIOD", "VALUE", "VALUE_UNIT", "VALUE_INDICATION", "FLAG", "WINTER_SUMMER"], loaded.Channels[0].Data.MetaData.Fields.Select(f => f.Name));
         }
         finally { File.Delete(path); }
     }

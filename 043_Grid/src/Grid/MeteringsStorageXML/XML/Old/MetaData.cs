@@ -24,14 +24,15 @@ namespace Grid.MeteringsStorageXML.XML.Old
     {
         [XmlArray("FIELDS")]
         [XmlArrayItem("FIELD")]
-        public List<Field> Fields;
+        public Field[] Fields;
 
         [XmlElement("PARAMS")]
         public Params Params;
 
         /// <summary>
         /// Fills the fixed column list in the order TIME, PERIOD, VALUE, VALUE_UNIT,
-        /// VALUE_INDICATION, FLAG, WINTER_SUMMER, matching the attributes Row writes.
+        /// VALUE_INDICATION, FLAG, WINTER_SUMMER, matching the attributes Row writes. It is an array,
+        /// so a load replaces it with the file's FIELDS instead of adding them to it.
         /// </summary>
         public MetaData()
         {
@@ -42,8 +43,7 @@ namespace Grid.MeteringsStorageXML.XML.Old
                 new Field(){ Name = "VALUE_UNIT", Type = "r8"},
                 new Field(){ Name = "VALUE_INDICATION", Type = "r8"},
                 new Field(){ Name = "FLAG", Type = "i2"},
-                new Field(){ Name = "WINTER_SUMMER", Type = "i2"}}.
-            ToList();
+                new Field(){ Name = "WINTER_SUMMER", Type = "i2"}};
             // An empty Params still serializes as an empty PARAMS element.
             this.Params = new Params();
         }
