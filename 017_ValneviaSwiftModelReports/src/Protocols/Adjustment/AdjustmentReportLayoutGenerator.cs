@@ -621,7 +621,7 @@ internal static class AdjustmentReportLayoutGenerator
                 "Линейное напряжение, В", '-', data.UAB, data.UBC, data.UCA,
                 "Среднеквадратичное значение напряжения, В", '-', data.UA, data.UB, data.UC,
                 "Среднеквадратичное значение тока, А", '-', data.IA, data.IB, data.IC,
-                "Ток нейтрали, А", data.PSSum, '-', '-', '-',
+                "Ток нейтрали, А", data.I, '-', '-', '-',
                 "Частота сети, Гц", data.PSSum, '-', '-', '-',
                 "Угол между фазами, град.", '-', data.PA, data.PB, data.PC,
                 Resources.CosFi, '-', data.CosA, data.CosB, data.CosC,
