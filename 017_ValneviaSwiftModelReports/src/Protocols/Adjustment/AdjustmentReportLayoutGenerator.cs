@@ -622,7 +622,7 @@ internal static class AdjustmentReportLayoutGenerator
                 "Среднеквадратичное значение напряжения, В", '-', data.UA, data.UB, data.UC,
                 "Среднеквадратичное значение тока, А", '-', data.IA, data.IB, data.IC,
                 "Ток нейтрали, А", data.I, '-', '-', '-',
-                "Частота сети, Гц", data.PSSum, '-', '-', '-',
+                "Частота сети, Гц", data.F, '-', '-', '-',
                 "Угол между фазами, град.", '-', data.PA, data.PB, data.PC,
                 Resources.CosFi, '-', data.CosA, data.CosB, data.CosC,
                 Resources.TemperatureInsideDevice, data.T, '-', '-', '-');
