@@ -623,7 +623,7 @@ internal static class AdjustmentReportLayoutGenerator
                 "Среднеквадратичное значение тока, А", '-', data.IA, data.IB, data.IC,
                 "Ток нейтрали, А", data.I, '-', '-', '-',
                 "Частота сети, Гц", data.F, '-', '-', '-',
-                "Угол между фазами, град.", '-', data.PA, data.PB, data.PC,
+                "Угол между фазами, град.", '-', data.AngleAB, data.AngleBC, data.AngleCA,
                 Resources.CosFi, '-', data.CosA, data.CosB, data.CosC,
                 Resources.TemperatureInsideDevice, data.T, '-', '-', '-');
                 #endregion
