@@ -244,10 +244,8 @@ internal static class AdjustmentReportLayoutGenerator
                     table.Cells(Resources.Module, Resources.SignalLevel, Resources.IpAddress,
                         Resources.RestartOnIdleTimeout2, Resources.SoftwareVersion);
 
-                    // The fifth data cell repeats the SoftwareVersion label, not a value from
-                    // data. That keeps the row at five cells so it lines up with the five headers.
                     table.Cells(data.Enabled, data.SignalStrength, data.IpAdress,
-                                        data.WatchdogDelay, Resources.SoftwareVersion);
+                                        data.WatchdogDelay, data.Version);
                     #endregion
                 });
             col.Item().PaddingBottom(10)
