@@ -200,7 +200,8 @@ namespace Valnevia.Swift.Model.Reports.Protocols.Verifying
 
         /// <summary>
         /// Sections are stacked on one page column in the printed order. Removed meters come first
-        /// and the installed meter is wrapped in a one-item list so both go through ComposeMeter.
+        /// and the installed meter, when there is one, is wrapped in a one-item list so both go
+        /// through ComposeMeter.
         /// </summary>
         public static Document CreatePdf(HeaderData header, IReadOnlyList<ControlDeviceData> controlDevices, IReadOnlyList<FilmedCounterData> filmedCounters, MeterData installedCounter, TransformatorVoltageData tranformatorVoltage, IReadOnlyList<TransformatorAmperageData> transformators, MeasuresData measures, FooterData footer)
         {
@@ -211,7 +212,8 @@ namespace Valnevia.Swift.Model.Reports.Protocols.Verifying
                     ComposeHeader(pageColumn.Item().Element(PdfExporter.ApplySectionStyle), header);
                     ComposeControlDevices(pageColumn.Item().Element(PdfExporter.ApplySectionStyle), controlDevices);
                     ComposeMeter(pageColumn.Item().Element(PdfExporter.ApplySectionStyle), filmedCounters);
-                    ComposeMeter(pageColumn.Item().Element(PdfExporter.ApplySectionStyle), new List<MeterData>() { installedCounter });
+                    if (installedCounter != null)
+                        ComposeMeter(pageColumn.Item().Element(PdfExporter.ApplySectionStyle), new List<MeterData>() { installedCounter });
                     // Only this section gets no section style, so the voltage transformer line
                     // sits directly under the meter tables.
                     ComposeTransformatorVoltage(pageColumn.Item(), tranformatorVoltage);
