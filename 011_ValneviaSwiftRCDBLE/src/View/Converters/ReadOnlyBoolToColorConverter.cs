@@ -7,14 +7,13 @@ namespace Valnevia.Swift.RCD.BLE.View.Converters
 {
 
 	/// <summary>
-	/// Returns System.Drawing brushes, not System.Windows.Media ones; read-only gives gray,
-	/// editable gives black, and a non-bool gives null.
+	/// Read-only gives a gray brush, editable gives black, and a non-bool gives null.
 	/// </summary>
-	[ValueConversion(typeof(bool), typeof(System.Drawing.SolidBrush))]
+	[ValueConversion(typeof(bool), typeof(System.Windows.Media.SolidColorBrush))]
 	public class ReadOnlyBoolToColorConverter : IValueConverter
 	{
-		private static readonly System.Drawing.SolidBrush Gray = new System.Drawing.SolidBrush(System.Drawing.Color.Gray);
-		private static readonly System.Drawing.SolidBrush Black = new System.Drawing.SolidBrush(System.Drawing.Color.Black);
+		private static readonly System.Windows.Media.SolidColorBrush Gray = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.Gray);
+		private static readonly System.Windows.Media.SolidColorBrush Black = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.Black);
 
 		public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
 		{
