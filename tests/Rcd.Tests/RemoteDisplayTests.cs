@@ -1,4 +1,5 @@
 using System;
+using System.IO.Ports;
 using System.Linq;
 using RCD.Model;
 using VELRENIA.RCD.Model;
@@ -42,6 +43,30 @@ namespace Rcd.Tests
             Assert.Equal(30, reader.SleepTimeout);
             Assert.Equal("1.3.7", reader.SoftwareVersion);
             Assert.Equal(-67, reader.RSSI);
+        }
+
+        [Fact]
+        public void ReadConfig_TakesMeterFromRemoteAddress()
+        {
+            using var line = new DisplayLine();
+            var writer = line.NewViewModel();
+            SetMeter(writer, MeterC04);
+            DisplayLine.Exchange(writer, "WriteSerialNumberExchange");
+            // The display is paired with another meter: only its remote address changes.
+            var meter = new DisplayAddressViewModel(false) { DisplayType = DisplayType.dtGeneral, ViewAddress = MeterC05 };
+            using (var port = new SerialPort(line.AppPort, 9600) { ReadTimeout = 2000 })
+            {
+                port.Open();
+                var query = new OptoportDisplayProtocol().WriteConfig(ConfigParameter.MeterAddress_01, meter.CounterNetworkAddress.ToByteArray(), false);
+                port.Write(query, 0, query.Length);
+                for (var i = 0; i < query.Length; i++)
+                    port.ReadByte();
+            }
+
+            var reader = line.NewViewModel();
+            DisplayLine.Exchange(reader, "ReadConfigExchange");
+            Assert.Equal(MeterC05, reader.Address.ViewAddress);
+            Assert.Equal(CounterType.ctS05, reader.Address.CounterType);
         }
 
         [Fact]

@@ -597,16 +597,16 @@ namespace VELRENIA.RCD.ViewModel
             AddrToLogPrint("Прочитан адрес: ", reply, 13, 4 * 2);
             AddSimpleMsgToLog("");
 
-            var counterAddress = (uint) DisplayProtocol.GetParamValue(reply, sizeof(uint));
-            var counterAddressConverter = NetworkAddressBuilder.AnalyseAlgorithmVersion(counterAddress);
-            Address.SetCounterAddress(counterAddress, counterAddressConverter);
-
             const string msg3 = "Чтение адреса удаленного радиомодуля из ОЗУ...";
             AddMsgToLog(msg3);
             worker.ReportProgress(25, Properties.Resources.ReadAddressOfRemoteRadioModule);
             reply = Send(ReadData(ConfigParameter.MeterAddress_01, MemoryPlace.Ram), DisplayProtocol.IsAnswerOk, worker, e);
             AddrToLogPrint("Прочитан адрес: ", reply, 13, 4 * 2);
             AddSimpleMsgToLog("");
+
+            var counterAddress = (uint) DisplayProtocol.GetParamValue(reply, sizeof(uint));
+            var counterAddressConverter = NetworkAddressBuilder.AnalyseAlgorithmVersion(counterAddress);
+            Address.SetCounterAddress(counterAddress, counterAddressConverter);
 
             const string msg4 = "Чтение адреса локального радиомодуля из ПЗУ...";
             AddMsgToLog(msg4);
