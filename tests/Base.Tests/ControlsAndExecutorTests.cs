@@ -56,6 +56,12 @@ public class ControlsAndExecutorTests
         public readonly List<Item> Items = new();
         public override void Add(Item item) { base.Add(item); Items.Add(item); }
         public override IReadOnlyList<Item> Find(Expression<Func<Item, bool>> expression) => Items.Where(expression.Compile()).ToList();
+        public override void Update<TMember>(Expression<Func<Item, bool>> itemSelector, Expression<Func<Item, TMember>> setSelector, TMember value)
+        {
+            base.Update(itemSelector, setSelector, value);
+            var property = (PropertyInfo)((MemberExpression)setSelector.Body).Member;
+            foreach (var item in Items.Where(itemSelector.Compile())) property.SetValue(item, value);
+        }
     }
 
     [Fact]
@@ -66,6 +72,17 @@ public class ControlsAndExecutorTests
         var all = (IReadOnlyList<Item>)Executor.ExecByContractMethodName(typeof(Repository), repo, "GetAll", Array.Empty<object>());
         Assert.Equal(7, Assert.Single(all).Id);
         Assert.Empty((Item[])Executor.ExecByContractMethodName(typeof(Repository), repo, "FillAssociations", new object[] { all, "Owner" }));
+    }
+
+    [Fact]
+    public void Executor_ClosesTheGenericTargetFieldUpdateFromItsArguments()
+    {
+        var repo = new Repository();
+        repo.Add(new Item { Id = 7 });
+        Expression<Func<Item, bool>> which = i => i.Id == 7;
+        Expression<Func<Item, int>> field = i => i.Id;
+        Executor.ExecByContractMethodName(typeof(Repository), repo, "UpdateTargetField", new object[] { which, field, 8 });
+        Assert.Equal(8, repo.Items.Single().Id);
     }
 
     [Fact]

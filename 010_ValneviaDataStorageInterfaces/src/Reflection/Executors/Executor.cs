@@ -49,7 +49,7 @@ namespace Valnevia.Data.Storage.Interfaces.Reflection.Executors
                 throw new MissingMethodException($"Не найден метод помеченный [ContractMethodAttribute(ContractMethodName = {contractMethodName})] в классе classType = '{classType.Name}'");
             }
 
-            return methodInfo.Invoke(obj, parameters);
+            return CloseGenericMethod(methodInfo, parameters).Invoke(obj, parameters);
         }
 
         public static object ExecByMethodName(Type classType, object obj, string methodName, object[] parameters)
@@ -80,7 +80,7 @@ namespace Valnevia.Data.Storage.Interfaces.Reflection.Executors
                 throw new MissingMethodException(classType.Name, methodName);
             }
 
-            return methodInfo.Invoke(obj, parameters);
+            return CloseGenericMethod(methodInfo, parameters).Invoke(obj, parameters);
         }
 
         /// <summary>
@@ -94,6 +94,64 @@ namespace Valnevia.Data.Storage.Interfaces.Reflection.Executors
                 .Where(m => m.GetCustomAttributes(typeof(ContractMethodAttribute), true)
                              .Any(cma => ((ContractMethodAttribute)cma).ContractMethodName == contractMethodName))
                 .FirstOrDefault();
+        }
+
+        /// <summary>
+        /// A generic method, such as the UpdateTargetField overload, is closed with the type
+        /// arguments its parameters take from the given arguments, as a direct call infers them;
+        /// the cache keeps the open definition.
+        /// </summary>
+        private static MethodInfo CloseGenericMethod(MethodInfo methodInfo, object[] parameters)
+        {
+            if (!methodInfo.IsGenericMethodDefinition)
+            {
+                return methodInfo;
+            }
+            var typeArguments = methodInfo.GetGenericArguments();
+            var methodParameters = methodInfo.GetParameters();
+            for (var i = 0; i < methodParameters.Length && i < parameters.Length; i++)
+            {
+                BindTypeArguments(methodParameters[i].ParameterType, parameters[i]?.GetType(), typeArguments);
+            }
+            return methodInfo.MakeGenericMethod(typeArguments);
+        }
+
+        /// <summary>
+        /// Matches a declared parameter type against an argument's type (or one of its base types)
+        /// and fills each still open type parameter it meets; the first argument that fixes one wins.
+        /// </summary>
+        private static void BindTypeArguments(Type declared, Type actual, Type[] typeArguments)
+        {
+            if (actual == null || !declared.ContainsGenericParameters)
+            {
+                return;
+            }
+            if (declared.IsGenericParameter)
+            {
+                if (typeArguments[declared.GenericParameterPosition].IsGenericParameter)
+                {
+                    typeArguments[declared.GenericParameterPosition] = actual;
+                }
+                return;
+            }
+            if (!declared.IsGenericType)
+            {
+                return;
+            }
+            var definition = declared.GetGenericTypeDefinition();
+            for (var type = actual; type != null; type = type.BaseType)
+            {
+                if (type.IsGenericType && type.GetGenericTypeDefinition() == definition)
+                {
+                    var declaredArguments = declared.GetGenericArguments();
+                    var actualArguments = type.GetGenericArguments();
+                    for (var i = 0; i < declaredArguments.Length; i++)
+                    {
+                        BindTypeArguments(declaredArguments[i], actualArguments[i], typeArguments);
+                    }
+                    return;
+                }
+            }
         }
 
         private static string GetCachingItemKey(string execInFunctionName, Type type, string methodName)
