@@ -52,6 +52,27 @@ public class LiteStorageTests
     }
 
     [Fact]
+    public void RemovedLinkRowGoesAndItsTargetStaysWhileAnotherLinkPointsToIt()
+    {
+        var storage = Open(NewFile());
+        var a = Root();
+        var b = Root();
+        storage.AddObjects(new[] { a, b });
+        var child = new AddObjectArgs(a.OutId, (int)ObjectConsts.Group, "child", Array.Empty<PropertyArgs>(),
+            Relation.Contains, 1, DateTimeOffset.UtcNow, DateTimeOffset.MaxValue, Guid.Empty);
+        storage.AddObjects(new[] { child });
+        var second = new LinkObjectAddArgs(b.OutId, child.OutId, Relation.Contains, 1, DateTimeOffset.UtcNow);
+        storage.LinkObjects(new[] { second });
+
+        storage.RemoveLinksForever(new[] { second.OutId });
+
+        Assert.Empty(storage.GetLinksByLinksIds(new[] { second.OutId }));
+        Assert.Equal(a.OutId, storage.GetLinksTo(child.OutId).Single().ToId);
+        storage.RemoveLinksForever(new[] { child.OutLinkId });
+        Assert.Empty(storage.GetObjects(new[] { child.OutId }));
+    }
+
+    [Fact]
     public void NullEnumAndHalfHourOffsetValuesAreReadBack()
     {
         var storage = Open(NewFile());

@@ -411,16 +411,18 @@ namespace Valnevia.Services.Space.StorageLite
             {
                 throw new NullReferenceException();
             }
-            // A target object is removed only if fewer than two links point to it, so objects
-            // still reached from elsewhere survive. Each candidate costs its own GetLinksTo query.
+            // The link rows go first; a target object is then removed only if no link points to it
+            // any more, so objects still reached from elsewhere survive. Each candidate costs its
+            // own GetLinksTo query.
+            _transactor.RunOnTransaction(connection => DbCrud.RemoveLinks(connection, dbLinks.Select(l => (int)l.Id).ToArray()));
             var toObjects = GetObjects(dbLinks.Select(l => (int)l.To))
                 .Where(o =>
                     GetLinksTo(new[] { o.Id })
-                    .Count() < 2
+                    .Count() == 0
                 );
             var toRemove = toObjects.Select(o => o.Id).ToArray();
             // Removal goes through RemoveObjectsForever, so the subtrees of the removed targets go
-            // too; the link rows themselves are not deleted here.
+            // too.
             RemoveObjectsForever(toRemove);
         }
 
