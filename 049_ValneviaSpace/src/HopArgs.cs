@@ -11,9 +11,9 @@ namespace Valnevia.Space
         /// they return direct neighbours only.
         /// </summary>
         public static readonly HopArgs AllChildren = new HopArgs(ObjectsFilter.All, LinksFilter.AllLinks, SearchDirection.Down, 1, false);
-        public static readonly HopArgs AliveChildren;
+        public static readonly HopArgs AliveChildren = new HopArgs(ObjectsFilter.All, LinksFilter.AliveLinks, SearchDirection.Down, 1, false);
         public static readonly HopArgs AllParents = new HopArgs(ObjectsFilter.All, LinksFilter.AllLinks, SearchDirection.Up, 1, false);
-        public static readonly HopArgs AliveParents;
+        public static readonly HopArgs AliveParents = new HopArgs(ObjectsFilter.All, LinksFilter.AliveLinks, SearchDirection.Up, 1, false);
         /// <summary>
         /// Null filters become ObjectsFilter.All and LinksFilter.AllLinks, so the filter properties
         /// are never null after construction.

@@ -59,6 +59,9 @@ public class SpaceServicesTests
 
         var byName = ObjectsSearcher.Find(space, SearchObjectsArg.ByName("north", ObjectsFilter.All, Array.Empty<Guid>()));
         Assert.Equal(new[] { group }, byName);
+        var feeder = space.AddObject(group, ObjectConsts.Group, "North feeder");
+        Assert.Equal(new[] { group }, ObjectsSearcher.Find(space, SearchObjectsArg.ByName("north", ObjectsFilter.All, new[] { root.GlobalId }).WithHopArgs(HopArgs.AliveChildren)));
+        Assert.Equal(new[] { group }, ObjectsSearcher.Find(space, SearchObjectsArg.ByName("substation", ObjectsFilter.All, new[] { feeder.GlobalId }).WithHopArgs(HopArgs.AliveParents)));
 
         var processor = new SearchProcessor<SpaceObject>();
         processor.RegisterFinder(new CommunicationFinder(space));
