@@ -286,22 +286,22 @@ namespace Valnevia.Space
                     );
             }
 
-            // An empty or null side of an intersection counts as no constraint, and the other side
-            // is kept. For example, Types {A,B} with tags resolving to {B,C} and no categories
-            // gives {B}. When nothing is set at all, the result is an empty array, meaning any
-            // type.
-            return IntersectTypes(IntersectTypes(objectsFilter.Types, tags), categories).ToArray();
+            // A side that is not set counts as no constraint, and the other side is kept. A set side
+            // that resolves to no type keeps the intersection empty. For example, Types {A,B} with
+            // tags resolving to {B,C} and no categories gives {B}. When nothing is set at all, the
+            // result is an empty array, meaning any type; for a filter that is not IsAllObjects an
+            // empty result means no type.
+            return IntersectTypes(IntersectTypes(objectsFilter.Types?.Length > 0 ? objectsFilter.Types : null, tags), categories)?.ToArray()
+                ?? Array.Empty<ObjectConsts>();
         }
 
         private static IEnumerable<ObjectConsts>? IntersectTypes(IEnumerable<ObjectConsts>? left,
             IEnumerable<ObjectConsts>? right)
         {
-            // Any() enumerates a lazy Intersect result from the first call. The outer call can
-            // therefore evaluate the inner intersection more than once.
-            if (left == null || !left.Any())
+            if (left == null)
                 return right;
 
-            if (right == null || !right.Any())
+            if (right == null)
                 return left;
 
             return left.Intersect(right);

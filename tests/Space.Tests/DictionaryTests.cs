@@ -1,5 +1,6 @@
 using Valnevia.Data.Space;
 using Valnevia.Services.Space;
+using Valnevia.Space;
 using Valnevia.Space.Dictionary;
 using Valnevia.Space.Dictionary.Opc;
 using Xunit;
@@ -22,6 +23,16 @@ public class DictionaryTests
         Assert.Contains(device, dictionary.SupportedSubObjects(dictionary.GetObjectByID((int)ObjectConsts.Group)));
         Assert.Equal(Relation.LinkObject, dictionary.RelationBetweenObjects((int)ObjectConsts.SpodesDeviceAgent, (int)ObjectConsts.SpodesDevice).Type);
         Assert.Equal(3, dictionary.SupportedObjects(ObjectType.Root, ObjectSubtype.AnySubtype).Count());
+    }
+
+    [Fact]
+    public void FilterTypesComeFromTheDictionary()
+    {
+        var dictionary = SpaceFixture.Dictionary;
+
+        Assert.Empty(ObjectsFilter.All.ToTypes(dictionary));
+        Assert.Equal(new[] { ObjectConsts.SpodesDevice }, ObjectsFilter.ByTagsAndCategories(new[] { Valnevia.Data.TagID.ClassElectricMeter }, ObjectType.Device).ToTypes(dictionary));
+        Assert.Empty(ObjectsFilter.ByTagsAndCategories(new[] { Valnevia.Data.TagID.Hidden }, ObjectType.Device).ToTypes(dictionary));
     }
 
     [Fact]
