@@ -97,6 +97,23 @@ public sealed class PostgresStorageTests : IDisposable
             dictionary.Objects.Select(o => (o.ID, o.Name, o.Properties.Count)).OrderBy(o => o.ID));
     }
 
+    [Fact]
+    public void WrapperCallsWaitForAQueryOnTheSameConnection()
+    {
+        _factory.CreateDatabase();
+        using var connection = new NpgsqlConnection(_connectionString);
+        using var wrapper = new DapperWrapper(connection, NullLogger.Instance);
+        void WhileQueryRuns(Action call)
+        {
+            var query = Task.Run(() => wrapper.Query<int>("SELECT 1 FROM pg_sleep(0.5)"));
+            Assert.True(SpinWait.SpinUntil(() => connection.FullState.HasFlag(System.Data.ConnectionState.Executing), 5000));
+            call();
+            Assert.Equal(new[] { 1 }, query.Result);
+        }
+
+        WhileQueryRuns(() => wrapper.Exec("SELECT 1"));
+    }
+
     public void Dispose()
     {
         NpgsqlConnection.ClearAllPools();

@@ -187,22 +187,25 @@ namespace Valnevia.Space.Storage.DAL
 
             var watchSql = _inSqlTime.Value;
 
-            CheckConnection();
-            try
+            lock (_sync)
             {
-                watchProcessing.Stop();
-                watchSql.Restart();
+                CheckConnection();
+                try
+                {
+                    watchProcessing.Stop();
+                    watchSql.Restart();
 
-                int result = _connection.Execute(sql, null, _currentTransaction, commandTimeout: 600);
+                    int result = _connection.Execute(sql, null, _currentTransaction, commandTimeout: 600);
 
-                watchSql.Stop();
+                    watchSql.Stop();
 
-                return result;
-            }
-            catch (Exception ex)
-            {
-                watchSql.Stop();
-                throw new AssException($"{ex.Message}: Exception on sql query: {sql} for connection {_connection.Database}", ex);
+                    return result;
+                }
+                catch (Exception ex)
+                {
+                    watchSql.Stop();
+                    throw new AssException($"{ex.Message}: Exception on sql query: {sql} for connection {_connection.Database}", ex);
+                }
             }
         }
 
