@@ -112,6 +112,8 @@ public sealed class PostgresStorageTests : IDisposable
         }
 
         WhileQueryRuns(() => wrapper.Exec("SELECT 1"));
+        wrapper.Exec("CREATE PROCEDURE nothing() LANGUAGE sql AS 'SELECT 1'");
+        WhileQueryRuns(() => wrapper.CallProc<object>("nothing", null));
     }
 
     public void Dispose()

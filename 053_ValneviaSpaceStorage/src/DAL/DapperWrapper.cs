@@ -61,9 +61,12 @@ namespace Valnevia.Space.Storage.DAL
 
         public void BeginTransaction()
         {
-            CheckConnection();
-            CloseTransaction();
-            _currentTransaction = _connection.BeginTransaction();
+            lock (_sync)
+            {
+                CheckConnection();
+                CloseTransaction();
+                _currentTransaction = _connection.BeginTransaction();
+            }
         }
 
         private void CloseTransaction()
@@ -155,28 +158,31 @@ namespace Valnevia.Space.Storage.DAL
             var watchProcessing = _inProcessingTime.Value;
             watchProcessing.Restart();
 
-            CheckConnection();
-
-            try
+            lock (_sync)
             {
-                watchProcessing.Stop();
-                watchSql.Restart();
+                CheckConnection();
 
-                var result = _connection.Query<T>(storedProcName, args, _currentTransaction, true, commandTimeout: 600, commandType: CommandType.StoredProcedure);
-
-                watchSql.Stop();
-
-                if (watchSql.ElapsedMilliseconds > 3000)
+                try
                 {
-                    _logger.LogWarning("Время на вызов хранимой процедуры '{0}' превысило 3 секунды и заняло {1}. Аргумент: {2}", storedProcName, watchSql.Elapsed, args);
-                }
+                    watchProcessing.Stop();
+                    watchSql.Restart();
 
-                return result;
-            }
-            catch (Exception ex)
-            {
-                watchSql.Stop();
-                throw new AssException($"Exception in stored proc call {storedProcName}", ex);
+                    var result = _connection.Query<T>(storedProcName, args, _currentTransaction, true, commandTimeout: 600, commandType: CommandType.StoredProcedure);
+
+                    watchSql.Stop();
+
+                    if (watchSql.ElapsedMilliseconds > 3000)
+                    {
+                        _logger.LogWarning("Время на вызов хранимой процедуры '{0}' превысило 3 секунды и заняло {1}. Аргумент: {2}", storedProcName, watchSql.Elapsed, args);
+                    }
+
+                    return result;
+                }
+                catch (Exception ex)
+                {
+                    watchSql.Stop();
+                    throw new AssException($"Exception in stored proc call {storedProcName}", ex);
+                }
             }
         }
 
