@@ -63,6 +63,25 @@ public sealed class OpcStoreTests : IDisposable
         Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM Property"));
     }
 
+    /// <summary> A protected value whose ciphertext outgrows the column can never be written. </summary>
+    [Fact]
+    public void WriteThatAlwaysFailsDoesNotHoldUpTheQueue()
+    {
+        var dictionary = new OpcDictionary(DbUtils.CreateConnection(_connectionString));
+        var store = new OpcAddressSpace(_connectionString, NullLogger.Instance);
+        store.Load(dictionary);
+        var channel = store.AddObject(store.Root, dictionary.ObjectsDefinition[2], "Канал 1", "", 1,
+            new ObjectPropertyArg { PropertyDefinition = dictionary.GetPropertyByID(1), Value = "10.0.0.1" },
+            new ObjectPropertyArg { PropertyDefinition = dictionary.GetPropertyByID(2), Value = "secret" });
+
+        channel.PropertyByID(2).Value = new string('x', 130);
+        Assert.True(store.UpdatesProcessed.WaitOne(TimeSpan.FromSeconds(20)));
+
+        channel.PropertyByID(1).Value = "10.0.0.2";
+        Assert.True(store.UpdatesProcessed.WaitOne(TimeSpan.FromSeconds(20)));
+        Assert.Equal("10.0.0.2", Scalar("SELECT Value FROM Property WHERE PropertyID = 1"));
+    }
+
     [Fact]
     public void BranchExportImportsBack()
     {

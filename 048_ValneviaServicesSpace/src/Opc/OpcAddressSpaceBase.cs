@@ -1931,9 +1931,9 @@ namespace Valnevia.Services.Space.Opc
                             catch (Exception err)
                             {
                                 _logger.LogError(err, "Сбой при записи свойства {0} значение {1} в базу: ", property.Definition.Name, property.Definition.Protected ? "***" : GetValue(property));
-                                // A property whose write failed is queued again so a later pass
-                                // retries it.
-                                SaveChanges(property);
+                                // A failed statement is only logged, as for object data, so a value
+                                // that can never be written is not retried forever; a failed commit
+                                // puts the whole batch back below.
                             }
                         }
                         try
