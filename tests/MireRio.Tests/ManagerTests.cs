@@ -168,6 +168,21 @@ public sealed class ManagerTests : IDisposable
         Assert.Equal("10.0.0.9", _channel[PropertyType.VALUE].Value);
     }
 
+    /// <summary> Each batch starts with a link the sandboxes do not follow: a group under the physical root. </summary>
+    [Fact]
+    public void LinkBatchesReachTheSandboxesPastALinkTheyDoNotFollow()
+    {
+        var physic = _space.AddObject(null, _space.Dictionary.GetObjectByID(0));
+        AddSpaceObjectsArgs<SpaceObject> Under(SpaceObject where, int definition) =>
+            new(where, new AddSpaceObjectArgs(_space.Dictionary.GetObjectByID(definition), "x", [], 1, new Valnevia.Data.TimeInterval(DateTimeOffset.MinValue)));
+
+        var added = _space.AddObjects(Under(physic, 600033), Under(_space.Root(ObjectConsts.CommunicationRoot), (int)ObjectConsts.ConnectDirectTcpIp));
+        Assert.True(WaitFor(() => _manager.IsCreatedInSandbox(added[1].Id), 40));
+
+        _space.Delete(added[0], _channel);
+        Assert.True(WaitFor(() => _manager.GetConnectionByObjectId(_channel.Id) is null));
+    }
+
     [Fact]
     public void SandboxThatDiesIsRestarted()
     {

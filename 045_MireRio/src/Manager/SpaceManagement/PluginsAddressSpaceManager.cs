@@ -344,20 +344,19 @@ public sealed class PluginsAddressSpaceManager : IDisposable
         {
             if (!link.GetDefinition().ForOPC)
             {
-                // This return, like the others below, stops the whole batch, not just this link.
-                return;
+                continue;
             }
 
             if (!IsForPlugins(link.To))
             {
-                return;
+                continue;
             }
 
             //если канал входит в группу каналов - пропускаем,
             //такие объекты в песочницу не добавляются
             if (link.To.IsLogicalChannel() && link.To.GetParentOfTypeRecursive<SpaceObject>(ObjectConsts.ChannelsGroup) is not null)
             {
-                return;
+                continue;
             }
 
             await DeleteObject(link.To);
@@ -374,12 +373,12 @@ public sealed class PluginsAddressSpaceManager : IDisposable
         {
             if (!link.GetDefinition().ForOPC)
             {
-                return;
+                continue;
             }
 
             if (!IsForPlugins(link.To))
             {
-                return;
+                continue;
             }
 
             //пропускаем объект, если родитель не группа, не добавлен в песочницы и не является группой объектов
@@ -388,14 +387,14 @@ public sealed class PluginsAddressSpaceManager : IDisposable
                 && !IsAlreadyCreatedInPuginsSpace(link.From.Id) && !link.From.Is(ObjectConsts.ObjectGroup)
                 && !link.From.Is(_communicationRootTypeId))
             {
-                return;
+                continue;
             }
 
             //проверяем, не добавлен ли уже объект как канал
             //иначе, обработчик добавления канала сам добавит этот объект
             if (link.To.IsLogicalChannel() && IsAlreadyCreatedInPuginsSpace(link.To.Id))
             {
-                return;
+                continue;
             }
 
             await AddObject(link.To, default);
