@@ -644,14 +644,15 @@ internal sealed partial class MB03ZigBeeDriver
         string connectionName, string requestName, ushort appAddress, ReadOnlyMemory<byte> request, Memory<byte> replyBuffer, CancellationToken cancellation,
         long requestId, IConnectionNotifications notifications)
     {
-        // Connection is only tried when no address is resolved. The result of TryConnectAsync is
-        // not saved to _zigbeeAddress here, so the dereference below relies on that address having
-        // been set elsewhere.
-        if (!_isConnected)
+        // Connection is only tried when no address is resolved for this application address; the
+        // address it resolves is kept for the sends that follow.
+        if (!_isConnected || _appAddress != appAddress)
         {
             var connectResult = await TryConnectAsync(appAddress, cancellation).ConfigureAwait(false);
             if (connectResult.Result != ConnectionResult.Ok)
                 return new(connectResult.Result, ReadOnlyMemory<byte>.Empty, DateTimeOffset.Now, DateTimeOffset.Now);
+            _zigbeeAddress = connectResult.Address;
+            _appAddress = appAddress;
         }
 
         if (_logger.IsEnabled(LogLevel.Trace))

@@ -78,4 +78,23 @@ public class HawkMb03Tests
         Assert.Equal((NodeStatus.Online, (ushort)0x1234, (byte)15), (info.NetworkInfo!.Value.NodeState, info.NetworkInfo.Value.Panid, info.NetworkInfo.Value.ChannelNumber));
         Assert.Equal([(0x1A2B, (ushort?)101), (0x3C4D, (ushort?)102)], neighbours.Select(n => ((int)n.Node!.Value.Item1.Address, n.Node.Value.Item2)));
     }
+
+    [Fact]
+    public async Task Sends_ZigBee_frames_to_the_node_each_connection_resolves()
+    {
+        using var rig = new ModemRig();
+        using var driver = await Open(rig);
+        var settings = new NetworkSettings(0x1234, 15, 1u << 15, NodeType.Coordinator, 5);
+        // An HDLC SNRM: flag, format, one-byte addresses, control, HCS, flag.
+        byte[] snrm = [0x7E, 0xA0, 0x07, 0x03, 0x21, 0x93, 0x0F, 0x01, 0x7E];
+        foreach (ushort meter in new ushort[] { 101, 102 })
+        {
+            var connection = new MB03ZigBeeConnection("zb", driver, settings, meter, Route, NullLogger<MB03ZigBeeConnection>.Instance);
+            await connection.SendAndReceiveAsync("snrm", snrm, new byte[512], null!, default);
+        }
+
+        // Each meter's ZigBee address is asked for (0x12), then the frame goes to it (0x14).
+        lock (rig.Modem.ReceivedCommands)
+            Assert.Equal([0x12, 0x14, 0x12, 0x14], rig.Modem.ReceivedCommands.Where(c => c is 0x12 or 0x14));
+    }
 }
