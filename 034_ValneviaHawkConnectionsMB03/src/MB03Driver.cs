@@ -69,7 +69,7 @@ namespace Valnevia.Hawk.Connections.MB03.Enums
     {
         Success = 0, // SL_STATUS_OK
         BadArgument = 2,
-        NotFound = 3, // SL_STATUS_NOT_FOUND
+        NotFound = 0x2D, // SL_STATUS_NOT_FOUND
         NotReady = 3, // SL_STATUS_NOT_READY
         InvalidParameter = 0x21, // SL_STATUS_INVALID_PARAMETER
         PhyTXBusy = 0x8C, // SL_STATUS_PHY_TXBUSY
