@@ -249,12 +249,14 @@ internal sealed class ImageWriter : IImageWriter
         if (((Int16)_step & ReadMask) != 0)
         {
             // With ReadList all four attributes come back in one reply at the Prepare step, so the
-            // Prepare1..Prepare3 round trips are skipped and preparation finishes at once.
+            // Prepare1..Prepare3 round trips are skipped and preparation finishes at once. The
+            // step fails when any of the four reads failed.
             if (_step == ImageTransferStep.Prepare && _readListEnable)
             {
                 var list = ImageTransferAttrList.Select(attr => new SpodesParamId(SpodesClass.ImageTransfer, "0.0.44.0.0.255", attr)).ToList();
 
-                _protocol.ParseReadListAnswer(list, reply);
+                var results = _protocol.ParseReadListAnswer(list, reply);
+                _stepResult = results.All(r => r.ReadResult == ReadParamResultCode.Ok) ? SpodesResult.Ok : SpodesResult.OtherReason;
                 return OnPrepareComplete();
             }
             else

@@ -16,11 +16,12 @@ internal sealed class Link : IAsyncDisposable
 
     static Link() => Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
 
-    private Link(MeterServer server, Socket socket, TcpConnection connection, SpodesDriver driver)
+    private Link(MeterServer server, Socket socket, TcpConnection connection, SpodesProtocol protocol, SpodesDriver driver)
     {
         Server = server;
         Socket = socket;
         Connection = connection;
+        Protocol = protocol;
         Driver = driver;
     }
 
@@ -28,6 +29,7 @@ internal sealed class Link : IAsyncDisposable
     public Meter Meter => Server.Meter;
     public Socket Socket { get; }
     public TcpConnection Connection { get; }
+    public SpodesProtocol Protocol { get; }
     public SpodesDriver Driver { get; }
 
     /// <summary>Cancels after 20 s so no exchange can hang a test.</summary>
@@ -43,7 +45,7 @@ internal sealed class Link : IAsyncDisposable
         var connection = new TcpConnection("meter", socket, Route, NullLogger<TcpConnection>.Instance);
         var protocol = new SpodesProtocol("meter", settings ?? Configurator, NullLogger.Instance);
         var driver = new SpodesDriver("meter", new ConnectedRoute(connection, protocol), NullLogger<SpodesDriver>.Instance);
-        var link = new Link(server, socket, connection, driver);
+        var link = new Link(server, socket, connection, protocol, driver);
         if (openSession)
         {
             Assert.Equal(CommunicationResult.Success, (await driver.OpenSessionAsync(Timeout())).CommResult);

@@ -147,4 +147,30 @@ public sealed class SpodesDriverTests
         Assert.Equal(ImageTransferResultCode.Accepted, result.TransferResult);
         Assert.Equal(6, link.Meter.ImageStatus);
     }
+
+    [Fact]
+    public async Task ImageTransferStopsWhenTheCombinedAttributeReadFails()
+    {
+        await using var link = await Link.OpenAsync();
+        var buffer = new byte[1024];
+        // A first transfer reads attributes 2, 4, 5 and 7 in one request: transfer is enabled.
+        var first = link.Protocol.GetImageWriter(new MemoryStream(new byte[300]), 7);
+        Assert.Equal(ImageWriteResult.NeedGetRequest, first.ParseReply(await ExchangeAsync(link, first.GetRequest(buffer, out _)!), null));
+
+        // The next one gets an answer in which the meter refuses every attribute.
+        var second = link.Protocol.GetImageWriter(new MemoryStream(new byte[300]), 7);
+        var refused = link.Protocol.ReadListRequest([.. new byte[] { 8, 9, 10, 11 }.Select(a => new SpodesParamId(SpodesClass.ImageTransfer, "0.0.44.0.0.255", a))], buffer);
+        Assert.Equal(ImageWriteResult.Error, second.ParseReply(await ExchangeAsync(link, refused), null));
+    }
+
+    private static async Task<SpodesReply> ExchangeAsync(Link link, List<ReadOnlyMemory<byte>> requests)
+    {
+        var reply = new SpodesReply();
+        foreach (var request in requests)
+        {
+            var answer = await link.Connection.SendAndReceiveAsync("read", request, new byte[2048], link.Protocol.IsFullReply, Link.Timeout());
+            link.Protocol.CollectReply(answer.Reply.Span, reply);
+        }
+        return reply;
+    }
 }
