@@ -47,6 +47,33 @@ public class DeviceDataTests
         Assert.Contains("\"'43864723010002'\";22;", lines[1]);
     }
 
+    /// <summary> A serializable type that no read table holds; it records being built. </summary>
+    [Serializable]
+    public sealed class NotATable
+    {
+        public static bool Built;
+        [System.Runtime.Serialization.OnDeserialized] private void Done(System.Runtime.Serialization.StreamingContext context) => Built = true;
+    }
+
+    /// <summary> The stored blob of a type other than a read table. </summary>
+    private static byte[] NotATableBlob()
+    {
+        var stream = new MemoryStream();
+        new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(stream, new NotATable());
+        return stream.ToArray();
+    }
+
+    [Fact]
+    public async Task PlcNetMap_BuildsNothingButATableFromTheDeviceBytes()
+    {
+        var mk01 = await Mk01();
+        NotATable.Built = false;
+        mk01.AllParameters.Single(p => p.Address.ToString() == "CID=7;LN=0.0.128.0.2.255;Att=2").SetValue(NotATableBlob(), DateTimeOffset.UtcNow);
+
+        Assert.Throws<System.Runtime.Serialization.SerializationException>(() => mk01.NetMap.Plc.Devices.ToList());
+        Assert.False(NotATable.Built);
+    }
+
     [Fact]
     public async Task EventLog_DecodedFromTheReadTable()
     {

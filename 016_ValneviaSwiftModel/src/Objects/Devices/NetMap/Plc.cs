@@ -47,7 +47,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.NetMap
           ConnectQuality.Excellent);
         using (var stream = new MemoryStream(_data.Value))
         {
-          var binaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+          var binaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter { Binder = new TableBinder() };
           var deserializedTable = (Table)binaryFormatter.Deserialize(stream);
           var index = 0;
           foreach (var row in deserializedTable.Rows)

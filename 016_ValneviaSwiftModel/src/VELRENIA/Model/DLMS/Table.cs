@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.Serialization;
 
 namespace VELRENIA.Model.DLMS
 {
@@ -101,6 +102,24 @@ namespace VELRENIA.Model.DLMS
                 get => _cells[index];
                 set => _cells[index] = value;
             }
+        }
+    }
+
+    /// <summary>
+    /// Reads a stored table blob back into the types a <see cref="Table"/> is made of, and no other.
+    /// </summary>
+    internal sealed class TableBinder : SerializationBinder
+    {
+        private static readonly Type[] Allowed =
+        {
+            typeof(Table), typeof(Table.Row), typeof(ValueDefinition), typeof(LogicalName),
+            typeof(List<ValueDefinition>), typeof(List<Table.Row>)
+        };
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            var type = Type.GetType(typeName + ", " + assemblyName);
+            return Array.IndexOf(Allowed, type) >= 0 ? type : throw new SerializationException("Not a table type: " + typeName);
         }
     }
 }
