@@ -75,6 +75,21 @@ public class DeviceDataTests
     }
 
     [Fact]
+    public async Task ThreePhaseStatistics_BuildNothingButATableFromTheStoredBytes()
+    {
+        var space = SwiftSpace.Create(out var storage);
+        var core = await CoreTests.Open(space, storage);
+        var meter = (ValneviaC04)core.AddDevice(core.AddChannel(space.Dictionary.GetObjectByID((int)ObjectConsts.ConnectDirectTcpIp), Array.Empty<SimplePropertyValue>()),
+            "42935923010001", 21);
+        NotATable.Built = false;
+        var statistics = meter.PowerQualityIndices.ProlongedEventStatistics;
+        statistics.AllParameters.Single().SetValue(NotATableBlob(), DateTimeOffset.UtcNow);
+
+        Assert.Throws<System.Runtime.Serialization.SerializationException>(() => statistics.Records().ToList());
+        Assert.False(NotATable.Built);
+    }
+
+    [Fact]
     public async Task EventLog_DecodedFromTheReadTable()
     {
         var space = SwiftSpace.Create(out var storage);

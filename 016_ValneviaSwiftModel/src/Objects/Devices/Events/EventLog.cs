@@ -130,7 +130,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Events
             }
             using (var stream = new MemoryStream(_data.Value))
             {
-                var formatter = new BinaryFormatter();
+                var formatter = new BinaryFormatter { Binder = new TableBinder() };
                 var table = (Table)formatter.Deserialize(stream);
                 var index = 0;
                 foreach (var e in table.Rows)

@@ -22,7 +22,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.PowerQuality
             {
                 using (var stream = new MemoryStream(_data.Value))
                 {
-                    var bin = new BinaryFormatter();
+                    var bin = new BinaryFormatter { Binder = new TableBinder() };
                     var table = (Table)bin.Deserialize(stream);
 
                     var index = 0;

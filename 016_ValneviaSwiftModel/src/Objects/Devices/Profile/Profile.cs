@@ -69,7 +69,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Profile
 
             using (var stream = new MemoryStream(Data.Value))
             {
-                var formatter = new BinaryFormatter();
+                var formatter = new BinaryFormatter { Binder = new TableBinder() };
                 var table = (Table) formatter.Deserialize(stream);
                 var index = 0;
                 foreach (var row in table.Rows)

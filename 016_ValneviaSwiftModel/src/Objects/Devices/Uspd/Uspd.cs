@@ -96,7 +96,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Uspd
             if (_data.Value != null && _data.Value.Length > 0)
                 using (var stream = new System.IO.MemoryStream(_data.Value))
                 {
-                    var binaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                    var binaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter { Binder = new VELRENIA.Model.DLMS.TableBinder() };
                     var loadedTable = (VELRENIA.Model.DLMS.Table)binaryFormatter.Deserialize(stream);
                     foreach (VELRENIA.Model.DLMS.Table.Row row in loadedTable.Rows)
                     {

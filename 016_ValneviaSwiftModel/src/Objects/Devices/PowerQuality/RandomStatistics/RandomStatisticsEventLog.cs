@@ -26,7 +26,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.PowerQuality.RandomStatistics
 			{
 				using (var ms = new System.IO.MemoryStream(_data.Value))
 				{
-					var biFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+					var biFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter { Binder = new global::VELRENIA.Model.DLMS.TableBinder() };
 
 					var table = (global::VELRENIA.Model.DLMS.Table)biFormatter.Deserialize(ms);
 

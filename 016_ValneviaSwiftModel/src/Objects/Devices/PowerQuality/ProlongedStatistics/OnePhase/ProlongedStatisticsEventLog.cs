@@ -37,7 +37,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.PowerQuality.ProlongedStatistics.
 
             using (var stream = new MemoryStream(this._data.Value))
             {
-                var binFormatter = new BinaryFormatter();
+                var binFormatter = new BinaryFormatter { Binder = new TableBinder() };
                 var journalTable = (Table)binFormatter.Deserialize(stream);
 
                 var index = 0;
