@@ -79,6 +79,36 @@ public class CommandTests
     }
 
     [Fact]
+    public async Task Sequence_StopsOnAStepThatEndsInError()
+    {
+        var space = SwiftSpace.Create(out var storage);
+        using var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(30));
+        var local = await SwiftCoreFactory.CreateCore(space, storage, new Progress<Grid.ProgressStep>(), timeout.Token);
+        local.AddDevice(local.AddChannel(space.Dictionary.GetObjectByID((int)ObjectConsts.ConnectDirectTcpIp), Array.Empty<SimplePropertyValue>()),
+            "42935923010001", 21);
+        var manager = new PushedCommands();
+        var core = await CoreTests.Reload(space, manager);
+
+        // Setting the time reads the clock, sets it and reads it again.
+        var sequence = core.SetTime(core.Channels.Single().Devices.Single(), null, _ => { });
+        Assert.True(SpinWait.SpinUntil(() => manager.Snapshot().Any(), TimeSpan.FromSeconds(10)));
+        foreach (var session in manager.Snapshot().Where(c => c.Type == CommandType.StartConfigSession))
+        {
+            session.SetState(1, "", CommandResult.Ready);
+            session.Complete();
+        }
+        Assert.True(SpinWait.SpinUntil(() => manager.Snapshot().Any(c => c.Type == CommandType.SwiftCommand), TimeSpan.FromSeconds(10)));
+
+        // The clock read fails as the executor records a timeout: the result is set, then the command completes.
+        var read = manager.Snapshot().Single(c => c.Type == CommandType.SwiftCommand);
+        read.SetStateSilent(1, "timeout", CommandResult.Error);
+        read.Complete();
+
+        Assert.True(SpinWait.SpinUntil(() => sequence.State == CommandResult.Error, TimeSpan.FromSeconds(5)));
+        Assert.Single(manager.Snapshot(), c => c.Type == CommandType.SwiftCommand);
+    }
+
+    [Fact]
     public void CommandSerializer_RootErrorOfAnActionOrImageAnswerIsAFailure()
     {
         // The device side refused the whole command: the error sits on the root element.

@@ -124,8 +124,9 @@ namespace Valnevia.Swift.Model.Core.Commands
             // handled.
             UnsubscribeCommandEvents();
             ProcessCommandResult(e.Command);
-            // PreviewCompleted and Completed are raised before the final state update, so their
-            // handlers still see the state from before completion.
+            // The result is taken before PreviewCompleted and Completed are raised, so their
+            // handlers see how the command ended; the state handler is told after them.
+            State = e.Command.Result;
             if (PreviewCompleted != null)
             {
                 new TypedEventArgs<SwiftCommand>(this).Raise(this, ref PreviewCompleted);
