@@ -206,6 +206,20 @@ public class DeviceDataTests
         Assert.Equal(("43864723010002", "42935923010001"), (delays.Actual.Single().SerialNumber, delays.TwoAndMoreDaysDelay.Single().SerialNumber));
     }
     [Fact]
+    public async Task SimSettings_ShownAtTheirOwnCardsAddresses()
+    {
+        var mk01 = await Mk01();
+        string At(string address) => (string)mk01.AllParameters.Single(p => p.Address.ToString() == address).Value;
+
+        // Each card's settings as read, in the data of its own object (LN 0.0.128.5.6.255 and 0.0.128.5.7.255).
+        foreach (var (card, apn) in new[] { ("6", "first.apn"), ("7", "second.apn") })
+            mk01.AllParameters.Single(p => p.Address.ToString() == $"CID=1;LN=0.0.128.5.{card}.255;Att=2")
+                .SetValue(new SIM { APN = apn }.SerializeWithType(), DateTimeOffset.UtcNow);
+
+        Assert.Equal(("first.apn", "second.apn"), (At("CID=0;LN=0.0.128.5.6.255;Att=3"), At("CID=0;LN=0.0.128.5.7.255;Att=3")));
+    }
+
+    [Fact]
     public async Task PowerQualityStatistics_DecodedFromTheReadTable()
     {
         var space = SwiftSpace.Create(out var storage);

@@ -141,7 +141,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Interfaces.GSM.Sim
             _data = AddParameter<byte[]>(device, properties["CID=1;LN=0.0.128.5.6.255;Att=2"]);
             _data.Changed += OnDataChanged;
 
-            APN = AddParameter<string>(device, properties["CID=0;LN=0.0.128.5.7.255;Att=3"]);
+            APN = AddParameter<string>(device, properties["CID=0;LN=0.0.128.5.6.255;Att=3"]);
             APN.Changed += OnFakeParameterChanged;
 
             Password = AddParameter<string>(device, properties["CID=0;LN=0.0.128.5.6.255;Att=5"]);
@@ -159,7 +159,7 @@ namespace Valnevia.Swift.Model.Objects.Devices.Interfaces.GSM.Sim
             _data = AddParameter<byte[]>(device, properties["CID=1;LN=0.0.128.5.7.255;Att=2"]);
             _data.Changed += OnDataChanged;
 
-            APN = AddParameter<string>(device, properties["CID=0;LN=0.0.128.5.6.255;Att=3"]);
+            APN = AddParameter<string>(device, properties["CID=0;LN=0.0.128.5.7.255;Att=3"]);
             APN.Changed += OnFakeParameterChanged;
 
             Password = AddParameter<string>(device, properties["CID=0;LN=0.0.128.5.7.255;Att=5"]);
