@@ -57,7 +57,8 @@ public sealed partial class Mb03Modem : IDisposable
     {
         _stop.Cancel();
         _scanner?.Dispose();
-        _port.Close();
+        // A scanner report already under way writes under this lock; it sees the port closed.
+        lock (_writeLock) _port.Close();
     }
 
     private void ReadLoop()
