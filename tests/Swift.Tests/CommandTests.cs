@@ -35,16 +35,32 @@ public class CommandTests
         Assert.Equal((CommandSerializer.WriteProtectedError, "read-only"), (results[1].ErrorCode, results[1].ErrorMessage));
     }
 
-    [Fact]
-    public async Task ReadRequest_IsPushedAsDlmsCosemXmlAndItsAnswerUpdatesTheParameter()
+    /// <summary> A saved space with one meter on a TCP channel, reloaded over the given command manager. </summary>
+    private static async Task<ISwiftCore> CoreWithOneMeter(PushedCommands manager)
     {
         var space = SwiftSpace.Create(out var storage);
         using var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(30));
         var local = await SwiftCoreFactory.CreateCore(space, storage, new Progress<Grid.ProgressStep>(), timeout.Token);
         local.AddDevice(local.AddChannel(space.Dictionary.GetObjectByID((int)ObjectConsts.ConnectDirectTcpIp), Array.Empty<SimplePropertyValue>()),
             "42935923010001", 21);
+        return await CoreTests.Reload(space, manager);
+    }
+
+    /// <summary> The device side opens the configuration sessions pushed so far. </summary>
+    private static void CompleteConfigSessions(PushedCommands manager)
+    {
+        foreach (var session in manager.Snapshot().Where(c => c.Type == CommandType.StartConfigSession))
+        {
+            session.SetState(1, "", CommandResult.Ready);
+            session.Complete();
+        }
+    }
+
+    [Fact]
+    public async Task ReadRequest_IsPushedAsDlmsCosemXmlAndItsAnswerUpdatesTheParameter()
+    {
         var manager = new PushedCommands();
-        var core = await CoreTests.Reload(space, manager);
+        var core = await CoreWithOneMeter(manager);
         var device = core.Channels.Single().Devices.Single();
         var address = device.Common.DeviceAddress.Address;
 
@@ -53,11 +69,7 @@ public class CommandTests
         // A configuration session is opened first; the read follows when it is done.
         Assert.True(SpinWait.SpinUntil(() => manager.Snapshot().Any(), TimeSpan.FromSeconds(10)));
         Assert.Equal(CommandType.StartConfigSession, manager.Snapshot()[0].Type);
-        foreach (var session in manager.Snapshot().Where(c => c.Type == CommandType.StartConfigSession))
-        {
-            session.SetState(1, "", CommandResult.Ready);
-            session.Complete();
-        }
+        CompleteConfigSessions(manager);
         Assert.True(SpinWait.SpinUntil(() => manager.Snapshot().Any(c => c.Type == CommandType.SwiftCommand), TimeSpan.FromSeconds(10)));
         var pushed = manager.Snapshot().Single(c => c.Type == CommandType.SwiftCommand);
         var request = new XmlDocument();
@@ -81,22 +93,13 @@ public class CommandTests
     [Fact]
     public async Task Sequence_StopsOnAStepThatEndsInError()
     {
-        var space = SwiftSpace.Create(out var storage);
-        using var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(30));
-        var local = await SwiftCoreFactory.CreateCore(space, storage, new Progress<Grid.ProgressStep>(), timeout.Token);
-        local.AddDevice(local.AddChannel(space.Dictionary.GetObjectByID((int)ObjectConsts.ConnectDirectTcpIp), Array.Empty<SimplePropertyValue>()),
-            "42935923010001", 21);
         var manager = new PushedCommands();
-        var core = await CoreTests.Reload(space, manager);
+        var core = await CoreWithOneMeter(manager);
 
         // Setting the time reads the clock, sets it and reads it again.
         var sequence = core.SetTime(core.Channels.Single().Devices.Single(), null, _ => { });
         Assert.True(SpinWait.SpinUntil(() => manager.Snapshot().Any(), TimeSpan.FromSeconds(10)));
-        foreach (var session in manager.Snapshot().Where(c => c.Type == CommandType.StartConfigSession))
-        {
-            session.SetState(1, "", CommandResult.Ready);
-            session.Complete();
-        }
+        CompleteConfigSessions(manager);
         Assert.True(SpinWait.SpinUntil(() => manager.Snapshot().Any(c => c.Type == CommandType.SwiftCommand), TimeSpan.FromSeconds(10)));
 
         // The clock read fails as the executor records a timeout: the result is set, then the command completes.

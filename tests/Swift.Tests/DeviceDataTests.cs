@@ -205,6 +205,7 @@ public class DeviceDataTests
         var delays = await UspdStatsCalculator.GetDataDelayStats(new[] { mk01 }, counts.Devices);
         Assert.Equal(("43864723010002", "42935923010001"), (delays.Actual.Single().SerialNumber, delays.TwoAndMoreDaysDelay.Single().SerialNumber));
     }
+
     [Fact]
     public async Task SimSettings_ShownAtTheirOwnCardsAddresses()
     {
