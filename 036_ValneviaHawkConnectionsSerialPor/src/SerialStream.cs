@@ -14,13 +14,14 @@ namespace Valnevia.Hawk.Connections.SerialPort
     public sealed class SerialStream : ISerialStream, IDisposable
     {
         /// <summary>
-        /// One background read result: either Count valid bytes at the start of Array, or the
-        /// read failure in Exception.
+        /// One background read result: either Count valid bytes at the start of Array, of which
+        /// those before Offset have already been handed out, or the read failure in Exception.
         /// </summary>
         private sealed class ReadedData
         {
             public byte[] Array { get; set; }
             public int Count { get; set; }
+            public int Offset { get; set; }
 
             public Exception? Exception { get; set; }
 
@@ -33,6 +34,7 @@ namespace Valnevia.Hawk.Connections.SerialPort
         private readonly System.IO.Ports.SerialPort _port;
         private readonly ILogger _logger;
         private readonly Channel<ReadedData> _channel;
+        private ReadedData? _rest;
         private Task? _readerTask;
         private CancellationTokenSource? _readerTaskToken;
         private bool _disposed;
@@ -172,12 +174,13 @@ namespace Valnevia.Hawk.Connections.SerialPort
         {
             if (_disposed) throw new ObjectDisposedException(nameof(SerialStream));
 
-            // Returns at most one queued chunk per call, up to 1024 bytes. The buffer must hold a
-            // whole chunk or CopyTo throws. A chunk carrying a read error is logged and yields 0,
-            // the same as an empty read.
-            if (await _channel.Reader.WaitToReadAsync(cancellationToken).ConfigureAwait(false))
+            // Returns at most one queued chunk per call, up to 1024 bytes. What does not fit the
+            // buffer is kept and read first by the next call. A chunk carrying a read error is
+            // logged and yields 0, the same as an empty read.
+            if (_rest != null || await _channel.Reader.WaitToReadAsync(cancellationToken).ConfigureAwait(false))
             {
-                if (!_channel.Reader.TryRead(out ReadedData? a))
+                ReadedData? a = _rest;
+                if (a == null && !_channel.Reader.TryRead(out a))
                 {
                     return 0;
                 }
@@ -186,32 +189,40 @@ namespace Valnevia.Hawk.Connections.SerialPort
                     _logger.LogError(a.Exception, "Сбой при чтении данных из порта {PortName}", _port.PortName);
                     return 0;
                 }
-                a.Array.AsSpan(0, a.Count).CopyTo(buffer.Span);
-                return a.Count;
+                int count = Math.Min(a.Count - a.Offset, buffer.Length);
+                a.Array.AsSpan(a.Offset, count).CopyTo(buffer.Span);
+                a.Offset += count;
+                _rest = a.Offset < a.Count ? a : null;
+                return count;
             }
             return 0;
         }
 
         /// <summary>
-        /// Drains every queued chunk into buffer in one call, skipping error chunks. The buffer
-        /// must fit their combined size; for example, three 1024-byte chunks need 3072 bytes.
+        /// Drains queued chunks into buffer in one call until it is full, skipping error chunks.
+        /// What does not fit is kept and read first by the next call.
         /// </summary>
         public async ValueTask<int> ReadAsync1(Memory<byte> buffer, CancellationToken cancellationToken)
         {
             if (_disposed) throw new ObjectDisposedException(nameof(SerialStream));
 
-            if (await _channel.Reader.WaitToReadAsync(cancellationToken).ConfigureAwait(false))
+            if (_rest != null || await _channel.Reader.WaitToReadAsync(cancellationToken).ConfigureAwait(false))
             {
                 var result = 0;
-                while (_channel.Reader.TryRead(out ReadedData? a))
+                ReadedData? a = _rest;
+                while (result < buffer.Length && (a != null || _channel.Reader.TryRead(out a)))
                 {                    
                     if (a.Exception != null)
                     {
                         _logger.LogError(a.Exception, "Сбой при чтении данных из порта {PortName}", _port.PortName);
+                        a = null;
                         continue;
                     }
-                    a.Array.AsSpan(0, a.Count).CopyTo(buffer[result..].Span);
-                    result += a.Count;
+                    int count = Math.Min(a.Count - a.Offset, buffer.Length - result);
+                    a.Array.AsSpan(a.Offset, count).CopyTo(buffer[result..].Span);
+                    a.Offset += count;
+                    result += count;
+                    _rest = a = a.Offset < a.Count ? a : null;
                 }
                 return result;
             }

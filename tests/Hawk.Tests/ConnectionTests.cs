@@ -134,6 +134,23 @@ public sealed class ConnectionTests
     });
 
     [Fact]
+    public async Task SerialStreamKeepsWhatDoesNotFitTheBufferForTheNextRead()
+    {
+        using var pty = new PtyPair();
+        using var peer = new SerialPort(pty.B, 9600);
+        peer.Open();
+        using var stream = new SerialStream(new SerialPort(), NullLogger<SerialStream>.Instance);
+        Assert.True(stream.Open(pty.A, new SerialPortOptions(BaudRate: 9600)));
+        peer.Write("0123456789");
+        await Task.Delay(300); // the ten bytes are queued as one chunk
+        var buffer = new byte[4];
+        var ct = Link.Timeout(5);
+        Assert.Equal("0123", Encoding.ASCII.GetString(buffer, 0, await stream.ReadAsync(buffer, ct)));
+        Assert.Equal("4567", Encoding.ASCII.GetString(buffer, 0, await stream.ReadAsync1(buffer, ct)));
+        Assert.Equal("89", Encoding.ASCII.GetString(buffer, 0, await stream.ReadAsync(buffer, ct)));
+    }
+
+    [Fact]
     public Task ModemDialsCarriesDataAndHangsUp() => WithSerialMeterAsync(true, async (meter, stream) =>
     {
         var settings = new ModemSettings(null, null, TimeSpan.FromSeconds(5));
