@@ -117,6 +117,16 @@ internal sealed class ScriptedCommandManager : CommandManagerBase
     public override IEnumerable<IObjectCommand> GetCommands(string userId, IEnumerable<CommandType> types) => Pushed;
 }
 
+/// <summary>Writes through to a store, but its state (when asked) and completion writes fail through the returned task, as an asynchronous store reports a failure.</summary>
+internal sealed class FailingWritesStore(DbCommandsStore store, bool failStates) : ICommandsWriter
+{
+    public Task AddCommandsAsync(IEnumerable<AddCommandArgs> args, CancellationToken cancellation = default) => store.AddCommandsAsync(args, cancellation);
+    public Task AddCommandsStatesAsync(IEnumerable<AddExecutionStateArgs> args, CancellationToken cancellation = default) => failStates ? Task.FromException(new IOException("disk full")) : store.AddCommandsStatesAsync(args, cancellation);
+    public Task CompleteCommandsAsync(IEnumerable<Guid> commandIds, CancellationToken cancellation = default) => Task.FromException(new IOException("disk full"));
+    public Task AddOrUpdateExecutionPoliciesAsync(AddOrUpdateExecutionPolicyArgs[] args, CancellationToken cancellation = default) => store.AddOrUpdateExecutionPoliciesAsync(args, cancellation);
+    public Task DeleteExecutionPoliciesAsync(Guid[] ids, CancellationToken cancellation = default) => store.DeleteExecutionPoliciesAsync(ids, cancellation);
+}
+
 public class ExecutionTests
 {
     [Fact]
@@ -247,6 +257,20 @@ public class ExecutionTests
         Assert.Equal(CommandResult.Timeout, envs.Single(e => e.Id == spent).StateResolvers[0].GetState().State);
         Assert.Equal(CommandResult.Success, envs.Single(e => e.Id == resumed).StateResolvers[0].GetState().State);
         Assert.Equal(2, manager.Pushed.Count);
+    }
+
+    [Fact]
+    public async Task A_failed_state_or_completion_write_fails_the_packet()
+    {
+        var (space, agent) = CommandsFixture.SpaceWithAgent();
+        foreach (var failStates in new[] { true, false })
+        {
+            var store = CommandsFixture.Store();
+            var environment = new ExecutionEnvironment(new ExecutorService(space, new ScriptedCommandManager(CommandResult.Success)), store, new FailingWritesStore(store, failStates));
+            var packet = await environment.StartAsync(CommandsFixture.Query(Guid.Empty, agent.GlobalId, Guid.NewGuid()));
+            await CommandsFixture.Within(Task.WhenAny(packet.ExecutingTask));
+            await Assert.ThrowsAsync<IOException>(() => packet.ExecutingTask);
+        }
     }
 
     [Fact]

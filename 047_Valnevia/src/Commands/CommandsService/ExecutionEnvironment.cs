@@ -311,7 +311,8 @@ namespace Valnevia.Commands.CommandsService
 
 
         /// <summary>
-        /// Raised only by CommandStateResolver; the cast fails for any other sender.
+        /// Raised only by CommandStateResolver; the cast fails for any other sender. The handler is
+        /// synchronous, so the writes are waited for here and a failed write fails the run.
         /// </summary>
         private void OnCommandStateChanged(object sender, CommandState commandState)
         {
@@ -335,11 +336,11 @@ namespace Valnevia.Commands.CommandsService
             // запишем состояние
             _commandsWriter.AddCommandsStatesAsync(
                 new[] { new AddExecutionStateArgs(commandState.CommandId, DateTimeOffset.Now, (CommandResultEx)commandState.State, CommandStateReason.None, rValues) }
-            );
+            ).GetAwaiter().GetResult();
 
             // если команда завершена - отметим
             if (isCompleted) {
-                _commandsWriter.CompleteCommandsAsync(new[] { resolver.CommandId });
+                _commandsWriter.CompleteCommandsAsync(new[] { resolver.CommandId }).GetAwaiter().GetResult();
             }
         }
 
