@@ -63,7 +63,7 @@ namespace Valnevia.Measures
             _insertTime = metering.InsertTime;
             _value = metering.Value;
             Source = metering.Source;
-            Quality = metering.Quality;
+            Quality = metering.Quality?.Clone();
         }
 
         public Metering2(int objectId, ChannelDescription channel, DateTime begin, DateTime end, DateTime insertTime, Source source, Quality quality, double value)
@@ -82,7 +82,7 @@ namespace Valnevia.Measures
         /// A null Value becomes 0, so after conversion a missing value looks the same as a real 0.
         /// </summary>
         public Metering2(Metering metering)
-            : this(metering.IdObject, metering.Channel, metering.TimeBegin, metering.TimeEnd, metering.TimeInsert, metering.Source, metering.Quality, metering.Value.GetValueOrDefault())
+            : this(metering.IdObject, metering.Channel, metering.TimeBegin, metering.TimeEnd, metering.TimeInsert, metering.Source, metering.Quality.Clone(), metering.Value.GetValueOrDefault())
         {
         }
 
@@ -91,7 +91,7 @@ namespace Valnevia.Measures
         /// object id and channel.
         /// </summary>
         public Metering2(int objectId, ChannelDescription channel, Metering2 metering)
-            : this(objectId, channel, metering.Begin, metering.End, metering.InsertTime, metering.Source, metering.Quality, metering.Value)
+            : this(objectId, channel, metering.Begin, metering.End, metering.InsertTime, metering.Source, metering.Quality?.Clone(), metering.Value)
         {
         }
 

@@ -80,6 +80,18 @@ public class MeasureRequestsTests
     }
 
     [Fact]
+    public void Setting_the_validity_of_a_copied_metering_leaves_the_original_unchanged()
+    {
+        var t = new DateTime(2024, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+        var m = new Metering2(7, Energy.ToVersion3(), t, t.AddDays(1), t, Validity.Ok, 42.5);
+        var old = new Metering(7, Energy.ToVersion3(), t, t.AddDays(1), new Quality(), Source.Operator, 1.0);
+        foreach (var copy in new[] { new Metering2(m), new Metering2(8, Voltage.ToVersion3(), m), new Metering2(old) })
+            copy.Validity = Validity.NoData;
+        Assert.Equal(Validity.Ok, m.Validity);
+        Assert.Equal(Validity.Ok, old.Status);
+    }
+
+    [Fact]
     public void Quality_of_requested_objects_stays_ok_when_an_object_has_readings_on_several_channels()
     {
         var t = new DateTime(2024, 1, 1, 0, 0, 0, DateTimeKind.Utc);
