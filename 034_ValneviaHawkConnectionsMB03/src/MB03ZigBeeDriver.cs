@@ -859,6 +859,12 @@ internal sealed partial class MB03ZigBeeDriver
             receiveResult = await _driver
                 .WaitAnswerAsync(MB03Command.evZigBeeEnergyScanReport, WirelessType.WIRELESS_ZIGBEE, buffers.Reply, TimeSpan.FromSeconds(duration.TotalSeconds + 10), cancellation)
                 .ConfigureAwait(false);
+            // Any other result (a lost modem, a cancel) ends the scan with it.
+            if (receiveResult.Result != ConnectionResult.Ok && receiveResult.Result != ConnectionResult.Timeout)
+            {
+                yield return new(receiveResult.Result);
+                yield break;
+            }
 
             // Progress is elapsed time over the requested duration, so it can go above 1 when the
             // scan runs late.
@@ -941,6 +947,12 @@ internal sealed partial class MB03ZigBeeDriver
             receiveResult = await _driver
                 .WaitAnswerAsync(MB03Command.evZigBeeActiveScanReport, WirelessType.WIRELESS_ZIGBEE, buffers.Reply, TimeSpan.FromSeconds(duration.TotalSeconds + 10), cancellation)
                 .ConfigureAwait(false);
+            // Any other result (a lost modem, a cancel) ends the scan with it.
+            if (receiveResult.Result != ConnectionResult.Ok && receiveResult.Result != ConnectionResult.Timeout)
+            {
+                yield return new(receiveResult.Result);
+                yield break;
+            }
 
             timeouted = sw.Elapsed;
 

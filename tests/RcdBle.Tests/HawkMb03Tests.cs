@@ -80,6 +80,28 @@ public class HawkMb03Tests
     }
 
     [Fact]
+    public async Task A_ZigBee_active_scan_ends_with_the_failure_when_the_modem_is_lost()
+    {
+        using var rig = new ModemRig();
+        using var driver = await Open(rig);
+        async Task<List<ConnectionResult>> Scan()
+        {
+            var results = new List<ConnectionResult>();
+            await foreach (var r in driver.ZigBeeActiveScanAsync(TimeSpan.FromSeconds(1), new NoProgress(), default)) results.Add(r.Result);
+            return results;
+        }
+
+        var scan = Scan();
+        // The stand-in answers the scan start (0x1B) and sends no report: the scan waits for one.
+        ModemRig.Wait(() => { lock (rig.Modem.ReceivedCommands) return rig.Modem.ReceivedCommands.Contains(0x1B); }, "scan start");
+        await Task.Delay(200);
+        driver.Close();
+
+        // A close that races the wait may first read as a timeout; the scan still ends.
+        Assert.Equal(ConnectionResult.Disconnected, (await scan.WaitAsync(TimeSpan.FromSeconds(30))).Last());
+    }
+
+    [Fact]
     public async Task Sends_ZigBee_frames_to_the_node_each_connection_resolves()
     {
         using var rig = new ModemRig();
