@@ -838,7 +838,7 @@ internal sealed partial class MB03ZigBeeDriver
     /// <param name="cancellation">Токен отмены</param>
     internal async IAsyncEnumerable<EnergyScanResult> ZigBeeEnergyScanAsync(TimeSpan duration, IProgress progress, [EnumeratorCancellation] CancellationToken cancellation)
     {
-        using var buffers = new Buffers(sizeof(byte), sizeof(byte));
+        using var buffers = new Buffers(sizeof(byte));
         var request = buffers.Request.Span;
 
         var sw = Stopwatch.StartNew();
@@ -927,7 +927,7 @@ internal sealed partial class MB03ZigBeeDriver
     /// <param name="cancellation">Токен отмены</param>
     internal async IAsyncEnumerable<ActiveScanResult> ZigBeeActiveScanAsync(TimeSpan duration, IProgress progress, [EnumeratorCancellation] CancellationToken cancellation)
     {
-        using var buffers = new Buffers(sizeof(byte), sizeof(byte));
+        using var buffers = new Buffers(sizeof(byte));
         var request = buffers.Request.Span;
 
         var sw = Stopwatch.StartNew();

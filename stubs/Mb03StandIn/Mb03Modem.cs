@@ -3,7 +3,8 @@
 // (low byte first) - at 921600 8N1 on one end of a pseudo serial port pair (socat). It answers
 // version and nop, runs a BLE scanner that reports its DP-01 displays, opens and closes BLE
 // connections to them and carries their frames, and answers the ZigBee network requests
-// (start, info, neighbours) from a fixed small network. Plain: no timing, radio or pairing model.
+// (start, info, neighbours, energy scan) from a fixed small network. Plain: no timing, radio or
+// pairing model.
 using System.IO.Ports;
 using System.Text;
 

@@ -1,7 +1,8 @@
 // ZigBee side of the MB03 modem stand-in (a device, not the product): one small network. The node
 // starts offline; a network start (0x09) brings it online with the settings asked for and raises
 // a state event (0x05), a leave (0x08) takes it offline. It answers network info (0x04), its
-// neighbour table (0x1E) and application addresses (0x11, big-endian) from fixed neighbours.
+// neighbour table (0x1E) and application addresses (0x11, big-endian) from fixed neighbours. An
+// energy scan (0x19) reports one channel (0x1A) and then the end of the scan (0x1D).
 namespace Mb03StandIn;
 
 public sealed partial class Mb03Modem
@@ -57,6 +58,11 @@ public sealed partial class Mb03Modem
                 var address = (ushort)(data[0] | data[1] << 8);
                 ushort? app = address == 0 ? OwnAppAddress : Neighbors.Where(x => x.Address == address).Select(x => (ushort?)x.AppAddress).FirstOrDefault();
                 Send(command, Response, 0, ZigBee, app.HasValue ? [(byte)(app >> 8), (byte)app] : Status(3));
+                return true;
+            case 0x19 when data.Length == 1: // energy scan: record count, channel 15 at -60 dBm
+                Send(command, Response, 0, ZigBee, Status(0));
+                Send(0x1A, Indicator, 0, ZigBee, [1, 15, unchecked((byte)-60)]);
+                Send(0x1D, Indicator, 0, ZigBee, [0]);
                 return true;
             default:
                 return false;

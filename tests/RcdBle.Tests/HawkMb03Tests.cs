@@ -80,6 +80,19 @@ public class HawkMb03Tests
     }
 
     [Fact]
+    public async Task A_ZigBee_energy_scan_reports_the_channel_the_modem_measured()
+    {
+        using var rig = new ModemRig();
+        using var driver = await Open(rig);
+
+        var found = new List<EnergyScanResult>();
+        await foreach (var r in driver.ZigBeeEnergyScanAsync(TimeSpan.FromSeconds(1), new NoProgress(), default)) found.Add(r);
+
+        var channel = Assert.Single(found);
+        Assert.Equal((ConnectionResult.Ok, (byte?)15, (sbyte?)-60), (channel.Result, channel.Energy?.ChannelNumber, channel.Energy?.Rssi));
+    }
+
+    [Fact]
     public async Task A_ZigBee_active_scan_ends_with_the_failure_when_the_modem_is_lost()
     {
         using var rig = new ModemRig();
